@@ -1,0 +1,360 @@
+using UnityEngine;
+using UnityScript.Lang;
+using Boo.Lang;
+using System;
+using System.Collections;
+
+[Serializable]
+public class Bullet : MonoBehaviour {
+	public BulletType bulletType;
+	public float speed;
+	public float lifeSpan;
+	public float gravity;
+	public float spinSpeed;
+	public bool guided;
+	public BulletSpin spinType;
+	private float vertInitSpeed;
+	private float yInit;
+	private bool activeBullet;
+	private float bulletTimer;
+	private float activationTime;
+	private GameObject targetGameObject;
+	private Vector3 targetPoint;
+	private Vector3 startPoint;
+	private Transform parent;
+	private int bulletLevel;
+	private GameObject owner;
+	private int chainedHitsLeft;
+	public int maxChainedAttacks;
+	public EffectClass[] impactEffects;
+	public float resetDelay;
+	public Bullet() {
+		speed = 10;
+		lifeSpan = 5f;
+		gravity = -9.8f;
+		guided = true;
+		spinType = BulletSpin.None;
+		bulletLevel = -1;
+		chainedHitsLeft = -1;
+		maxChainedAttacks = -1;
+	}
+	public virtual void Awake() {
+		if(!(parent)) {
+			parent = transform.parent;
+		}
+		if(impactEffects == null || impactEffects.Length <= 0) {
+			Component[] componentsInChildren = GetComponentsInChildren(typeof(EffectClass));
+			impactEffects = new EffectClass[componentsInChildren.Length];
+			for(int i = 0; i < impactEffects.Length; i++) {
+				EffectClass effectClass = (EffectClass)componentsInChildren[i];
+				if(effectClass) {
+					impactEffects[i] = effectClass;
+				}
+			}
+		}
+		activeBullet = false;
+		foreach (Transform item_trans in transform) {
+			if((Renderer)item_trans.GetComponent(typeof(Renderer))) {
+				LineRenderer lineRenderer = (LineRenderer)item_trans.GetComponent(typeof(LineRenderer));
+				if(lineRenderer) {
+					lineRenderer.SetPosition(0, Vector3.zero);
+					lineRenderer.SetPosition(1, Vector3.zero);
+				}
+				item_trans.active = false;
+			}
+		}
+		if(bulletType != BulletType.Particles && bulletType != BulletType.Beam) {
+			transform.parent = parent;
+			transform.localPosition = Vector3.zero;
+		}
+		chainedHitsLeft = maxChainedAttacks;
+	}
+	public virtual void Update() {
+		if(!activeBullet || Network.isClient) {
+			return;
+		}
+		if(Time.time> bulletTimer) {
+			StartCoroutine(End());
+			return;
+		}
+		BulletType bulletType = this.bulletType;
+		if(bulletType == BulletType.Straight) {
+			if(guided && targetGameObject) {
+				CharacterStatus characterStatus = (CharacterStatus)targetGameObject.GetComponent(typeof(CharacterStatus));
+				if((bool)characterStatus && characterStatus.hitRef) {
+					targetPoint = characterStatus.hitRef.transform.position;
+				}
+				else {
+					targetPoint = targetGameObject.transform.position;
+				}
+			}
+			transform.position = Vector3.Lerp(startPoint, targetPoint, (Time.time - activationTime) / lifeSpan);
+			BulletSpinSwitch(targetPoint - transform.position);
+			networkView.RPC("UpdateTransformRPC", RPCMode.Others, new object[] {
+				transform.position,
+				transform.rotation
+			});
+			return;
+		}
+		if(bulletType == BulletType.Ballistic) {
+			if(guided && targetGameObject) {
+				CharacterStatus characterStatus2 = (CharacterStatus)targetGameObject.GetComponent(typeof(CharacterStatus));
+				if((bool)characterStatus2 && characterStatus2.hitRef) {
+					targetPoint = characterStatus2.hitRef.transform.position;
+				}
+				else {
+					targetPoint = targetGameObject.transform.position;
+				}
+			}
+			Vector3 position = transform.position;
+			float num = activationTime + lifeSpan - Time.time + 0.01f;
+			Vector2 vector = (new Vector2(targetPoint.x, targetPoint.z) - new Vector2(transform.position.x, transform.position.z)) / num;
+			transform.position += new Vector3(vector.x, 0f, vector.y) * Time.deltaTime;
+			float num2 = Time.time - activationTime;
+			float y = yInit + num2 * vertInitSpeed + 0.5f * gravity * num2 * num2;
+			Vector3 position2 = transform.position;
+			position2.y = y;
+			transform.position = position2;
+			if(transform.position.y < 0.1f) {
+				float y2 = 0.1f;
+				Vector3 position3 = transform.position;
+				position3.y = y2;
+				transform.position = position3;
+			}
+			BulletSpinSwitch(transform.position - position);
+			networkView.RPC("UpdateTransformRPC", RPCMode.Others, new object[] {
+				transform.position,
+				transform.rotation
+			});
+			return;
+		}
+		if(bulletType == BulletType.Beam) {
+			if((bool)targetGameObject) {
+				CharacterStatus characterStatus3 = (CharacterStatus)targetGameObject.GetComponent(typeof(CharacterStatus));
+				if((bool)characterStatus3 && characterStatus3.hitRef) {
+					targetPoint = characterStatus3.hitRef.transform.position;
+				}
+				else {
+					targetPoint = targetGameObject.transform.position;
+				}
+			}
+			networkView.RPC("LineRenderRPC", RPCMode.All, new object[] {
+				transform.position,
+				targetPoint
+			});
+			return;
+		}
+		if(bulletType == BulletType.Missile) {
+			if(guided && targetGameObject) {
+				CharacterStatus characterStatus4 = (CharacterStatus)targetGameObject.GetComponent(typeof(CharacterStatus));
+				if(characterStatus4 && characterStatus4.hitRef) {
+					targetPoint = characterStatus4.hitRef.transform.position;
+				}
+				else {
+					targetPoint = targetGameObject.transform.position;
+				}
+			}
+			Vector3 vactor = targetPoint - transform.position;
+			if(vactor.sqrMagnitude > 9f) {
+				transform.rotation = Quaternion.RotateTowards(transform.rotation, Quaternion.LookRotation(vactor), 180f * Time.deltaTime);
+				transform.position += transform.forward * speed * Time.deltaTime;
+				if(transform.position.y < 0.2f) {
+					Vector3 position4 = transform.position;
+					position4.y = 0.2f;
+					transform.position = position4;
+					Vector3 eulerAngles = transform.eulerAngles;
+					eulerAngles.x = 0f;
+					transform.eulerAngles = eulerAngles;
+					eulerAngles = transform.eulerAngles;
+					eulerAngles.z = 0f;
+					transform.eulerAngles = eulerAngles;
+				}
+				startPoint = transform.position;
+				bulletTimer = Time.time + vactor.magnitude / speed;
+				activationTime = Time.time;
+				lifeSpan = bulletTimer - activationTime;
+			}
+			else {
+				transform.position = Vector3.Lerp(startPoint, targetPoint, (Time.time - activationTime) / lifeSpan);
+				BulletSpinSwitch(targetPoint - transform.position);
+			}
+			networkView.RPC("UpdateTransformRPC", RPCMode.Others, new object[] {
+				transform.position,
+				transform.rotation
+			});
+		}
+	}
+	public virtual void BulletSpinSwitch(Vector3 vect) {
+		BulletSpin bulletSpin = spinType;
+		if(bulletSpin == BulletSpin.Tracking) {
+			transform.rotation = Quaternion.LookRotation(vect);
+		}
+		else if(bulletSpin == BulletSpin.Pitch) {
+			transform.Rotate(new Vector3(spinSpeed * Time.deltaTime, 0f, 0f), Space.Self);
+		}
+		else if(bulletSpin == BulletSpin.Yaw) {
+			transform.Rotate(new Vector3(0f, spinSpeed * Time.deltaTime, 0f), Space.Self);
+		}
+		else if(bulletSpin == BulletSpin.Roll) {
+			transform.Rotate(new Vector3(0f, 0f, spinSpeed * Time.deltaTime), Space.Self);
+		}
+		else if(bulletSpin == BulletSpin.TrackingRoll) {
+			transform.rotation = Quaternion.LookRotation(vect);
+			transform.Rotate(new Vector3(0f, 0f, spinSpeed * Time.deltaTime), Space.Self);
+		}
+	}
+	public virtual void Fire(GameObject tgo, Vector3 tp, float sp, float ls, GameObject own, int _level) {
+		chainedHitsLeft = -1;
+		FireRoutine(tgo, tp, sp, ls, own, _level);
+	}
+	public virtual void Fire(GameObject tgo, Vector3 tp, GameObject own, int _level) {
+		Fire(tgo, tp, speed, lifeSpan, own, _level);
+	}
+	public virtual void FireChained(GameObject tgo, Vector3 tp, float sp, float ls, GameObject own, int _level) {
+		if(chainedHitsLeft > 0) {
+			FireRoutine(tgo, tp, sp, ls, own, _level);
+		}
+	}
+	public virtual void FireChained(GameObject tgo, Vector3 tp, GameObject own, int _level) {
+		FireChained(tgo, tp, speed, lifeSpan, own, _level);
+	}
+	public virtual void FireRoutine(GameObject tgo, Vector3 tp, float sp, float ls, GameObject own, int _level) {
+		if(bulletType != BulletType.Particles && chainedHitsLeft <= 0) {
+			networkView.RPC("Reset", RPCMode.All, new object[0]);
+		}
+		activationTime = Time.time;
+		targetGameObject = tgo;
+		targetPoint = tp;
+		lifeSpan = ls;
+		speed = sp;
+		owner = own;
+		bulletLevel = _level;
+		startPoint = transform.position;
+		BulletType bulletType = this.bulletType;
+		if(bulletType == BulletType.Ballistic) {
+			yInit = transform.position.y;
+			vertInitSpeed = -0.5f * gravity * lifeSpan - yInit / lifeSpan;
+			bulletTimer = Time.time + lifeSpan;
+			Vector3 vector;
+			if(guided && targetGameObject) {
+				vector = targetGameObject.transform.position - transform.position;
+			}
+			else {
+				vector = targetPoint - transform.position;
+			}
+			transform.rotation = Quaternion.LookRotation(vector);
+		}
+		else if(bulletType == BulletType.Straight) {
+			Vector3 vector2;
+			if(guided && targetGameObject) {
+				vector2 = targetGameObject.transform.position - transform.position;
+			}
+			else {
+				vector2 = targetPoint - transform.position;
+			}
+			bulletTimer = Time.time + vector2.magnitude / speed;
+			vector2 = vector2.normalized;
+			transform.rotation = Quaternion.LookRotation(vector2);
+			lifeSpan = bulletTimer - activationTime;
+		}
+		else if(bulletType == BulletType.Beam) {
+			bulletTimer = Time.time + lifeSpan;
+		}
+		else if(bulletType != BulletType.Particles) {
+			if(bulletType == BulletType.Missile) {
+				Vector3 vactor = targetPoint - transform.position;
+				transform.rotation = parent.rotation;
+				bulletTimer = Time.time + vactor.magnitude/speed;
+				activationTime = Time.time;
+				lifeSpan = bulletTimer - activationTime;
+			}
+			else {
+				bulletTimer = lifeSpan + Time.time;
+			}
+		}
+		else {
+			bulletTimer = Time.time + lifeSpan;
+		}
+		if(lifeSpan > 0.1f) {
+			networkView.RPC("FireBulletRPC", RPCMode.All, new object[0]);
+		}
+		else {
+			transform.position = targetPoint;
+			StartCoroutine(End());
+		}
+	}
+	[RPC] public virtual IEnumerator FireBulletRPC() {
+		transform.gameObject.SetActiveRecursively(true);
+		activeBullet = true;
+		yield break;
+	}
+	public virtual IEnumerator End() {
+		activeBullet = false;
+		if(Network.isServer && impactEffects != null && impactEffects.Length > 0) {
+			int index = 0;
+			EffectClass[] array = impactEffects;
+			int length = array.Length;
+			while(index < length) {
+				EffectClass effectClass = array[index];
+				if((bool)effectClass && bulletLevel + effectClass.levelBoost >= 0) {
+					if(guided) {
+						yield return StartCoroutine(effectClass.Activate(targetPoint, targetGameObject, owner, bulletLevel));
+					}
+					else {
+						yield return StartCoroutine(effectClass.Activate(targetPoint, null, owner, bulletLevel));
+					}
+				}
+				index++;
+			}
+		}
+		if(chainedHitsLeft <= 0) {
+			if(resetDelay > 0) {
+				yield return new WaitForSeconds(resetDelay);
+			}
+			networkView.RPC("Reset", RPCMode.All, new object[0]);
+		}
+		else {
+			chainedHitsLeft--;
+		}
+	}
+	[RPC] public virtual IEnumerator Reset() {
+		transform.gameObject.SetActiveRecursively(false);
+		var removeChildren = new System.Collections.Generic.List<GameObject>();
+		foreach (Transform child in transform)
+		{
+		  removeChildren.Add(child.gameObject);
+		}    
+		foreach (GameObject child in removeChildren)
+		{
+		  DestroyObject (child);
+		}
+		yield return new WaitForEndOfFrame();
+	}
+	[RPC]
+	public virtual void LineRenderRPC(Vector3 point1, Vector3 point2) {
+		foreach (Transform item_trans in transform) {
+			LineRenderer lineRenderer = (LineRenderer)item_trans.GetComponent(typeof(LineRenderer));
+			if((bool) lineRenderer) {
+				lineRenderer.SetPosition(0, point1);
+				lineRenderer.SetPosition(1, point2);
+				lineRenderer.material.mainTextureOffset = new Vector2(Time.time*speed, 0f);
+			}
+		}
+	}
+	
+	[RPC]
+	public virtual void UpdateTransformRPC(Vector3 position, Quaternion rotation) {
+		transform.position = position;
+		transform.rotation = rotation;
+		
+	}
+	
+	public virtual void SetParent(Transform trans) {
+		parent = trans;
+		transform.parent = parent;
+		transform.localPosition = Vector3.zero;
+		transform.localRotation = Quaternion.identity;
+	}
+	public virtual void Main() {
+	}
+}

@@ -1,0 +1,169 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class GUIItem : MonoBehaviour
+{
+	public UISprite cooldownLightBox;
+
+	public UISprite cooldownDarkBox;
+
+	public UILabel itemCharges;
+
+	public TweenAlpha overlaySprite;
+
+	public UILabel overlayText;
+
+	private Item item;
+
+	private bool itemDetected;
+
+	private Texture defaultIcon;
+
+	private int itemIndex;
+
+	private CharacterInput charInput;
+
+	private InputKey inputKey = InputKey.None;
+
+	public virtual void Awake()
+	{
+		cooldownDarkBox.active = false;
+		cooldownLightBox.active = false;
+	}
+
+	public virtual void Update()
+	{
+		if ((bool)item)
+		{
+			if (!itemDetected)
+			{
+				itemDetected = true;
+				if ((bool)item.icon)
+				{
+					((UITexture)GetComponent(typeof(UITexture))).mainTexture = item.icon;
+				}
+				MasterAudio.PlaySoundAndForget("GUI_Other", 1f, null, (float)0, "ItemPickup");
+			}
+			ActiveSkill consActiveSkill = item.consActiveSkill;
+			if (consActiveSkill != null && consActiveSkill.cooldown.Length > 0)
+			{
+				SetCooldown((consActiveSkill.cooldownEndTime - Time.time) / consActiveSkill.cooldown[0]);
+			}
+			else
+			{
+				SetCooldown(-1f);
+			}
+			if (item.consLimitedCharges)
+			{
+				itemCharges.text = string.Empty + item.consNumberCharges;
+			}
+		}
+		else if (itemDetected)
+		{
+			itemDetected = false;
+			((UITexture)GetComponent(typeof(UITexture))).mainTexture = defaultIcon;
+			SetCooldown(-1f);
+			itemCharges.text = string.Empty;
+			MasterAudio.PlaySoundAndForget("GUI_Other", 1f, null, (float)0, "ItemDrop");
+		}
+	}
+
+	public virtual void SetIcon(Texture _defaultIcon, int _itemIndex, CharacterInput input, InputKey _inputKey)
+	{
+		defaultIcon = _defaultIcon;
+		((UITexture)GetComponent(typeof(UITexture))).mainTexture = _defaultIcon;
+		itemIndex = _itemIndex;
+		charInput = input;
+		inputKey = _inputKey;
+		cooldownDarkBox.active = false;
+		cooldownLightBox.active = false;
+	}
+
+	public virtual void SetCooldown(float ratio)
+	{
+		if (!(ratio <= 0f))
+		{
+			cooldownLightBox.active = true;
+			cooldownDarkBox.active = true;
+			cooldownDarkBox.fillAmount = ratio;
+		}
+		else
+		{
+			cooldownLightBox.active = false;
+			cooldownDarkBox.active = false;
+		}
+	}
+
+	public virtual void SetItem(Item _item)
+	{
+		if (!(item == _item))
+		{
+			item = _item;
+			itemDetected = _item == null;
+		}
+	}
+
+	public virtual void ButtonClicked()
+	{
+		KeyCode[] keyBindings = NetworkLevelLoad.networkLevelLoad.GetKeyBindings();
+		charInput.SetClickBlocker();
+		if (!NetworkLevelLoad.networkLevelLoad.GetRTSControl() && Input.GetKey(keyBindings[2]))
+		{
+			ItemInput(InputKey.ItemDrop);
+		}
+		else if (UICamera.currentTouchID == -2)
+		{
+			ItemInput(InputKey.ItemDrop);
+		}
+		else
+		{
+			ItemInput(InputKey.ItemUse);
+		}
+	}
+
+	public virtual void OnHover(bool isOver)
+	{
+		KeyCode[] keyBindings = NetworkLevelLoad.networkLevelLoad.GetKeyBindings();
+		if (inputKey != InputKey.None)
+		{
+			overlaySprite.Play(!isOver);
+			if (isOver)
+			{
+				overlayText.text = string.Empty + keyBindings[(int)inputKey];
+			}
+			else
+			{
+				overlayText.text = string.Empty;
+			}
+		}
+	}
+
+	public virtual void ItemInput(InputKey ik)
+	{
+		if (Network.isServer)
+		{
+			charInput.SendUserInput((int)ik, true, (float)itemIndex * Vector3.one, Camera.main.transform.position, Network.player, NetworkViewID.unassigned);
+		}
+		else
+		{
+			charInput.networkView.RPC("SendUserInput", RPCMode.Server, (int)ik, true, (float)itemIndex * Vector3.one, Camera.main.transform.position, Network.player, NetworkViewID.unassigned);
+		}
+	}
+
+	public virtual void OnTooltip(bool show)
+	{
+		if (show && (bool)item)
+		{
+			UITooltip.ShowText(item.tooltip);
+		}
+		else
+		{
+			UITooltip.ShowText(null);
+		}
+	}
+
+	public virtual void Main()
+	{
+	}
+}

@@ -1,0 +1,104 @@
+using UnityEngine;
+using System.Collections;
+
+
+[System.Serializable]
+[RequireComponent(typeof(NetworkView))]
+public class RandomMaterial : MonoBehaviour 
+{
+	public RandMat[] randMats;
+
+	bool isReadyToAssign = false;
+	
+	public virtual IEnumerator ServerAssignMat()  {
+		if (!(Network.isClient) && ((randMats).Length >= 1) && networkView) {				
+			while (!LevelDataLibrary.levelDataLibrary || !LevelManager.levelManager || !isReadyToAssign)
+				yield return (null);
+			for (int i = 0; i < (randMats).Length; i++) {
+				float matIndexRatio = UnityEngine.Random.Range(0f, 1f);
+				networkView.RPC("AssignMaterial",RPCMode.AllBuffered,new object[]{i,matIndexRatio});
+			}
+		}
+	}
+	
+	[RPC]
+	public virtual IEnumerator AssignMaterial( int tagIndex , float matIndexRatio )  {
+		//Assign a random material
+		if (!LevelDataLibrary.levelDataLibrary || (tagIndex >= (randMats).Length) || randMats[tagIndex] == null)
+			yield break;
+		while (!isReadyToAssign)
+			yield return (null);
+		RandMat randMat = randMats[tagIndex];
+		Material mat = LevelDataLibrary.levelDataLibrary.DetermineMaterialFromRatio(randMat.materialLabel,matIndexRatio);
+		if (!mat) yield break;
+			
+		UnityScript.Lang.Array randMatGameObjectNamer = new UnityScript.Lang.Array();
+		Component[] obja = GetComponentsInChildren(typeof(Transform));
+		foreach (Component t in obja) {
+			if ((((Transform)t)).gameObject.tag == (randMat).objectTag) {
+				randMatGameObjectNamer.Add(((Transform)t).gameObject);
+			}
+		}
+		if ((randMatGameObjectNamer).length <= 0) yield break;
+		IEnumerator taggedEnumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(randMatGameObjectNamer);
+		while (taggedEnumerator.MoveNext()) {
+			object current = taggedEnumerator.Current;
+			if (!(current is GameObject))
+				current = Boo.Lang.Runtime.RuntimeServices.Coerce(current, typeof(GameObject));
+			GameObject obj = (GameObject)current;
+			
+			UnityScript.Lang.Array randMatGameObjects = new UnityScript.Lang.Array();
+			
+			if (obj && ((RecursiveObjectFinder)obj.GetComponent(typeof(RecursiveObjectFinder)))) {
+				RecursiveObjectFinder rOBJ = (RecursiveObjectFinder)obj.GetComponent(typeof(RecursiveObjectFinder));
+				if (rOBJ)
+					randMatGameObjects = rOBJ.FindObjects();
+			}
+			else {
+				randMatGameObjects.Add(obj);
+			}
+			
+			IEnumerator foundEnumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(randMatGameObjects);
+			while (foundEnumerator.MoveNext()) {
+				object obj1 = foundEnumerator.Current;
+				if (!(obj1 is GameObject))
+					obj1 = Boo.Lang.Runtime.RuntimeServices.Coerce(obj1, typeof(GameObject));
+				GameObject o = (GameObject)obj1;
+				if (!o) {
+					continue;
+				}
+				
+				
+				Component[] trueRenderers = o.GetComponentsInChildren(typeof(Renderer));
+				if (trueRenderers == null) {
+					
+					continue;
+				}
+				foreach (Component item in trueRenderers) {
+					Renderer trueRenderer = (Renderer) item;
+					if (trueRenderer.material)
+						trueRenderer.material = mat;
+				}
+			}
+		}
+	}
+	
+	[RPC]
+	public virtual IEnumerator SetRandomMaterialType( int settingInt )  {
+		CustomRoomSetting setting = (CustomRoomSetting)settingInt;
+
+		while (!LevelManager.levelManager || !LevelDataLibrary.levelDataLibrary)
+			yield return (null);
+		randMats = LevelDataLibrary.levelDataLibrary.SettingToMaterial(setting);
+		isReadyToAssign = true;
+	}
+	
+	public virtual void SetAndAssignMaterial( CustomRoomSetting setting )  {
+		int targSet = (int)setting;
+		networkView.RPC( "SetRandomMaterialType", RPCMode.AllBuffered, new object[]{targSet});
+		StartCoroutine( ServerAssignMat() );
+	}
+	
+	public virtual void Main()  {
+	}
+}

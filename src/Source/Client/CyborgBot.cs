@@ -1,0 +1,18 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+[RequireComponent(typeof(CharacterStatus))]
+public class CyborgBot : MonoBehaviour
+{
+    public CyborgBot()
+    {
+    }
+
+    new public void Update()
+    {
+        KeyCode[] keyBindings = NetworkLevelLoad.networkLevelLoad.GetKeyBindings();
+        if (Input.GetKey(keyBindings[(int)InputKey.LeftClick]) && Input.GetKey(keyBindings[(int)InputKey.LookAt]) && (Network.player == ((CharacterInput)GetComponent(typeof(CharacterInput))).player) && (bool)(RTSCamera)Camera.main.GetComponent(typeof(RTSCamera)))
+            ((RTSCamera)Camera.main.GetComponent(typeof(RTSCamera))).SetCameraToLookAt(new Vector2(transform.position.x, transform.position.z));
+    }
+}
