@@ -3,6 +3,7 @@ using System.Collections;
 using GoogleFu;
 using UnityEngine;
 using UnityScript.Lang;
+using Array = System.Array;
 
 [Serializable]
 public class EffectKnockback : EffectSearch
