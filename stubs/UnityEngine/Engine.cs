@@ -135,7 +135,7 @@ namespace UnityEngine
 		{
 			for (Type t = src.GetType(); t != null && t != typeof(object); t = t.BaseType) {
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-					if (f.IsNotSerialized || f.IsLiteral || f.IsInitOnly) continue;
+					if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsLiteral || f.IsInitOnly) continue;
 					if (!IsEngineType(t) && !f.IsPublic) continue;
 					object v;
 					if (CopyValue(f.GetValue(src), f.FieldType, map, depth, out v)) f.SetValue(dst, v);
@@ -420,6 +420,7 @@ namespace UnityEngine
 			deltaTime = dt * timeScale;
 			time += deltaTime;
 			realtime += dt;
+			Network.Step();
 			foreach (MonoBehaviour mb in Running()) {
 				if (!mb.started) {
 					mb.started = true;
@@ -466,7 +467,7 @@ namespace UnityEngine
 
 	// The host's side of the player: it steps frames with a fixed delta, sets the input of a
 	// frame, registers scenes and resources, and reads the log.
-	public static class Host
+	public static partial class Host
 	{
 		public static float frameTime = 0.02f;
 		static int logRead;
@@ -525,6 +526,7 @@ namespace UnityEngine
 			Resources.assets.Clear();
 			Input.Reset();
 			Physics.Reset();
+			Network.Reset();
 		}
 	}
 

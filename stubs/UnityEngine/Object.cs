@@ -102,6 +102,7 @@ namespace UnityEngine
 		public bool CompareTag (string t) { return tag == t; }
 		public ParticleSystem particleSystem { get { return (ParticleSystem)GetComponent(typeof(ParticleSystem)); } }
 		public GUIText guiText { get { return (GUIText)GetComponent(typeof(GUIText)); } }
+		public Rigidbody rigidbody { get { return (Rigidbody)GetComponent(typeof(Rigidbody)); } }
 
 		public Component GetComponent (Type type)
 		{
@@ -198,6 +199,7 @@ namespace UnityEngine
 		public Transform transform { get { return gameObject.transform; } }
 		public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
 		public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
+		public bool active { get { return gameObject.active; } set { gameObject.active = value; } }
 		public bool CompareTag (string t) { return gameObject.tag == t; }
 		public Renderer renderer { get { return (Renderer)GetComponent(typeof(Renderer)); } }
 		public Light light { get { return (Light)GetComponent(typeof(Light)); } }
@@ -242,6 +244,7 @@ namespace UnityEngine
 		[NonSerialized] internal bool awoken, started;
 
 		public Coroutine StartCoroutine (IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
+		public Coroutine StartCoroutine_Auto (IEnumerator routine) { return StartCoroutine(routine); }
 		public Coroutine StartCoroutine (string methodName) { return StartCoroutine(methodName, null); }
 		public Coroutine StartCoroutine (string methodName, object value)
 		{
