@@ -84,7 +84,7 @@ public virtual void Awake()
     CreateControlButton(InputKey.ZoomIn, gameplayControlsArea, 7);
     CreateControlButton(InputKey.ZoomOut, gameplayControlsArea, 8);
 
-    CreateControlButton(InputKey.Esc, utilityControlsArea, 0);
+    CreateControlButton(InputKey.Options, utilityControlsArea, 0);
     CreateControlButton(InputKey.Return, utilityControlsArea, 1);
     CreateControlButton(InputKey.Tab, utilityControlsArea, 2);
     CreateControlButton(InputKey.J, utilityControlsArea, 3);

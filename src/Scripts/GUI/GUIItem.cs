@@ -110,15 +110,15 @@ public class GUIItem : MonoBehaviour
 		charInput.SetClickBlocker();
 		if (!NetworkLevelLoad.networkLevelLoad.GetRTSControl() && Input.GetKey(keyBindings[2]))
 		{
-			ItemInput(InputKey.ItemDrop);
+			ItemInput(InputKey.RBDropItem);
 		}
 		else if (UICamera.currentTouchID == -2)
 		{
-			ItemInput(InputKey.ItemDrop);
+			ItemInput(InputKey.RBDropItem);
 		}
 		else
 		{
-			ItemInput(InputKey.ItemUse);
+			ItemInput(InputKey.RBReviveSelf);
 		}
 	}
 

@@ -61,14 +61,14 @@ public class LandMine : MonoBehaviour
             SendInput(key, groundPoint);
             lastButtonUp = InputKey.None;
         }
-        else if (Input.GetKey(keyBindings[(int)InputKey.LookAt]))
-            if (Input.GetKeyDown(keyBindings[(int)InputKey.Pickup]))
+        else if (Input.GetKey(keyBindings[(int)InputKey.V]))
+            if (Input.GetKeyDown(keyBindings[(int)InputKey.A]))
             {
                 key = 1;
                 lastButtonUp = InputKey.A;
                 SendInput(key, groundPoint);
             }
-            else if (Input.GetKeyDown(keyBindings[(int)InputKey.Drop]))
+            else if (Input.GetKeyDown(keyBindings[(int)InputKey.S]))
             {
                 key = 2;
                 lastButtonUp = InputKey.S;

@@ -104,14 +104,14 @@ public class RTSCamera : MonoBehaviour
             }
             else
             {
-                if (Input.GetKey(keyBindings[(int)InputKey.LeftClick]) & !Input.GetKey(keyBindings[(int)InputKey.LookAt]) || cameraFollow)
+                if (Input.GetKey(keyBindings[(int)InputKey.Sp]) & !Input.GetKey(keyBindings[(int)InputKey.V]) || cameraFollow)
                     if (!minimapDrag && yourDude)
                     {
                         Vector2 lookAt = new Vector2(yourDude.transform.position.x, yourDude.transform.position.z - nominalPosition.y / Mathf.Tan(Mathf.PI / 180 * cameraAngle) + cameraFollowOffset);
                         SetCamera(lookAt);
                     }
                 if (!UICamera.inputHasFocus)
-                    if (Input.GetKeyUp(keyBindings[(int)InputKey.CameraFollow]))
+                    if (Input.GetKeyUp(keyBindings[(int)InputKey.Y]))
                         if (LevelManager.levelManager.levelStarted)
                             cameraFollow = !cameraFollow;
                 if (cameraFollow)

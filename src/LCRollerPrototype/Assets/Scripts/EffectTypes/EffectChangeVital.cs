@@ -6,7 +6,7 @@ using GoogleFu;
 [System.Serializable]
 public class EffectChangeVital : EffectSearch{
 	public float[]		amount = new float[] { 0.0f };	//Direct amount of health to add or subtract. Multiplied by -1
-	public DamageType	damageType = DamageType.Explosion;			//Type of damage to apply. physical/magical/raw(no protection)
+	public DamageType	damageType = DamageType.Explosive;			//Type of damage to apply. physical/magical/raw(no protection)
 	public float		delay;				//Time to delay the damage
 	public Vital		vitalChange = Vital.Damage;		//Vital to Modify. Health/Stamina/etc.
 
