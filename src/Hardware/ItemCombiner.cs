@@ -202,4 +202,12 @@ public class ItemCombiner : ItemCrafter {
 		}
 	}
 	#endregion
+	
+	[RPC]
+	public virtual void SpecialStatGlow(NetworkViewID nvid, int specialStatVisualIndex) {
+		NetworkView gearNV = NetworkView.Find(nvid);
+		if (!gearNV || !itemGlowPrefab) return;
+		GameObject glow = Instantiate(itemGlowPrefab, gearNV.transform.position, gearNV.transform.rotation) as GameObject;
+		glow.transform.parent = gearNV.transform;
+	}
 }

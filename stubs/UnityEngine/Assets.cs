@@ -17,6 +17,8 @@ namespace UnityEngine
 		public Texture2D (int width, int height) { this.width = width; this.height = height; pixels = new Color[width * height]; }
 		public void SetPixel (int x, int y, Color color) { pixels[y * width + x] = color; }
 		public void Apply () {}
+		// Nothing is drawn, so the screen it reads is blank.
+		public void ReadPixels (Rect source, int destX, int destY) {}
 	}
 
 	public class Shader : Object
@@ -102,6 +104,8 @@ namespace UnityEngine
 	{
 		public bool emit = true;
 		public int particleCount;
+		public float minSize = 0.1f, maxSize = 0.1f, minEmission = 50f;
+		public void Emit (int count) { particleCount += count; }
 		public void ClearParticles () { particleCount = 0; }
 	}
 
@@ -110,6 +114,11 @@ namespace UnityEngine
 		public Texture texture;
 		public Color color = Color.white;
 		public Rect pixelInset;
+	}
+
+	public class Skybox : Behaviour
+	{
+		public Material material;
 	}
 
 	public class GUIText : Behaviour
@@ -171,6 +180,8 @@ namespace UnityEngine
 		public float length { get { return clip.length; } }
 		public float speed { get { return m_Speed; } set { Advance(); m_Speed = value; } }
 		public float time { get { Advance(); return m_Time; } set { Advance(); m_Time = value; } }
+		public float normalizedTime { get { return time / length; } set { time = value * length; } }
+		public bool enabled { get { return playing; } set { Advance(); playing = value; } }
 		void Advance ()
 		{
 			if (playing) m_Time += (Time.time - stamp) * m_Speed;

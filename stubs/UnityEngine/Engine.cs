@@ -1,5 +1,5 @@
 // Stand-in for the inside of the Unity player: the list of live objects, the frame loop and
-// its messages (Awake, OnEnable, Start, Update, LateUpdate, OnGUI, OnDisable, OnDestroy),
+// its messages (Awake, OnEnable, Start, OnMouseOver, Update, LateUpdate, OnGUI, OnDisable, OnDestroy),
 // coroutines, Invoke, SendMessage/BroadcastMessage, Instantiate's copy, Destroy at the end of
 // the frame. Host is the host's side of it: it steps frames, sets the input of a frame,
 // registers scenes and resources and reads the log.
@@ -428,6 +428,9 @@ namespace UnityEngine
 				}
 			}
 			Physics.UpdateTriggers();
+			RaycastHit hover;
+			if (Camera.main && Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hover, float.PositiveInfinity, Physics.DefaultRaycastLayers))
+				hover.collider.gameObject.SendMessage("OnMouseOver", SendMessageOptions.DontRequireReceiver);
 			foreach (MonoBehaviour mb in Running()) if (mb.started) Message(mb, "Update");
 			foreach (Invocation i in new List<Invocation>(invocations)) {
 				if (time < i.at || !invocations.Contains(i)) continue;

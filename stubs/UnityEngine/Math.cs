@@ -211,6 +211,12 @@ namespace UnityEngine
 			set { this = Euler(value); }
 		}
 		static float Wrap (float a) { a = Mathf.Repeat(a, 360f); return a >= 359.9999f ? 0f : a; }
+		public void ToAngleAxis (out float angle, out Vector3 axis)
+		{
+			float cw = Mathf.Clamp(w, -1f, 1f), sw = Mathf.Sqrt(1f - cw * cw);
+			angle = 2f * Mathf.Acos(cw) * Mathf.Rad2Deg;
+			axis = sw < 1e-6f ? Vector3.right : new Vector3(x, y, z) / sw;
+		}
 		public static Quaternion Inverse (Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
 		public static float Dot (Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
 		public static float Angle (Quaternion a, Quaternion b)
@@ -335,6 +341,10 @@ namespace UnityEngine
 	{
 		public float x, y, width, height;
 		public Rect (float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
+		public float xMin { get { return x; } }
+		public float xMax { get { return x + width; } }
+		public float yMin { get { return y; } }
+		public float yMax { get { return y + height; } }
 		public bool Contains (Vector2 p) { return p.x >= x && p.x < x + width && p.y >= y && p.y < y + height; }
 		public bool Contains (Vector3 p) { return Contains(new Vector2(p.x, p.y)); }
 	}
@@ -385,6 +395,22 @@ namespace UnityEngine
 			if (tmax < 0f) { distance = 0; return false; }
 			distance = Mathf.Max(tmin, 0f);
 			return true;
+		}
+	}
+
+	public struct Plane
+	{
+		Vector3 normal;
+		float distance;
+		public Plane (Vector3 inNormal, Vector3 inPoint) { normal = inNormal.normalized; distance = -Vector3.Dot(normal, inPoint); }
+		// Where the ray meets the plane; false when it runs parallel to it or away from it.
+		public bool Raycast (Ray ray, out float enter)
+		{
+			float d = Vector3.Dot(ray.direction, normal);
+			enter = 0f;
+			if (Mathf.Abs(d) < 1e-6f) return false;
+			enter = -(Vector3.Dot(ray.origin, normal) + distance) / d;
+			return enter > 0f;
 		}
 	}
 

@@ -34,6 +34,7 @@ namespace UnityEngine
 		public static Object Instantiate (Object original, Vector3 position, Quaternion rotation) { return Engine.Clone(original, position, rotation); }
 		public static void Destroy (Object obj) { Destroy(obj, 0f); }
 		public static void Destroy (Object obj, float t) { Engine.Destroy(obj, t); }
+		public static void DestroyObject (Object obj) { Destroy(obj, 0f); }
 		public static void DestroyImmediate (Object obj) { Engine.DestroyNow(obj); }
 		public static void DontDestroyOnLoad (Object obj)
 		{
@@ -102,6 +103,8 @@ namespace UnityEngine
 		public bool CompareTag (string t) { return tag == t; }
 		public ParticleSystem particleSystem { get { return (ParticleSystem)GetComponent(typeof(ParticleSystem)); } }
 		public GUIText guiText { get { return (GUIText)GetComponent(typeof(GUIText)); } }
+		public Collider collider { get { return (Collider)GetComponent(typeof(Collider)); } }
+		public HideFlags hideFlags;
 		public Rigidbody rigidbody { get { return (Rigidbody)GetComponent(typeof(Rigidbody)); } }
 
 		public Component GetComponent (Type type)
@@ -203,6 +206,8 @@ namespace UnityEngine
 		public bool CompareTag (string t) { return gameObject.tag == t; }
 		public Renderer renderer { get { return (Renderer)GetComponent(typeof(Renderer)); } }
 		public Light light { get { return (Light)GetComponent(typeof(Light)); } }
+		public Collider collider { get { return (Collider)GetComponent(typeof(Collider)); } }
+		public Animation animation { get { return (Animation)GetComponent(typeof(Animation)); } }
 		public Rigidbody rigidbody { get { return (Rigidbody)GetComponent(typeof(Rigidbody)); } }
 		public Component GetComponent (Type type) { return gameObject.GetComponent(type); }
 		public T GetComponent<T> () where T : Component { return gameObject.GetComponent<T>(); }
@@ -236,6 +241,8 @@ namespace UnityEngine
 			}
 		}
 	}
+
+	public enum HideFlags { None, HideAndDontSave }
 
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 

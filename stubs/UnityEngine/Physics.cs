@@ -39,6 +39,14 @@ namespace UnityEngine
 		bool m_Enabled = true;
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
 		public Vector3 center = Vector3.zero;
+		public Rigidbody attachedRigidbody
+		{
+			get
+			{
+				for (Transform t = transform; t != null; t = t.parent) if (t.rigidbody) return t.rigidbody;
+				return null;
+			}
+		}
 		protected virtual Vector3 LocalSize { get { return Vector3.zero; } }
 		public Bounds bounds
 		{
@@ -123,6 +131,13 @@ namespace UnityEngine
 		public void AddForce (Vector3 force, ForceMode mode) { velocity += force / mass; }
 		public void AddForceAtPosition (Vector3 force, Vector3 position) { AddForce(force); }
 	}
+
+	public class Joint : Component
+	{
+		public Rigidbody connectedBody;
+	}
+	public class FixedJoint : Joint {}
+	public class CharacterJoint : Joint {}
 
 	public static class Physics
 	{

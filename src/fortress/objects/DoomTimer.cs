@@ -6,6 +6,7 @@ public class DoomTimer : MonoBehaviour
 	public TextMesh timerTextMesh;
 	
 	private GenericTimer timer;
+	private bool timerRunning;
 	public bool showTimer;
 	
 	public DoomTimer ()
@@ -21,6 +22,11 @@ public class DoomTimer : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
 	{
+		if (timerRunning && GetValue() < 0)
+		{
+			timerRunning = false;
+			SendMessage("TimerExpired", SendMessageOptions.DontRequireReceiver);
+		}
 		if (timerTextMesh)
 		{
 			if (!showTimer)
@@ -44,6 +50,7 @@ public class DoomTimer : MonoBehaviour
 	public virtual void SetTimer (float duration)
 	{
 		timer.SetTimer(duration);
+		timerRunning = true;
 	}
 	
 	public virtual void SetStopWatch (bool shouldClear)

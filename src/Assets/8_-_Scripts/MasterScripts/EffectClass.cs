@@ -30,7 +30,10 @@ public class EffectClass : MonoBehaviour
 	public virtual void Start () {StartCoroutine(StartRoutine());}
 	public virtual IEnumerator StartRoutine () { yield break; }
 	
+	public virtual void Update () {}
+	
 	public virtual IEnumerator Activate (Vector3 location, GameObject target, GameObject owner, int effectLevel) { yield break; }
+	public virtual void Activate () { StartCoroutine(Activate(transform.position, null, null, 0)); }
 	
 	public virtual Vector3 OffsetLocation (Vector3 location, GameObject owner) {
 		Vector3 totalOffset;
@@ -92,5 +95,17 @@ public class EffectClass : MonoBehaviour
 	[RPC]
 	public virtual void PlaySound () {
 		MasterAudio.PlaySound3DAtVector3("Effect", transform.position, 1f, null, 0f, key);
+	}
+	
+	[RPC]
+	public virtual void AppearanceRPC (Vector3 location, NetworkViewID targetNVID) {}
+	
+	[RPC]
+	public virtual void ExpandOrbit () {}
+	
+	[RPC]
+	public virtual void UpdateTransformRPC (Vector3 position, Quaternion rotation) {
+		transform.position = position;
+		transform.rotation = rotation;
 	}
 }

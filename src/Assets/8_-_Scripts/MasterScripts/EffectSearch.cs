@@ -155,6 +155,10 @@ public class EffectSearch : EffectClass
 		yield break;
 	}
 	
+	public virtual IEnumerator FireBulletRoutine (Bullet bullet, GameObject target, Vector3 location, GameObject owner, int level) { yield break; }
+	public virtual IEnumerator FireBulletChainedRoutine (Bullet bullet, GameObject target, Vector3 location, GameObject owner, int level) { yield break; }
+	public virtual void DetermineLaunchRef (GameObject owner) {}
+	
 	public virtual void HitUnitDisplayRoutine (GameObject target, int effectLevel) {
 		if (hitUnitDisplayPrefab.Length > 0 && networkView && target && target.networkView) networkView.RPC("HitUnitDisplayPrefab", RPCMode.All, target.networkView.viewID, effectLevel);
 	}

@@ -94,7 +94,7 @@ public class CivilianAI : GenericListener
 		switchTrigger.LockSwitch(true);
 	}
 	
-	public virtual void UpdateRoutine ()
+	public override void UpdateRoutine ()
 	{
 		if(status.isVisible)
 		{
@@ -330,7 +330,7 @@ public class CivilianAI : GenericListener
 	// This is used for listening for when an item hit them and them also
 	// to check if placing the proper item
 	// NOTE: this can also be used for other details later along the line
-	public virtual void CheckArgsRoutine(UnityScript.Lang.Array info)
+	public override void CheckArgsRoutine(UnityScript.Lang.Array info)
 	{
 		if(readyToDie)
 			return;

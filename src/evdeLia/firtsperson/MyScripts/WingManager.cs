@@ -22,7 +22,7 @@ public class WingManager : MonoBehaviour {
 			yield return null;
 		} 
 
-		StartCoroutine(LevelManager.levelManager.CreateAmbientSounds(ambientSoundLocations,ambientAudioClip,"Fortress_WindAmbience"));
+		LevelManager.levelManager.CreateAmbientSounds(ambientSoundLocations,ambientAudioClip,"Fortress_WindAmbience",false);
 	}
 	
 	public virtual void Update () {
@@ -129,13 +129,13 @@ public class WingManager : MonoBehaviour {
 			yield break;
 		} 
 		
-		StartCoroutine(wingKillEffect1.Activate(go.transform.position + (10 * new Vector3(2,3,-1)),go,go));
+		StartCoroutine(wingKillEffect1.Activate(go.transform.position + (10 * new Vector3(2,3,-1)),go,go,0));
 		
 		yield return new WaitForSeconds(0.4f);
 		if (!go)
 			yield break;
 		
-		StartCoroutine(wingKillEffect2.Activate( go.transform.position + (1000 * new Vector3(1.1f,0.1f,-1)),go,go));
+		StartCoroutine(wingKillEffect2.Activate( go.transform.position + (1000 * new Vector3(1.1f,0.1f,-1)),go,go,0));
 		
 		yield return new WaitForSeconds(2);
 		if (!go)

@@ -219,7 +219,7 @@ public class Bullet : MonoBehaviour {
 		FireChained(tgo, tp, speed, lifeSpan, own, _level);
 	}
 	public virtual void FireRoutine(GameObject tgo, Vector3 tp, float sp, float ls, GameObject own, int _level) {
-		if(bulletType != BulletType.Particles && chainedHitsLeft <= 0) {
+		if(this.bulletType != BulletType.Particles && chainedHitsLeft <= 0) {
 			networkView.RPC("Reset", RPCMode.All, new object[0]);
 		}
 		activationTime = Time.time;

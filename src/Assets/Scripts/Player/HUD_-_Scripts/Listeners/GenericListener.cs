@@ -4,6 +4,12 @@ using UnityScript.Lang;
 [Serializable]
 public class GenericListener : UnityEngine.MonoBehaviour
 {
+    public virtual void Awake() { StartCoroutine(AwakeRoutine()); }
+
+    public virtual System.Collections.IEnumerator AwakeRoutine() { yield break; }
+
+    public virtual System.Collections.IEnumerator Start() { yield break; }
+
     public virtual void Update()
     {
         if (UnityEngine.Network.isServer)
@@ -31,6 +37,8 @@ public class GenericListener : UnityEngine.MonoBehaviour
     public virtual void ActionRoutine(UnityScript.Lang.Array info) {}
 
     public virtual void UpdateRoutine() {}
+
+    public virtual void SetSwitch(StateTrigger trig) {}
 
     public ConsoleMessageType messageType;
 
