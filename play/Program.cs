@@ -1,0 +1,71 @@
+// The start: builds the first scene, then reads one command a line and runs frames for it;
+// after each it prints the new log lines and the text of every active label.
+using System;
+using UnityEngine;
+
+public static class Program
+{
+	public static void Main ()
+	{
+		Scenes.Register();
+		Host.LoadScene(Scenes.First);
+		Host.Run(1f);
+		Show();
+		string line;
+		while (!Application.quitting && (line = Console.ReadLine()) != null) {
+			string[] words = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+			if (words.Length == 0) continue;
+			if (words[0] == "quit") break;
+			try {
+				Run(words);
+			} catch (Exception e) {
+				Console.WriteLine("? " + e.Message);
+			}
+			Show();
+		}
+	}
+
+	static void Run (string[] w)
+	{
+		switch (w[0]) {
+			case "click":
+				GameObject target = GameObject.Find(string.Join(" ", w, 1, w.Length - 1));
+				if (target == null) throw new ArgumentException("nothing active is called " + w[1]);
+				target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+				Host.Step();
+				break;
+			case "key":
+				KeyCode key = Key(w[1]);
+				Host.KeyDown(key);
+				Host.Step();
+				Host.KeyUp(key);
+				Host.Step();
+				break;
+			case "hold":
+				Host.KeyDown(Key(w[1]));
+				Host.Step();
+				break;
+			case "mouse":
+				Host.SetMouse(new Vector3(float.Parse(w[1]), float.Parse(w[2]), 0));
+				Host.Step();
+				break;
+			case "wait":
+				Host.Run(float.Parse(w[1]));
+				break;
+			default:
+				throw new ArgumentException("commands: click NAME, key KEYCODE, hold KEYCODE, mouse X Z, wait SECONDS, quit");
+		}
+	}
+
+	static KeyCode Key (string name) { return (KeyCode)Enum.Parse(typeof(KeyCode), name, true); }
+
+	static void Show ()
+	{
+		foreach (string line in Host.TakeLog()) Console.WriteLine("log: " + line);
+		foreach (UnityEngine.Object o in UnityEngine.Object.FindObjectsOfType(typeof(UILabel))) {
+			UILabel label = (UILabel)o;
+			if (!string.IsNullOrEmpty(label.text)) Console.WriteLine(label.name + ": " + label.text);
+		}
+		Console.WriteLine("--");
+	}
+}
