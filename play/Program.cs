@@ -46,7 +46,8 @@ public static class Program
 				Host.Step();
 				break;
 			case "mouse":
-				Host.SetMouse(new Vector3(float.Parse(w[1]), float.Parse(w[2]), 0));
+				Vector3 ground = new Vector3(float.Parse(w[1]), 0, float.Parse(w[2]));
+				Host.SetMouse(Camera.main ? Camera.main.WorldToScreenPoint(ground) : ground);
 				Host.Step();
 				break;
 			case "wait":

@@ -22,8 +22,9 @@ public static partial class Scenes
 	public static void BuildMenu ()
 	{
 		GameObject root = Builder.Obj("NetworkLevelLoad", null, typeof(NetworkLevelLoad));
-		GameObject sound = Builder.Obj("MasterAudio", root.transform, typeof(MasterAudio), typeof(PlaylistController));
+		GameObject sound = Builder.Obj("MasterAudio", root.transform, typeof(MasterAudio));
 		Builder.Obj("Title", sound.transform);
+		Builder.Obj("PlaylistController", root.transform, typeof(PlaylistController));
 		GameObject ui = Builder.Obj("UI Root", root.transform, typeof(Camera), typeof(UICamera));
 		ui.layer = LayerMask.NameToLayer("NGUI");
 		MasterGUI master = (MasterGUI)Builder.Obj("MasterGUI", ui.transform, typeof(MasterGUI), typeof(NetworkView)).GetComponent(typeof(MasterGUI));
@@ -70,6 +71,7 @@ public static partial class Scenes
 		lobby.nextButton = (UIButton)Builder.Button("Next", lobby.transform, lobby, "NextButton").GetComponent(typeof(UIButton));
 		lobby.previousButton = (UIButton)Builder.Button("Previous", lobby.transform, lobby, "PreviousButton").GetComponent(typeof(UIButton));
 		Builder.Fill(lobby);
+		Minimap(lobby.minimap);
 		lobby.rosterModules = new GUILobbyRosterModule[4];
 		for (int i = 0; i < 4; i++) {
 			lobby.rosterModules[i] = Builder.Add<GUILobbyRosterModule>("Roster " + (i + 1), lobby.transform);
@@ -126,6 +128,7 @@ public static partial class Scenes
 	{
 		GUIHUD hud = (GUIHUD)Builder.Obj("HUD", parent, typeof(GUIHUD)).GetComponent(typeof(GUIHUD));
 		Builder.Fill(hud, "avatar", "hudItemPrefab", "hudSkillPrefab");
+		Minimap(hud.minimap);
 		hud.statsLabels = new UILabel[5];
 		for (int i = 0; i < 5; i++) hud.statsLabels[i] = Builder.Add<UILabel>("Stat " + (i + 1), hud.HUD_left.transform);
 		hud.itemIconPositions = new Transform[7];
@@ -151,6 +154,13 @@ public static partial class Scenes
 		for (int i = 0; i < 9; i++) hud.tutorialArrow.arrowLocations[i] = Builder.Obj(((TutorialArrowLocation)i).ToString(), hud.tutorialArrow.transform).transform;
 		Builder.Button("Victory", hud.victoryWindow.transform, hud, "VictoryButton");
 		return hud;
+	}
+
+	// The minimap draws the level's picture on its texture, with the camera's box on it.
+	static void Minimap (GUIMinimap minimap)
+	{
+		minimap.gameObject.AddComponent(typeof(UITexture));
+		minimap.cameraBox.gameObject.AddComponent(typeof(UISprite));
 	}
 
 	// Art the menus show: blank placeholders.

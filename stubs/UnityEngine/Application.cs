@@ -1,7 +1,6 @@
 // Stand-in for Unity's Application (LoadLevel builds the scene the host registered under that
 // name, at the end of the frame), Resources (what the host registered under a path), Screen,
-// Cursor, QualitySettings, Camera (a screen point is a ground point: its ray goes straight
-// down) and the attributes the scripts put on their classes and fields.
+// Cursor, QualitySettings, Camera (its screen looks straight down at the ground) and the attributes the scripts put on their classes and fields.
 using System;
 using System.Collections.Generic;
 
@@ -62,7 +61,7 @@ namespace UnityEngine
 		public static Object[] LoadAll (string path)
 		{
 			List<Object> found = new List<Object>();
-			foreach (KeyValuePair<string, Object> a in assets) if (a.Key.StartsWith(path + "/")) found.Add(a.Value);
+			foreach (KeyValuePair<string, Object> a in assets) if (a.Key.StartsWith(path.TrimEnd('/') + "/")) found.Add(a.Value);
 			return found.ToArray();
 		}
 	}
@@ -110,11 +109,22 @@ namespace UnityEngine
 				return null;
 			}
 		}
-		public Ray ScreenPointToRay (Vector3 p) { return new Ray(new Vector3(p.x, transform.position.y, p.y), Vector3.down); }
-		public Vector3 WorldToScreenPoint (Vector3 p) { return new Vector3(p.x, p.z, transform.position.y - p.y); }
+		// The screen looks straight down: its centre is under the camera, ten pixels to a unit.
+		const float pixelsPerUnit = 10f;
+		public Ray ScreenPointToRay (Vector3 p)
+		{
+			Vector3 c = transform.position;
+			return new Ray(new Vector3(c.x + (p.x - Screen.width / 2) / pixelsPerUnit, c.y, c.z + (p.y - Screen.height / 2) / pixelsPerUnit), Vector3.down);
+		}
+		public Vector3 WorldToScreenPoint (Vector3 p)
+		{
+			Vector3 c = transform.position;
+			return new Vector3((p.x - c.x) * pixelsPerUnit + Screen.width / 2, (p.z - c.z) * pixelsPerUnit + Screen.height / 2, c.y - p.y);
+		}
 		public Vector3 WorldToViewportPoint (Vector3 p)
 		{
-			return new Vector3((p.x - transform.position.x) / Screen.width + 0.5f, (p.z - transform.position.z) / Screen.height + 0.5f, transform.position.y - p.y);
+			Vector3 s = WorldToScreenPoint(p);
+			return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z);
 		}
 	}
 

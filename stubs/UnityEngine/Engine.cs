@@ -40,9 +40,12 @@ namespace UnityEngine
 			foreach (Component c in root.GetComponentsInChildren(typeof(MonoBehaviour), !activeOnly)) yield return (MonoBehaviour)c;
 		}
 
+		internal static List<Component> builtAssets = new List<Component>();
+
 		internal static void Added (Component c)
 		{
 			MonoBehaviour mb = c as MonoBehaviour;
+			if (c.gameObject.isAsset) builtAssets.Add(c);
 			if (mb == null || c.gameObject.isAsset) return;
 			if (loading > 0) pendingAwake.Add(mb);
 			else if (c.gameObject.activeInHierarchy) Awaken(mb);
@@ -60,8 +63,13 @@ namespace UnityEngine
 		{
 			List<MonoBehaviour> list = new List<MonoBehaviour>(pendingAwake);
 			pendingAwake.Clear();
+			foreach (MonoBehaviour mb in list) Deserialize(mb);
 			foreach (MonoBehaviour mb in list) Awaken(mb);
 		}
+
+		// What a scene or prefab holds comes through Unity's serializer, which leaves no null string,
+		// array or plain class in a serialized field.
+		internal static void Deserialize (Component c) { CopyFields(c, c, new Dictionary<Object, Object>(), 0); }
 
 		internal static void ActivationChanged (GameObject go, bool nowActive)
 		{
@@ -493,6 +501,8 @@ namespace UnityEngine
 			bool was = Engine.buildingAssets;
 			Engine.buildingAssets = true;
 			try { build(); } finally { Engine.buildingAssets = was; }
+			foreach (Component c in Engine.builtAssets) Engine.Deserialize(c);
+			Engine.builtAssets.Clear();
 		}
 		public static void RegisterScene (string name, Action build) { Application.scenes.Add(new KeyValuePair<string, Action>(name, build)); }
 		public static void RegisterResource (string path, Object asset) { Resources.assets[path] = asset; }
@@ -511,9 +521,14 @@ namespace UnityEngine
 			logRead = Engine.log.Count;
 			return lines;
 		}
-		// Clears the player: no objects, scenes, resources, input or log; time starts again.
+		// Clears the player: the objects are gone (without their messages); no scenes, resources,
+		// input or log; time starts again.
 		public static void Reset ()
 		{
+			foreach (GameObject go in Engine.objects) {
+				go.destroyed = true;
+				foreach (Component c in go.components) c.destroyed = true;
+			}
 			Engine.objects.Clear();
 			Engine.pendingAwake.Clear();
 			Engine.coroutines.Clear();

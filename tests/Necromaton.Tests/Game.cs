@@ -1,0 +1,27 @@
+using UnityEngine;
+
+// Starts the game as the start does, and works its screens as a player would.
+public static class Game
+{
+	public static void Start ()
+	{
+		Host.Reset();
+		Scenes.Register();
+		Host.LoadScene(Scenes.First);
+		Host.Run(1f);
+	}
+
+	public static void Click (string name)
+	{
+		GameObject.Find(name).SendMessage("OnClick");
+		Host.Step();
+	}
+
+	// From the main menu into the lobby of an offline game of the start's level.
+	public static void Offline ()
+	{
+		Start();
+		Click("Offline");
+		Host.Run(3f);
+	}
+}
