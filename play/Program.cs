@@ -29,8 +29,9 @@ public static class Program
 	{
 		switch (w[0]) {
 			case "click":
-				GameObject target = GameObject.Find(string.Join(" ", w, 1, w.Length - 1));
-				if (target == null) throw new ArgumentException("nothing active is called " + w[1]);
+				string name = string.Join(" ", w, 1, w.Length - 1);
+				GameObject target = GameObject.Find(name) ?? Labelled(name);
+				if (target == null) throw new ArgumentException("nothing active is called " + name);
 				target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 				Host.Step();
 				break;
@@ -56,6 +57,16 @@ public static class Program
 			default:
 				throw new ArgumentException("commands: click NAME, key KEYCODE, hold KEYCODE, mouse X Z, wait SECONDS, quit");
 		}
+	}
+
+	// A control the game made itself goes by the text its label shows.
+	static GameObject Labelled (string text)
+	{
+		foreach (UnityEngine.Object o in UnityEngine.Object.FindObjectsOfType(typeof(UILabel))) {
+			UILabel label = (UILabel)o;
+			if (label.text == text && label.transform.parent) return label.transform.parent.gameObject;
+		}
+		return null;
 	}
 
 	static KeyCode Key (string name) { return (KeyCode)Enum.Parse(typeof(KeyCode), name, true); }

@@ -93,35 +93,79 @@ public static partial class Scenes
 		return lobby;
 	}
 
-	// A popup list: a click steps it to its next item and tells the handler.
+	// A popup list of the lobby: a click steps it to its next item and tells the handler.
 	static UIPopupList Popup (string name, Component target, string handler, params string[] items)
 	{
-		GameObject go = Builder.Obj(name, target.transform, typeof(UIPopupList), typeof(BoxCollider));
-		UIPopupList list = (UIPopupList)go.GetComponent(typeof(UIPopupList));
+		UIPopupList list = Control<UIPopupList>(name, target.transform, target, handler);
 		list.items.AddRange(items);
 		list.value = items[0];
-		UIButtonMessage message = (UIButtonMessage)go.AddComponent(typeof(UIButtonMessage));
-		message.target = target.gameObject;
-		message.functionName = handler;
 		return list;
 	}
 
+	// The options: a background that tweens to the page shown, one page for each menu with the
+	// controls its fields name, each control wired to the handler that reads it.
 	static GUIOptionsMenu BuildOptions (Transform parent)
 	{
-		GUIOptionsMenu options = (GUIOptionsMenu)Builder.Obj("Options", parent, typeof(GUIOptionsMenu)).GetComponent(typeof(GUIOptionsMenu));
-		Builder.Fill(options, "controlBoxPrefab");
-		Host.Assets(() => {
-			GameObject box = Builder.Obj("Control", null, typeof(GUIControlBox));
-			Builder.Fill((GUIControlBox)box.GetComponent(typeof(GUIControlBox)));
-			options.controlBoxPrefab = box;
-		});
+		GameObject go = Builder.Obj("Options", parent, typeof(UIPanel));
+		GUIOptionsMenu options = (GUIOptionsMenu)go.AddComponent(typeof(GUIOptionsMenu));
+		options.backgroundWidget = Builder.Obj("Background", go.transform, typeof(UISprite), typeof(TweenPosition), typeof(TweenWidth), typeof(TweenHeight)).GetComponent<UIWidget>();
+		options.mainMenu = Page("Main", go.transform);
+		options.gameplayMenu = Page("Gameplay", go.transform);
+		options.controlsMenu = Page("Controls", go.transform);
+		options.videoMenu = Page("Video", go.transform);
+		options.audioMenu = Page("Audio", go.transform);
+		options.networkMenu = Page("Network", go.transform);
+		options.quitMenu = Page("Quit", go.transform);
 		foreach (string menu in new[] { "Gameplay", "Controls", "Video", "Audio", "Network", "Quit" })
 			Builder.Button(menu, options.mainMenu.transform, options, menu + "MenuButton");
 		Builder.Button("Return", options.mainMenu.transform, options, "ReturnGameButton");
 		Builder.Button("Back", options.backgroundWidget.transform, options, "ToMainMenuButton");
+		options.rtsToggle = Control<UIToggle>("RTS Control", options.gameplayMenu.transform, options, "SetGameplayMenu");
+		options.quickCastToggle = Control<UIToggle>("Quick Cast", options.gameplayMenu.transform, options, "SetGameplayMenu");
+		options.minimapMoveToggle = Control<UIToggle>("Minimap Move", options.gameplayMenu.transform, options, "SetGameplayMenu");
+		options.skillControlsArea = Builder.Obj("Skill Controls", options.controlsMenu.transform).transform;
+		options.gameplayControlsArea = Builder.Obj("Gameplay Controls", options.controlsMenu.transform).transform;
+		options.utilityControlsArea = Builder.Obj("Utility Controls", options.controlsMenu.transform).transform;
+		options.resolutionList = Control<UIPopupList>("Resolution", options.videoMenu.transform, options, "SetVideoMenu");
+		options.qualityList = Control<UIPopupList>("Quality", options.videoMenu.transform, options, "SetVideoMenu");
+		options.fullScreenToggle = Control<UIToggle>("Full Screen", options.videoMenu.transform, options, "SetVideoMenu");
+		options.masterVolumeSlider = Control<UISlider>("Master Volume", options.audioMenu.transform, options, "SetAudioMenu");
+		options.masterVolumeMute = Control<UIToggle>("Master Sound", options.audioMenu.transform, options, "SetAudioMenu");
+		options.sfxVolumeSlider = Control<UISlider>("Effects Volume", options.audioMenu.transform, options, "SetAudioMenu");
+		options.sfxVolumeMute = Control<UIToggle>("Effects Sound", options.audioMenu.transform, options, "SetAudioMenu");
+		options.musicVolumeSlider = Control<UISlider>("Music Volume", options.audioMenu.transform, options, "SetAudioMenu");
+		options.musicVolumeMute = Control<UIToggle>("Music Sound", options.audioMenu.transform, options, "SetAudioMenu");
+		options.latencySlider = Control<UISlider>("Latency", options.networkMenu.transform, options, "LatencySlider");
+		options.latencyLabel = Builder.Add<UILabel>("Latency Value", options.networkMenu.transform);
 		Builder.Button("Leave", options.quitMenu.transform, options, "ExitLevelButton");
 		Builder.Button("Exit", options.quitMenu.transform, options, "QuitApplicationButton");
+		Host.Assets(() => {
+			GameObject box = Builder.Obj("Control", null, typeof(UISprite), typeof(BoxCollider), typeof(GUIControlBox), typeof(UIButtonMessage));
+			GUIControlBox control = (GUIControlBox)box.GetComponent(typeof(GUIControlBox));
+			((UIButtonMessage)box.GetComponent(typeof(UIButtonMessage))).target = box;
+			((UIButtonMessage)box.GetComponent(typeof(UIButtonMessage))).functionName = "ButtonClicked";
+			control.buttonTweener = (TweenScale)box.AddComponent(typeof(TweenScale));
+			Builder.Fill(control, "buttonTweener");
+			options.controlBoxPrefab = box;
+		});
 		return options;
+	}
+
+	// A page of the options: its widget fades in under a holder that is shown and hidden.
+	static UIWidget Page (string name, Transform parent)
+	{
+		return (UIWidget)Builder.Obj(name + " Menu", Builder.Obj(name + " Page", parent).transform, typeof(UISprite), typeof(TweenAlpha)).GetComponent(typeof(UIWidget));
+	}
+
+	// A control on a page: a click works it, then tells the handler, as the scene's message wiring does.
+	static T Control<T> (string name, Transform parent, Component target, string handler) where T : Component
+	{
+		GameObject go = Builder.Obj(name, parent, typeof(T), typeof(BoxCollider));
+		UIButtonMessage message = (UIButtonMessage)go.AddComponent(typeof(UIButtonMessage));
+		message.target = target.gameObject;
+		message.functionName = handler;
+		Builder.Add<UILabel>(name + " Label", go.transform).text = name;
+		return (T)go.GetComponent(typeof(T));
 	}
 
 	static GUIHUD BuildHUD (Transform parent)

@@ -1,5 +1,5 @@
 // Stand-in for NGUI's controls: UIButton, UIToggle, UISlider, UIPopupList and UIInput hold the
-// value they show. Nothing is drawn.
+// value they show; a click flips a toggle. Nothing is drawn.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -8,6 +8,8 @@ public class UIButton : MonoBehaviour {}
 public class UIToggle : MonoBehaviour
 {
 	public bool value;
+
+	void OnClick () { value = !value; }
 }
 
 public class UISlider : MonoBehaviour
@@ -15,10 +17,13 @@ public class UISlider : MonoBehaviour
 	public float value = 1f;
 }
 
+// A click on the list chooses its next item (the list that opens and the choice in one).
 public class UIPopupList : MonoBehaviour
 {
 	public List<string> items = new List<string>();
 	public string value;
+
+	void OnClick () { if (items.Count > 0) value = items[(items.IndexOf(value) + 1) % items.Count]; }
 }
 
 public class UIInput : MonoBehaviour

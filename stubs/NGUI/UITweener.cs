@@ -1,5 +1,5 @@
 // Stand-in for NGUI's tweens: while enabled, a tween moves its value from `from` to `to` (or back)
-// over `duration` seconds of game time, then disables itself. TweenAlpha moves the alpha of the
+// over `duration` seconds of real time (they run while the game is paused), then disables itself. TweenAlpha moves the alpha of the
 // widget (else the panel) on its object, TweenPosition the local position, TweenScale the local
 // scale, TweenWidth and TweenHeight the widget's size.
 using System;
@@ -13,7 +13,7 @@ public abstract class UITweener : MonoBehaviour
 
 	void Update ()
 	{
-		factor = Mathf.Clamp01(factor + (forward ? 1f : -1f) * (duration > 0f ? Time.deltaTime / duration : 1f));
+		factor = Mathf.Clamp01(factor + (forward ? 1f : -1f) * (duration > 0f ? Engine.unscaledDeltaTime / duration : 1f));
 		Sample(factor);
 		if (forward ? factor >= 1f : factor <= 0f) enabled = false;
 	}

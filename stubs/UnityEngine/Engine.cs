@@ -21,7 +21,7 @@ namespace UnityEngine
 		internal static List<KeyValuePair<float, Object>> timedDestroy = new List<KeyValuePair<float, Object>>();
 		internal static List<Invocation> invocations = new List<Invocation>();
 		internal static List<string> log = new List<string>();
-		internal static float time, deltaTime, timeScale = 1f, realtime;
+		internal static float time, deltaTime, timeScale = 1f, realtime, unscaledDeltaTime;
 		internal static int frameCount;
 		static Dictionary<string, List<MethodInfo>> methods = new Dictionary<string, List<MethodInfo>>();
 
@@ -426,6 +426,7 @@ namespace UnityEngine
 		{
 			frameCount++;
 			deltaTime = dt * timeScale;
+			unscaledDeltaTime = dt;
 			time += deltaTime;
 			realtime += dt;
 			Network.Step();

@@ -41,6 +41,13 @@ namespace UnityEngine
 			GameObject go = obj as GameObject ?? (obj as Component).gameObject;
 			go.transform.root.gameObject.dontDestroyOnLoad = true;
 		}
+		// Like Unity's, an array of the type asked for.
+		internal static System.Array Typed<T> (List<T> items, Type type)
+		{
+			System.Array a = System.Array.CreateInstance(type, items.Count);
+			for (int i = 0; i < items.Count; i++) a.SetValue(items[i], i);
+			return a;
+		}
 		public static Object FindObjectOfType (Type type)
 		{
 			Object[] all = FindObjectsOfType(type);
@@ -54,7 +61,7 @@ namespace UnityEngine
 				if (type.IsAssignableFrom(typeof(GameObject))) found.Add(go);
 				foreach (Component c in go.components) if (type.IsInstanceOfType(c)) found.Add(c);
 			}
-			return found.ToArray();
+			return (Object[])Typed(found, type);
 		}
 	}
 
@@ -118,7 +125,7 @@ namespace UnityEngine
 			foreach (Component c in components) if (c.GetType().Name == type) return c;
 			return null;
 		}
-		public Component[] GetComponents (Type type) { return components.FindAll(c => type.IsInstanceOfType(c)).ToArray(); }
+		public Component[] GetComponents (Type type) { return (Component[])Typed(components.FindAll(c => type.IsInstanceOfType(c)), type); }
 		public Component GetComponentInChildren (Type type)
 		{
 			foreach (Component c in GetComponentsInChildren(type)) return c;
@@ -129,7 +136,7 @@ namespace UnityEngine
 		{
 			List<Component> found = new List<Component>();
 			Collect(transform, type, includeInactive, found);
-			return found.ToArray();
+			return (Component[])Typed(found, type);
 		}
 		public T[] GetComponentsInChildren<T> (bool includeInactive) where T : Component
 		{

@@ -1,0 +1,89 @@
+using UnityEngine;
+using Xunit;
+
+public class SessionTests
+{
+	[Fact]
+	public void J3_HostingRegistersTheGameWithItsCommentAndOpensTheLobby ()
+	{
+		Game.Start();
+		MasterGUI.masterGUI.main.difficultyList.value = "Hard";
+		Game.Click("Host");
+		Host.Run(3f);
+		MasterServer.RequestHostList(NetworkLevelLoad.networkLevelLoad.gameTypeName);
+		HostData game = MasterServer.PollHostList()[0];
+		Assert.Equal("Necromaton", game.gameName);
+		Assert.Equal("City\n2\nPlayer\n0\n-1\n-1\n1\n", game.comment);
+		Assert.True(Network.isServer && MasterGUI.masterGUI.lobby.gameObject.activeInHierarchy);
+	}
+
+	[Fact]
+	public void J4_TheMenuListsTheHostedGamesAndJoinsTheOneClicked ()
+	{
+		Game.Start();
+		MasterServer.RegisterHost(NetworkLevelLoad.networkLevelLoad.gameTypeName, "Their game", "City\n1\nThem\n40\n1\n1\n1\n");
+		Game.Click("Refresh");
+		Host.Step();
+		GUIGameListEntry row = (GUIGameListEntry)Object.FindObjectOfType(typeof(GUIGameListEntry));
+		Assert.Equal(new[] { "City", "Medium", "Their game", "Them", "40" }, new[] { row.level.text, row.difficulty.text, row.gameName.text, row.hostName.text, row.ping.text });
+		Assert.True(row.HasPW() && row.gameBegan.gameObject.activeSelf);
+
+		row.SendMessage("OnClick");
+		Host.Run(3f);
+		Assert.True(Network.isClient);
+		Assert.Equal("City", Application.loadedLevelName);
+		Assert.True(MasterGUI.masterGUI.lobby.gameObject.activeInHierarchy);
+	}
+
+	static void Key (KeyCode key)
+	{
+		Host.KeyDown(key);
+		Host.Step();
+		Host.KeyUp(key);
+		Host.Step();
+	}
+
+	static string Binding (InputKey slot) { return NetworkLevelLoad.networkLevelLoad.GetKeyBinding(slot).ToString(); }
+
+	[Fact]
+	public void J6_EscapePausesIntoTheOptionsWhereKeysQualityAndLeavingAreSet ()
+	{
+		Game.Offline();
+		Key(KeyCode.Escape);
+		Host.Run(1f);
+		Assert.True(MasterGUI.masterGUI.options.gameObject.activeInHierarchy);
+		Assert.Equal(0f, Time.timeScale);
+
+		Game.Click("Controls");
+		Host.Run(1f);
+		GUIControlBox attack = System.Array.Find((GUIControlBox[])Object.FindObjectsOfType(typeof(GUIControlBox)), c => c.inputKey == InputKey.A);
+		attack.SendMessage("OnClick");
+		Key(KeyCode.Z);
+		Assert.Equal(new[] { "Z", "None" }, new[] { Binding(InputKey.A), Binding(InputKey.Z) });
+		Host.Step();
+		Assert.Equal("Z", attack.buttonLabel.text);
+		Key(KeyCode.UpArrow);
+		Assert.Equal("UpArrow", Binding(InputKey.Z));
+
+		Game.Click("Back");
+		Host.Run(1f);
+		Game.Click("Video");
+		Host.Run(1f);
+		Game.Click("Quality");
+		Assert.Equal(4, QualitySettings.GetQualityLevel());
+
+		Key(KeyCode.Escape);
+		Assert.False(MasterGUI.masterGUI.options.gameObject.activeInHierarchy);
+		Assert.Equal(1f, Time.timeScale);
+
+		Key(KeyCode.Escape);
+		Host.Run(1f);
+		Game.Click("Quit");
+		Host.Run(1f);
+		Game.Click("Leave");
+		Host.Run(1f);
+		Assert.False(Network.isServer || Network.isClient);
+		Assert.Equal("empty menu", Application.loadedLevelName);
+		Assert.True(MasterGUI.masterGUI.main.gameObject.activeInHierarchy);
+	}
+}
