@@ -34,6 +34,7 @@ public static partial class Scenes
 		level.items = new ItemSpawn[] { Items("Green", 2), Items("Blue", 1) };
 		level.basicZombiePrefab = (GameObject)Resources.LoadAll("Characters/Tier1")[0];
 		level.briefingData = new BriefingData[] { Briefing("The city has fallen. Hold the square.", level.playerSpawnLocation), Briefing("A boss leads the horde from the north. Kill it.", Point("Boss Lair", 50, 80, null)) };
+		level.briefingData[1].arrows = new GameObject[] { Point("Briefing Arrow", 50, 75, null) };
 
 		BossCreator boss = (BossCreator)Builder.Obj("Boss Creator", null, typeof(BossCreator)).GetComponent(typeof(BossCreator));
 		boss.transform.position = new Vector3(50, 0, 80);

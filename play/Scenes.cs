@@ -83,8 +83,9 @@ public static partial class Scenes
 		lobby.rosterSkills = Textures("Skills/", "FirstAid", "FlashBang", "AutoTurret", "BoostConversion", "ReserveBattery", "Parry", "Eviscerate", "GhostProtocol", "SpyCam");
 		GUILobbySelect select = Builder.Add<GUILobbySelect>("Select", lobby.transform);
 		select.guns = new UIPopupList[4];
-		for (int i = 0; i < 4; i++) select.guns[i] = Popup("Gun " + (i + 1), select, "SetGun", "Gun 1", "Gun 2");
-		select.division = Popup("Division", select, "SetDivision", "Marine", "Demo", "BlackOps", "Cyborg");
+		string[] specs = { "Marine", "Demo", "BlackOps", "Cyborg" };
+		for (int i = 0; i < 4; i++) select.guns[i] = Popup(specs[i] + " Gun", select, "SetGun", "Gun 1", "Gun 2");
+		select.division = Popup("Division", select, "SetDivision", specs);
 		select.chosen = Popup("Chosen", select, "SetAbility", "First Aid", "Flash Bang", "Auto Turret", "Boost Conversion", "Reserve Battery", "Parry", "Eviscerate", "Ghost Protocol", "Spy Cam");
 		select.color = Popup("Colour", select, "SetColor", "Blue", "Red", "Green", "Yellow", "Cyan", "White");
 		select.difficulty = Popup("Difficulty", select, "SetDifficulty", Enum.GetNames(typeof(Difficulty)));

@@ -86,4 +86,32 @@ public class SessionTests
 		Assert.Equal("empty menu", Application.loadedLevelName);
 		Assert.True(MasterGUI.masterGUI.main.gameObject.activeInHierarchy);
 	}
+
+	[Fact]
+	public void J5_LobbyChoicesReachTheRosterAndTheBriefingMovesTheCamera ()
+	{
+		Game.Offline();
+		GUILobby lobby = MasterGUI.masterGUI.lobby;
+		((GUILobbySelect)lobby.GetComponentInChildren(typeof(GUILobbySelect))).nameEntry.value = "Ash";
+		Game.Click("Division");
+		Game.Click("Demo Gun");
+		Game.Click("Colour");
+		Host.Step();
+		PlayerInfo me = LevelManager.levelManager.localPlayer;
+		Assert.Equal(new[] { 1, 1, 1 }, new[] { me.spec, me.gun, me.color });
+		Assert.Equal("Ash", lobby.rosterModules[0].nameText.text);
+		Assert.Equal(Color.red, lobby.rosterModules[0].nameText.color);
+		Assert.Equal("Portraits/Demo", lobby.rosterModules[0].portrait.mainTexture.name);
+		Assert.Equal("Guns/DemoFlamer", lobby.rosterModules[0].gun.mainTexture.name);
+
+		GameObject arrow = LevelManager.levelManager.briefingData[1].arrows[0];
+		float z = Camera.main.transform.position.z;
+		Game.Click("Next");
+		Host.Run(2f);
+		Assert.True(Camera.main.transform.position.z > z + 30);
+		Assert.True(arrow.activeSelf);
+		Assert.Equal("A boss leads the horde from the north. Kill it.", lobby.briefingText.text);
+		Game.Click("Previous");
+		Assert.False(arrow.activeSelf);
+	}
 }
