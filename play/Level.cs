@@ -1,6 +1,6 @@
 // The level scene the main menu offers, as the Unity scene holds it: the ground and its graph,
 // the LevelManager with its spawn points, briefing and mission, the Variables its scripts change,
-// and the boss that the mission asks for.
+// the boss that the mission asks for, and the grid of rooms.
 using UnityEngine;
 
 public static partial class Scenes
@@ -51,6 +51,7 @@ public static partial class Scenes
 		mission.objectives = new Objective[] { kill };
 		mission.requiredCount = 1;
 		level.missions = new Mission[] { mission };
+		BuildRooms();
 	}
 
 	static GameObject Point (string name, float x, float z, string tag)

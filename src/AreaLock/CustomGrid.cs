@@ -16,6 +16,43 @@ public class CustomGrid : UnityEngine.MonoBehaviour
 	public bool sameColors;
 	private UnityScript.Lang.Array gObjs;
 	
+	public virtual void Start()
+	{
+		if (UnityEngine.Network.isClient)
+		{
+			return;
+		}
+		for (int r = 0; r < grid.Length; r++)
+		{
+			for (int c = 0; c < grid[r].Length; c++)
+			{
+				if (!IsRoom(r, c))
+				{
+					continue;
+				}
+				UnityEngine.GameObject go = (UnityEngine.GameObject)UnityEngine.Network.Instantiate(customRoomPrefab, transform.position + transform.TransformDirection(new UnityEngine.Vector3(xSpacing * c, 0, -ySpacing * r)), transform.rotation, 0);
+				go.networkView.RPC("InitializeRoom", UnityEngine.RPCMode.AllBuffered, destroyWallsY && IsRoom(r + 1, c), destroyWallsX && IsRoom(r, c + 1), networkView.viewID);
+				CustomRoom room = (CustomRoom)go.GetComponent(typeof(CustomRoom));
+				room.StartCoroutine(room.SetDoodadType(customRoomSetting));
+				if (!sameColors)
+				{
+					((RandomMaterial)go.GetComponent(typeof(RandomMaterial))).SetAndAssignMaterial(customRoomSetting);
+				}
+				gObjs.Add(go);
+			}
+		}
+		if (sameColors)
+		{
+			((RandomMaterial)GetComponent(typeof(RandomMaterial))).SetAndAssignMaterial(customRoomSetting);
+		}
+		StartCoroutine(WaitAndBatch());
+	}
+	
+	public virtual bool IsRoom(int r, int c)
+	{
+		return r < grid.Length && c < grid[r].Length && grid[r][c] != ' ';
+	}
+	
 	public virtual System.Collections.IEnumerator WaitAndBatch()
 	{
 		while (!LevelManager.levelManager || !LevelManager.levelManager.levelLoaded)
