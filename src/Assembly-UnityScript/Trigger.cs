@@ -108,7 +108,7 @@ public class Trigger : UnityEngine.MonoBehaviour
                 {
                     foreach (UnityEngine.GameObject item in ((CharacterStatus)unit.GetComponent(typeof(CharacterStatus))).items)
                     {
-                        if (item && item.GetComponent(typeof(Item)) && ((Item)item.GetComponent(typeof(Item))).tooltip == condition.argString)
+                        if (item && item.GetComponent(typeof(Item)) && ((Item)item.GetComponent(typeof(Item))).tooltipKey == condition.argString)
                         {
                             count++;
                         }

@@ -398,7 +398,7 @@ public class GenericTimer {
 			if (stopWatchMode) pausedTimerValue = Time.time - timer;
 			else pausedTimerValue = timer - Time.time;
 		} else {
-			timer = Time.time + pausedTimerValue;
+			timer = stopWatchMode ? Time.time - pausedTimerValue : Time.time + pausedTimerValue;
 		}
 	}
 	

@@ -787,10 +787,10 @@ public class LevelManager : MonoBehaviour
 	[RPC]
 	public virtual void ObjectiveUpdate(int objectiveIndex, bool isCompleted)
 	{
-		if (missionIndex > missions.Length || missions[missionIndex] == null) return;
+		if (missionIndex >= missions.Length || missions[missionIndex] == null) return;
 		var objectives = missions[missionIndex].objectives;
 
-		if (objectiveIndex <= objectives.Length && objectives[objectiveIndex] != null)
+		if (objectiveIndex < objectives.Length && objectives[objectiveIndex] != null)
 		{
 			var obj = objectives[objectiveIndex];
 
@@ -839,6 +839,7 @@ public class LevelManager : MonoBehaviour
 		}
 		//set new mission index
 		missionIndex = missionNumber;
+		if (missions != null && missionNumber >= missions.Length) NetworkLevelLoad.networkLevelLoad.EndGame(true);
 		if (missions == null || missionNumber >= missions.Length || missions[missionNumber] == null) return;
 
 		//Turn on arrows
