@@ -32,7 +32,8 @@ public static class Builder
 			if (t == typeof(GameObject)) f.SetValue(c, Obj(f.Name, c.transform));
 			else if (t == typeof(Transform)) f.SetValue(c, Obj(f.Name, c.transform).transform);
 			else if (typeof(Component).IsAssignableFrom(t) && !t.IsAbstract) {
-				Component part = Obj(f.Name, c.transform, t).GetComponent(t);
+				// a fading tween fades the widget beside it
+				Component part = Obj(f.Name, c.transform, t == typeof(TweenAlpha) ? new[] { typeof(UISprite), t } : new[] { t }).GetComponent(t);
 				f.SetValue(c, part);
 				if (t.Assembly == c.GetType().Assembly && t.Assembly != typeof(GameObject).Assembly) Fill(part);
 			}

@@ -25,6 +25,7 @@ public static partial class Scenes
 		GameObject sound = Builder.Obj("MasterAudio", root.transform, typeof(MasterAudio));
 		Builder.Obj("Title", sound.transform);
 		Builder.Obj("PlaylistController", root.transform, typeof(PlaylistController));
+		Builder.Obj("BuffLookup", root.transform, typeof(BuffLookup));
 		GameObject ui = Builder.Obj("UI Root", root.transform, typeof(Camera), typeof(UICamera));
 		ui.layer = LayerMask.NameToLayer("NGUI");
 		MasterGUI master = (MasterGUI)Builder.Obj("MasterGUI", ui.transform, typeof(MasterGUI), typeof(NetworkView)).GetComponent(typeof(MasterGUI));
@@ -182,10 +183,10 @@ public static partial class Scenes
 		hud.skillIconPositions = new Transform[12];
 		for (int i = 0; i < 12; i++) hud.skillIconPositions[i] = Builder.Obj("Skill " + (i + 1), hud.HUD_left.transform).transform;
 		Host.Assets(() => {
-			GameObject item = Builder.Obj("HUD Item", null, typeof(GUIItem));
+			GameObject item = Builder.Obj("HUD Item", null, typeof(UITexture), typeof(GUIItem));
 			Builder.Fill((GUIItem)item.GetComponent(typeof(GUIItem)));
 			hud.hudItemPrefab = item;
-			GameObject skill = Builder.Obj("HUD Skill", null, typeof(UITexture), typeof(GUISkill));
+			GameObject skill = Builder.Obj("HUD Skill", null, typeof(UITexture), typeof(BoxCollider), typeof(GUISkill));
 			Builder.Fill((GUISkill)skill.GetComponent(typeof(GUISkill)));
 			hud.hudSkillPrefab = skill;
 		});

@@ -154,6 +154,7 @@ namespace UnityEngine
 		static bool Serializable (Type t)
 		{
 			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
+			if (t == typeof(object)) return false;
 			if (t.IsArray) return Serializable(t.GetElementType());
 			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Serializable(t.GetGenericArguments()[0]);
 			if (IsEngineType(t) && t.IsValueType) return true;

@@ -122,7 +122,7 @@ namespace UnityEngine
 		public T GetComponent<T> () where T : Component { return (T)GetComponent(typeof(T)); }
 		public Component GetComponent (string type)
 		{
-			foreach (Component c in components) if (c.GetType().Name == type) return c;
+			foreach (Component c in components) for (Type t = c.GetType(); t != null; t = t.BaseType) if (t.Name == type) return c;
 			return null;
 		}
 		public Component[] GetComponents (Type type) { return (Component[])Typed(components.FindAll(c => type.IsInstanceOfType(c)), type); }

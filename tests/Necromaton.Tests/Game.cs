@@ -24,4 +24,13 @@ public static class Game
 		Click("Offline");
 		Host.Run(3f);
 	}
+
+	// On into the level: Start in the lobby brings the avatar in.
+	public static GameObject Play ()
+	{
+		Offline();
+		Click("Start");
+		Host.Run(3f);
+		return LevelManager.levelManager.localPlayer.avatar;
+	}
 }
