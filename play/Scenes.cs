@@ -173,7 +173,8 @@ public static partial class Scenes
 	static GUIHUD BuildHUD (Transform parent)
 	{
 		GUIHUD hud = (GUIHUD)Builder.Obj("HUD", parent, typeof(GUIHUD)).GetComponent(typeof(GUIHUD));
-		Builder.Fill(hud, "avatar", "hudItemPrefab", "hudSkillPrefab");
+		Builder.Fill(hud, "avatar", "hudItemPrefab", "hudSkillPrefab", "victoryButtonLabel");
+		hud.chatArea.entry.eventReceiver = hud.chatArea.gameObject;
 		Minimap(hud.minimap);
 		hud.statsLabels = new UILabel[5];
 		for (int i = 0; i < 5; i++) hud.statsLabels[i] = Builder.Add<UILabel>("Stat " + (i + 1), hud.HUD_left.transform);
@@ -198,7 +199,7 @@ public static partial class Scenes
 		for (int i = 0; i < 4; i++) hud.missionText.checkMarks[i] = Builder.Obj("Check " + (i + 1), hud.missionText.transform);
 		hud.tutorialArrow.arrowLocations = new Transform[9];
 		for (int i = 0; i < 9; i++) hud.tutorialArrow.arrowLocations[i] = Builder.Obj(((TutorialArrowLocation)i).ToString(), hud.tutorialArrow.transform).transform;
-		Builder.Button("Victory", hud.victoryWindow.transform, hud, "VictoryButton");
+		hud.victoryButtonLabel = (UILabel)Builder.Button("Victory", hud.victoryWindow.transform, hud, "VictoryButton").GetComponentInChildren(typeof(UILabel));
 		return hud;
 	}
 

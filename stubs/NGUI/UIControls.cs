@@ -26,9 +26,21 @@ public class UIPopupList : MonoBehaviour
 	void OnClick () { if (items.Count > 0) value = items[(items.IndexOf(value) + 1) % items.Count]; }
 }
 
+// An input takes what is typed while it is selected; Return submits it: as NGUI's input does, it
+// sends functionName to its eventReceiver (the scene wires them).
 public class UIInput : MonoBehaviour
 {
 	public string value = "";
+	public GameObject eventReceiver;
+	public string functionName = "OnSubmit";
+	[System.NonSerialized] bool selected;
+
+	void Update ()
+	{
+		if (selected && UICamera.selectedObject == gameObject && Input.GetKeyDown(KeyCode.Return) && eventReceiver)
+			eventReceiver.SendMessage(functionName, SendMessageOptions.DontRequireReceiver);
+		selected = UICamera.selectedObject == gameObject;
+	}
 }
 
 // NGUI's UIButtonMessage, with which a scene wires a button: a click on its object sends

@@ -46,9 +46,9 @@ public class SessionTests
 	static string Binding (InputKey slot) { return NetworkLevelLoad.networkLevelLoad.GetKeyBinding(slot).ToString(); }
 
 	[Fact]
-	public void J6_EscapePausesIntoTheOptionsWhereKeysQualityAndLeavingAreSet ()
+	public void J6_EscapePausesIntoTheOptionsWhereKeysGameplayQualityAndLeavingAreSet ()
 	{
-		Game.Offline();
+		CharacterInput input = (CharacterInput)Game.Play().GetComponent(typeof(CharacterInput));
 		Key(KeyCode.Escape);
 		Host.Run(1f);
 		Assert.True(MasterGUI.masterGUI.options.gameObject.activeInHierarchy);
@@ -65,6 +65,13 @@ public class SessionTests
 		Key(KeyCode.UpArrow);
 		Assert.Equal("UpArrow", Binding(InputKey.Z));
 
+		Game.Click("Back");
+		Host.Run(1f);
+		Game.Click("Gameplay");
+		Host.Run(1f);
+		Game.Click("RTS Control");
+		Assert.False(input.rtsControl);
+		Assert.True(input.quickCast);
 		Game.Click("Back");
 		Host.Run(1f);
 		Game.Click("Video");
@@ -88,7 +95,7 @@ public class SessionTests
 	}
 
 	[Fact]
-	public void J5_LobbyChoicesReachTheRosterAndTheBriefingMovesTheCamera ()
+	public void J5_LobbyChoicesReachTheRosterTheBriefingMovesTheCameraAndStartBringsTheAvatar ()
 	{
 		Game.Offline();
 		GUILobby lobby = MasterGUI.masterGUI.lobby;
@@ -113,5 +120,53 @@ public class SessionTests
 		Assert.Equal("A boss leads the horde from the north. Kill it.", lobby.briefingText.text);
 		Game.Click("Previous");
 		Assert.False(arrow.activeSelf);
+
+		Game.Click("Start");
+		Host.Run(3f);
+		GameObject avatar = LevelManager.levelManager.localPlayer.avatar;
+		Assert.Equal("Demo(Clone)", avatar.name);
+		Assert.Equal("Ash", ((CharacterStatus)avatar.GetComponent(typeof(CharacterStatus))).playerName);
+		Assert.Same(avatar, MasterGUI.masterGUI.hud.avatar);
+		Assert.True(MasterGUI.masterGUI.hud.gameObject.activeInHierarchy && !lobby.gameObject.activeInHierarchy);
+	}
+
+	[Fact]
+	public void J7_TheEndOfTheGamePausesShowsItsWindowAndItsButtonLeaves ()
+	{
+		Game.Play();
+		GUIHUD hud = MasterGUI.masterGUI.hud;
+		Host.KeyDown(KeyCode.Keypad0);
+		Key(KeyCode.Keypad7);
+		Assert.Equal(0f, Time.timeScale);
+		Assert.True(hud.victoryWindow.gameObject.activeInHierarchy && hud.defeatWidget.gameObject.activeSelf && !hud.victoryWidget.gameObject.activeSelf);
+		Assert.NotEqual("Victory", hud.victoryButtonLabel.text);
+		Key(KeyCode.Keypad9);
+		Assert.True(hud.victoryWidget.gameObject.activeSelf && !hud.defeatWidget.gameObject.activeSelf);
+
+		Game.Click("Victory");
+		Host.Run(1f);
+		Assert.False(Network.isServer);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.True(MasterGUI.masterGUI.main.gameObject.activeInHierarchy);
+	}
+
+	[Fact]
+	public void J8_ChatShowsTheLineUntilItExpiresAndItsCheatsActOnTheAvatar ()
+	{
+		CharacterStatus status = (CharacterStatus)Game.Play().GetComponent(typeof(CharacterStatus));
+		GUIChat chat = MasterGUI.masterGUI.hud.chatArea;
+		Key(KeyCode.Return);
+		chat.entry.value = "levelup";
+		Key(KeyCode.Return);
+		Assert.Contains("Player[-]:  levelup", chat.log.text);
+		Assert.Equal(2, status.level);
+
+		status.health = 1;
+		chat.entry.value = "restore";
+		Key(KeyCode.Return);
+		Key(KeyCode.Return);
+		Assert.Equal(status.maxHealth, status.health);
+		Host.Run(11f);
+		Assert.DoesNotContain("levelup", chat.log.text);
 	}
 }
