@@ -169,4 +169,17 @@ public class SessionTests
 		Host.Run(11f);
 		Assert.DoesNotContain("levelup", chat.log.text);
 	}
+
+	[Fact]
+	public void Rebinding_ASlotToTheKeyItHoldsKeepsItAndFreesNoOtherSlot ()
+	{
+		Game.Offline();
+		NetworkLevelLoad load = NetworkLevelLoad.networkLevelLoad;
+		KeyCode[] before = (KeyCode[])load.GetKeyBindings().Clone();
+		load.SetKeyBinding(InputKey.A, KeyCode.None);
+		load.keyToChange = (int)InputKey.A;
+		Key(KeyCode.A);
+		Assert.Equal(before, load.GetKeyBindings());
+		Assert.Equal(0, load.keyToChange);
+	}
 }
