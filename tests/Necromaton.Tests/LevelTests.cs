@@ -21,4 +21,34 @@ public class LevelTests
 		Assert.Equal(3, gear.Length);
 		Assert.All(gear, i => Assert.Contains(i.transform.position, points));
 	}
+
+	// Into the level of a game hosted at the difficulty chosen in the main menu.
+	static GameObject Play (string difficulty)
+	{
+		Game.Start();
+		MasterGUI.masterGUI.main.difficultyList.value = difficulty;
+		Game.Click("Host");
+		Host.Run(3f);
+		Game.Click("Start");
+		Host.Run(3f);
+		return Level.localPlayer.avatar;
+	}
+
+	[Fact]
+	public void J10_ZombiesComeOnTheirPointsStrongerOverTimeAndNoMoreThanTheCap ()
+	{
+		Play("Hard");
+		Assert.Equal(Difficulty.Hard, Level.difficulty);
+		Assert.NotEmpty(Tagged("BasicZombie"));
+		Level.startTime -= 600;
+		Host.Run(10f);
+		Assert.Equal(5, Level.zombieLevel);
+		GameObject last = Tagged("BasicZombie").Last();
+		Assert.Contains(Tagged("SpawnZombies"), p => (p.transform.position - last.transform.position).magnitude < 5);
+		Assert.Equal(6, ((CharacterStatus)last.GetComponent(typeof(CharacterStatus))).level);
+		Level.zombieCap = Level.zombieCount;
+		int count = Tagged("BasicZombie").Length;
+		Host.Run(10f);
+		Assert.Equal(count, Tagged("BasicZombie").Length);
+	}
 }
