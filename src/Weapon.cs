@@ -179,7 +179,7 @@ public class Weapon : MonoBehaviour
 		if(disabled) yield break;
 
 		if(fireEffect && weaponEffectLevel >= 0)
-			StartCoroutine(fireEffect.Activate(weaponObject.transform.position, targetStatus.gameObject, status.gameObject, weaponEffectLevel));
+			StartCoroutine(fireEffect.Activate(weaponObject.transform.position, targetStatus ? targetStatus.gameObject : null, status.gameObject, weaponEffectLevel));
 
 		float totalDamage=0;
 		bool isCrit=false;

@@ -389,7 +389,7 @@ public class CharacterStatus : MonoBehaviour
 			BindHealthBars(0, "BackgroundBar", children);
 			BindHealthBars(1, "HealthBar", children);
 			BindHealthBars(2, "ShieldBar", children);
-			BindHealthBars(1, "EnergyBar", children);
+			BindHealthBars(3, "EnergyBar", children);
 		}
 		
 		// client index
@@ -1072,7 +1072,7 @@ public class CharacterStatus : MonoBehaviour
 	public void CommandDowned()
 	{
 		// remove buffs
-		for(var i = 0; i < activeBuffs.length; i++) RemoveBuff(i);
+		for(var i = activeBuffs.length - 1; i >= 0; i--) RemoveBuff(i);
 		deathLock = true;
 		
 		attackTarget = null;
@@ -1413,8 +1413,8 @@ public class CharacterStatus : MonoBehaviour
 			
 			health = Mathf.Clamp (health + amount, 0f, maxHealth);
 			command = CharacterCommand.HoldPosition;
-			CommandHoldPosition();
 			deathLock = false;
+			CommandHoldPosition();
 			
 			break;
 		default:
