@@ -154,6 +154,7 @@ public static class Prefabs
 		animation.runAnimation = Clip(model, "run");
 		animation.attackAnimation = new AnimationClip[] { Clip(model, "attack") };
 		animation.deathAnimation = Clip(model, "death");
+		animation.downedAnimation = Clip(model, "downed");
 		animation.tauntAnimation = Clip(model, "taunt");
 		MinimapIcon minimap = (MinimapIcon)unit.GetComponent(typeof(MinimapIcon));
 		minimap.icon = Tex(icon);
@@ -387,7 +388,7 @@ public static class Prefabs
 		((TimedSelfDestruct)body.GetComponent(typeof(TimedSelfDestruct))).lifeSpan = 6;
 		RagdollController ragdoll = (RagdollController)body.GetComponent(typeof(RagdollController));
 		ragdoll.deathPrefab = sever;
-		ragdoll.limbs = Array.ConvertAll(new[] { "Head", "Arm_L", "Arm_R", "Legs" }, limb => Painted(Builder.Obj(limb, body.transform, typeof(Rigidbody)), typeof(MeshRenderer)).transform);
+		ragdoll.limbs = Array.ConvertAll(new[] { "Head", "Arm_L", "Arm_R", "Legs" }, limb => Painted(Builder.Obj(limb, body.transform, typeof(Rigidbody), typeof(CharacterJoint)), typeof(MeshRenderer)).transform);
 		return body;
 	}
 }

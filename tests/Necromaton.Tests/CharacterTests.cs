@@ -73,4 +73,113 @@ public class CharacterTests
 		Assert.Equal(2, me.level);
 		Assert.Equal(2, me.unusedSkillPoints);
 	}
+
+	[Fact]
+	public void J23_AttackGroundHoldTauntFollowAndSprayAsTheKeysCommand ()
+	{
+		Play();
+		GameObject zombie = Zombie(new Vector3(6, 0, 0));
+		Press(KeyCode.A);
+		Click(KeyCode.Mouse0, avatar.transform.position + new Vector3(4, 0, -8));
+		Host.Run(3f);
+		Assert.True(zombie == null || Status(zombie).health < Status(zombie).maxHealth);
+
+		Vector3 far = avatar.transform.position + new Vector3(-15, 0, 0);
+		Click(KeyCode.Mouse1, far);
+		Host.Run(0.5f);
+		Press(KeyCode.S);
+		Vector3 held = avatar.transform.position;
+		Host.Run(1f);
+		Assert.Equal(held, avatar.transform.position);
+
+		Press(KeyCode.J);
+		Host.Run(0.2f);
+		Assert.Equal("taunt", Anim(avatar));
+
+		GameObject friend = (GameObject)Network.Instantiate(Resources.Load("Characters/Heroes/Demo"), avatar.transform.position + new Vector3(0, 0, 8), Quaternion.identity, 0);
+		Status(friend).networkPlayer = Host.ConnectPlayer();
+		Host.Step();
+		Click(KeyCode.Mouse1, friend.transform.position + Vector3.up);
+		Assert.Equal(friend, me.followTarget);
+		Host.Run(3f);
+		Assert.True(Flat(avatar.transform.position, friend.transform.position) < 6);
+
+		NetworkLevelLoad.networkLevelLoad.SetGameplayOptions(false, false, false);
+		Vector3 aim = avatar.transform.position + new Vector3(-8, 0, 0);
+		Mouse(aim);
+		Host.KeyDown(KeyCode.Mouse1);
+		Host.Run(1f);
+		Host.KeyUp(KeyCode.Mouse1);
+		Assert.Equal("attack", Anim(avatar));
+		Assert.True(Vector3.Dot(avatar.transform.forward, Vector3.left) > 0.9f);
+	}
+
+	[Fact]
+	public void J24_VitalsRegenerateAndHoldingRechargeTurnsEnergyIntoShields ()
+	{
+		Play();
+		me.health = 10;
+		me.shields = 0;
+		me.energy = 10;
+		Host.Run(2f);
+		Assert.True(me.health > 10 && me.shields > 0 && me.energy > 10);
+		float shields = me.shields, energy = me.energy;
+		Host.KeyDown(KeyCode.F);
+		Host.Run(1f);
+		Host.KeyUp(KeyCode.F);
+		Assert.True(me.shields > shields + 1 && me.energy < energy);
+	}
+
+	[Fact]
+	public void J25_TheDownedAvatarIsRevivedAndAZombieDiesAsItsDamageCallsFor ()
+	{
+		Play();
+		GameObject zombie = Zombie(new Vector3(20, 0, 0));
+		me.StartCoroutine(me.ChangeVital(2, -1000, zombie, 0, zombie.transform.position, avatar.transform.position, (int)DamageType.Bite));
+		Host.Run(0.5f);
+		Assert.True(me.isDowned());
+		Assert.Equal("downed", Anim(avatar));
+		Vector3 downedAt = avatar.transform.position;
+		Click(KeyCode.Mouse1, downedAt + new Vector3(5, 0, 0));
+		Host.Run(1f);
+		Assert.Equal(downedAt, avatar.transform.position);
+
+		me.StartCoroutine(me.ChangeVital(5, 20, avatar, 0, downedAt, downedAt, 0));
+		Host.Step();
+		Assert.False(me.isDowned());
+		Click(KeyCode.Mouse1, downedAt + new Vector3(5, 0, 0));
+		Host.Run(1f);
+		Assert.True(avatar.transform.position.x > downedAt.x + 1);
+
+		RagdollController body = (RagdollController)Status((GameObject)Resources.Load("Characters/Tier1/Zombie")).deathPrefab.GetComponent(typeof(RagdollController));
+		body.alwaysAllEffects = true;
+		Assert.Equal(0, Count("Ragdoll(Clone)"));
+		Kill(zombie, DamageType.Melee);
+		Assert.Equal(1, Count("Ragdoll(Clone)"));
+		Assert.Equal(1, Count("Severed Limb(Clone)"));
+		Assert.Equal(1, Count("BloodPool(Clone)"));
+		Kill(Zombie(new Vector3(20, 0, 0)), DamageType.Shock);
+		Assert.Equal(1, Count("ShockDeath(Clone)"));
+		Kill(Zombie(new Vector3(20, 0, 0)), DamageType.Fire);
+		Assert.Equal(1, Count("FireDeath(Clone)"));
+		Kill(Zombie(new Vector3(20, 0, 0)), DamageType.Freeze);
+		Assert.NotEqual(0, Count("FreezeDeath(Clone)"));
+		Kill(Zombie(new Vector3(20, 0, 0)), DamageType.Explosive);
+		Assert.Equal(5, Count("Severed Limb(Clone)"));
+	}
+
+	static void Kill (GameObject zombie, DamageType type)
+	{
+		CharacterStatus status = Status(zombie);
+		status.StartCoroutine(status.ChangeVital(0, -1000, avatar, 0, avatar.transform.position, zombie.transform.position, (int)type));
+		Host.Run(0.5f);
+	}
+
+	static int Count (string name)
+	{
+		int n = 0;
+		foreach (Object o in Object.FindObjectsOfType(typeof(Transform)))
+			if (o.name == name) n++;
+		return n;
+	}
 }

@@ -211,10 +211,14 @@ public class CharacterAnimation : MonoBehaviour
 			currentAnimString = runAnimation.name;
 			break;
 		case CharacterState.Death:
-		case CharacterState.Downed:
 			_animation[deathAnimation.name].speed = deathAnimationSpeed;
 			_animation.CrossFade(deathAnimation.name);
 			currentAnimString = deathAnimation.name;
+			break;
+		case CharacterState.Downed:
+			_animation[downedAnimation.name].speed = downedAnimationSpeed;
+			_animation.CrossFade(downedAnimation.name);
+			currentAnimString = downedAnimation.name;
 			break;
 		case CharacterState.Attacking:
 			if (!weapon || weapon.attackSwingRatio >= 1f)
