@@ -1076,7 +1076,6 @@ public class CharacterStatus : MonoBehaviour
 		deathLock = true;
 		
 		attackTarget = null;
-		followTarget = null;
 		command = CharacterCommand.Downed;
 		mover.DestroyPath();
 		action = CharacterAction.Idle;
@@ -1088,6 +1087,7 @@ public class CharacterStatus : MonoBehaviour
 		
 		if(followTarget && followTarget.GetComponent(typeof(PersistentManager)) as PersistentManager)
 			(followTarget.GetComponent(typeof(PersistentManager)) as PersistentManager).unlocked = false;
+		followTarget = null;
 				
 		energy = 0;
 		shields = 0;

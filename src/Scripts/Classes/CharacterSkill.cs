@@ -438,7 +438,7 @@ public class CharacterSkill : MonoBehaviour
 				BuffID swap = this.passiveSkills[i];
 				this.passiveSkills[i] = this.secondaryPassive[i];
 				this.secondaryPassive[i] = swap;
-				this.ApplyPassiveSkill(i);
+				this.ApplyPassiveSkill(i + this.skillBarActiveSkills);
 			}
 		}
 	}

@@ -129,7 +129,7 @@ public class BuffOnResponse {
 		shouldRemove = _shouldRemove;
 		effectSearch = _effectSearch;
 		
-		GameObject e = Resources.Load("Buff/BuffOnResponse/" + _effectString) as GameObject;
+		effect = Resources.Load("Buff/BuffOnResponse/" + _effectString) as GameObject;
 	}
 }
 

@@ -204,7 +204,7 @@ public class Bullet : MonoBehaviour {
 		}
 	}
 	public virtual void Fire(GameObject tgo, Vector3 tp, float sp, float ls, GameObject own, int _level) {
-		chainedHitsLeft = -1;
+		chainedHitsLeft = maxChainedAttacks;
 		FireRoutine(tgo, tp, sp, ls, own, _level);
 	}
 	public virtual void Fire(GameObject tgo, Vector3 tp, GameObject own, int _level) {
