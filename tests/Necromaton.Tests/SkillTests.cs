@@ -68,4 +68,48 @@ public class SkillTests
 		Assert.Equal(avatar.transform, chosen.effectGameObject.transform.parent.parent.parent);
 		Assert.Equal(GoogleFu.GF_ActiveSkills.Instance.GetRow("CHOSEN_FIRSTAID")._COST0, chosen.cost[0]);
 	}
+
+	// The effect a hero's skill holds, activated as CharacterSkill activates it.
+	static void Activate (GameObject avatar, int skill, Vector3 at)
+	{
+		CharacterSkill skills = Get<CharacterSkill>(avatar);
+		EffectClass effect = Get<EffectClass>(skills.activeSkills[skill].effectGameObject);
+		skills.StartCoroutine(effect.Activate(at, null, avatar, 0));
+		Host.Run(0.5f);
+	}
+
+	[Fact]
+	public void J31_VitalAndBuffEffectsTakeTheirRowsAndHitTheEnemiesInTheirRadius ()
+	{
+		GameObject avatar = Game.Play();
+		Vector3 at = avatar.transform.position + new Vector3(0, 0, 30);
+		CharacterStatus near = Zombie(at + new Vector3(2.5f, 0, 0)), far = Zombie(at + new Vector3(5, 0, 0));
+		float health = near.health;
+		GoogleFu.GF_EffectsRow row = GoogleFu.GF_Effects.Instance.GetRow("MARINE_FRAGGRENADE");
+		EffectChangeVital grenade = Get<EffectChangeVital>(Get<CharacterSkill>(avatar).activeSkills[0].effectGameObject);
+		Assert.Equal(new[] { row._AMOUNT0, row._RADIUS0 }, new[] { grenade.amount[0], grenade.radius[0] });
+		Activate(avatar, 0, at);
+		Assert.True(near.health < health);
+		Assert.Equal(health, far.health);
+
+		Activate(avatar, 1, at);
+		Assert.True(near.HasBuff(BuffID.MarineCripplingShot) && !far.HasBuff(BuffID.MarineCripplingShot));
+	}
+
+	[Fact]
+	public void AnEffectWhoseKeyHasNoRowKeepsItsOwnValuesAndSaysSo ()
+	{
+		GameObject prefab = null;
+		Host.Assets(() => {
+			EffectChangeVital own = Builder.Add<EffectChangeVital>("Odd Blast", null);
+			own.key = "NO_SUCH_EFFECT";
+			own.amount = new float[] { -5 };
+			own.radius = new float[] { 2 };
+			prefab = own.gameObject;
+		});
+		EffectChangeVital effect = Get<EffectChangeVital>((GameObject)Object.Instantiate(prefab));
+		Host.Step();
+		Assert.Equal(new[] { -5f, 2f }, new[] { effect.amount[0], effect.radius[0] });
+		Assert.Contains("couldn't find google fu row for Odd Blast(Clone)", Host.TakeLog());
+	}
 }
