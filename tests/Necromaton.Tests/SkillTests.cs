@@ -24,6 +24,20 @@ public class SkillTests
 
 	static T Get<T> (GameObject go) where T : Component { return (T)go.GetComponent(typeof(T)); }
 
+	// An effect prefab made as the editor would, and its copy in the level.
+	static T Made<T> (System.Action<T> set) where T : Component
+	{
+		GameObject prefab = null;
+		Host.Assets(() => {
+			T c = Builder.Add<T>(typeof(T).Name, null);
+			set(c);
+			prefab = c.gameObject;
+		});
+		return Get<T>((GameObject)Object.Instantiate(prefab));
+	}
+
+	static bool Near (Vector3 ground, GameObject go) { return Vector3.Distance(ground, Vector3.Scale(go.transform.position, new Vector3(1, 0, 1))) < 0.5f; }
+
 	static CharacterStatus Zombie (Vector3 at)
 	{
 		return Get<CharacterStatus>((GameObject)Object.Instantiate(Resources.Load("Characters/Tier1/Zombie"), at, Quaternion.identity));
@@ -99,17 +113,50 @@ public class SkillTests
 	[Fact]
 	public void AnEffectWhoseKeyHasNoRowKeepsItsOwnValuesAndSaysSo ()
 	{
-		GameObject prefab = null;
-		Host.Assets(() => {
-			EffectChangeVital own = Builder.Add<EffectChangeVital>("Odd Blast", null);
+		EffectChangeVital effect = Made<EffectChangeVital>(own => {
 			own.key = "NO_SUCH_EFFECT";
 			own.amount = new float[] { -5 };
 			own.radius = new float[] { 2 };
-			prefab = own.gameObject;
 		});
-		EffectChangeVital effect = Get<EffectChangeVital>((GameObject)Object.Instantiate(prefab));
 		Host.Step();
 		Assert.Equal(new[] { -5f, 2f }, new[] { effect.amount[0], effect.radius[0] });
-		Assert.Contains("couldn't find google fu row for Odd Blast(Clone)", Host.TakeLog());
+		Assert.Contains("couldn't find google fu row for EffectChangeVital(Clone)", Host.TakeLog());
+	}
+
+	[Fact]
+	public void J32_CreateSpawnsItsCopiesAtTheirOffsetsUpToItsCapAndTheyFollowAndOrdersForceACommand ()
+	{
+		GameObject avatar = Game.Play();
+		Vector3 at = avatar.transform.position + new Vector3(0, 0, 30);
+		EffectCreate create = Made<EffectCreate>(c => {
+			GameObject drone = new GameObject("Drone", typeof(CharacterStatus), typeof(CharacterController), typeof(CharacterMover), typeof(Seeker), typeof(NetworkView));
+			drone.layer = LayerMask.NameToLayer("PlayersTeam1");
+			c.creationPrefab = new GameObject[] { drone };
+			c.copies = 3;
+			c.offsets = new Vector3[] { new Vector3(2, 0, 0), new Vector3(-2, 0, 0) };
+			c.maxInstances = 4;
+			c.useEffectLocationToSpawn = true;
+			c.avoidanceLayers = new string[0];
+		});
+		EffectIssueOrders taunt = Made<EffectIssueOrders>(t => {
+			t.key = "CYBORG_TAUNT";
+			t.buffID = BuffID.CyborgTaunt;
+		});
+		Host.Step();
+		create.StartCoroutine(create.Activate(at, null, avatar, 0));
+		Host.Run(0.2f);
+		GameObject first = create.GetCreations(0);
+		Assert.True(Near(at + new Vector3(2, 0, 0), first) && Near(at - new Vector3(2, 0, 0), create.GetCreations(1)) && Near(at, create.GetCreations(2)));
+		Assert.Equal(avatar, Get<CharacterStatus>(first).followTarget);
+		create.StartCoroutine(create.Activate(at, null, avatar, 0));
+		Host.Run(0.2f);
+		Assert.Equal(4, create.createdArray.length);
+		Assert.False(first);
+
+		CharacterStatus zombie = Zombie(at);
+		taunt.StartCoroutine(taunt.Activate(at, null, avatar, 0));
+		Host.Run(0.2f);
+		Assert.Equal(avatar, zombie.attackTarget);
+		Assert.True(zombie.HasBuff(BuffID.CyborgTaunt) && zombie.blockCommand);
 	}
 }
