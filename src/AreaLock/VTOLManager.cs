@@ -406,7 +406,7 @@ public class VTOLManager : GenericListener
 		}
 		else
 		{
-			if (global::Boo.Lang.Runtime.RuntimeServices.EqualityOperator(info[0], "PowerPlant"))
+			if (global::Boo.Lang.Runtime.RuntimeServices.EqualityOperator(info[0], "PowerPlantLevel"))
 			{
 				ActionRoutine(info);
 			}

@@ -120,7 +120,7 @@ public class FortressDroidManager : MonoBehaviour
 			int count = 0;
 			for(int i = 0; i < securityDroidArray.length; i++)
 			{
-				if(securityDroidArray[i] == null)
+				if(!(securityDroidArray[i] as SecurityDroidPatrol))
 				{
 					securityDroidArray.RemoveAt(i);
 					i--;

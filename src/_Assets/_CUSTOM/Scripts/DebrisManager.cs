@@ -64,7 +64,7 @@ public class DebrisManager : GenericListener
 				
 				Network.Destroy(useditem.gameObject);
 				
-				int key = Mathf.Clamp((int)LevelManager.levelManager.difficulty, 0, requiredExplosiveCount.Length);
+				int key = Mathf.Clamp((int)LevelManager.levelManager.difficulty, 0, requiredExplosiveCount.Length - 1);
 				if(requiredExplosiveCount.Length > 0
 				   && numberOfExplosives + 1 >= requiredExplosiveCount[key])
 				{
@@ -103,6 +103,7 @@ public class DebrisManager : GenericListener
 	[RPC]
 	public virtual IEnumerator Explode ()
 	{	
+		hasExploded = true;
 		foreach(GameObject go in cars)
 		{
 			go.active = false;
@@ -122,7 +123,7 @@ public class DebrisManager : GenericListener
 	
 	public override void UpdateRoutine ()
 	{
-		int key = Mathf.Clamp((int)LevelManager.levelManager.difficulty, 0, requiredExplosiveCount.Length);
+		int key = Mathf.Clamp((int)LevelManager.levelManager.difficulty, 0, requiredExplosiveCount.Length - 1);
 		
 		if(explosivesText && requiredExplosiveCount.Length > 0)
 		{

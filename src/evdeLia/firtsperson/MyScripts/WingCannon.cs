@@ -30,7 +30,7 @@ public class WingCannon : MonoBehaviour {
 	
 	public virtual void Update () {
 
-		if (Network.isServer) {
+		if (Network.isServer && !isBroken) {
 			if (Time.time > barrageTimer) {
 				StartCoroutine(BarrageRoutine());
 				return;

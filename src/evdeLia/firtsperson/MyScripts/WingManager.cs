@@ -35,8 +35,8 @@ public class WingManager : MonoBehaviour {
 				var doomTimer = doomTimerArray[i] as DoomTimer;
 				
 				if (!doomTimer.unit) {
-					Destroy(doomTimer.timerTextMesh);
-					doomTimerArray.RemoveAt(i);
+					Destroy(doomTimer.gameObject);
+					doomTimerArray.RemoveAt(i--);
 				}
 			}
 			

@@ -1,0 +1,117 @@
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+public class ScenarioTests
+{
+	public ScenarioTests () { Host.Reset(); }
+
+	// The level's keys for its objectives, as its Variables hold them from their start.
+	static void Keys (params string[] keys)
+	{
+		foreach (string key in keys) Variables.variables.vars[key] = 0f;
+	}
+
+	static float Var (string key) { return (float)Variables.variables.vars[key]; }
+
+	// A click on an object of the level: the mouse over it, the left button down and up.
+	static void ClickOn (GameObject go)
+	{
+		Host.SetMouse(Camera.main.WorldToScreenPoint(go.transform.position));
+		Host.KeyDown(KeyCode.Mouse0);
+		Host.Step();
+		Host.SetMouse(Camera.main.WorldToScreenPoint(go.transform.position));
+		Host.KeyUp(KeyCode.Mouse0);
+		Host.Step();
+	}
+
+	// The grid of the level: a node prefab (its switch of three states, rotor, light, beam and line
+	// on the minimap) laid out by the grid's manager, rows going back from the front row 0.
+	static PowerGridManager Grid (int rows, int cols, Vector3 at)
+	{
+		GameObject node = null;
+		Host.Assets(() => {
+			node = Builder.Obj("Power Node", null, typeof(NetworkView), typeof(BoxCollider), typeof(SwitchTrigger), typeof(MinimapLineIcon), typeof(PowerNode));
+			((SwitchTrigger)node.GetComponent(typeof(SwitchTrigger))).stateCount = 3;
+			PowerNode pn = (PowerNode)node.GetComponent(typeof(PowerNode));
+			pn.rotatingComponent = Builder.Obj("Rotor", node.transform).transform;
+			pn.lightHandler = (LightHandler)Builder.Obj("Lights", node.transform, typeof(LightHandler), typeof(Light)).GetComponent(typeof(LightHandler));
+			pn.beamStart = Builder.Obj("Beam", node.transform, typeof(ParticleSystem)).transform;
+		});
+		PowerGridManager grid = null;
+		Host.Build(() => {
+			grid = Builder.Add<PowerGridManager>("Power Grid", null);
+			grid.transform.position = at;
+			grid.nodePrefab = node;
+			grid.rows = rows;
+			grid.cols = cols;
+		});
+		return grid;
+	}
+
+	// A door of the level: its animation opens it forward and shuts it in reverse.
+	static DoorHandler Door (string name, Transform parent)
+	{
+		GameObject go = Builder.Obj(name, parent, typeof(Animation));
+		AnimationClip clip = new AnimationClip();
+		((Animation)go.GetComponent(typeof(Animation))).AddClip(clip, "Open");
+		DoorHandler door = (DoorHandler)go.AddComponent(typeof(DoorHandler));
+		door.clip = clip;
+		return door;
+	}
+
+	// Turns a node by clicks on it until it points the way asked (0 left, 1 front, 2 right).
+	static void Turn (PowerNode node, int direction)
+	{
+		for (int i = 0; i < 3 && node.direction != direction; i++) ClickOn(node.gameObject);
+		Assert.Equal(direction, node.direction);
+	}
+
+	[Fact]
+	public void J54_SwitchedNodesCarryPowerFromTheSourceToTheCheckpointAndTheSatellite ()
+	{
+		Game.Play();
+		Keys("CheckpointsRaised");
+		PowerGridManager grid = Grid(4, 5, new Vector3(20, 0, 80));
+		CheckpointStation checkpoint = null;
+		SatelliteTower satellite = null;
+		Host.Build(() => {
+			checkpoint = Builder.Add<CheckpointStation>("Checkpoint", null);
+			checkpoint.nodeRow = 0; checkpoint.nodeCol = 1;
+			checkpoint.doorHandler = Door("Gate", checkpoint.transform);
+			checkpoint.blockPathingCollider = Builder.Add<BoxCollider>("Blocker", checkpoint.transform);
+			satellite = Builder.Add<SatelliteTower>("Satellite Tower", null);
+			satellite.ionStrikePeriod = 5;
+			satellite.timerText = Builder.Add<TextMesh>("Timer", satellite.transform);
+		});
+		Host.Run(0.5f);
+		// The escort's boat makes the sources, as it does in the level.
+		grid.SetSource(3, 1);
+		Host.Run(0.5f);
+		Assert.True(grid.gridReady && grid.GetNode(3, 1).isOn && grid.GetNode(0, 1).isSink && grid.GetNode(0, 4).isSink);
+		Assert.True(checkpoint.blockPathingCollider.enabled);
+
+		// Up the column of the source to the checkpoint: 3,1 -> 2,1 -> 1,1 -> 0,1.
+		for (int r = 3; r >= 1; r--) Turn(grid.GetNode(r, 1), 1);
+		Host.Run(0.5f);
+		Assert.True(grid.GetNode(0, 1).isOn);
+		Assert.Equal(1f, Var("CheckpointsRaised"));
+		Assert.False(checkpoint.blockPathingCollider.enabled);
+		MinimapLineIcon line = (MinimapLineIcon)grid.GetNode(1, 1).GetComponent(typeof(MinimapLineIcon));
+		Assert.Equal(grid.GetNode(0, 1).transform.position, line.lineEnd);
+
+		// Across row 1 and up to the satellite: 1,1 -> 1,2 -> 1,3 -> 1,4 -> 0,4; its timer counts down to ready.
+		Assert.Equal("", satellite.timerText.text);
+		Turn(grid.GetNode(1, 1), 2); Turn(grid.GetNode(1, 2), 2); Turn(grid.GetNode(1, 3), 2); Turn(grid.GetNode(1, 4), 1);
+		Host.Run(1f);
+		Assert.True(grid.GetNode(0, 4).isOn && !grid.GetNode(0, 1).isOn);
+		Assert.InRange(int.Parse(satellite.timerText.text), 0, 4);
+		Host.Run(5f);
+		Assert.Equal("Ready!", satellite.timerText.text);
+		// Turned away, the line goes dark behind the turn.
+		Turn(grid.GetNode(1, 2), 1);
+		Host.Run(0.5f);
+		Assert.False(grid.GetNode(1, 3).isOn || grid.GetNode(0, 4).isOn);
+		Assert.True(grid.GetNode(0, 2).isOn);
+	}
+}
