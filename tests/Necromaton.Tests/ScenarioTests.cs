@@ -114,4 +114,75 @@ public class ScenarioTests
 		Assert.False(grid.GetNode(1, 3).isOn || grid.GetNode(0, 4).isOn);
 		Assert.True(grid.GetNode(0, 2).isOn);
 	}
+
+	// The avatar uses an item of its backpack where it stands, as its input does.
+	static void Use (GameObject avatar, string tooltipKey)
+	{
+		CharacterStatus status = (CharacterStatus)avatar.GetComponent(typeof(CharacterStatus));
+		Item item = Builder.Add<Item>(tooltipKey, null);
+		item.tooltipKey = tooltipKey;
+		status.items[3] = item.gameObject;
+		status.UseItem(3, avatar.transform.position, Network.player, avatar.transform.position);
+		Host.Run(0.1f);
+	}
+
+	// The debris of the level: cars in the way, the packs that show the explosives set, and their count.
+	static DebrisManager Debris (Vector3 at)
+	{
+		GameObject blast = null;
+		Host.Assets(() => blast = Builder.Obj("Explosion", null));
+		DebrisManager debris = null;
+		Host.Build(() => {
+			debris = Builder.Add<DebrisManager>("Debris", null);
+			debris.transform.position = at;
+			debris.messageType = ConsoleMessageType.UseItem;
+			debris.cars = new[] { Builder.Obj("Car", debris.transform), Builder.Obj("Car", debris.transform) };
+			debris.explosivePacks = new[] { Builder.Obj("Pack", debris.transform), Builder.Obj("Pack", debris.transform) };
+			foreach (GameObject pack in debris.explosivePacks) pack.active = false;
+			debris.explosionPrefab = blast;
+			debris.explosivesText = Builder.Add<TextMesh>("Count", debris.transform);
+		});
+		return debris;
+	}
+
+	[Fact]
+	public void J62_AnExplosiveUsedBesideTheDebrisClearsIt ()
+	{
+		GameObject avatar = Game.Play();
+		Keys("DebrisCleared");
+		DebrisManager debris = Debris(avatar.transform.position + new Vector3(5, 0, 0));
+		Host.Run(0.5f);
+		Assert.Equal("0/1", debris.explosivesText.text);
+		Assert.True(debris.cars[0].active && debris.cars[1].active);
+		Use(avatar, "ITEM_PLASTICEXPLOSIVE");
+		Host.Run(1.5f);
+		Assert.Equal(1f, Var("DebrisCleared"));
+		Assert.False(debris.cars[0].active || debris.cars[1].active || debris.explosivePacks[0].active);
+		Assert.Equal("", debris.explosivesText.text);
+	}
+
+	[Fact]
+	public void DebrisCountsOnlyItsExplosivesNearItAndClearsOnce ()
+	{
+		GameObject avatar = Game.Play();
+		Keys("DebrisCleared");
+		LevelManager.levelManager.difficulty = Difficulty.Insane;
+		DebrisManager debris = Debris(avatar.transform.position + new Vector3(5, 0, 0));
+		debris.requiredExplosiveCount = new[] { 1, 2 };
+		Host.Run(0.5f);
+		// Past the counts the level lists, the hardest one holds.
+		Assert.Equal("0/2", debris.explosivesText.text);
+		Use(avatar, "ITEM_BASIC_BOOTS");
+		debris.transform.position += new Vector3(20, 0, 0);
+		Use(avatar, "ITEM_PLASTICEXPLOSIVE");
+		debris.transform.position -= new Vector3(20, 0, 0);
+		Assert.Equal("0/2", debris.explosivesText.text);
+		Use(avatar, "ITEM_PLASTICEXPLOSIVE");
+		Assert.Equal("1/2", debris.explosivesText.text);
+		Assert.True(debris.explosivePacks[0].active && !debris.explosivePacks[1].active);
+		Use(avatar, "ITEM_PLASTICEXPLOSIVE");
+		Use(avatar, "ITEM_PLASTICEXPLOSIVE");
+		Host.Run(1.5f);
+		Assert.Equal(1f, Var("DebrisCleared"));
+	}
 }
