@@ -200,6 +200,7 @@ public static partial class Scenes
 		hud.tutorialArrow.arrowLocations = new Transform[9];
 		for (int i = 0; i < 9; i++) hud.tutorialArrow.arrowLocations[i] = Builder.Obj(((TutorialArrowLocation)i).ToString(), hud.tutorialArrow.transform).transform;
 		hud.victoryButtonLabel = (UILabel)Builder.Button("Victory", hud.victoryWindow.transform, hud, "VictoryButton").GetComponentInChildren(typeof(UILabel));
+		HUDParts(hud);
 		return hud;
 	}
 

@@ -1,0 +1,18 @@
+// The parts of the first scene's HUD that its hovers, tooltips and transmissions reach: the
+// tooltip manager, the stats tooltips, the skills' tooltips, the minimap's collider and the
+// transmission window.
+using UnityEngine;
+
+public static partial class Scenes
+{
+	static void HUDParts (GUIHUD hud)
+	{
+		Builder.Fill(Builder.Add<GUITooltipManager>("Tooltip", hud.transform.parent));
+		Builder.Fill(Builder.Add<GUITransmission>("Transmission", hud.transform));
+		for (int i = 0; i < 5; i++) ((GUIStatsTooltip)hud.statsLabels[i].gameObject.AddComponent(typeof(GUIStatsTooltip))).statTooltipType = (StatTooltipType)(i + 1);
+		GUISkill skill = (GUISkill)hud.hudSkillPrefab.GetComponent(typeof(GUISkill));
+		skill.mainTooltip.tooltipType = TooltipType.Skill;
+		skill.increaseTooltip.tooltipType = TooltipType.SkillIncrease;
+		hud.minimap.gameObject.AddComponent(typeof(BoxCollider));
+	}
+}

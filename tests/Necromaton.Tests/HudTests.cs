@@ -1,0 +1,90 @@
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+public class HudTests
+{
+	static GUIHUD HUD { get { return MasterGUI.masterGUI.hud; } }
+
+	static GUISkill Skill (int i) { return (GUISkill)HUD.skillIconPositions[i].GetComponentInChildren(typeof(GUISkill)); }
+
+	static void Key (KeyCode key)
+	{
+		Host.KeyDown(key);
+		Host.Step();
+		Host.KeyUp(key);
+		Host.Step();
+	}
+
+	static KeyCode Binding (int i) { return NetworkLevelLoad.networkLevelLoad.GetKeyBindings()[i]; }
+
+	// What NGUI shows for a hover on the widget.
+	static string Tooltip (Component widget)
+	{
+		widget.SendMessage("OnTooltip", true);
+		return UITooltip.shownText;
+	}
+
+	[Fact]
+	public void J66_TheHUDShowsTheAvatarsVitalsSkillsItemsAndSelection ()
+	{
+		GameObject avatar = Game.Play();
+		CharacterStatus status = (CharacterStatus)avatar.GetComponent(typeof(CharacterStatus));
+		CharacterSkill skills = (CharacterSkill)avatar.GetComponent(typeof(CharacterSkill));
+		status.health = status.maxHealth / 2;
+		status.energy = 0;
+		status.unusedSkillPoints = 1;
+		status.skillLevels[1] = 1;
+		skills.activeSkills[0].cooldownEndTime = Time.time + skills.activeSkills[0].cooldown[0] / 2;
+		LevelManager.levelManager.zombieCount = 7;
+		GameObject helmet = (GameObject)Object.Instantiate(Resources.Load("Items/Gear/Green/BasicHelmet"));
+		status.PickUpItem(helmet);
+		((CharacterInput)avatar.GetComponent(typeof(CharacterInput))).selectedUnit = avatar;
+		Host.Step();
+		Assert.Equal((int)(status.maxHealth / 2) + " / " + (int)status.maxHealth, HUD.avatarHealthBar.amount.text);
+		Assert.Equal(0.5f, HUD.avatarHealthBar.bar.fillAmount);
+		Assert.Equal("1", HUD.levelLabel.text);
+		Assert.Equal("" + Mathf.RoundToInt(status.GetWeapon().damage), HUD.statsLabels[0].text);
+		Assert.Equal(7 + " / " + LevelManager.levelManager.zombieCap, HUD.zombieCountBar.amount.text);
+		// The first skill cools down halfway; with no energy the others are shaded; a point to spend lights them.
+		Assert.True(Skill(0).cooldownDarkBox.active);
+		Assert.InRange(Skill(0).cooldownDarkBox.fillAmount, 0.45f, 0.5f);
+		Assert.True(Skill(1).cooldownLightBox.active && !Skill(1).cooldownDarkBox.active && Skill(1).skillAvailableBox.active);
+		Assert.Equal("2", Skill(1).skillLevel.text);
+		// The helmet shows in its slot; the selected unit's stats show.
+		Assert.Same(((Item)helmet.GetComponent(typeof(Item))).icon, ((UITexture)HUD.itemIconPositions[3].GetComponentInChildren(typeof(UITexture))).mainTexture);
+		GUISelection selection = (GUISelection)HUD.HUD_select.GetComponent(typeof(GUISelection));
+		Assert.True(selection.selectedUnitStuff.activeSelf && selection.select3.activeSelf);
+		Assert.Equal("1", selection.levelLabel.text);
+		// Its key contracts the HUD and expands it again.
+		Key(Binding(18));
+		Assert.False(HUD.HUD_left.activeSelf || HUD.HUD_right.activeSelf);
+		Key(Binding(18));
+		Assert.True(HUD.HUD_left.activeSelf && HUD.HUD_right.activeSelf);
+	}
+
+	[Fact]
+	public void J67_HoveredSkillsStatsAndItemsShowTheirTooltipsFromTheData ()
+	{
+		GameObject avatar = Game.Play();
+		CharacterStatus status = (CharacterStatus)avatar.GetComponent(typeof(CharacterStatus));
+		// The Marine's stim pack: its buff's amount at the skill's level, and the next level beside it.
+		string stim = "Placeholder name for MARINE_STIMPACK\n\nPlaceholder text for MARINE_STIMPACK.\n\nPlaceholder value for MARINE_STIMPACK: ";
+		status.skillLevels[2] = 0;
+		Host.Step();
+		Assert.Equal(stim + "+150%", Tooltip(Skill(2).mainTooltip));
+		Assert.Equal(stim + "+150% -> +180%", Tooltip(Skill(2).increaseTooltip));
+		status.skillLevels[2] = 1;
+		Host.Step();
+		Assert.Equal(stim + "+180%", Tooltip(Skill(2).mainTooltip));
+		Assert.Equal(stim + "+180% -> +210%", Tooltip(Skill(2).increaseTooltip));
+		Assert.Equal("Damage", Tooltip(HUD.statsLabels[0]));
+		Assert.Equal(120, GUITooltipManager.guiTooltipManager.label.width);
+		GameObject helmet = (GameObject)Object.Instantiate(Resources.Load("Items/Gear/Green/BasicHelmet"));
+		status.PickUpItem(helmet);
+		Host.Step();
+		Assert.Equal(((Item)helmet.GetComponent(typeof(Item))).tooltip, Tooltip(HUD.itemIconPositions[3].GetComponentInChildren(typeof(GUIItem))));
+		HUD.itemIconPositions[3].GetComponentInChildren(typeof(GUIItem)).SendMessage("OnTooltip", false);
+		Assert.Null(UITooltip.shownText);
+	}
+}
