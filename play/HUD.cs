@@ -1,5 +1,5 @@
 // The parts of the first scene's HUD that its hovers, tooltips and transmissions reach: the
-// tooltip manager, the stats tooltips, the skills' tooltips, the minimap's collider and the
+// tooltip manager, the stats tooltips, the skills' tooltips, the minimap's collider and corner, and the
 // transmission window.
 using UnityEngine;
 
@@ -14,5 +14,6 @@ public static partial class Scenes
 		skill.mainTooltip.tooltipType = TooltipType.Skill;
 		skill.increaseTooltip.tooltipType = TooltipType.SkillIncrease;
 		hud.minimap.gameObject.AddComponent(typeof(BoxCollider));
+		((UIWidget)hud.minimap.GetComponent(typeof(UIWidget))).rawPivot = UIWidget.Pivot.BottomLeft;
 	}
 }

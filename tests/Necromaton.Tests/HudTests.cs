@@ -87,4 +87,47 @@ public class HudTests
 		HUD.itemIconPositions[3].GetComponentInChildren(typeof(GUIItem)).SendMessage("OnTooltip", false);
 		Assert.Null(UITooltip.shownText);
 	}
+
+	// A press or release on the minimap at a point of it, with the mouse button NGUI names.
+	static void Press (Vector3 point, int button, bool down)
+	{
+		UICamera.currentTouchID = button;
+		UICamera.lastHit = new RaycastHit { collider = HUD.minimap.collider, point = HUD.minimap.transform.TransformPoint(point) };
+		HUD.minimap.SendMessage("OnPress", down);
+		Host.Step();
+	}
+
+	[Fact]
+	public void J68_TheMinimapPlacesUnitsAndItsClicksMoveTheCameraPingAndMove ()
+	{
+		GameObject avatar = Game.Play();
+		CharacterInput input = (CharacterInput)avatar.GetComponent(typeof(CharacterInput));
+		GameObject icon = ((MinimapIcon)avatar.GetComponent(typeof(MinimapIcon))).GUIObject;
+		avatar.networkView.RPC("ShowPlayer", RPCMode.All);
+		avatar.transform.position = new Vector3(20, 0, 40);
+		Host.Step();
+		Assert.True(icon.activeSelf);
+		Assert.Same(HUD.minimap.transform, icon.transform.parent);
+		Assert.Equal(new Vector3(20, 40, 0), icon.transform.localPosition);
+		// A press drags the camera there.
+		Press(new Vector3(30, 60, 0), -1, true);
+		RTSCamera camera = (RTSCamera)Camera.main.GetComponent(typeof(RTSCamera));
+		Assert.True(camera.minimapDrag);
+		Assert.Equal(30, camera.nominalPosition.x, 3);
+		// Released with the ping key held, it pings the point for all.
+		Host.KeyDown(Binding(21));
+		Press(new Vector3(30, 60, 0), -1, false);
+		Host.KeyUp(Binding(21));
+		Assert.False(camera.minimapDrag);
+		Assert.True(input.pingArrow.gameObject.activeSelf);
+		Assert.Equal(new Vector3(30, 2, 60), input.pingArrow.transform.position);
+		// A right click moves the avatar there (to its stopping distance), once the option allows it.
+		Press(new Vector3(50, 10, 0), -2, false);
+		Host.Run(1f);
+		Assert.Equal(new Vector3(20, 0, 40), avatar.transform.position);
+		NetworkLevelLoad.networkLevelLoad.SetGameplayOptions(false, false, true);
+		Press(new Vector3(50, 10, 0), -2, false);
+		Host.Run(12f);
+		Assert.InRange(Vector3.Distance(new Vector3(50, 0, 10), avatar.transform.position), 0f, 2f);
+	}
 }
