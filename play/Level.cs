@@ -45,7 +45,7 @@ public static partial class Scenes
 		kill.conditionType = ObjectiveConditionType.GEQ;
 		kill.conditionAmount = new float[] { 1 };
 		kill.textDisplay = "Kill the boss";
-		kill.objectiveArrows = new ObjectiveArrow[0];
+		kill.objectiveArrows = new ObjectiveArrow[] { (ObjectiveArrow)((GameObject)Object.Instantiate(Resources.Load("Utility/Arrows/MainObjectiveArrow"), boss.transform.position, Quaternion.identity)).GetComponent(typeof(ObjectiveArrow)) };
 		Mission mission = new Mission();
 		mission.name = "Hold the city";
 		mission.objectives = new Objective[] { kill };

@@ -130,4 +130,27 @@ public class HudTests
 		Host.Run(12f);
 		Assert.InRange(Vector3.Distance(new Vector3(50, 0, 10), avatar.transform.position), 0f, 2f);
 	}
+
+	[Fact]
+	public void J69_ObjectiveAndPingArrowsTurnOnAndOffWithTheirMinimapIcons ()
+	{
+		GameObject avatar = Game.Play();
+		ObjectiveArrow arrow = LevelManager.levelManager.missions[0].objectives[0].objectiveArrows[0];
+		GameObject icon = ((MinimapIcon)arrow.GetComponent(typeof(MinimapIcon))).GUIObject;
+		Assert.True(arrow.gameObject.activeSelf && icon.activeSelf);
+		// The player's ping arrow waits hidden, in the player's colour (the first, green).
+		ObjectiveArrow ping = ((CharacterInput)avatar.GetComponent(typeof(CharacterInput))).pingArrow;
+		Assert.False(ping.gameObject.activeSelf);
+		Assert.Equal(Color.green, ((Renderer)ping.GetComponentsInChildren(typeof(Renderer), true)[0]).material.color);
+		// A ping shows it, and its icon once the minimap has placed it.
+		avatar.networkView.RPC("PingMinimap", RPCMode.All, new Vector3(10, 0, 10));
+		Host.Run(0.1f);
+		GameObject pingIcon = ((MinimapIcon)ping.GetComponent(typeof(MinimapIcon))).GUIObject;
+		Assert.True(ping.gameObject.activeSelf && pingIcon.activeSelf);
+		Assert.Same(Resources.Load("MinimapIcons/Ping/Green"), ((UITexture)pingIcon.GetComponent(typeof(UITexture))).mainTexture);
+		// The objective done, its arrow goes with its icon.
+		Variables.variables.ModifyAdd("BossesKilled", 1);
+		Host.Run(0.5f);
+		Assert.False(arrow.gameObject.activeSelf || icon.activeSelf);
+	}
 }
