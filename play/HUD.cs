@@ -13,7 +13,12 @@ public static partial class Scenes
 		GUISkill skill = (GUISkill)hud.hudSkillPrefab.GetComponent(typeof(GUISkill));
 		skill.mainTooltip.tooltipType = TooltipType.Skill;
 		skill.increaseTooltip.tooltipType = TooltipType.SkillIncrease;
-		hud.minimap.gameObject.AddComponent(typeof(BoxCollider));
-		((UIWidget)hud.minimap.GetComponent(typeof(UIWidget))).rawPivot = UIWidget.Pivot.BottomLeft;
+		// the minimap sits in the screen's bottom left corner
+		BoxCollider box = (BoxCollider)hud.minimap.gameObject.AddComponent(typeof(BoxCollider));
+		UIWidget map = (UIWidget)hud.minimap.GetComponent(typeof(UIWidget));
+		map.rawPivot = UIWidget.Pivot.BottomLeft;
+		hud.minimap.transform.localPosition = new Vector3(-Screen.width / 2, -Screen.height / 2, 0);
+		box.center = new Vector3(map.width / 2, map.height / 2, 0);
+		box.size = new Vector3(map.width, map.height, 1);
 	}
 }
