@@ -1,0 +1,79 @@
+using UnityEngine;
+using Xunit;
+
+public class TutorialTests
+{
+	static GUIHUD HUD { get { return MasterGUI.masterGUI.hud; } }
+
+	// Into the City with the avatar, a level that counts the tutorials read.
+	static GameObject Play ()
+	{
+		GameObject avatar = Game.Play();
+		Variables.variables.vars["TutorialsRead"] = 0f;
+		return avatar;
+	}
+
+	// A tutorial as a level holds it: tagged, with its switch on its object.
+	static T Tutorial<T> (string name) where T : Tutorial
+	{
+		T tutorial = null;
+		Host.Build(() => {
+			GameObject go = Builder.Obj(name, null, typeof(T), typeof(SwitchTrigger));
+			go.tag = "Tutorial";
+			tutorial = (T)go.GetComponent(typeof(T));
+		});
+		return tutorial;
+	}
+
+	static void Switch (Tutorial tutorial)
+	{
+		GameObject avatar = LevelManager.levelManager.localPlayer.avatar;
+		tutorial.switchObject.SwitchingSequence(avatar, avatar.networkView.viewID);
+		Host.Run(0.1f);
+	}
+
+	// The player reads the transmission shown and clicks it away; the next comes up.
+	static void Ok (int times)
+	{
+		for (int i = 0; i < times; i++) {
+			Host.Run(0.4f);
+			Host.KeyDown(KeyCode.Mouse0);
+			Host.Step();
+			Host.KeyUp(KeyCode.Mouse0);
+			Host.Run(0.2f);
+		}
+	}
+
+	static string Shown ()
+	{
+		GUITransmission transmission = (GUITransmission)HUD.GetComponentInChildren(typeof(GUITransmission));
+		return transmission.text.gameObject.activeSelf ? transmission.text.text : null;
+	}
+
+	static object Read { get { return Variables.variables.vars["TutorialsRead"]; } }
+
+	[Fact]
+	public void J70_ASwitchStartsTheCameraTutorialWhoseTransmissionsArrowAndHUDPlay ()
+	{
+		Play();
+		CameraTutorial camera = Tutorial<CameraTutorial>("Camera Tutorial");
+		HUD.ExpandHUD(false);
+		Switch(camera);
+		Assert.True(camera.switchObject.switchLocked);
+		Assert.Equal("Placeholder text for TUTORIAL_CAMERA1.", Shown());
+		Ok(8);
+		// The HUD comes back and the arrow points at the minimap.
+		Assert.Equal("Placeholder text for TUTORIAL_CAMERA9.", Shown());
+		Assert.True(HUD.HUD_left.activeSelf);
+		GUITutorialArrow arrow = GUITutorialArrow.guiTutorialArrow;
+		Assert.True(arrow.arrowSprite.gameObject.activeSelf);
+		Assert.Equal(arrow.arrowLocations[(int)TutorialArrowLocation.Minimap].position, arrow.arrowSprite.transform.position);
+		Ok(2);
+		Assert.False(arrow.arrowSprite.gameObject.activeSelf);
+		Ok(2);
+		// Read: counted once, the switch unlocked, the window gone.
+		Assert.Equal(1f, Read);
+		Assert.False(camera.switchObject.switchLocked);
+		Assert.Null(Shown());
+	}
+}
