@@ -88,6 +88,18 @@ public class HudTests
 		Assert.Null(UITooltip.shownText);
 	}
 
+	[Fact]
+	public void HUD_SkillIconsAndTooltipsFollowTheSpecChosenInTheLobby ()
+	{
+		Game.Offline();
+		Game.Click("Division");
+		Game.Click("Start");
+		Host.Run(3f);
+		Assert.StartsWith("Placeholder name for DEMO_CONCUSSIONROCKET", Tooltip(Skill(0).mainTooltip));
+		Assert.StartsWith("Placeholder name for DEMO_SPRINT", Tooltip(Skill(11).mainTooltip));
+		Assert.Same(Resources.Load("GUI/SkillIcons/DemoConcussion"), ((UITexture)Skill(0).GetComponent(typeof(UITexture))).mainTexture);
+	}
+
 	// A press or release on the minimap at a point of it, with the mouse button NGUI names.
 	static void Press (Vector3 point, int button, bool down)
 	{

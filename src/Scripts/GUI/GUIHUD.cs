@@ -88,8 +88,8 @@ public partial class GUIHUD : MonoBehaviour
 		sprintIcons = new SkillDisplay[]
 		{
 			new SkillDisplay("Sprint", "MARINE_SPRINT"),
-			new SkillDisplay("Sprint", "BLACKOPS_SPRINT"),
 			new SkillDisplay("Sprint", "DEMO_SPRINT"),
+			new SkillDisplay("Sprint", "BLACKOPS_SPRINT"),
 			new SkillDisplay("Sprint", "CYBORG_SPRINT")
 		};
 		chosenIcons = new SkillDisplay[]
