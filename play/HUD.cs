@@ -8,7 +8,9 @@ public static partial class Scenes
 	static void HUDParts (GUIHUD hud)
 	{
 		Builder.Fill(Builder.Add<GUITooltipManager>("Tooltip", hud.transform.parent));
-		Builder.Fill(Builder.Add<GUITransmission>("Transmission", hud.transform));
+		GUITransmission transmission = Builder.Add<GUITransmission>("Transmission", hud.transform);
+		transmission.transmissionTypes = new TransmissionType[] { TransmissionType.Classic, TransmissionType.ClassicNoClick, TransmissionType.ClassicPaused };
+		Builder.Fill(transmission);
 		for (int i = 0; i < 5; i++) ((GUIStatsTooltip)hud.statsLabels[i].gameObject.AddComponent(typeof(GUIStatsTooltip))).statTooltipType = (StatTooltipType)(i + 1);
 		GUISkill skill = (GUISkill)hud.hudSkillPrefab.GetComponent(typeof(GUISkill));
 		skill.mainTooltip.tooltipType = TooltipType.Skill;

@@ -76,4 +76,35 @@ public class TutorialTests
 		Assert.False(camera.switchObject.switchLocked);
 		Assert.Null(Shown());
 	}
+
+	[Fact]
+	public void Tutorials_TheGeneralOneStartsItselfAndWinsOnceFiveAreReadAndASwitchResetsThePlayer ()
+	{
+		GameObject avatar = Play();
+		GeneralTutorial general = Tutorial<GeneralTutorial>("General Tutorial");
+		Host.Run(0.1f);
+		Assert.Equal("Placeholder text for TUTORIAL_GENERAL1.", Shown());
+		Ok(2);
+		Assert.Equal("Placeholder text for TUTORIAL_GENERAL3.", Shown());
+		Variables.variables.ModifyAdd("TutorialsRead", 4);
+		Host.Run(3f);
+		Assert.Equal("Placeholder text for TUTORIAL_GENERAL3.", Shown());
+		Variables.variables.ModifyAdd("TutorialsRead", 1);
+		Host.Run(2.1f);
+		Assert.Equal("Placeholder text for TUTORIAL_GENERAL4.", Shown());
+		Ok(2);
+		Host.Run(2f);
+		Assert.True(HUD.victoryWindow.gameObject.activeSelf && HUD.victoryWidget.gameObject.activeSelf);
+		// A tutorial's switch gives the player a fresh start.
+		Time.timeScale = 1;
+		CharacterStatus status = (CharacterStatus)avatar.GetComponent(typeof(CharacterStatus));
+		status.level = 3;
+		status.unusedSkillPoints = 2;
+		status.skillLevels[0] = 2;
+		status.health = 1;
+		status.cloaked = true;
+		Switch(Tutorial<StatsTutorial>("Stats Tutorial"));
+		Assert.Equal(new object[] { 1, 0, -1, status.maxHealth, false }, new object[] { status.level, status.unusedSkillPoints, status.skillLevels[0], status.health, status.cloaked });
+		Assert.Equal("Placeholder text for TUTORIAL_STATS1.", Shown());
+	}
 }
