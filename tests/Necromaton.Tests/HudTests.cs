@@ -100,6 +100,20 @@ public class HudTests
 		Assert.Same(Resources.Load("GUI/SkillIcons/DemoConcussion"), ((UITexture)Skill(0).GetComponent(typeof(UITexture))).mainTexture);
 	}
 
+	[Fact]
+	public void TooltipLookup_old_FindsATooltipByItsIdAtTheLevelClampedToItsStrings ()
+	{
+		Host.Reset();
+		TooltipLookup_old lookup = null;
+		Host.Build(() => lookup = Builder.Add<TooltipLookup_old>("Tooltips", null));
+		Assert.Same(lookup, TooltipLookup_old.tooltipLookup);
+		Assert.Contains("Attack Speed   +180%", lookup.FindTooltip(TooltipID.MarineStimPack, 1));
+		Assert.Contains("Attack Speed   +150%", lookup.FindTooltip(TooltipID.MarineStimPack, -1));
+		Assert.Contains("Attack Speed   +240%", lookup.FindTooltip(TooltipID.MarineStimPack, 9));
+		Assert.StartsWith("03200240Marksmanship", lookup.FindTooltip(TooltipID.MarineMarksmanshipMastery, 3));
+		Assert.Null(lookup.FindTooltip((TooltipID)101, 0));
+	}
+
 	// A press or release on the minimap at a point of it, with the mouse button NGUI names.
 	static void Press (Vector3 point, int button, bool down)
 	{
