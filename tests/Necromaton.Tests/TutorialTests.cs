@@ -107,4 +107,30 @@ public class TutorialTests
 		Assert.Equal(new object[] { 1, 0, -1, status.maxHealth, false }, new object[] { status.level, status.unusedSkillPoints, status.skillLevels[0], status.health, status.cloaked });
 		Assert.Equal("Placeholder text for TUTORIAL_STATS1.", Shown());
 	}
+
+	[Fact]
+	public void Tutorials_TheItemsTutorialWaitsForItsItemPointsAtItsSlotAndCleansItUp ()
+	{
+		GameObject avatar = Play();
+		ItemsTutorial items = Tutorial<ItemsTutorial>("Items Tutorial");
+		items.batteryPrefab = (GameObject)Resources.Load("Items/Gear/Green/BasicHelmet");
+		items.spawnLocation = items.transform;
+		Switch(items);
+		Ok(7);
+		Assert.Equal("Placeholder text for TUTORIAL_ITEMS8.", Shown());
+		GameObject battery = (GameObject)items.targetObjects[0];
+		Host.Run(1f);
+		Assert.Equal("Placeholder text for TUTORIAL_ITEMS8.", Shown());
+		((CharacterStatus)avatar.GetComponent(typeof(CharacterStatus))).PickUpItem(battery);
+		Host.Run(0.2f);
+		GUITutorialArrow arrow = GUITutorialArrow.guiTutorialArrow;
+		Assert.Equal("Placeholder text for TUTORIAL_ITEMS9.", Shown());
+		Assert.Equal(arrow.arrowLocations[(int)TutorialArrowLocation.Item0].position, arrow.arrowSprite.transform.position);
+		// Another tutorial's switch stops it: its item goes, its arrow is off.
+		Switch(Tutorial<CameraTutorial>("Camera Tutorial"));
+		Assert.False(battery);
+		Assert.Equal(0, items.targetObjects.length);
+		Assert.False(arrow.arrowSprite.gameObject.activeSelf);
+		Assert.Equal("Placeholder text for TUTORIAL_CAMERA1.", Shown());
+	}
 }
