@@ -1,6 +1,6 @@
 // The parts of the first scene's HUD that its hovers, tooltips and transmissions reach: the
-// tooltip manager, the stats tooltips, the skills' tooltips, the minimap's collider and corner, and the
-// transmission window.
+// tooltip manager, the stats tooltips, the skills' tooltips, the transmission window (for the
+// transmissions that show in it), and the minimap's collider, its picture placed from its corner.
 using UnityEngine;
 
 public static partial class Scenes
