@@ -78,7 +78,7 @@ public static partial class Scenes
 			lobby.rosterModules[i] = Builder.Add<GUILobbyRosterModule>("Roster " + (i + 1), lobby.transform);
 			Builder.Fill(lobby.rosterModules[i]);
 		}
-		lobby.rosterColors = new Color[] { Color.blue, Color.red, Color.green, Color.yellow, Color.cyan, Color.white };
+		lobby.rosterColors = new Color[] { Color.green, Color.yellow, Color.blue, Color.red, Color.white, Color.black };
 		lobby.rosterPortraits = Textures("Portraits/", "Marine", "Demo", "BlackOps", "Cyborg");
 		lobby.rosterGuns = Textures("Guns/", "MarineAR", "MarineShotgun", "DemoLauncher", "DemoFlamer", "BlackOpsSniper", "BlackOpsBlade", "CyborgMinigun", "CyborgRailgun");
 		lobby.rosterSkills = Textures("Skills/", "FirstAid", "FlashBang", "AutoTurret", "BoostConversion", "ReserveBattery", "Parry", "Eviscerate", "GhostProtocol", "SpyCam");
@@ -88,7 +88,7 @@ public static partial class Scenes
 		for (int i = 0; i < 4; i++) select.guns[i] = Popup(specs[i] + " Gun", select, "SetGun", "Gun 1", "Gun 2");
 		select.division = Popup("Division", select, "SetDivision", specs);
 		select.chosen = Popup("Chosen", select, "SetAbility", "First Aid", "Flash Bang", "Auto Turret", "Boost Conversion", "Reserve Battery", "Parry", "Eviscerate", "Ghost Protocol", "Spy Cam");
-		select.color = Popup("Colour", select, "SetColor", "Blue", "Red", "Green", "Yellow", "Cyan", "White");
+		select.color = Popup("Colour", select, "SetColor", System.Enum.GetNames(typeof(TeamColor)));
 		select.difficulty = Popup("Difficulty", select, "SetDifficulty", Enum.GetNames(typeof(Difficulty)));
 		Builder.Fill(select);
 		select.nameEntry.value = "Player";

@@ -107,7 +107,7 @@ public class SessionTests
 		PlayerInfo me = LevelManager.levelManager.localPlayer;
 		Assert.Equal(new[] { 1, 1, 1 }, new[] { me.spec, me.gun, me.color });
 		Assert.Equal("Ash", lobby.rosterModules[0].nameText.text);
-		Assert.Equal(Color.red, lobby.rosterModules[0].nameText.color);
+		Assert.Equal(Color.yellow, lobby.rosterModules[0].nameText.color);
 		Assert.Equal("Portraits/Demo", lobby.rosterModules[0].portrait.mainTexture.name);
 		Assert.Equal("Guns/DemoFlamer", lobby.rosterModules[0].gun.mainTexture.name);
 

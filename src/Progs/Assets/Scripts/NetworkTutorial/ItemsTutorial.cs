@@ -146,7 +146,7 @@ public class ItemsTutorial : Tutorial
     {
         foreach(object a in targetObjects)
         {
-            if (a == null)
+            if (!(a as UnityEngine.Object))
                 continue;
                 
             GameObject targetObject = (GameObject)a;
