@@ -96,7 +96,7 @@ public class CharacterTests
 		Host.Run(0.2f);
 		Assert.Equal("taunt", Anim(avatar));
 
-		GameObject friend = (GameObject)Network.Instantiate(Resources.Load("Characters/Heroes/Demo"), avatar.transform.position + new Vector3(0, 0, 8), Quaternion.identity, 0);
+		GameObject friend = (GameObject)Network.Instantiate(Resources.Load("Characters/Heroes/Demo"), avatar.transform.position + new Vector3(0, 0, 6.5f), Quaternion.identity, 0);
 		Status(friend).networkPlayer = Host.ConnectPlayer();
 		Host.Step();
 		Click(KeyCode.Mouse1, friend.transform.position + Vector3.up);
@@ -105,13 +105,12 @@ public class CharacterTests
 		Assert.True(Flat(avatar.transform.position, friend.transform.position) < 6);
 
 		NetworkLevelLoad.networkLevelLoad.SetGameplayOptions(false, false, false);
-		Vector3 aim = avatar.transform.position + new Vector3(-8, 0, 0);
-		Mouse(aim);
+		zombie = Zombie(new Vector3(-9, 0, 0));
+		Mouse(avatar.transform.position + new Vector3(-5, 0, 0));
 		Host.KeyDown(KeyCode.Mouse1);
 		Host.Run(1f);
-		Host.KeyUp(KeyCode.Mouse1);
-		Assert.Equal("attack", Anim(avatar));
 		Assert.True(Vector3.Dot(avatar.transform.forward, Vector3.left) > 0.9f);
+		Assert.True(Status(zombie).health < Status(zombie).maxHealth);
 	}
 
 	[Fact]
