@@ -167,6 +167,55 @@ public class CharacterTests
 		Assert.Equal(5, Count("Severed Limb(Clone)"));
 	}
 
+	[Fact]
+	public void J26_TheCameraZoomsFollowsPansCentresAndShakes ()
+	{
+		Play();
+		RTSCamera view = (RTSCamera)Camera.main.GetComponent(typeof(RTSCamera));
+		float top = view.nominalPosition.y;
+		Press(KeyCode.Equals);
+		Host.Run(1f);
+		Assert.True(view.nominalPosition.y < top - 1);
+
+		Click(KeyCode.Mouse1, avatar.transform.position + new Vector3(8, 0, 0));
+		Host.Run(3f);
+		Assert.Equal(avatar.transform.position.x, view.nominalPosition.x, 2);
+
+		Press(KeyCode.Y);
+		Vector3 unlocked = view.nominalPosition;
+		Host.KeyDown(KeyCode.LeftArrow);
+		Host.Run(0.5f);
+		Host.KeyUp(KeyCode.LeftArrow);
+		Assert.True(view.nominalPosition.x < unlocked.x - 2);
+		Press(KeyCode.Space);
+		Assert.Equal(avatar.transform.position.x, view.nominalPosition.x, 2);
+
+		view.StartShake(1, 2);
+		Host.Run(0.5f);
+		Assert.NotEqual(view.nominalPosition, Camera.main.transform.position);
+		Host.Run(1f);
+		Assert.Equal(view.nominalPosition, Camera.main.transform.position);
+	}
+
+	[Fact]
+	public void J27_ModelColorRecoloursTheAvatarAndItsBarsShowItsVitals ()
+	{
+		Play();
+		ModelColor color = (ModelColor)avatar.GetComponent(typeof(ModelColor));
+		color.ChangeColor((int)TeamColor.Red);
+		Assert.Same(Resources.Load("Textures/Marine/Red"), color.skinnedMeshRenderers[0].material.mainTexture);
+		Assert.Same(Resources.Load("MinimapIcons/Marine/Red"), ((MinimapIcon)avatar.GetComponent(typeof(MinimapIcon))).icon);
+		Assert.Same(Resources.Load("MinimapIcons/Ping/Red"), ((MinimapIcon)((CharacterInput)avatar.GetComponent(typeof(CharacterInput))).pingArrow.GetComponent(typeof(MinimapIcon))).icon);
+
+		FloatingHealthBar bars = (FloatingHealthBar)avatar.GetComponent(typeof(FloatingHealthBar));
+		me.health = me.maxHealth / 2;
+		me.energy = 0;
+		Host.Step();
+		Assert.Equal(20, bars.healthBar.pixelInset.width, 0);
+		Assert.Equal(40, bars.shieldsBar.pixelInset.width, 0);
+		Assert.Equal(0, bars.energyBar.pixelInset.width, 0);
+	}
+
 	static void Kill (GameObject zombie, DamageType type)
 	{
 		CharacterStatus status = Status(zombie);
