@@ -216,6 +216,46 @@ public class CharacterTests
 		Assert.Equal(0, bars.energyBar.pixelInset.width, 0);
 	}
 
+	[Fact]
+	public void J28_TheBotKeysTurnTheCameraAndTheLandMineArmsUncloaksAndBlowsOnADoubleClick ()
+	{
+		GameObject mine = null;
+		Play();
+		Host.Assets(() => {
+			mine = new GameObject("Land Mine", typeof(CharacterStatus), typeof(CharacterController), typeof(CharacterMover), typeof(Seeker), typeof(CharacterSkill), typeof(LandMine));
+			mine.layer = LayerMask.NameToLayer("PlayersTeam1");
+			Status(mine).canBeRevived = false;
+			Status(mine).cloaked = true;
+			Builder.Obj("Light", mine.transform, typeof(Light));
+		});
+		Vector3 at = avatar.transform.position + new Vector3(0, 0, -4);
+		mine = (GameObject)Network.Instantiate(mine, at, Quaternion.identity, 0);
+		Status(mine).networkPlayer = Network.player;
+		GameObject bot = (GameObject)Network.Instantiate(Resources.Load("Characters/Heroes/Cyborg"), avatar.transform.position + new Vector3(12, 0, 9), Quaternion.identity, 0);
+		bot.AddComponent(typeof(CyborgBot));
+		Host.Step();
+
+		Mouse(at);
+		Host.KeyDown(KeyCode.V);
+		Press(KeyCode.S);
+		Host.KeyUp(KeyCode.V);
+		Assert.False(Status(mine).cloaked);
+		Assert.NotEqual(0, ((Light)mine.GetComponentInChildren(typeof(Light))).intensity);
+		Press(KeyCode.Mouse0);
+		Host.Run(0.5f);
+		Assert.True(mine);
+		Press(KeyCode.Mouse0);
+		Host.Run(0.5f);
+		Assert.False(mine);
+
+		RTSCamera view = (RTSCamera)Camera.main.GetComponent(typeof(RTSCamera));
+		Press(KeyCode.Y);
+		Host.KeyDown(KeyCode.Space);
+		Host.KeyDown(KeyCode.V);
+		Host.Step();
+		Assert.Equal(bot.transform.position.x, view.nominalPosition.x, 2);
+	}
+
 	static void Kill (GameObject zombie, DamageType type)
 	{
 		CharacterStatus status = Status(zombie);
