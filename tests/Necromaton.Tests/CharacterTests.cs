@@ -256,6 +256,40 @@ public class CharacterTests
 		Assert.Equal(bot.transform.position.x, view.nominalPosition.x, 2);
 	}
 
+	[Fact]
+	public void DamageGoesThroughShieldArmorAndBleedsIntoHealthUnlessDodged ()
+	{
+		Play();
+		me.shieldArmor = me.healthArmor = 50;
+		me.shields = 30;
+		me.health = 60;
+		Hit(-20);
+		Assert.Equal(20, me.shields, 3);
+		Hit(-60);
+		Assert.Equal(0, me.shields);
+		Assert.Equal(55, me.health, 3);
+		me.dodge = 1;
+		Hit(-60);
+		Assert.Equal(55, me.health, 3);
+	}
+
+	[Fact]
+	public void HoldingPositionTheAvatarFiresAtAZombieInRangeWithoutMoving ()
+	{
+		Play();
+		Press(KeyCode.S);
+		Vector3 held = avatar.transform.position;
+		GameObject zombie = Zombie(new Vector3(5, 0, 0));
+		Host.Run(2f);
+		Assert.Equal(held, avatar.transform.position);
+		Assert.True(zombie == null || Status(zombie).health < Status(zombie).maxHealth);
+	}
+
+	static void Hit (float amount)
+	{
+		me.StartCoroutine(me.ChangeVital(2, amount, null, 0, avatar.transform.position, avatar.transform.position, (int)DamageType.Bullet));
+	}
+
 	static void Kill (GameObject zombie, DamageType type)
 	{
 		CharacterStatus status = Status(zombie);
