@@ -190,6 +190,13 @@ public class CharacterTests
 		Press(KeyCode.Space);
 		Assert.Equal(avatar.transform.position.x, view.nominalPosition.x, 2);
 
+		GUIMinimap minimap = (GUIMinimap)Object.FindObjectOfType(typeof(GUIMinimap));
+		Vector4 map = ((UITexture)minimap.GetComponent(typeof(UITexture))).drawingDimensions;
+		UICamera.lastHit = new RaycastHit { collider = (Collider)minimap.gameObject.AddComponent(typeof(BoxCollider)), point = minimap.transform.TransformPoint(new Vector3((map.z - map.x) / 2, (map.w - map.y) / 2, 0)) };
+		minimap.SendMessage("OnPress", true);
+		Host.Step();
+		Assert.Equal(50, view.nominalPosition.x, 1);
+
 		view.StartShake(1, 2);
 		Host.Run(0.5f);
 		Assert.NotEqual(view.nominalPosition, Camera.main.transform.position);
