@@ -264,7 +264,7 @@ public class CharacterTests
 	}
 
 	[Fact]
-	public void DamageGoesThroughShieldArmorAndBleedsIntoHealthUnlessDodged ()
+	public void DamageGoesThroughShieldArmorBleedsIntoHealthUnlessDodgedAndCritsDouble ()
 	{
 		Play();
 		me.shieldArmor = me.healthArmor = 50;
@@ -278,6 +278,14 @@ public class CharacterTests
 		me.dodge = 1;
 		Hit(-60);
 		Assert.Equal(55, me.health, 3);
+
+		Weapon gun = me.GetWeapon();
+		gun.critChance = gun.critDamage = gun.accuracy = gun.pinpointChance = 1;
+		gun.damage = 4;
+		CharacterStatus zombie = Status(Zombie(new Vector3(4, 0, 0)));
+		Click(KeyCode.Mouse1, zombie.transform.position + Vector3.up);
+		for (int i = 0; i < 200 && zombie.health >= zombie.maxHealth; i++) Host.Step();
+		Assert.InRange(zombie.health, zombie.maxHealth - 8.1f, zombie.maxHealth - 7.9f);
 	}
 
 	[Fact]
