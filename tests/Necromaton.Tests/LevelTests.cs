@@ -51,4 +51,26 @@ public class LevelTests
 		Host.Run(10f);
 		Assert.Equal(count, Tagged("BasicZombie").Length);
 	}
+
+	static string Mission { get { return MasterGUI.masterGUI.hud.missionText.mainText.text; } }
+
+	static float Var (string key) { return (float)Variables.variables.vars[key]; }
+
+	[Fact]
+	public void J11_J18_TheBossSpawnsItsDeathCountsAndTheLastMissionWinsTheGame ()
+	{
+		Game.Play();
+		EffectCreate created = (EffectCreate)((Component)Object.FindObjectOfType(typeof(BossCreator))).GetComponent(typeof(EffectCreate));
+		Assert.Equal(1, created.createdArray.length);
+		CharacterStatus boss = (CharacterStatus)((GameObject)created.createdArray[0]).GetComponent(typeof(CharacterStatus));
+		Assert.Equal("Tier3Zombie", boss.tag);
+		Assert.Equal(0f, Var("BossesKilled"));
+		Assert.False(MasterGUI.masterGUI.hud.victoryWindow.gameObject.activeSelf);
+
+		boss.StartCoroutine(boss.Die(boss.transform.position));
+		Host.Run(8f);
+		Assert.Equal(1f, Var("BossesKilled"));
+		Assert.Equal("[808080][-][00FF00]Kill the boss\n[-]", Mission);
+		Assert.True(MasterGUI.masterGUI.hud.victoryWindow.gameObject.activeSelf && MasterGUI.masterGUI.hud.victoryWidget.gameObject.activeSelf);
+	}
 }
