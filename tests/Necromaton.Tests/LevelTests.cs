@@ -73,4 +73,55 @@ public class LevelTests
 		Assert.Equal("[808080][-][00FF00]Kill the boss\n[-]", Mission);
 		Assert.True(MasterGUI.masterGUI.hud.victoryWindow.gameObject.activeSelf && MasterGUI.masterGUI.hud.victoryWidget.gameObject.activeSelf);
 	}
+
+	// A player clicks what lies under the mouse at that point of the ground.
+	static void ClickAt (Vector3 point)
+	{
+		Host.SetMouse(Camera.main.WorldToScreenPoint(point));
+		Host.KeyDown(KeyCode.Mouse0);
+		Host.Step();
+		Host.SetMouse(Camera.main.WorldToScreenPoint(point));
+		Host.KeyUp(KeyCode.Mouse0);
+		Host.Step();
+	}
+
+	[Fact]
+	public void J14_J15_AClickedSwitchOpensItsDoorAndFadesItsLightUntilLocked ()
+	{
+		Game.Play();
+		SwitchTrigger lever = null;
+		DoorHandler door = null;
+		Light lamp = null;
+		Host.Build(() => {
+			door = Builder.Add<DoorHandler>("Door", null);
+			door.clip = new AnimationClip();
+			door.clip.name = "Open";
+			((Animation)door.gameObject.AddComponent(typeof(Animation))).AddClip(door.clip, "Open");
+			lamp = Builder.Add<Light>("Lamp", null);
+			((LightHandler)lamp.gameObject.AddComponent(typeof(LightHandler))).onIntensity = 2;
+			lever = Builder.Add<SwitchTrigger>("Lever", null);
+			lever.gameObject.AddComponent(typeof(BoxCollider));
+			lever.transform.position = new Vector3(30, 1, 30);
+			lever.targets = new GameObject[] { door.gameObject, lamp.gameObject };
+		});
+		Host.Run(2f);
+		Assert.False(lamp.enabled);
+		Assert.True(door.animation["Open"].speed < 0);
+
+		ClickAt(lever.transform.position);
+		Assert.Equal(1, lever.GetState());
+		Assert.True(door.animation["Open"].speed > 0);
+		Host.Run(1f);
+		Assert.True(lamp.enabled && lamp.intensity > 1.9f);
+
+		ClickAt(lever.transform.position);
+		Assert.Equal(0, lever.GetState());
+		Assert.True(door.animation["Open"].speed < 0);
+		Host.Run(1.5f);
+		Assert.False(lamp.enabled);
+
+		lever.LockSwitch(true);
+		ClickAt(lever.transform.position);
+		Assert.Equal(0, lever.GetState());
+	}
 }
