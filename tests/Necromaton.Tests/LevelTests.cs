@@ -124,4 +124,63 @@ public class LevelTests
 		ClickAt(lever.transform.position);
 		Assert.Equal(0, lever.GetState());
 	}
+
+	static TriggerAction Act (TriggerActionType type, float arg, params GameObject[] go)
+	{
+		TriggerAction action = new TriggerAction();
+		action.type = type;
+		action.argFloat = new float[] { arg };
+		action.argGO = go;
+		action.argBool = false;
+		return action;
+	}
+
+	static Trigger Trigger (GameObject on, TriggerEventType type, float arg, TriggerCondition[] conditions, params TriggerAction[] actions)
+	{
+		Trigger trigger = (Trigger)on.AddComponent(typeof(Trigger));
+		TriggerEvent e = new TriggerEvent();
+		e.type = type;
+		e.argFloat = new float[] { arg };
+		trigger.events = new TriggerEvent[] { e };
+		trigger.conditions = conditions;
+		trigger.actions = actions;
+		trigger.objectiveArrows = new ObjectiveArrow[0];
+		return trigger;
+	}
+
+	[Fact]
+	public void J13_TriggersActOnTheirEventWhenTheirConditionsHold ()
+	{
+		GameObject avatar = Game.Play();
+		SwitchTrigger lever = null;
+		Variable counter = null;
+		GameObject gate = null;
+		Host.Build(() => {
+			counter = Builder.Add<Variable>("Counter", null);
+			gate = Builder.Obj("Gate", null);
+			lever = Builder.Add<SwitchTrigger>("Lever", null);
+			TriggerCondition on = new TriggerCondition();
+			on.type = TriggerConditionType.Switch;
+			on.argGO = new GameObject[] { lever.gameObject };
+			TriggerCondition low = new TriggerCondition();
+			low.type = TriggerConditionType.VariableLessThanFloat;
+			low.argGO = new GameObject[] { counter.gameObject };
+			low.argFloat = new float[] { 1 };
+			Trigger(lever.gameObject, TriggerEventType.SwitchActivated, 0, new[] { on, low }, Act(TriggerActionType.VariableAddFloat, 2, counter.gameObject), Act(TriggerActionType.EnableObject, 0, gate));
+			Trigger(Builder.Obj("Clock", null), TriggerEventType.TimeElapsed, 60, new TriggerCondition[0], Act(TriggerActionType.VariableMultiplyFloat, 3, counter.gameObject)).oneShot = true;
+		});
+		Host.Step();
+		lever.SwitchingSequence(avatar, avatar.networkView.viewID);
+		Host.Step();
+		Assert.Equal(2f, counter.variable);
+		Assert.False(gate.activeSelf);
+		lever.SwitchingSequence(avatar, avatar.networkView.viewID);
+		lever.SwitchingSequence(avatar, avatar.networkView.viewID);
+		Host.Step();
+		Assert.Equal(2f, counter.variable);
+
+		Level.startTime -= 60;
+		Host.Run(1f);
+		Assert.Equal(6f, counter.variable);
+	}
 }
