@@ -183,4 +183,32 @@ public class LevelTests
 		Host.Run(1f);
 		Assert.Equal(6f, counter.variable);
 	}
+
+	[Fact]
+	public void J12_ATransmissionShowsItsSenderTextAndPortraitUntilItIsAcknowledged ()
+	{
+		Game.Play();
+		GUITransmission window = (GUITransmission)Object.FindObjectOfType(typeof(GUITransmission));
+		Level.StartCoroutine(Level.SendTransmission("HQ", "Hold the square", "Portraits/Demo", TransmissionType.ClassicPaused));
+		Host.Step();
+		Assert.Equal(new[] { "HQ", "Hold the square" }, new[] { window.sender.text, window.text.text });
+		Assert.Same(Resources.Load("Portraits/Demo"), window.portrait.mainTexture);
+		Assert.True(window.text.gameObject.activeSelf);
+		Host.Run(1f);
+		Assert.Equal(0f, Time.timeScale);
+
+		KeyCode ok = NetworkLevelLoad.networkLevelLoad.GetKeyBindings()[14];
+		Host.KeyDown(ok);
+		Host.Step();
+		Host.KeyUp(ok);
+		Host.Step();
+		Host.Step();
+		Assert.Equal(TransmissionType.None, Level.transmissionType);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.False(window.text.gameObject.activeSelf);
+
+		Level.StartCoroutine(Level.SendTransmission("HQ", "In game", "", TransmissionType.InGame));
+		Host.Step();
+		Assert.False(window.text.gameObject.activeSelf);
+	}
 }
