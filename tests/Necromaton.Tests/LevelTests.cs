@@ -211,4 +211,53 @@ public class LevelTests
 		Host.Step();
 		Assert.False(window.text.gameObject.activeSelf);
 	}
+
+	[Fact]
+	public void J16_AUnitFallingOutIsBackOnTheSpawnAndLooseBodiesGo ()
+	{
+		GameObject avatar = Game.Play();
+		CharacterStatus status = (CharacterStatus)avatar.GetComponent(typeof(CharacterStatus));
+		GameObject crate = null;
+		Host.Build(() => {
+			GameObject pit = Builder.Obj("Pit", null, typeof(FalloutDeath));
+			pit.SendMessage("Reset");
+			pit.transform.position = new Vector3(20, 0, 20);
+			((BoxCollider)pit.collider).size = new Vector3(4, 4, 4);
+			crate = Builder.Obj("Crate", null, typeof(Rigidbody), typeof(BoxCollider));
+		});
+		status.health = 1;
+		avatar.transform.position = new Vector3(20, 0, 20);
+		crate.transform.position = new Vector3(21, 0, 20);
+		Host.Run(0.5f);
+		Assert.Equal(Level.playerSpawnLocation.transform.position, avatar.transform.position);
+		Assert.Equal(status.maxHealth, status.health);
+		Assert.False(crate);
+	}
+
+	static float Damage (CharacterStatus unit) { return unit.GetWeapon().damage; }
+
+	[Fact]
+	public void J17_UnitsScaleByDifficultyAndAgainWhenAPlayerLeaves ()
+	{
+		Game.Play();
+		NetworkPlayer them = Host.ConnectPlayer();
+		Level.networkView.RPC("AddPlayer", RPCMode.AllBuffered, them, "Them", 1, 1, 0, 0, 0);
+		CharacterStatus plain = null, scaled = null;
+		Host.Build(() => {
+			plain = (CharacterStatus)((GameObject)Object.Instantiate(Resources.Load("Characters/Tier1/Zombie"))).GetComponent(typeof(CharacterStatus));
+			scaled = (CharacterStatus)((GameObject)Object.Instantiate(Resources.Load("Characters/Tier1/Zombie"))).GetComponent(typeof(CharacterStatus));
+			scaled.gameObject.AddComponent(typeof(DifficultyManager));
+		});
+		Host.Step();
+		Assert.Equal(Difficulty.Easy, Level.difficulty);
+		Assert.Equal(plain.maxHealth * 0.6f, scaled.maxHealth, 3);
+		Assert.Equal(Damage(plain) * 0.3f, Damage(scaled), 3);
+		Assert.Equal(plain.experienceGiven * 4, scaled.experienceGiven);
+
+		float health = scaled.maxHealth, damage = Damage(scaled);
+		NetworkLevelLoad.networkLevelLoad.SendMessage("OnPlayerDisconnected", them);
+		Host.Run(3f);
+		Assert.Equal(health / 1.9f * 1.5f, scaled.maxHealth, 3);
+		Assert.Equal(damage / 1.3f * 1.15f, Damage(scaled), 3);
+	}
 }
