@@ -260,4 +260,38 @@ public class LevelTests
 		Assert.Equal(health / 1.9f * 1.5f, scaled.maxHealth, 3);
 		Assert.Equal(damage / 1.3f * 1.15f, Damage(scaled), 3);
 	}
+
+	[Fact]
+	public void J19_ThePracticeButtonsAreMountedOnTheHUDAndAct ()
+	{
+		GameObject avatar = Game.Play();
+		CharacterStatus status = (CharacterStatus)avatar.GetComponent(typeof(CharacterStatus));
+		Level.playerWalkToLocation = Builder.Obj("Walk To", null);
+		GameObject prefab = null;
+		Host.Assets(() => {
+			prefab = Builder.Obj("Practice Buttons", null, typeof(GUIPracticeButtons));
+			GUIPracticeButtons gui = (GUIPracticeButtons)prefab.GetComponent(typeof(GUIPracticeButtons));
+			Builder.Fill(gui);
+			foreach (string handler in new[] { "LevelUp", "Restore", "Spawn10", "SpawnSpecial", "SetMonster3" }) Builder.Button(handler, prefab.transform, gui, handler);
+		});
+		Host.Build(() => ((PracticeButtonCreator)Builder.Obj("Practice", null, typeof(PracticeButtonCreator)).GetComponent(typeof(PracticeButtonCreator))).practiceButtonGUIPrefab = prefab);
+		Host.Step();
+		GUIPracticeButtons buttons = (GUIPracticeButtons)Object.FindObjectOfType(typeof(GUIPracticeButtons));
+		Assert.Same(MasterGUI.masterGUI.hud.practiceButtonsMount, buttons.transform.parent);
+
+		int level = status.level;
+		Game.Click("LevelUp");
+		Assert.Equal(level + 1, status.level);
+		status.health = 1;
+		Game.Click("Restore");
+		Assert.Equal(status.maxHealth, status.health);
+		int zombies = Tagged("BasicZombie").Length;
+		Game.Click("Spawn10");
+		Assert.Equal(zombies + 10, Tagged("BasicZombie").Length);
+		buttons.tier3.value = "LeapingZombie";
+		Game.Click("SetMonster3");
+		int bosses = Tagged("Tier3Zombie").Length;
+		Game.Click("SpawnSpecial");
+		Assert.Equal(bosses + 1, Tagged("Tier3Zombie").Length);
+	}
 }
