@@ -294,4 +294,26 @@ public class LevelTests
 		Game.Click("SpawnSpecial");
 		Assert.Equal(bosses + 1, Tagged("Tier3Zombie").Length);
 	}
+
+	[Fact]
+	public void J20_AListenerChangesItsVariableOnEachMessageOfItsType ()
+	{
+		Game.Play();
+		Host.Build(() => {
+			Variables variables = Builder.Add<Variables>("Kill Count", null);
+			VariableInitializer kills = new VariableInitializer();
+			kills.name = "Kills";
+			variables.initialVars = new VariableInitializer[] { kills };
+			ActionVariableListener listener = Builder.Add<ActionVariableListener>("Kill Listener", null);
+			listener.messageType = ConsoleMessageType.Death;
+			listener.variableKey = "Kills";
+			listener.value = 1;
+			listener.operation = VariableOperation.Add;
+		});
+		Host.Step();
+		CharacterStatus zombie = (CharacterStatus)Tagged("BasicZombie")[0].GetComponent(typeof(CharacterStatus));
+		zombie.StartCoroutine(zombie.Die(zombie.transform.position));
+		Host.Run(1f);
+		Assert.Equal(1f, Var("Kills"));
+	}
 }
