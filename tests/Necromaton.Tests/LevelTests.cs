@@ -316,4 +316,49 @@ public class LevelTests
 		Host.Run(1f);
 		Assert.Equal(1f, Var("Kills"));
 	}
+
+	static Mission Goal (ObjectiveConditionType type, float amount)
+	{
+		Objective objective = new Objective();
+		objective.name = objective.textDisplay = type + " " + amount;
+		objective.variableKey = "BossesKilled";
+		objective.conditionType = type;
+		objective.conditionAmount = new float[] { amount };
+		objective.objectiveArrows = new ObjectiveArrow[0];
+		Mission mission = new Mission();
+		mission.objectives = new Objective[] { objective };
+		mission.requiredCount = 1;
+		return mission;
+	}
+
+	// Sets the variable as a level script does; the mission shown after is the one still open.
+	static string SetAndShow (float value)
+	{
+		Variables.variables.ModifySet("BossesKilled", value);
+		ConsoleMessage posted = (ConsoleMessage)Level.pendingMessages[Level.pendingMessages.length - 1];
+		Assert.Equal(new object[] { "BossesKilled", VariableOperation.Set, value }, new[] { posted.messageInfo[0], posted.messageInfo[1], posted.messageInfo[3] });
+		Host.Step();
+		Host.Step();
+		string text = Mission;
+		return text.Substring(text.LastIndexOf("[00FF00]") + 8).Split('\n')[0];
+	}
+
+	[Fact]
+	public void ObjectivesCompleteOnTheirConditionAndEachMissionOpensTheNext ()
+	{
+		Game.Play();
+		Level.missions = new Mission[] { Goal(ObjectiveConditionType.EQ, 2), Goal(ObjectiveConditionType.LT, 1), Goal(ObjectiveConditionType.GT, 3), Goal(ObjectiveConditionType.LEQ, 1), Goal(ObjectiveConditionType.GEQ, 5) };
+		Assert.Equal("EQ 2", SetAndShow(3));
+		Assert.Equal("LT 1", SetAndShow(2));
+		Assert.Equal("LT 1", SetAndShow(1));
+		Assert.Equal("GT 3", SetAndShow(0));
+		Assert.Equal("GT 3", SetAndShow(3));
+		Assert.Equal("LEQ 1", SetAndShow(4));
+		Assert.Equal("GEQ 5", SetAndShow(1));
+		Assert.Equal("GEQ 5", SetAndShow(4));
+		Assert.False(MasterGUI.masterGUI.hud.victoryWindow.gameObject.activeSelf);
+		Variables.variables.ModifySet("BossesKilled", 5);
+		Host.Step();
+		Assert.True(MasterGUI.masterGUI.hud.victoryWindow.gameObject.activeSelf);
+	}
 }
