@@ -361,4 +361,59 @@ public class LevelTests
 		Host.Step();
 		Assert.True(MasterGUI.masterGUI.hud.victoryWindow.gameObject.activeSelf);
 	}
+
+	[Fact]
+	public void AUnitInTheAreaWithTheItemOfThatKeyStartsATimerWhoseEndActs ()
+	{
+		GameObject avatar = Game.Play();
+		Variable counter = null;
+		DoomTimer timer = null;
+		Host.Build(() => {
+			counter = Builder.Add<Variable>("Counter", null);
+			timer = Builder.Add<DoomTimer>("Timer", null);
+			Trigger(timer.gameObject, TriggerEventType.TimerExpired, 0, new TriggerCondition[0], Act(TriggerActionType.VariableSetFloat, 7, counter.gameObject));
+			GameObject area = Builder.Obj("Area", null, typeof(PresenceTrigger), typeof(BoxCollider));
+			area.transform.position = new Vector3(20, 0, 20);
+			((BoxCollider)area.collider).size = new Vector3(4, 4, 4);
+			area.collider.isTrigger = true;
+			TriggerCondition card = new TriggerCondition();
+			card.type = TriggerConditionType.TriggeringUnitItem;
+			card.argString = "KEYCARD";
+			card.argFloat = new float[] { 1 };
+			Trigger(area, TriggerEventType.UnitInCollider, 0, new[] { card }, Act(TriggerActionType.StartTimer, 2, timer.gameObject));
+		});
+		Vector3 home = avatar.transform.position;
+		avatar.transform.position = new Vector3(20, 0, 20);
+		Host.Run(3f);
+		Assert.Equal(0f, counter.variable);
+
+		Item item = Builder.Add<Item>("Keycard", null);
+		item.tooltipKey = "KEYCARD";
+		item.tooltip = "Keycard";
+		((CharacterStatus)avatar.GetComponent(typeof(CharacterStatus))).items[0] = item.gameObject;
+		avatar.transform.position = home;
+		Host.Step();
+		avatar.transform.position = new Vector3(20, 0, 20);
+		Host.Run(1f);
+		Assert.Equal(0f, counter.variable);
+		Host.Run(1.5f);
+		Assert.Equal(7f, counter.variable);
+	}
+
+	[Fact]
+	public void AStopwatchPausedAndResumedCountsOnlyTheRunningTime ()
+	{
+		Game.Start();
+		DoomTimer watch = Builder.Add<DoomTimer>("Watch", null);
+		watch.SetStopWatch(true);
+		Host.Run(1f);
+		watch.Pause(true);
+		Host.Run(1f);
+		Assert.Equal(1f, watch.GetValue(), 2);
+		watch.Pause(false);
+		Host.Run(1f);
+		Assert.Equal(2f, watch.GetValue(), 2);
+		watch.SetTimer(-5);
+		Assert.Equal(2f, watch.GetValue(), 2);
+	}
 }
