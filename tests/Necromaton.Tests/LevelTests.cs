@@ -66,6 +66,14 @@ public class LevelTests
 		Assert.Equal("Tier3Zombie", boss.tag);
 		Assert.Equal(0f, Var("BossesKilled"));
 		Assert.False(MasterGUI.masterGUI.hud.victoryWindow.gameObject.activeSelf);
+		BossCreator harder = null;
+		Host.Build(() => {
+			harder = Builder.Add<BossCreator>("Harder Boss", null);
+			harder.requiredDifficulty = Difficulty.Medium;
+			((EffectCreate)harder.GetComponent(typeof(EffectCreate))).creationPrefab = created.creationPrefab;
+		});
+		Host.Run(1f);
+		Assert.Equal(0, ((EffectCreate)harder.GetComponent(typeof(EffectCreate))).createdArray.length);
 
 		boss.StartCoroutine(boss.Die(boss.transform.position));
 		Host.Run(8f);
