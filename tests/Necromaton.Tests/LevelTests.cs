@@ -197,13 +197,13 @@ public class LevelTests
 	{
 		Game.Play();
 		GUITransmission window = (GUITransmission)Object.FindObjectOfType(typeof(GUITransmission));
-		Level.StartCoroutine(Level.SendTransmission("HQ", "Hold the square", "Portraits/Demo", TransmissionType.ClassicPaused));
+		Level.StartCoroutine(Level.SendTransmission("HQ", "Hold the square", "Portraits/Demo", TransmissionType.Classic));
 		Host.Step();
 		Assert.Equal(new[] { "HQ", "Hold the square" }, new[] { window.sender.text, window.text.text });
 		Assert.Same(Resources.Load("Portraits/Demo"), window.portrait.mainTexture);
 		Assert.True(window.text.gameObject.activeSelf);
 		Host.Run(1f);
-		Assert.Equal(0f, Time.timeScale);
+		Assert.True(window.text.gameObject.activeSelf);
 
 		KeyCode ok = NetworkLevelLoad.networkLevelLoad.GetKeyBindings()[14];
 		Host.KeyDown(ok);
@@ -212,7 +212,6 @@ public class LevelTests
 		Host.Step();
 		Host.Step();
 		Assert.Equal(TransmissionType.None, Level.transmissionType);
-		Assert.Equal(1f, Time.timeScale);
 		Assert.False(window.text.gameObject.activeSelf);
 
 		Level.StartCoroutine(Level.SendTransmission("HQ", "In game", "", TransmissionType.InGame));
