@@ -159,4 +159,37 @@ public class SkillTests
 		Assert.Equal(avatar, zombie.attackTarget);
 		Assert.True(zombie.HasBuff(BuffID.CyborgTaunt) && zombie.blockCommand);
 	}
+
+	[Fact]
+	public void J33_KnockbackPushesAwayAndABulletsImpactRunsItsEffectsThenChainsToTheNext ()
+	{
+		GameObject avatar = Game.Play();
+		Vector3 at = avatar.transform.position + new Vector3(0, 0, 30);
+		CharacterStatus first = Zombie(at), next = Zombie(at + new Vector3(4, 0, 0));
+		EffectKnockback push = Made<EffectKnockback>(k => k.amount = new float[] { 4 });
+		EffectLaunchBullet launcher = Made<EffectLaunchBullet>(l => {
+			Bullet bullet = Builder.Add<Bullet>("Bullet", l.transform);
+			bullet.gameObject.AddComponent(typeof(NetworkView));
+			bullet.speed = 60;
+			bullet.maxChainedAttacks = 2;
+			l.bulletObject = bullet.gameObject;
+			EffectApplyBuff stun = Builder.Add<EffectApplyBuff>("Stun", bullet.transform);
+			stun.buffList = new BuffID[] { BuffID.Stun };
+			EffectLaunchBullet chain = Builder.Add<EffectLaunchBullet>("Chain", bullet.transform);
+			chain.resetFireChain = false;
+			chain.searchForLaunchRef = false;
+			chain.bulletObject = bullet.gameObject;
+			chain.radius = new float[] { 10 };
+			chain.dontIncludeTarget = true;
+		});
+		Host.Step();
+		float distance = Vector3.Distance(avatar.transform.position, first.transform.position);
+		push.StartCoroutine(push.Activate(at, first.gameObject, avatar, 0));
+		Host.Run(0.5f);
+		Assert.True(Vector3.Distance(avatar.transform.position, first.transform.position) > distance + 3);
+
+		launcher.StartCoroutine(launcher.Activate(first.transform.position, first.gameObject, avatar, 0));
+		Host.Run(1f);
+		Assert.True(first.HasBuff(BuffID.Stun) && next.HasBuff(BuffID.Stun));
+	}
 }
