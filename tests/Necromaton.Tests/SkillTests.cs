@@ -192,4 +192,49 @@ public class SkillTests
 		Host.Run(1f);
 		Assert.True(first.HasBuff(BuffID.Stun) && next.HasBuff(BuffID.Stun));
 	}
+
+	[Fact]
+	public void J34_APersistentHitsOnItsPeriodUntilTheChannelBreaksItsTimerShowsAndTheCameraShakes ()
+	{
+		GameObject avatar = Game.Play();
+		CharacterStatus zombie = Zombie(avatar.transform.position + new Vector3(0, 0, 30));
+		EffectPersistent channel = Made<EffectPersistent>(e => {
+			e.channeling = true;
+			PersistentManager manager = (PersistentManager)e.gameObject.AddComponent(typeof(PersistentManager));
+			manager.periodic = true;
+			manager.period = new float[] { 0.5f };
+			manager.duration = new float[] { 5 };
+			EffectChangeVital burn = Builder.Add<EffectChangeVital>("Burn", e.transform);
+			burn.amount = new float[] { -1 };
+			Persistent hit = new Persistent();
+			hit.effectGO = burn.gameObject;
+			hit.targetingTarget = TargetingTarget.Other;
+			manager.effectArray = new Persistent[] { hit };
+			manager.endEffects = new EffectClass[0];
+			ReviveTimer timer = Builder.Add<ReviveTimer>("Timer", e.transform);
+			timer.timerText = Builder.Add<TextMesh>("Text", timer.transform);
+			timer.revivePersistent = manager;
+		});
+		CameraShake shake = Made<CameraShake>(c => c.magnitude = 2);
+		ReviveTimer countdown = (ReviveTimer)channel.GetComponentInChildren(typeof(ReviveTimer));
+		Host.Step();
+		float health = zombie.health;
+		channel.StartCoroutine(channel.Activate(zombie.transform.position, zombie.gameObject, avatar, 0));
+		countdown.StartCoroutine(countdown.Activate(zombie.transform.position, zombie.gameObject, avatar, 0));
+		Host.Run(1.2f);
+		Assert.True(Get<CharacterStatus>(avatar).isChanneling());
+		Assert.True(zombie.health < health - 2);
+		Assert.Equal(zombie.transform, countdown.timerText.transform.parent);
+		Assert.Equal("4", countdown.timerText.text);
+
+		Get<CharacterStatus>(avatar).CommandHoldPosition();
+		health = zombie.health;
+		Host.Run(1f);
+		Assert.True(zombie.health >= health);
+
+		Vector3 view = Camera.main.transform.position;
+		shake.StartCoroutine(shake.Activate(view, null, avatar, 0));
+		Host.Run(0.3f);
+		Assert.NotEqual(view, Camera.main.transform.position);
+	}
 }
