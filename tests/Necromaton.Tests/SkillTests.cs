@@ -237,4 +237,42 @@ public class SkillTests
 		Host.Run(0.3f);
 		Assert.NotEqual(view, Camera.main.transform.position);
 	}
+
+	static bool Shows (GameObject unit, string name)
+	{
+		foreach (Component t in unit.GetComponentsInChildren(typeof(Transform))) if (t.name == name) return true;
+		return false;
+	}
+
+	static void Add (CharacterStatus status, BuffID id, float duration)
+	{
+		Buff buff = new Buff();
+		buff.buffID = id;
+		buff.endTime = Time.time + duration;
+		status.AddBuff(buff);
+	}
+
+	[Fact]
+	public void J35_ABuffChangesItsStatsForItsDurationShowsFiresOnAttackAndADispelRemovesTheBad ()
+	{
+		GameObject avatar = Game.Play();
+		CharacterStatus status = Get<CharacterStatus>(avatar);
+		Weapon gun = status.GetWeapon();
+		float period = gun.attackPeriod;
+		Add(status, BuffID.MarineStimPack, 1);
+		Assert.Equal(period / 2.5f, gun.attackPeriod, 4);
+		Assert.True(Shows(avatar, "MarineStimPack(Clone)"));
+		Host.Run(1.2f);
+		Assert.Equal(period, gun.attackPeriod, 4);
+		Assert.False(Shows(avatar, "MarineStimPack(Clone)"));
+
+		Add(status, BuffID.MarineMarksmanshipPassive, 60);
+		status.StartCoroutine(status.CommandAttackTarget(Zombie(avatar.transform.position + new Vector3(0, 0, 4)).gameObject));
+		Host.Run(2f);
+		Assert.True(status.HasBuff(BuffID.MarineMarksmanshipBuff));
+
+		Add(status, BuffID.MarineCripplingShot, 60);
+		Add(status, BuffID.BlackOpsDispel, 60);
+		Assert.False(status.HasBuff(BuffID.MarineCripplingShot));
+	}
 }
