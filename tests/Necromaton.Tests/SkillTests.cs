@@ -275,4 +275,84 @@ public class SkillTests
 		Add(status, BuffID.BlackOpsDispel, 60);
 		Assert.False(status.HasBuff(BuffID.MarineCripplingShot));
 	}
+
+	[Fact]
+	public void ASkillWaitsForItsEnergyItsLevelItsCooldownAndSilence ()
+	{
+		GameObject avatar = Game.Play();
+		CharacterStatus status = Get<CharacterStatus>(avatar);
+		CharacterSkill skills = Get<CharacterSkill>(avatar);
+		Assert.True(skills.ActiveSkillAvailable(0));
+		status.energy = skills.activeSkills[0].cost[0] - 1;
+		Assert.False(skills.ActiveSkillAvailable(0));
+		status.energy = 100;
+		skills.StartCooldown(SkillSet.Q);
+		Assert.False(skills.ActiveSkillAvailable(0));
+		Host.Run(skills.activeSkills[0].cooldown[0] + 0.1f);
+		Assert.True(skills.ActiveSkillAvailable(0));
+		skills.silenced = true;
+		Assert.False(skills.ActiveSkillAvailable(0));
+		skills.silenced = false;
+		status.skillLevels[0] = -1;
+		Assert.False(skills.ActiveSkillAvailable(0));
+
+		status.skillLevels[0] = status.maxSkillLevel[0] - 1;
+		int points = status.unusedSkillPoints;
+		avatar.networkView.RPC("SendUserInput", RPCMode.Server, 52, true, Vector3.zero, Camera.main.transform.position, Network.player, NetworkViewID.unassigned);
+		Assert.Equal(new[] { status.maxSkillLevel[0] - 1, points }, new[] { status.skillLevels[0], status.unusedSkillPoints });
+	}
+
+	[Fact]
+	public void ABuffAddedAgainOnlyLastsLongerAndTheCodesFrom100ScaleTheSkillsOfTheirKey ()
+	{
+		GameObject avatar = Game.Play();
+		CharacterStatus status = Get<CharacterStatus>(avatar);
+		CharacterSkill skills = Get<CharacterSkill>(avatar);
+		Weapon gun = status.GetWeapon();
+		float period = gun.attackPeriod;
+		Add(status, BuffID.MarineStimPack, 1);
+		Host.Run(0.8f);
+		Add(status, BuffID.MarineStimPack, 1);
+		Assert.Equal(period / 2.5f, gun.attackPeriod, 4);
+		Host.Run(0.5f);
+		Assert.True(status.HasBuff(BuffID.MarineStimPack));
+		Host.Run(0.6f);
+		Assert.Equal(period, gun.attackPeriod, 4);
+
+		float q = skills.activeSkills[0].cooldown[0], e = skills.activeSkills[2].cooldown[0];
+		float scale = BuffLookup.buffLookup.FindBuff(BuffID.ItemEngineeringBoost).statChange[1].amount[0];
+		Add(status, BuffID.ItemEngineeringBoost, 1);
+		Assert.Equal(new[] { q * scale, e * scale }, new[] { skills.activeSkills[0].cooldown[0], skills.activeSkills[2].cooldown[0] });
+		Host.Run(1.2f);
+		Assert.Equal(new[] { q, e }, new[] { skills.activeSkills[0].cooldown[0], skills.activeSkills[2].cooldown[0] });
+	}
+
+	[Fact]
+	public void ASearchFindsItsTeamInItsShapeUpToItsCount ()
+	{
+		GameObject avatar = Game.Play();
+		Vector3 at = avatar.transform.position + new Vector3(0, 0, 30);
+		CharacterStatus a = Zombie(at), b = Zombie(at + new Vector3(0, 0, 4)), c = Zombie(at + new Vector3(0, 0, 8));
+		EffectApplyBuff slow = Made<EffectApplyBuff>(e => {
+			e.buffList = new BuffID[] { BuffID.MarineCripplingShot };
+			e.duration = new float[] { 60 };
+			e.radius = new float[] { 1 };
+			e.searchShape = SearchShape.CapsuleTargLoc;
+			e.maxCount = 2;
+		});
+		EffectApplyBuff ally = Made<EffectApplyBuff>(e => {
+			e.buffList = new BuffID[] { BuffID.MarineStimPack };
+			e.duration = new float[] { 60 };
+			e.radius = new float[] { 3 };
+			e.targetTeam = TargetTeam.Allies;
+			e.searchShape = SearchShape.SphereTarget;
+		});
+		Host.Step();
+		slow.StartCoroutine(slow.Activate(at + new Vector3(0, 0, 10), a.gameObject, avatar, 0));
+		Host.Run(0.2f);
+		Assert.Equal(new[] { true, true, false }, new[] { a.HasBuff(BuffID.MarineCripplingShot), b.HasBuff(BuffID.MarineCripplingShot), c.HasBuff(BuffID.MarineCripplingShot) });
+		ally.StartCoroutine(ally.Activate(at, avatar, avatar, 0));
+		Host.Run(0.2f);
+		Assert.True(Get<CharacterStatus>(avatar).HasBuff(BuffID.MarineStimPack) && !a.HasBuff(BuffID.MarineStimPack));
+	}
 }
