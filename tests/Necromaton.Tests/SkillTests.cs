@@ -355,4 +355,22 @@ public class SkillTests
 		Host.Run(0.2f);
 		Assert.True(Get<CharacterStatus>(avatar).HasBuff(BuffID.MarineStimPack) && !a.HasBuff(BuffID.MarineStimPack));
 	}
+
+	[Fact]
+	public void TheCursorsFollowTheMouseTheLineStopsAtTheRangeAndTheRangeCircleGrowsToIt ()
+	{
+		GameObject avatar = Game.Play();
+		CharacterSkill skills = Get<CharacterSkill>(avatar);
+		skills.activeSkills[1].cursor.cursorType = CursorType.LineAOE;
+		Vector3 mouse = avatar.transform.position + new Vector3(0, 0, 20);
+		Mouse(mouse);
+		Host.KeyDown(KeyCode.Q);
+		Host.Step();
+		Assert.True(Near(mouse, skills.currentCursor));
+		Host.KeyDown(KeyCode.W);
+		Host.Run(0.8f);
+		LineRenderer line = (LineRenderer)skills.currentCursor.GetComponent(typeof(LineRenderer));
+		Assert.True(Vector3.Distance(avatar.transform.position + new Vector3(0, 0, skills.activeSkills[1].range[0]), line.positions[1]) < 0.01f);
+		Assert.Equal(skills.activeSkills[1].range[0], skills.rangeObject.transform.localScale.x, 2);
+	}
 }
