@@ -373,4 +373,31 @@ public class SkillTests
 		Assert.True(Vector3.Distance(avatar.transform.position + new Vector3(0, 0, skills.activeSkills[1].range[0]), line.positions[1]) < 0.01f);
 		Assert.Equal(skills.activeSkills[1].range[0], skills.rangeObject.transform.localScale.x, 2);
 	}
+
+	[Fact]
+	public void EveryKindOfBulletReachesItsTargetAndRunsItsImpact ()
+	{
+		GameObject avatar = Game.Play();
+		BulletType[] kinds = { BulletType.Ballistic, BulletType.Beam, BulletType.Missile, BulletType.Particles };
+		CharacterStatus[] targets = new CharacterStatus[kinds.Length];
+		for (int i = 0; i < kinds.Length; i++) {
+			BulletType kind = kinds[i];
+			EffectLaunchBullet launcher = Made<EffectLaunchBullet>(l => {
+				Bullet bullet = Builder.Add<Bullet>("Bullet", l.transform);
+				bullet.gameObject.AddComponent(typeof(NetworkView));
+				bullet.bulletType = kind;
+				bullet.speed = 60;
+				bullet.lifeSpan = 0.5f;
+				l.bulletObject = bullet.gameObject;
+				EffectApplyBuff stun = (EffectApplyBuff)bullet.gameObject.AddComponent(typeof(EffectApplyBuff));
+				stun.buffList = new BuffID[] { BuffID.Stun };
+				stun.duration = new float[] { 60 };
+			});
+			targets[i] = Zombie(avatar.transform.position + new Vector3(10 * i - 15, 0, 30));
+			Host.Step();
+			launcher.StartCoroutine(launcher.Activate(targets[i].transform.position, targets[i].gameObject, avatar, 0));
+		}
+		Host.Run(2f);
+		foreach (CharacterStatus target in targets) Assert.True(target.HasBuff(BuffID.Stun));
+	}
 }
