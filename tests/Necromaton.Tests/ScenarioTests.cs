@@ -185,4 +185,101 @@ public class ScenarioTests
 		Host.Run(1.5f);
 		Assert.Equal(1f, Var("DebrisCleared"));
 	}
+
+	// The wing's cannon: its model, gun and barrel, its particles, and the switch beside it that drops its shield.
+	static WingCannon Cannon (Vector3 at)
+	{
+		WingCannon cannon = null;
+		Host.Build(() => {
+			cannon = Builder.Add<WingCannon>("Wing Cannon", null);
+			cannon.transform.position = at;
+			Builder.Fill(cannon);
+			GameObject lever = Builder.Obj("Shield Switch", null, typeof(BoxCollider), typeof(Light), typeof(NetworkView));
+			lever.transform.position = at + new Vector3(0, 0, -5);
+			cannon.switchTrigger = (SwitchTrigger)lever.AddComponent(typeof(SwitchTrigger));
+			cannon.switchTrigger.targets = new[] { cannon.gameObject };
+		});
+		return cannon;
+	}
+
+	[Fact]
+	public void J60_TheCannonAbsorbsItsBarragesUntilItsShieldIsSwitchedOffAndThenBreaksOnce ()
+	{
+		Game.Play();
+		Keys("WingCannonDestroyed");
+		WingCannon cannon = Cannon(new Vector3(20, 0, 60));
+		Host.Run(2f);
+		// The first barrage strikes at once and the shield takes it.
+		Assert.True(cannon.strikeParticles.isPlaying && cannon.ricochetParticles.isPlaying && !cannon.isBroken);
+		Host.Run(6.5f);
+		ClickOn(cannon.switchTrigger.gameObject);
+		Assert.True(cannon.switchTrigger.switchLocked && !cannon.shieldParticles.isPlaying);
+		Assert.Equal(Color.red, cannon.switchTrigger.light.color);
+		Host.Run(3f);
+		Assert.True(cannon.isBroken && cannon.deathParticles.isPlaying);
+		Assert.Equal(1f, Var("WingCannonDestroyed"));
+		// Broken, it fires no more, however its switch is used.
+		cannon.ricochetParticles.Stop();
+		Host.Run(8f);
+		ClickOn(cannon.switchTrigger.gameObject);
+		Host.Run(2f);
+		Assert.False(cannon.ricochetParticles.isPlaying);
+		Assert.Equal(1f, Var("WingCannonDestroyed"));
+	}
+
+	// An effect of the level that makes a unit of the named prefab where it stands.
+	static EffectCreate Spawner (string unit, Transform parent)
+	{
+		GameObject prefab = null;
+		Host.Assets(() => prefab = Builder.Obj(unit, null, typeof(NetworkView)));
+		EffectCreate create = Builder.Add<EffectCreate>(unit + " Spawn", parent);
+		create.creationPrefab = new[] { prefab };
+		return create;
+	}
+
+	static int Count (string name)
+	{
+		int n = 0;
+		foreach (GameObject go in GameObject.FindObjectsOfType(typeof(GameObject))) if (go.name.StartsWith(name)) n++;
+		return n;
+	}
+
+	[Fact]
+	public void J55_StandingByTheReactorChargesItToItsFirstLevelOpensTheDoorsAndSpawnsUnits ()
+	{
+		GameObject avatar = Game.Play();
+		Keys("PowerPlantLevel");
+		PowerPlantManager plant = null;
+		Host.Build(() => {
+			plant = Builder.Add<PowerPlantManager>("Power Plant", null);
+			plant.transform.position = new Vector3(30, 0, 50);
+			Builder.Fill(plant, "civPersistentCreate", "civSpawnEffect", "graphUpdater");
+			plant.progressText.AddComponent(typeof(TextMesh));
+			plant.pathingBlocker = Builder.Add<BoxCollider>("Blocker", plant.transform);
+			plant.doors = new[] { Door("Plant Door", plant.transform).gameObject };
+			plant.zombieSpawnEffect = new[] { Spawner("Horde", plant.transform), Spawner("Horde", plant.transform), Spawner("Woman's Horde", plant.transform) };
+			plant.civSpawnEffect = Spawner("Clerk", plant.transform);
+		});
+		Host.Run(0.5f);
+		TextMesh text = (TextMesh)plant.progressText.GetComponent(typeof(TextMesh));
+		Assert.Equal("0 / 30", text.text);
+		Assert.True(plant.pathingBlocker.enabled);
+		// Beside it, the avatar's energy charges it; away, the charge waits for its return.
+		avatar.transform.position = plant.transform.position + new Vector3(3, 0, 0);
+		Host.Run(5f);
+		Assert.True(plant.chargingParticles.active);
+		avatar.transform.position = plant.transform.position + new Vector3(20, 0, 0);
+		Host.Run(3f);
+		Assert.False(plant.chargingParticles.active);
+		Assert.Equal("15 / 30", text.text);
+		avatar.transform.position = plant.transform.position + new Vector3(3, 0, 0);
+		Host.Run(6f);
+		Assert.Equal(1f, Var("PowerPlantLevel"));
+		Assert.False(plant.pathingBlocker.enabled || plant.progressText.active);
+		Assert.True(plant.doors[0].transform.animation.isPlaying);
+		// On easy only the woman's horde comes; the clerk comes twice at the first level.
+		Assert.Equal(0, Count("Horde(Clone)"));
+		Assert.Equal(1, Count("Woman's Horde(Clone)"));
+		Assert.Equal(2, Count("Clerk(Clone)"));
+	}
 }
