@@ -282,4 +282,73 @@ public class ScenarioTests
 		Assert.Equal(1, Count("Woman's Horde(Clone)"));
 		Assert.Equal(2, Count("Clerk(Clone)"));
 	}
+
+	// A civilian as the VTOL takes it aboard: its trigger on the NPCHuman layer, ready to go when rescued.
+	static GameObject Civilian (Vector3 at)
+	{
+		GameObject civ = Builder.Obj("Civilian", null, typeof(SphereCollider), typeof(NetworkView), typeof(TimedSelfDestruct));
+		civ.tag = "Civilian";
+		civ.layer = LayerMask.NameToLayer("NPCHuman");
+		((SphereCollider)civ.GetComponent(typeof(SphereCollider))).isTrigger = true;
+		TimedSelfDestruct life = (TimedSelfDestruct)civ.GetComponent(typeof(TimedSelfDestruct));
+		life.automatic = false;
+		life.lifeSpan = 0;
+		civ.transform.position = at;
+		return civ;
+	}
+
+	[Fact]
+	public void J56_ThePowerPlantFreesThePadWhoseVTOLLandsBringsItsSquadronTakesThreeCiviliansAndLeaves ()
+	{
+		Game.Play();
+		Keys("PowerPlantLevel", "LandingPadCount", "CivEvacCount");
+		GameObject soldier = null;
+		Host.Assets(() => soldier = Builder.Obj("Special Forces", null, typeof(NetworkView)));
+		VTOLManager vtol = null;
+		SwitchTrigger pad = null;
+		Host.Build(() => {
+			Transform landingPad = Builder.Obj("Landing Pad", null).transform;
+			landingPad.position = new Vector3(80, 0, 80);
+			vtol = Builder.Add<VTOLManager>("VTOL", landingPad);
+			vtol.transform.localPosition = Vector3.zero;
+			vtol.messageType = ConsoleMessageType.VariableChange;
+			Builder.Fill(vtol, "randomBossCreate");
+			vtol.passengerText = Builder.Add<TextMesh>("Passengers", vtol.transform);
+			vtol.specialForcesPrefab = soldier;
+			vtol.squadronOffsets = new[] { new Vector3(3, 0, 0), new Vector3(-3, 0, 0) };
+			pad = Builder.Obj("Pad Switch", landingPad, typeof(BoxCollider), typeof(NetworkView), typeof(SwitchTrigger)).GetComponent(typeof(SwitchTrigger)) as SwitchTrigger;
+			pad.transform.localPosition = new Vector3(0, 0, -6);
+			pad.switchLocked = true;
+			pad.targets = new[] { vtol.gameObject };
+		});
+		Host.Run(1f);
+		Assert.False(vtol.vtolfbx.active);
+		ClickOn(pad.gameObject);
+		Assert.Equal(0f, Var("LandingPadCount"));
+		Variables.variables.ModifyAdd("PowerPlantLevel", 1);
+		Host.Run(0.5f);
+		Assert.False(pad.switchLocked);
+		ClickOn(pad.gameObject);
+		Assert.Equal(1f, Var("LandingPadCount"));
+		Assert.True(vtol.passengerText.active);
+		// In the air for the time of the difficulty, then five seconds down to the pad.
+		Host.Run(30f);
+		Assert.True(vtol.vtolfbx.active && vtol.vtoljets.active);
+		Host.Run(5.5f);
+		Assert.Equal(2, Count("Special Forces(Clone)"));
+		Assert.Equal("0 / 3", vtol.passengerText.text);
+		Assert.False(vtol.vtoljets.active);
+		Civilian(vtol.transform.position + new Vector3(2, 0, 0));
+		Civilian(vtol.transform.position + new Vector3(0, 0, 2));
+		Civilian(vtol.transform.position + new Vector3(20, 0, 0));
+		Host.Run(0.5f);
+		Assert.Equal("2 / 3", vtol.passengerText.text);
+		Civilian(vtol.transform.position + new Vector3(-2, 0, 0));
+		Host.Run(0.5f);
+		Assert.Equal(3f, Var("CivEvacCount"));
+		Assert.True(vtol.vtoljets.active);
+		Host.Run(5.5f);
+		Assert.False(vtol.vtolfbx.active);
+		Assert.Equal(1, Count("Civilian"));
+	}
 }
