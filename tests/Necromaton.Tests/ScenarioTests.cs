@@ -351,4 +351,44 @@ public class ScenarioTests
 		Assert.False(vtol.vtolfbx.active);
 		Assert.Equal(1, Count("Civilian"));
 	}
+
+	[Fact]
+	public void J60_OnTheWingMagneticBootsHoldTheAvatarUnderADoomTimerAndWithoutThemItIsThrownOff ()
+	{
+		GameObject avatar = Game.Play();
+		CharacterStatus status = (CharacterStatus)avatar.GetComponent(typeof(CharacterStatus));
+		GameObject display = null;
+		Host.Assets(() => {
+			display = Builder.Obj("Doom Timer", null, typeof(TextMesh), typeof(DoomTimer));
+			((DoomTimer)display.GetComponent(typeof(DoomTimer))).timerTextMesh = (TextMesh)display.GetComponent(typeof(TextMesh));
+		});
+		WingManager wing = null;
+		Host.Build(() => {
+			wing = Builder.Add<WingManager>("Wing", null);
+			Builder.Fill(wing);
+			BoxCollider deck = Builder.Add<BoxCollider>("Wing Deck", wing.transform);
+			deck.transform.position = avatar.transform.position;
+			deck.size = new Vector3(10, 1, 10);
+			wing.wingKillColliders = new Collider[] { deck };
+			wing.timerDisplayPrefab = display;
+			LevelManager.levelManager.playerWalkToLocation = Builder.Obj("Walk To", null);
+		});
+		Buff boots = new Buff();
+		boots.buffID = BuffID.HardwareMagneticBoots;
+		boots.endTime = Time.time + 7;
+		status.AddBuff(boots);
+		Host.Run(2.5f);
+		DoomTimer doom = (DoomTimer)GameObject.FindObjectOfType(typeof(DoomTimer));
+		Assert.Same(avatar, doom.unit);
+		Assert.InRange(int.Parse(doom.timerTextMesh.text), 38, 40);
+		Assert.True(status.health > 0);
+		// Off the wing the timer hides; with the boots gone, the wing throws the avatar off.
+		Vector3 onWing = avatar.transform.position;
+		avatar.transform.position = onWing + new Vector3(30, 0, 0);
+		Host.Run(2f);
+		Assert.Equal("", doom.timerTextMesh.text);
+		avatar.transform.position = onWing;
+		Host.Run(7f);
+		Assert.True(status.health <= 0 || status.isDowned());
+	}
 }
