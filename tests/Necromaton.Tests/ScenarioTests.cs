@@ -60,6 +60,8 @@ public class ScenarioTests
 		return door;
 	}
 
+	static bool Opened (GameObject door) { return door.transform.animation["Open"].speed > 0; }
+
 	// Turns a node by clicks on it until it points the way asked (0 left, 1 front, 2 right).
 	static void Turn (PowerNode node, int direction)
 	{
@@ -263,7 +265,7 @@ public class ScenarioTests
 		Host.Run(0.5f);
 		TextMesh text = (TextMesh)plant.progressText.GetComponent(typeof(TextMesh));
 		Assert.Equal("0 / 30", text.text);
-		Assert.True(plant.pathingBlocker.enabled);
+		Assert.True(plant.pathingBlocker.enabled && !Opened(plant.doors[0]));
 		// Beside it, the avatar's energy charges it; away, the charge waits for its return.
 		avatar.transform.position = plant.transform.position + new Vector3(3, 0, 0);
 		Host.Run(5f);
@@ -276,7 +278,7 @@ public class ScenarioTests
 		Host.Run(6f);
 		Assert.Equal(1f, Var("PowerPlantLevel"));
 		Assert.False(plant.pathingBlocker.enabled || plant.progressText.active);
-		Assert.True(plant.doors[0].transform.animation.isPlaying);
+		Assert.True(Opened(plant.doors[0]));
 		// On easy only the woman's horde comes; the clerk comes twice at the first level.
 		Assert.Equal(0, Count("Horde(Clone)"));
 		Assert.Equal(1, Count("Woman's Horde(Clone)"));
@@ -390,5 +392,52 @@ public class ScenarioTests
 		avatar.transform.position = onWing;
 		Host.Run(7f);
 		Assert.True(status.health <= 0 || status.isDowned());
+	}
+
+	[Fact]
+	public void J61_RepairDroidsAtTheBridgeOpenTheOuterAndThenTheInnerDoor ()
+	{
+		Game.Play();
+		Keys("BridgeOpened");
+		GameObject security = null, repair = null;
+		Host.Assets(() => {
+			security = Builder.Obj("Security Droid", null, typeof(CharacterStatus), typeof(SecurityDroidPatrol));
+			SecurityDroidPatrol patrol = (SecurityDroidPatrol)security.GetComponent(typeof(SecurityDroidPatrol));
+			patrol.fbx = Builder.Obj("fbx", security.transform).transform;
+			patrol.guns = new Transform[0];
+			patrol.weapons = new Weapon[0];
+			repair = Builder.Obj("Repair Droid", null, typeof(SphereCollider), typeof(CharacterStatus));
+			repair.tag = "Civilian";
+			repair.layer = LayerMask.NameToLayer("NPCHuman");
+			((SphereCollider)repair.GetComponent(typeof(SphereCollider))).isTrigger = true;
+			((CharacterStatus)repair.GetComponent(typeof(CharacterStatus))).level = 1000;
+		});
+		FortressDroidManager fortress = null;
+		Host.Build(() => {
+			fortress = Builder.Add<FortressDroidManager>("Fortress", null);
+			Builder.Fill(fortress);
+			fortress.transform.position = new Vector3(70, 0, 70);
+			fortress.securityDroidPrefab = security;
+			fortress.securityDroidWaypointTransforms = new[] { Builder.Obj("Waypoint", fortress.transform).transform, Builder.Obj("Waypoint", fortress.transform).transform };
+			fortress.securityDroidWaypointTransforms[1].position = new Vector3(90, 0, 70);
+			fortress.repairDroidPrefabs = new[] { repair };
+			fortress.repairDroidDestinationSearch.position = new Vector3(70, 0, 90);
+			Builder.Obj("Repair Bay", fortress.repairDroidSpawnParent).transform.position = new Vector3(72, 0, 90);
+			fortress.outerDoor = Door("Outer Door", fortress.transform);
+			fortress.innerDoor = Door("Inner Door", fortress.transform);
+		});
+		Host.Run(1.5f);
+		// One repair droid at the bridge on easy; the rest wander from the level's spawn points.
+		Assert.Equal(6, Count("Repair Droid(Clone)"));
+		// A security droid shot down leaves the patrol and the count of the repairs going.
+		Object.Destroy(((Component)GameObject.FindObjectOfType(typeof(SecurityDroidPatrol))).gameObject);
+		Assert.False(Opened(fortress.outerDoor.gameObject));
+		Host.Run(3f);
+		Assert.True(Opened(fortress.outerDoor.gameObject) && !Opened(fortress.innerDoor.gameObject));
+		Assert.Equal(0f, Var("BridgeOpened"));
+		Host.Run(10f);
+		Assert.True(Opened(fortress.innerDoor.gameObject));
+		Assert.Equal(1f, Var("BridgeOpened"));
+		Assert.Equal("100%", fortress.progressText.text);
 	}
 }
