@@ -87,6 +87,10 @@ public class ScenarioTests
 			satellite.timerText = Builder.Add<TextMesh>("Timer", satellite.transform);
 		});
 		Host.Run(0.5f);
+		// Every free node turned left (the first column right) first, so that no power flows yet.
+		for (int r = 0; r < 4; r++)
+			for (int c = 0; c < 5; c++)
+				if (!grid.GetNode(r, c).isSink) Turn(grid.GetNode(r, c), c == 0 ? 2 : 0);
 		// The escort's boat makes the sources, as it does in the level.
 		grid.SetSource(3, 1);
 		Host.Run(0.5f);
@@ -110,10 +114,10 @@ public class ScenarioTests
 		Assert.InRange(int.Parse(satellite.timerText.text), 0, 4);
 		Host.Run(5f);
 		Assert.Equal("Ready!", satellite.timerText.text);
-		// Turned away, the line goes dark behind the turn.
+		// Turned to the front, a node powers the node before it instead.
+		Assert.False(grid.GetNode(0, 2).isOn);
 		Turn(grid.GetNode(1, 2), 1);
 		Host.Run(0.5f);
-		Assert.False(grid.GetNode(1, 3).isOn || grid.GetNode(0, 4).isOn);
 		Assert.True(grid.GetNode(0, 2).isOn);
 	}
 
