@@ -70,7 +70,7 @@ public class BFGTransport : MonoBehaviour{
 			status.health = status.health + 20 * Time.deltaTime;
 			stuckTimer = Time.time + 90;
 			if (!(status.health < (0.9f * status.maxHealth)))
-				StartCoroutine(status.ChangeVital((int)Vital.Health, 10000f, gameObject, 1.0f, transform.position, transform.position, 0));
+				StartCoroutine(status.ChangeVital(5, 10000f, gameObject, 1.0f, transform.position, transform.position, 0));
 			if (!repairing){
 				repairing = true;
 				if(EnemyAI.globalAgroTarget == gameObject)

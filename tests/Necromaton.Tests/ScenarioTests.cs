@@ -444,4 +444,24 @@ public class ScenarioTests
 		Assert.Equal(1f, Var("BridgeOpened"));
 		Assert.Equal("100%", fortress.progressText.text);
 	}
+
+	[Fact]
+	public void TheDownedTransportRepairsItselfAndGoesOn ()
+	{
+		Game.Play();
+		BFGTransport bfg = null;
+		Host.Build(() => {
+			bfg = (BFGTransport)Builder.Obj("BFG Transport", null, typeof(CharacterStatus), typeof(CharacterMover), typeof(CharacterSkill), typeof(BFGTransport)).GetComponent(typeof(BFGTransport));
+			bfg.smokeEmitter = Builder.Add<ParticleEmitter>("Smoke", bfg.transform);
+			bfg.rallyPoints = new[] { Builder.Obj("Rally Point", null).transform };
+		});
+		Host.Run(0.5f);
+		CharacterStatus status = (CharacterStatus)bfg.GetComponent(typeof(CharacterStatus));
+		status.health = 0;
+		status.CommandDowned();
+		Host.Run(0.5f);
+		Assert.True(status.isDowned() && bfg.smokeEmitter.emit);
+		Host.Run(status.maxHealth / 20f + 1f);
+		Assert.False(status.isDowned() || bfg.smokeEmitter.emit);
+	}
 }
