@@ -192,7 +192,7 @@ public class CharacterTests
 
 		GUIMinimap minimap = (GUIMinimap)Object.FindObjectOfType(typeof(GUIMinimap));
 		Vector4 map = ((UITexture)minimap.GetComponent(typeof(UITexture))).drawingDimensions;
-		UICamera.lastHit = new RaycastHit { collider = (Collider)minimap.gameObject.AddComponent(typeof(BoxCollider)), point = minimap.transform.TransformPoint(new Vector3((map.z - map.x) / 2, (map.w - map.y) / 2, 0)) };
+		UICamera.lastHit = new RaycastHit { collider = minimap.collider, point = minimap.transform.TransformPoint(new Vector3((map.z - map.x) / 2, (map.w - map.y) / 2, 0)) };
 		minimap.SendMessage("OnPress", true);
 		Host.Step();
 		Assert.Equal(50, view.nominalPosition.x, 1);
