@@ -269,7 +269,7 @@ public class EnemyAI : UnityEngine.MonoBehaviour
     public virtual System.Collections.IEnumerator EnemyAcquisitionRoutine(UnityScript.Lang.Array enemies)
     {
         UnityEngine.GameObject target = FindClosestEnemyPrioritizePlayer(enemies);
-        AttemptLockedSkills(target.transform.position, target);
+        AttemptLockedSkills((bool)target ? target.transform.position : this.transform.position, target);
         if ((bool)target)
             StartCoroutine_Auto(status.CommandAttackTarget(target));
         else
