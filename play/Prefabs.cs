@@ -6,7 +6,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-public static class Prefabs
+public static partial class Prefabs
 {
 	static readonly string[] specs = { "Marine", "Demo", "BlackOps", "Cyborg" };
 	static readonly string[] bodyParts = { "Head", "UBack", "Hand_L", "Hand_R", "Foot_L", "Foot_R", "AttachRefBelow" };
@@ -46,6 +46,7 @@ public static class Prefabs
 			Arrow("PingArrow", "MinimapIcons/Ping/White");
 			Heroes();
 			Zombies();
+			Enemies();
 			string[] slots = { "Boots", "Gloves", "Vest", "Helmet" };
 			ItemLocation[] places = { ItemLocation.Foot, ItemLocation.Arm, ItemLocation.Chest, ItemLocation.Head };
 			for (int i = 0; i < slots.Length; i++) {

@@ -90,4 +90,70 @@ public class EnemiesTests
 		Host.Run(2.5f);
 		Assert.Equal(avatar, stalker.attackTarget);
 	}
+
+	// A special enemy that far from the avatar in the level, after it has had that long to act.
+	CharacterSkill Special (string name, float distance, float seconds)
+	{
+		avatar = Game.Play();
+		CharacterSkill skills = (CharacterSkill)Near("Characters/Special/" + name, distance).GetComponent(typeof(CharacterSkill));
+		Host.Run(seconds);
+		return skills;
+	}
+
+	[Fact]
+	public void J42_ASovietZombieThrowsAtWhatShootsIt ()
+	{
+		Assert.True(Special("SovietZombie", 6, 2).SkillOnCooldown(SkillSet.Q));
+	}
+
+	[Fact]
+	public void J43_RedFliesFeedAWoundedZombieNearThem ()
+	{
+		avatar = Game.Play();
+		CharacterStatus wounded = Near("Characters/Tier1/Zombie", 27);
+		Host.Step();
+		wounded.health = 5;
+		CharacterSkill flies = (CharacterSkill)Near("Characters/Special/RedFlies", 25).GetComponent(typeof(CharacterSkill));
+		Host.Run(2);
+		Assert.True(flies.SkillOnCooldown(SkillSet.Q));
+	}
+
+	[Fact]
+	public void J44_AGreenSpiderSpitsAcidAndWebsTheClosest ()
+	{
+		CharacterSkill spider = Special("GreenSpider", 6, 2);
+		Assert.True(spider.SkillOnCooldown(SkillSet.Q) && spider.SkillOnCooldown(SkillSet.W));
+	}
+
+	[Fact]
+	public void J45_ARedSpiderBreathesFireTowardsTheWeakestAvatar ()
+	{
+		Assert.True(Special("RedSpider", 6, 2).SkillOnCooldown(SkillSet.Q));
+	}
+
+	[Fact]
+	public void J46_ABlueSpiderCastsOnTheFurthestAvatar ()
+	{
+		Assert.True(Special("BlueSpider", 6, 2).SkillOnCooldown(SkillSet.Q));
+	}
+
+	[Fact]
+	public void J47_AYellowSpiderCastsItsMirage ()
+	{
+		Special("YellowSpider", 6, 2);
+		Assert.True(GameObject.Find("Mirage(Clone)"));
+	}
+
+	[Fact]
+	public void J48_ALegionRalliesAndBarragesTheSlowestNearby ()
+	{
+		CharacterSkill legion = Special("Legion", 6, 3);
+		Assert.True(legion.SkillOnCooldown(SkillSet.Q) && legion.SkillOnCooldown(SkillSet.W));
+	}
+
+	[Fact]
+	public void J49_AmaterasuCastsWhereTheEnemiesCluster ()
+	{
+		Assert.True(Special("Amaterasu", 6, 2).SkillOnCooldown(SkillSet.Q));
+	}
 }
