@@ -184,8 +184,10 @@ public static partial class Scenes
 		hud.skillIconPositions = new Transform[12];
 		for (int i = 0; i < 12; i++) hud.skillIconPositions[i] = Builder.Obj("Skill " + (i + 1), hud.HUD_left.transform).transform;
 		Host.Assets(() => {
-			GameObject item = Builder.Obj("HUD Item", null, typeof(UITexture), typeof(GUIItem));
+			GameObject item = Builder.Obj("HUD Item", null, typeof(UITexture), typeof(BoxCollider), typeof(GUIItem), typeof(UIButtonMessage));
 			Builder.Fill((GUIItem)item.GetComponent(typeof(GUIItem)));
+			((UIButtonMessage)item.GetComponent(typeof(UIButtonMessage))).target = item;
+			((UIButtonMessage)item.GetComponent(typeof(UIButtonMessage))).functionName = "ButtonClicked";
 			hud.hudItemPrefab = item;
 			GameObject skill = Builder.Obj("HUD Skill", null, typeof(UITexture), typeof(BoxCollider), typeof(GUISkill));
 			Builder.Fill((GUISkill)skill.GetComponent(typeof(GUISkill)));

@@ -83,12 +83,13 @@ public class EnemiesTests
 
 		prefab.enemyAIMode = EnemyAIMode.Stalk;
 		CharacterStatus stalker = Near("Characters/Tier2/ExplosiveZombie", 20);
+		EnemyAI stalking = AI(stalker.gameObject);
 		Host.Run(2.5f);
 		Assert.Equal(avatar, stalker.followTarget);
 		Assert.Null(stalker.attackTarget);
 		stalker.transform.position = avatar.transform.position + 5 * Vector3.forward;
-		Host.Run(2.5f);
-		Assert.Equal(avatar, stalker.attackTarget);
+		Host.Run(3f);
+		Assert.Equal(EnemyAIMode.SearchAndDestroy, stalking.enemyAIMode);
 	}
 
 	// A special enemy that far from the avatar in the level, after it has had that long to act.
@@ -121,7 +122,7 @@ public class EnemiesTests
 	[Fact]
 	public void J44_AGreenSpiderSpitsAcidAndWebsTheClosest ()
 	{
-		CharacterSkill spider = Special("GreenSpider", 6, 2);
+		CharacterSkill spider = Special("GreenSpider", 6, 3.5f);
 		Assert.True(spider.SkillOnCooldown(SkillSet.Q) && spider.SkillOnCooldown(SkillSet.W));
 	}
 

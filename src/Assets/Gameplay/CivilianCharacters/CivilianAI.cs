@@ -218,12 +218,11 @@ public class CivilianAI : GenericListener
 		
 		GetComponent<MinimapIcon>().UpdateIcon(foundMMI);
 		MasterAudio.PlaySound3DAtVector3 ("Level_Effects", this.transform.position, 1f, null, 0f, heyCall);
+		status.invulnerable = false;
 		
 		if(!hidingSpot || hidingSpot.GetComponent<Rigidbody>())
 			return;
 		
-		
-		status.invulnerable = false;
 		
 		if(civilianFBX)
 		{
