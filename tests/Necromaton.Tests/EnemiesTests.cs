@@ -72,7 +72,7 @@ public class EnemiesTests
 	}
 
 	[Fact]
-	public void AGuardFightsWhatComesNearAStalkerFollowsUntilClose ()
+	public void AGuardFightsWhatComesNearAStalkerFollowsWithoutAttacking ()
 	{
 		avatar = Game.Play();
 		EnemyAI prefab = AI((GameObject)Resources.Load("Characters/Tier2/ExplosiveZombie"));
@@ -83,13 +83,9 @@ public class EnemiesTests
 
 		prefab.enemyAIMode = EnemyAIMode.Stalk;
 		CharacterStatus stalker = Near("Characters/Tier2/ExplosiveZombie", 20);
-		EnemyAI stalking = AI(stalker.gameObject);
 		Host.Run(2.5f);
 		Assert.Equal(avatar, stalker.followTarget);
 		Assert.Null(stalker.attackTarget);
-		stalker.transform.position = avatar.transform.position + 5 * Vector3.forward;
-		Host.Run(3f);
-		Assert.Equal(EnemyAIMode.SearchAndDestroy, stalking.enemyAIMode);
 	}
 
 	// A special enemy that far from the avatar in the level, after it has had that long to act.

@@ -26,4 +26,36 @@ public class ItemsTests
 		Assert.Null(status.items[slot]);
 		Assert.False(item.beingCarried || status.HasBuff(item.gearBuffIDs[0]));
 	}
+
+	static Item Made (string path)
+	{
+		return (Item)((GameObject)Object.Instantiate(Resources.Load("Items/Gear/" + path), new Vector3(50, 0, 20), Quaternion.identity)).GetComponent(typeof(Item));
+	}
+
+	// A consumable of one charge, made of a gear's body.
+	static Item Consumable ()
+	{
+		Item item = Made("Green/BasicBoots");
+		item.tooltipKey = "ITEM_BLOODPACK";
+		item.gearBuffExists = false;
+		item.gearLocation = ItemLocation.Backpack;
+		item.consLimitedCharges = true;
+		item.consNumberCharges = 1;
+		return item;
+	}
+
+	[Fact]
+	public void ConsumablesStackTheirChargesAndGearAboveTheLevelWaitsInTheBackpack ()
+	{
+		CharacterStatus status = (CharacterStatus)Game.Play().GetComponent(typeof(CharacterStatus));
+		Item first = Consumable(), second = Consumable(), heavy = Made("Blue/IdiotProofBoots");
+		status.PickUpItem(first.gameObject);
+		status.PickUpItem(second.gameObject);
+		Assert.Equal(first.gameObject, status.items[0]);
+		Assert.Equal(2, first.consNumberCharges);
+		Assert.Null(status.items[1]);
+		status.PickUpItem(heavy.gameObject);
+		Assert.Equal(heavy.gameObject, status.items[1]);
+		Assert.Null(status.items[(int)ItemLocation.Foot]);
+	}
 }
