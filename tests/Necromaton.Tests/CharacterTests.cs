@@ -192,6 +192,7 @@ public class CharacterTests
 
 		GUIMinimap minimap = (GUIMinimap)Object.FindObjectOfType(typeof(GUIMinimap));
 		Vector4 map = ((UITexture)minimap.GetComponent(typeof(UITexture))).drawingDimensions;
+		UICamera.currentTouchID = -1;
 		UICamera.lastHit = new RaycastHit { collider = minimap.collider, point = minimap.transform.TransformPoint(new Vector3((map.z - map.x) / 2, (map.w - map.y) / 2, 0)) };
 		minimap.SendMessage("OnPress", true);
 		Host.Step();
