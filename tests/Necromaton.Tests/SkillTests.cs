@@ -161,6 +161,29 @@ public class SkillTests
 	}
 
 	[Fact]
+	public void ARandomCreationGoesToATaggedSpotWithNothingOfItsAvoidedLayersNear ()
+	{
+		GameObject avatar = Game.Play();
+		Vector3 at = avatar.transform.position + new Vector3(0, 0, 30), clear = at + new Vector3(30, 0, 0);
+		Zombie(at);
+		Builder.Obj("Taken", null).transform.position = at;
+		Builder.Obj("Clear", null).transform.position = clear;
+		GameObject.Find("Taken").tag = GameObject.Find("Clear").tag = "OrbSpawn";
+		EffectCreate create = Made<EffectCreate>(c => {
+			c.creationPrefab = new GameObject[] { new GameObject("Orb") };
+			c.copies = 3;
+			c.randomSpawnLocation = true;
+			c.spawnLocationTag = "OrbSpawn";
+			c.avoidanceLayers = new string[] { "Zombies" };
+		});
+		Host.Step();
+		create.StartCoroutine(create.Activate(at, null, avatar, 0));
+		Host.Run(0.2f);
+		Assert.Equal(3, create.createdArray.length);
+		for (int i = 0; i < 3; i++) Assert.True(Near(clear, create.GetCreations(i)));
+	}
+
+	[Fact]
 	public void J33_KnockbackPushesAwayAndABulletsImpactRunsItsEffectsThenChainsToTheNext ()
 	{
 		GameObject avatar = Game.Play();
@@ -194,7 +217,7 @@ public class SkillTests
 	}
 
 	[Fact]
-	public void J34_APersistentHitsOnItsPeriodUntilTheChannelBreaksItsTimerShowsAndTheCameraShakes ()
+	public void J34_APersistentHitsOnItsPeriodUntilTheChannelBreaksItsTimerShowsSicklesCircleTheirTargetAndTheCameraShakes ()
 	{
 		GameObject avatar = Game.Play();
 		CharacterStatus zombie = Zombie(avatar.transform.position + new Vector3(0, 0, 30));
@@ -231,6 +254,27 @@ public class SkillTests
 		health = zombie.health;
 		Host.Run(1f);
 		Assert.True(zombie.health >= health);
+
+		EffectCreate sickles = Made<EffectCreate>(c => {
+			SickleOrbit orbit = Builder.Add<SickleOrbit>("Sickles", null);
+			orbit.speed = 180;
+			Get<TimedSelfDestruct>(orbit.gameObject).automatic = false;
+			EffectApplyBuff stun = Builder.Add<EffectApplyBuff>("Stun", orbit.transform);
+			stun.buffList = new BuffID[] { BuffID.Stun };
+			orbit.activateEffects = new EffectClass[] { stun };
+			c.creationPrefab = new GameObject[] { orbit.gameObject };
+		});
+		Host.Step();
+		sickles.StartCoroutine(sickles.Activate(zombie.transform.position, zombie.gameObject, avatar, 0));
+		Host.Run(0.2f);
+		GameObject sickle = sickles.GetCreations(0);
+		zombie.transform.position += new Vector3(3, 0, 0);
+		Host.Run(0.2f);
+		Assert.True(zombie.HasBuff(BuffID.Stun) && Near(Vector3.Scale(zombie.transform.position, new Vector3(1, 0, 1)), sickle));
+		Assert.NotEqual(Quaternion.identity, sickle.transform.rotation);
+		Object.Destroy(zombie.gameObject);
+		Host.Run(0.5f);
+		Assert.False(sickle);
 
 		Vector3 view = Camera.main.transform.position;
 		shake.StartCoroutine(shake.Activate(view, null, avatar, 0));
