@@ -464,4 +464,56 @@ public class ScenarioTests
 		Host.Run(status.maxHealth / 20f + 1f);
 		Assert.False(status.isDowned() || bfg.smokeEmitter.emit);
 	}
+	[Fact]
+	public void J58_ALaserBrokenByTheAvatarDisablesTheReactorWhoseZoneKillsWithoutTheShield ()
+	{
+		GameObject avatar = Game.Play();
+		CharacterStatus status = (CharacterStatus)avatar.GetComponent(typeof(CharacterStatus));
+		Keys("ICFReactorDestroyed");
+		GameObject laser = null;
+		Host.Assets(() => {
+			LaserPulser pulser = Builder.Add<LaserPulser>("Laser", null);
+			Builder.Fill(pulser);
+			pulser.beamEnd.localPosition = new Vector3(20, 0, 0);
+			laser = pulser.gameObject;
+		});
+		ICFManager icf = null;
+		Host.Build(() => {
+			icf = (ICFManager)Builder.Obj("ICF Reactor", null, typeof(NetworkView), typeof(ICFManager)).GetComponent(typeof(ICFManager));
+			Builder.Fill(icf);
+			icf.pulsePeriod = 3;
+			icf.laserPrefab = laser;
+			icf.laserRefArray = new[] { Builder.Obj("Laser Ref", icf.transform).transform, Builder.Obj("Laser Ref", icf.transform).transform };
+			icf.laserRefArray[0].position = avatar.transform.position + new Vector3(-10, 1, 10);
+			icf.laserRefArray[1].position = avatar.transform.position + new Vector3(-10, 1, 20);
+			BoxCollider zone = Builder.Add<BoxCollider>("Radiation Zone", icf.transform);
+			zone.transform.position = avatar.transform.position + new Vector3(30, 0, 0);
+			zone.size = new Vector3(10, 1, 10);
+			icf.radKillColliders = new Collider[] { zone };
+			icf.radKillEffect.buffList = new[] { BuffID.RadiationKill };
+			icf.radKillEffect.duration = new[] { 5f };
+		});
+		Host.Run(1f);
+		LaserPulser[] lasers = (LaserPulser[])GameObject.FindObjectsOfType(typeof(LaserPulser));
+		Assert.Equal(2, lasers.Length);
+		Assert.False(lasers[0].isBroken || lasers[1].isBroken || icf.isBroken);
+		// Standing in the first beam as it pulses breaks the laser, and with it the reactor.
+		Vector3 start = avatar.transform.position;
+		avatar.transform.position = start + new Vector3(0, 0, 10);
+		Host.Run(3.5f);
+		Assert.True(icf.isBroken);
+		Host.Run(1.5f);
+		Assert.Equal(1f, Var("ICFReactorDestroyed"));
+		Assert.False(icf.sun.active || icf.engineToKill.active);
+		// In its zone, the radiation shield keeps the avatar alive; without it the avatar dies.
+		Buff shield = new Buff();
+		shield.buffID = BuffID.HardwareRadiationShield;
+		shield.endTime = Time.time + 4;
+		status.AddBuff(shield);
+		avatar.transform.position = start + new Vector3(30, 0, 0);
+		Host.Run(3f);
+		Assert.False(status.HasBuff(BuffID.RadiationKill));
+		Host.Run(6f);
+		Assert.True(status.health <= 0 || status.isDowned());
+	}
 }
