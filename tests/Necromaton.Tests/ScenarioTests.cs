@@ -516,4 +516,47 @@ public class ScenarioTests
 		Host.Run(6f);
 		Assert.True(status.health <= 0 || status.isDowned());
 	}
+	[Fact]
+	public void J57_TheBoatSendsItsSquadAndThenTheTransportAlongItsRallyPointsUntilItArrives ()
+	{
+		Game.Play();
+		Keys("CheckpointsRaised", "BFGTArrived");
+		Grid(4, 5, new Vector3(20, 0, 80));
+		GameObject soldier = null, transport = null;
+		Host.Assets(() => {
+			soldier = Builder.Obj("Soldier", null, typeof(NetworkView), typeof(CharacterStatus), typeof(CharacterMover), typeof(SoldierAI));
+			((SoldierAI)soldier.GetComponent(typeof(SoldierAI))).soldierAIMode = SoldierAIMode.JackingOff;
+			transport = Builder.Obj("BFG Transport", null, typeof(NetworkView), typeof(CharacterStatus), typeof(CharacterController), typeof(CharacterMover), typeof(Seeker), typeof(CharacterSkill), typeof(BFGTransport));
+			((BFGTransport)transport.GetComponent(typeof(BFGTransport))).smokeEmitter = Builder.Add<ParticleEmitter>("Smoke", transport.transform);
+		});
+		BoatManager boat = null;
+		Host.Build(() => {
+			boat = (BoatManager)Builder.Obj("Boat", null, typeof(NetworkView), typeof(BoatManager)).GetComponent(typeof(BoatManager));
+			Builder.Fill(boat, "zombieAttackCreateEffect");
+			boat.messageType = ConsoleMessageType.VariableChange;
+			boat.missionString = "CheckpointsRaised";
+			boat.soldierPrefab = soldier;
+			boat.transportPrefab = transport;
+			boat.soldierSpawn.position = new Vector3(20, 0, 30);
+			boat.transportSpawn.position = new Vector3(20, 0, 35);
+			boat.rallyPoints = new[] { Builder.Obj("Rally Point", null).transform, Builder.Obj("Rally Point", null).transform };
+			boat.rallyPoints[0].position = new Vector3(30, 0, 35);
+			boat.rallyPoints[1].position = new Vector3(40, 0, 35);
+			boat.startJourneyDelay = 3;
+		});
+		Host.Run(8f);
+		BFGTransport bfg = (BFGTransport)GameObject.FindObjectOfType(typeof(BFGTransport));
+		Assert.Equal(4, Count("Soldier(Clone)"));
+		Assert.True((bfg.transform.position - boat.transportSpawn.position).magnitude < 1.5f);
+		// The checkpoint raised, the transport sets off after the delay, the squad in formation about it.
+		Variables.variables.ModifyAdd("CheckpointsRaised", 1);
+		Host.Run(2f);
+		Assert.Equal("1", boat.countdownTimerText.text);
+		Host.Run(2f);
+		Assert.Same(bfg.gameObject, EnemyAI.globalAgroTarget);
+		foreach (SoldierAI ai in GameObject.FindObjectsOfType(typeof(SoldierAI))) Assert.Equal(SoldierAIMode.FollowFormation, ai.soldierAIMode);
+		Host.Run(16f);
+		Assert.Equal(1f, Var("BFGTArrived"));
+		Assert.True((bfg.transform.position - boat.rallyPoints[1].position).magnitude < 5);
+	}
 }
