@@ -559,4 +559,53 @@ public class ScenarioTests
 		Assert.Equal(1f, Var("BFGTArrived"));
 		Assert.True((bfg.transform.position - boat.rallyPoints[1].position).magnitude < 5);
 	}
+	[Fact]
+	public void J59_TheHangarsVTOLLandsASquadAndItemsWhenTheCannonAndThenTheReactorBreak ()
+	{
+		Game.Play();
+		Keys("WingCannonDestroyed", "ICFReactorDestroyed");
+		WingCannon cannon = Cannon(new Vector3(20, 0, 60));
+		GameObject soldier = null, medkit = null;
+		Host.Assets(() => {
+			soldier = Builder.Obj("Special Forces", null, typeof(NetworkView), typeof(CharacterStatus), typeof(CharacterController), typeof(CharacterMover), typeof(Seeker));
+			medkit = Builder.Obj("Medkit", null, typeof(NetworkView));
+		});
+		HangerManager hangar = null;
+		Host.Build(() => {
+			ICFManager icf = (ICFManager)Builder.Obj("ICF Reactor", null, typeof(NetworkView), typeof(ICFManager)).GetComponent(typeof(ICFManager));
+			Builder.Fill(icf);
+			icf.laserRefArray = new Transform[0];
+			icf.radKillColliders = new Collider[0];
+			hangar = (HangerManager)Builder.Obj("Hangar", null, typeof(NetworkView), typeof(HangerManager)).GetComponent(typeof(HangerManager));
+			Builder.Fill(hangar);
+			hangar.wingCannon = cannon;
+			hangar.icfManager = icf;
+			// The VTOL rests on its gear above the pad; its squad steps out beneath it.
+			hangar.vtolTransformIn.position = new Vector3(60, 3, 40);
+			hangar.vtolTransformOut.position = new Vector3(60, 23, 40);
+			hangar.specialForcesPrefab = soldier;
+			hangar.squadronGoTo = new[] { Builder.Obj("Go To", hangar.transform).transform, Builder.Obj("Go To", hangar.transform).transform };
+			hangar.squadronGoTo[0].position = new Vector3(54, 0, 40);
+			hangar.squadronGoTo[1].position = new Vector3(66, 0, 40);
+			hangar.itemPrefabs = new[] { medkit };
+		});
+		// It takes off at once and waits in the air, until the cannon's shield is switched off and it breaks.
+		Host.Run(8.5f);
+		Assert.True(hangar.vtoljets.active && hangar.vtolfbx.active);
+		ClickOn(cannon.switchTrigger.gameObject);
+		Host.Run(5f);
+		Assert.True(cannon.isBroken && hangar.vtolfbx.active && hangar.vtoljets.active);
+		Host.Run(16f);
+		Assert.Equal(2, Count("Special Forces(Clone)"));
+		Assert.Equal(2, Count("Medkit(Clone)"));
+		GameObject first = (GameObject)GameObject.Find("Special Forces(Clone)");
+		Assert.True((first.transform.position - hangar.squadronGoTo[0].position).magnitude < 3 || (first.transform.position - hangar.squadronGoTo[1].position).magnitude < 3);
+		// Back in the air, it lands again only when the reactor breaks.
+		Host.Run(10f);
+		Assert.False(hangar.vtolfbx.active);
+		hangar.icfManager.StartCoroutine(hangar.icfManager.DisableReactor());
+		Host.Run(12f);
+		Assert.Equal(4, Count("Special Forces(Clone)"));
+		Assert.Equal(4, Count("Medkit(Clone)"));
+	}
 }
