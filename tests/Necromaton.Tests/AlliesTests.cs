@@ -61,4 +61,50 @@ public class AlliesTests
 		Assert.True(depot.poweringNode.isOn);
 		Assert.Equal(items + 2, Count(typeof(Item)));
 	}
+
+	[Fact]
+	public void J51_ASecurityDroidPatrolsHoldsFireNearABadgeAndDropsItemsOnDeath ()
+	{
+		GameObject avatar = Game.Play();
+		GameObject prefab = null;
+		Host.Assets(() => {
+			prefab = Builder.Obj("Security Droid", null, typeof(NetworkView), typeof(CharacterController), typeof(CharacterMover));
+			Transform fbx = Builder.Obj("FBX", prefab.transform).transform;
+			Weapon gun = Builder.Add<Weapon>("Gun", fbx);
+			CharacterStatus status = (CharacterStatus)prefab.GetComponent(typeof(CharacterStatus));
+			status.key = "ZOMBIE_TIER1";
+			status.canBeRevived = false;
+			SecurityDroidPatrol droid = (SecurityDroidPatrol)prefab.AddComponent(typeof(SecurityDroidPatrol));
+			droid.fbx = fbx;
+			droid.guns = new Transform[0];
+			droid.weapons = new Weapon[] { gun };
+			droid.radiusIndicator = Builder.Add<MeshRenderer>("Radius", prefab.transform);
+			droid.radiusIndicator.material = new Material();
+			droid.randomItemDrop = new GameObject[] { (GameObject)Resources.Load("Items/Gear/Green/BasicBoots") };
+		});
+		GameObject unit = (GameObject)Network.Instantiate(prefab, avatar.transform.position + 4 * Vector3.forward, Quaternion.identity, 0);
+		SecurityDroidPatrol patrol = (SecurityDroidPatrol)unit.GetComponent(typeof(SecurityDroidPatrol));
+		Vector3 far = avatar.transform.position + 40 * Vector3.forward;
+		patrol.SetWaypoints(new Vector3[] { unit.transform.position, far });
+		patrol.autoUpdateWaypoints = true;
+		patrol.FlyToNextWaypoint(2);
+		Host.Run(2.5f);
+		Assert.True((unit.transform.position - far).magnitude < 25);
+		Assert.False(patrol.weapons[0].disabled);
+
+		Item badge = (Item)((GameObject)Object.Instantiate(Resources.Load("Items/Gear/Green/BasicBoots"), avatar.transform.position, Quaternion.identity)).GetComponent(typeof(Item));
+		badge.gearBuffIDs = new BuffID[] { BuffID.HardwareSecurityBadge };
+		((CharacterStatus)avatar.GetComponent(typeof(CharacterStatus))).PickUpItem(badge.gameObject);
+		patrol.FlyToWaypoint(avatar.transform.position, 0.5f);
+		Host.Run(1.5f);
+		Assert.True(patrol.weapons[0].disabled);
+
+		// Shot down away from the badge, a droid drops four of one of its items around it.
+		CharacterStatus other = (CharacterStatus)((GameObject)Network.Instantiate(prefab, far, Quaternion.identity, 0)).GetComponent(typeof(CharacterStatus));
+		Host.Run(1.5f);
+		int items = Count(typeof(Item));
+		other.StartCoroutine(other.ChangeVital(2, -10000, avatar, 0, avatar.transform.position, far, (int)DamageType.Bullet));
+		Host.Run(1f);
+		Assert.Equal(items + 4, Count(typeof(Item)));
+	}
 }
