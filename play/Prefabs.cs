@@ -47,6 +47,7 @@ public static partial class Prefabs
 			Heroes();
 			Zombies();
 			Enemies();
+			Allies();
 			string[] slots = { "Boots", "Gloves", "Vest", "Helmet" };
 			ItemLocation[] places = { ItemLocation.Foot, ItemLocation.Arm, ItemLocation.Chest, ItemLocation.Head };
 			for (int i = 0; i < slots.Length; i++) {

@@ -107,4 +107,27 @@ public class AlliesTests
 		Host.Run(1f);
 		Assert.Equal(items + 4, Count(typeof(Item)));
 	}
+
+	// A soldier of the prefab in that mode, that far north of the avatar.
+	static CharacterStatus Soldier (GameObject avatar, SoldierAIMode mode, float distance)
+	{
+		((SoldierAI)((GameObject)Resources.Load("Characters/Allies/Soldier")).GetComponent(typeof(SoldierAI))).soldierAIMode = mode;
+		return (CharacterStatus)((GameObject)Network.Instantiate(Resources.Load("Characters/Allies/Soldier"), avatar.transform.position + distance * Vector3.forward, Quaternion.identity, 0)).GetComponent(typeof(CharacterStatus));
+	}
+
+	[Fact]
+	public void J53_ASoldierFollowsThePlayerThatMeetsItAndGuardsWhileAPlayerIsNear ()
+	{
+		GameObject avatar = Game.Play();
+		CharacterStatus follower = Soldier(avatar, SoldierAIMode.FollowDefensive, 3);
+		CharacterStatus guard = Soldier(avatar, SoldierAIMode.GuardWhenPlayerNearby, 20);
+		Host.Run(3f);
+		Assert.Equal(avatar, follower.followTarget);
+		Assert.True(guard.invulnerable && guard.GetWeapon().disabled);
+
+		avatar.transform.position = guard.transform.position + Vector3.right;
+		Host.Run(1.5f);
+		Assert.False(guard.invulnerable || guard.GetWeapon().disabled);
+		Assert.Equal(avatar, follower.followTarget);
+	}
 }
