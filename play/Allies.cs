@@ -1,4 +1,5 @@
-// The level's allies: the soldier, a marine's body with a rifle that follows or guards as its AI says.
+// The level's allies: the soldier, a marine's body with a rifle that follows or guards as its AI says,
+// and the civilian, who hides till a player finds it and shows its speech bubble at the landing pad.
 using UnityEngine;
 
 public static partial class Prefabs
@@ -9,5 +10,9 @@ public static partial class Prefabs
 		soldier.gameObject.AddComponent(typeof(SoldierAI));
 		Gun(soldier.transform.Find("Hand_R"), "MARINE_AR", DamageType.Bullet);
 		Put("Characters/Allies/Soldier", soldier.gameObject);
+		CharacterStatus civilian = Unit("Civilian", "NPCHuman", "MARINE", "MinimapIcons/Marine/White");
+		CivilianAI ai = (CivilianAI)civilian.gameObject.AddComponent(typeof(CivilianAI));
+		ai.speechBubble = Builder.Obj("Speech Bubble", civilian.transform);
+		Put("Characters/Allies/Civilian", civilian.gameObject);
 	}
 }

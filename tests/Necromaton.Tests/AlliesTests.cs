@@ -130,4 +130,35 @@ public class AlliesTests
 		Assert.False(guard.invulnerable || guard.GetWeapon().disabled);
 		Assert.Equal(avatar, follower.followTarget);
 	}
+
+	[Fact]
+	public void J52_ACivilianHidesTillFoundFollowsItsFinderAndWaitsToBoardAtTheLandingPad ()
+	{
+		GameObject avatar = Game.Play();
+		Transform pad = null;
+		Host.Build(() => {
+			pad = Builder.Obj("Landing Pad", null).transform;
+			pad.gameObject.tag = "CivilianDestination";
+			pad.position = avatar.transform.position + 30 * Vector3.right;
+		});
+		GameObject unit = (GameObject)Network.Instantiate(Resources.Load("Characters/Allies/Civilian"), avatar.transform.position + 20 * Vector3.forward, Quaternion.identity, 0);
+		CharacterStatus civilian = (CharacterStatus)unit.GetComponent(typeof(CharacterStatus));
+		CivilianAI ai = (CivilianAI)unit.GetComponent(typeof(CivilianAI));
+		Host.Run(2f);
+		Assert.True(civilian.invulnerable);
+		Assert.Null(civilian.followTarget);
+
+		avatar.transform.position = unit.transform.position + 2 * Vector3.right;
+		Host.Run(2f);
+		Assert.False(civilian.invulnerable);
+		Assert.Equal(avatar, civilian.followTarget);
+
+		// Brought near the pad, it walks onto it, shows its bubble and waits for a click to board.
+		avatar.transform.position = pad.position + 8 * Vector3.forward;
+		unit.transform.position = pad.position + 10 * Vector3.forward;
+		Host.Run(8f);
+		Assert.True((unit.transform.position - pad.position).magnitude < 4);
+		Assert.True(ai.speechBubble.active);
+		Assert.False(((SwitchTrigger)unit.GetComponent(typeof(SwitchTrigger))).switchLocked);
+	}
 }
