@@ -1,5 +1,5 @@
 // The special enemies, each a tier zombie's body with its own AI and the skills its AI casts:
-// the Soviet zombie, the red flies, the four spiders, the legion and Amaterasu.
+// the Soviet zombie, the red flies, the four spiders, the legion, Amaterasu and the landing pad's miniboss.
 using System;
 using UnityEngine;
 
@@ -16,6 +16,8 @@ public static partial class Prefabs
 		((YellowSpiderAI)yellow.GetComponent(typeof(YellowSpiderAI))).mirageCreateEffect = (EffectCreate)yellow.activeSkills[0].effectGameObject.GetComponent(typeof(EffectCreate));
 		Special("Legion", typeof(LegionAI), Blast("LEGION_BARRAGE"), Boost("LEGION_RALLY", BuffID.MarineAdrenaline));
 		Special("Amaterasu", typeof(AmaterasuAI), Blast("AMATERASU_SUN"));
+		GameObject miniboss = Zombie("Special/LandingPadMiniboss", "Tier3Zombie", typeof(LandingPadMinibossAI));
+		((CharacterStatus)miniboss.GetComponent(typeof(CharacterStatus))).key = ((Weapon)miniboss.GetComponent(typeof(Weapon))).key = "ZOMBIE_TIER3";
 	}
 
 	// The unit, casting its first skill whenever its AI tries its locked skills.

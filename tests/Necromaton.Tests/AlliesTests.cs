@@ -161,4 +161,27 @@ public class AlliesTests
 		Assert.True(ai.speechBubble.active);
 		Assert.False(((SwitchTrigger)unit.GetComponent(typeof(SwitchTrigger))).switchLocked);
 	}
+
+	[Fact]
+	public void J50_TheLandingPadMinibossLevelsOnItsPostAttacksAPlayerNearAndReturnsWhenDrawnAway ()
+	{
+		GameObject avatar = Game.Play();
+		Vector3 post = avatar.transform.position + 30 * Vector3.forward;
+		CharacterStatus boss = (CharacterStatus)((GameObject)Network.Instantiate(Resources.Load("Characters/Special/LandingPadMiniboss"), post, Quaternion.identity, 0)).GetComponent(typeof(CharacterStatus));
+		int level = boss.level;
+		Host.Run(2f);
+		Assert.True(boss.level > level);
+		Assert.Null(boss.attackTarget);
+		Assert.Equal(post, boss.transform.position);
+
+		avatar.transform.position = post + 10 * Vector3.right;
+		Host.Run(1.5f);
+		Assert.Equal(avatar, boss.attackTarget);
+		Assert.Equal(0, boss.maxLevel);
+
+		avatar.transform.position = post + 60 * Vector3.left;
+		boss.transform.position = post + 35 * Vector3.left;
+		Host.Run(10f);
+		Assert.True((boss.transform.position - post).magnitude < 6);
+	}
 }
