@@ -52,6 +52,7 @@ public class AlliesTests
 		grid.SetSource(3, 0);
 		Host.Step();
 		Point(grid.GetNode(3, 0), 2);
+		Point(grid.GetNode(3, 1), 0);
 		Host.Run(3f);
 		Assert.Equal(grid.GetNode(2, 0), depot.poweringNode);
 		Assert.Equal(items, Count(typeof(Item)));
