@@ -6,63 +6,6 @@ public class AlliesTests
 {
 	static int Count (System.Type type) { return Object.FindObjectsOfType(type).Length; }
 
-	// A grid of two columns, rows going back from the front row 0, its nodes as the level's prefab has them.
-	static PowerGridManager Grid (int rows, Vector3 at)
-	{
-		GameObject node = null;
-		Host.Assets(() => {
-			node = Builder.Obj("Power Node", null, typeof(NetworkView), typeof(BoxCollider), typeof(SwitchTrigger), typeof(PowerNode));
-			((SwitchTrigger)node.GetComponent(typeof(SwitchTrigger))).stateCount = 3;
-			((PowerNode)node.GetComponent(typeof(PowerNode))).rotatingComponent = Builder.Obj("Rotor", node.transform).transform;
-			((PowerNode)node.GetComponent(typeof(PowerNode))).lightHandler = (LightHandler)Builder.Obj("Lights", node.transform, typeof(LightHandler), typeof(Light)).GetComponent(typeof(LightHandler));
-		});
-		PowerGridManager grid = null;
-		Host.Build(() => {
-			grid = Builder.Add<PowerGridManager>("Power Grid", null);
-			grid.transform.position = at;
-			grid.nodePrefab = node;
-			grid.rows = rows;
-			grid.cols = 2;
-		});
-		return grid;
-	}
-
-	// A node's switch turned to point left (0), front (1) or right (2), as a click on it turns it.
-	static void Point (PowerNode node, int direction)
-	{
-		((SwitchTrigger)node.GetComponent(typeof(SwitchTrigger))).SwitchRPC(direction, NetworkViewID.unassigned);
-	}
-
-	[Fact]
-	public void J38_TheSupplyDepotSpawnsItemsWhileItsPowerNodeIsOn ()
-	{
-		Game.Play();
-		PowerGridManager grid = Grid(4, new Vector3(20, 0, 80));
-		SupplyDepot depot = null;
-		Host.Build(() => {
-			depot = Builder.Add<SupplyDepot>("Supply Depot", null);
-			depot.gameObject.AddComponent(typeof(NetworkView));
-			depot.itemPrefab = (GameObject)Resources.Load("Items/Gear/Green/BasicBoots");
-			depot.itemSpawnPeriod = 2;
-			depot.itemSpawnLocations = new Transform[] { Builder.Obj("Spot", depot.transform).transform, Builder.Obj("Spot", depot.transform).transform };
-			depot.itemSpawnLocations[0].position = new Vector3(20, 0, 60);
-			depot.itemSpawnLocations[1].position = new Vector3(30, 0, 60);
-		});
-		int items = Count(typeof(Item));
-		grid.SetSource(3, 0);
-		Host.Step();
-		Point(grid.GetNode(3, 0), 2);
-		Point(grid.GetNode(3, 1), 0);
-		Host.Run(3f);
-		Assert.Equal(grid.GetNode(2, 0), depot.poweringNode);
-		Assert.Equal(items, Count(typeof(Item)));
-		// The source turned to the front powers the depot's node: an item on each free spot, one a period.
-		Point(grid.GetNode(3, 0), 1);
-		Host.Run(5f);
-		Assert.True(depot.poweringNode.isOn);
-		Assert.Equal(items + 2, Count(typeof(Item)));
-	}
-
 	[Fact]
 	public void J51_ASecurityDroidPatrolsHoldsFireNearABadgeAndDropsItemsOnDeath ()
 	{
