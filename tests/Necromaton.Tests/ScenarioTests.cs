@@ -121,6 +121,37 @@ public class ScenarioTests
 		Assert.True(grid.GetNode(0, 2).isOn);
 	}
 
+	[Fact]
+	public void J38_TheSupplyDepotSpawnsItemsWhileItsPowerNodeIsOn ()
+	{
+		Game.Play();
+		PowerGridManager grid = Grid(4, 2, new Vector3(20, 0, 80));
+		SupplyDepot depot = null;
+		Host.Build(() => {
+			depot = Builder.Add<SupplyDepot>("Supply Depot", null);
+			depot.itemPrefab = (GameObject)Resources.Load("Items/Gear/Green/BasicBoots");
+			depot.itemSpawnPeriod = 2;
+			depot.itemSpawnLocations = new[] { Builder.Obj("Spot", depot.transform).transform, Builder.Obj("Spot", depot.transform).transform };
+			depot.itemSpawnLocations[0].position = new Vector3(20, 0, 60);
+			depot.itemSpawnLocations[1].position = new Vector3(30, 0, 60);
+		});
+		Host.Run(0.5f);
+		for (int r = 0; r < 4; r++)
+			for (int c = 0; c < 2; c++)
+				if (!grid.GetNode(r, c).isSink) Turn(grid.GetNode(r, c), c == 0 ? 2 : 0);
+		grid.SetSource(3, 0);
+		System.Func<int> spawned = () => System.Array.FindAll(Object.FindObjectsOfType(typeof(Item)), i => ((Item)i).transform.position.z == 60).Length;
+		Host.Run(3f);
+		Assert.Equal(grid.GetNode(2, 0), depot.poweringNode);
+		Assert.False(depot.poweringNode.isOn);
+		Assert.Equal(0, spawned());
+		// The source turned to the front powers the depot's node: an item on each free spot, one a period.
+		Turn(grid.GetNode(3, 0), 1);
+		Host.Run(5f);
+		Assert.True(depot.poweringNode.isOn);
+		Assert.Equal(2, spawned());
+	}
+
 	// The avatar uses an item of its backpack where it stands, as its input does.
 	static void Use (GameObject avatar, string tooltipKey)
 	{
