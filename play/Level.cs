@@ -31,7 +31,8 @@ public static partial class Scenes
 		level.playerSpawnLocation = Point("Player Spawn", 50, 15, null);
 		foreach (Vector3 p in new[] { new Vector3(10, 0, 90), new Vector3(90, 0, 90), new Vector3(50, 0, 95) }) Point("Zombie Spawn", p.x, p.z, "SpawnZombies");
 		foreach (Vector3 p in new[] { new Vector3(40, 0, 20), new Vector3(60, 0, 20), new Vector3(45, 0, 30), new Vector3(55, 0, 30) }) Point("Item Spawn", p.x, p.z, "SpawnItems");
-		level.items = new ItemSpawn[] { Items("Green", 2), Items("Blue", 1) };
+		level.items = new ItemSpawn[] { Items("Green", 2), Items("Blue", 1), Items("White", 1) };
+		level.items[2].itemPrefabs = new[] { (GameObject)Resources.Load("Items/Consumables/BloodPack") };
 		level.basicZombiePrefab = (GameObject)Resources.LoadAll("Characters/Tier1")[0];
 		level.briefingData = new BriefingData[] { Briefing("The city has fallen. Hold the square.", level.playerSpawnLocation), Briefing("A boss leads the horde from the north. Kill it.", Point("Boss Lair", 50, 80, null)) };
 		level.briefingData[1].arrows = new GameObject[] { Point("Briefing Arrow", 50, 75, null) };

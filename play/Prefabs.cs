@@ -1,7 +1,7 @@
 // The prefabs and art that the game's scripts load from Resources, as the Unity project's
 // Resources folders hold them: the heroes of the four specs, a zombie of each tier, the gear of
-// the colours the levels spawn, the arrows, the death, particle and buff display prefabs, and the
-// art (blank placeholders). They are assets: only the clones made of them run.
+// the colours the levels spawn, the consumables, the arrows, the death, particle and buff display
+// prefabs, and the art (blank placeholders). They are assets: only the clones made of them run.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -54,6 +54,9 @@ public static partial class Prefabs
 				Gear("Green/Basic" + slots[i], places[i], BuffID.ItemBasicBoots + i, "ITEM_BASIC_" + slots[i].ToUpper(), 1);
 				Gear("Blue/IdiotProof" + slots[i], places[i], BuffID.ItemIdiotProofBoots + i, "ITEM_IDIOTPROOF_" + slots[i].ToUpper(), 3);
 			}
+			Consumable("BloodPack", "ITEM_BLOODPACK", 2, 10, 0, () => Boost("ITEM_BLOODPACK", BuffID.ItemBloodPack));
+			Consumable("PlasticExplosive", "ITEM_PLASTICEXPLOSIVE", 1, 0, 3, () => Drop("ITEM_PLASTICEXPLOSIVE", "Plastic Explosive"));
+			Consumable("GhillieSuit", "ITEM_GHILLIESUIT", 1, 0, 4, () => Aid("ITEM_GHILLIESUIT", CharacterState.Skill2_Heal, Apply(extra, "ITEM_GHILLIESUIT", "ITEM_GHILLIESUIT", BuffID.ItemGhillieSuit)));
 		});
 	}
 
@@ -99,25 +102,44 @@ public static partial class Prefabs
 		Put("Utility/Arrows/" + name, arrow);
 	}
 
-	static void Gear (string path, ItemLocation place, BuffID buff, string tooltipKey, int level)
+	// An item's body: its model turning on the ground, its trigger box on the Items layer, its tooltip.
+	static Item Carried (string path, string tooltipKey, int level)
 	{
-		GameObject go = Builder.Obj(path.Substring(path.IndexOf('/') + 1), null, typeof(Item), typeof(BoxCollider));
+		GameObject go = Builder.Obj(path.Substring(path.LastIndexOf('/') + 1), null, typeof(Item), typeof(BoxCollider));
 		go.layer = LayerMask.NameToLayer("Items");
 		Item item = (Item)go.GetComponent(typeof(Item));
 		item.tooltipKey = tooltipKey;
 		item.icon = new Texture2D(1, 1);
 		item.icon.name = go.name;
 		item.levelRequirement = level;
-		item.gearBuffExists = true;
-		item.gearLocation = place;
-		item.gearBuffIDs = new BuffID[] { buff };
-		item.consActiveSkill = Empty();
 		item.itemObject = Painted(Builder.Obj("Item Model", go.transform), typeof(MeshRenderer));
 		((GUISkillTooltip)go.GetComponent(typeof(GUISkillTooltip))).tooltipType = TooltipType.Item;
 		BoxCollider box = (BoxCollider)go.GetComponent(typeof(BoxCollider));
 		box.isTrigger = true;
 		box.center = 0.5f * Vector3.up;
-		Put("Items/Gear/" + path, go);
+		Put("Items/" + path, go);
+		return item;
+	}
+
+	static void Gear (string path, ItemLocation place, BuffID buff, string tooltipKey, int level)
+	{
+		Item item = Carried("Gear/" + path, tooltipKey, level);
+		item.gearBuffExists = true;
+		item.gearLocation = place;
+		item.gearBuffIDs = new BuffID[] { buff };
+		item.consActiveSkill = Empty();
+	}
+
+	// A consumable of the backpack: its charges, and the skill it casts with the effect it carries.
+	static void Consumable (string path, string tooltipKey, int charges, float cooldown, float range, Func<ActiveSkill> skill)
+	{
+		Item item = Carried("Consumables/" + path, tooltipKey, 1);
+		item.consLimitedCharges = true;
+		item.consNumberCharges = charges;
+		extra = item.transform;
+		item.consActiveSkill = skill();
+		item.consActiveSkill.cooldown[0] = cooldown;
+		item.consActiveSkill.range[0] = range;
 	}
 
 	// A unit as every character prefab holds it: its status (with the trigger capsule and the network
@@ -250,6 +272,17 @@ public static partial class Prefabs
 		return Skill(key, SkillInterfaceType.TargetCursor, CharacterState.Skill1_GrenadeThrow, effect);
 	}
 
+	// A skill cast on the ally under the cursor.
+	static ActiveSkill Aid (string key, CharacterState anim, EffectClass effect)
+	{
+		ActiveSkill skill = Skill(key, SkillInterfaceType.TargetCursor, anim, effect);
+		skill.cursor.cursorType = CursorType.Range;
+		skill.targetsAllies = true;
+		skill.targetingLocation = TargetingLocation.Other;
+		skill.targetingTarget = TargetingTarget.Other;
+		return skill;
+	}
+
 	static ActiveSkill Empty () { return Skill("", SkillInterfaceType.SelfTargetInstant, CharacterState.None, null); }
 
 	// A skill bar: these skills first, the slots set before kept, every other slot an empty skill.
@@ -335,12 +368,7 @@ public static partial class Prefabs
 		skills.activeSkills = new ActiveSkill[16];
 		skills.secondaryActive = new ActiveSkill[5];
 		skills.activeSkills[(int)SkillSet.D] = Boost(name.ToUpper() + "_SPRINT", sprint);
-		ActiveSkill revive = Skill("REVIVE", SkillInterfaceType.TargetCursor, CharacterState.Skill10_Revive, Change(extra, "REVIVE", "REVIVE", (Vital)5));
-		revive.cursor.cursorType = CursorType.Range;
-		revive.targetsAllies = true;
-		revive.targetingLocation = TargetingLocation.Other;
-		revive.targetingTarget = TargetingTarget.Other;
-		skills.activeSkills[(int)SkillSet.Revive] = revive;
+		skills.activeSkills[(int)SkillSet.Revive] = Aid("REVIVE", CharacterState.Skill10_Revive, Change(extra, "REVIVE", "REVIVE", (Vital)5));
 		passives = Builder.Obj("PassiveSkills", extra).transform;
 		Put("Characters/Heroes/" + name, hero);
 		return skills;
