@@ -1,5 +1,6 @@
 // The level's allies: the soldier, a marine's body with a rifle that follows or guards as its AI says,
-// and the civilian, who hides till a player finds it and shows its speech bubble at the landing pad.
+// and the civilian, who hides till a player finds it, shows its speech bubble at the landing pad and
+// hears of the items used beside it.
 using UnityEngine;
 
 public static partial class Prefabs
@@ -13,6 +14,8 @@ public static partial class Prefabs
 		CharacterStatus civilian = Unit("Civilian", "NPCHuman", "MARINE", "MinimapIcons/Marine/White");
 		CivilianAI ai = (CivilianAI)civilian.gameObject.AddComponent(typeof(CivilianAI));
 		ai.speechBubble = Builder.Obj("Speech Bubble", civilian.transform);
+		ai.messageType = ConsoleMessageType.UseItem;
+		civilian.canBeRevived = false;
 		Put("Characters/Allies/Civilian", civilian.gameObject);
 	}
 }

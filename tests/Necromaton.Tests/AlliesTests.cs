@@ -106,6 +106,45 @@ public class AlliesTests
 		Assert.False(((SwitchTrigger)unit.GetComponent(typeof(SwitchTrigger))).switchLocked);
 	}
 
+	// A consumable of the start's picked up and used by its key, the mouse on a unit.
+	static void UseOn (CharacterStatus status, string consumable, GameObject unit)
+	{
+		status.PickUpItem((GameObject)Object.Instantiate(Resources.Load("Items/Consumables/" + consumable)));
+		Host.SetMouse(Camera.main.WorldToScreenPoint(unit.transform.position + Vector3.up));
+		Host.KeyDown(KeyCode.Z);
+		Host.Step();
+		Host.KeyUp(KeyCode.Z);
+		Host.Run(1f);
+	}
+
+	[Fact]
+	public void J52_AGhillieSuitCloaksACivilianThatLightsUpAndAnExplosiveMakesItABombThatTwoClicksSetOff ()
+	{
+		GameObject avatar = Game.Play();
+		CharacterStatus status = (CharacterStatus)avatar.GetComponent(typeof(CharacterStatus));
+		GameObject unit = (GameObject)Network.Instantiate(Resources.Load("Characters/Allies/Civilian"), avatar.transform.position + 2 * Vector3.right, Quaternion.identity, 0);
+		CharacterStatus civilian = (CharacterStatus)unit.GetComponent(typeof(CharacterStatus));
+		((CivilianAI)unit.GetComponent(typeof(CivilianAI))).lightUpGhillieSuit = true;
+		Host.Run(2f);
+		UseOn(status, "GhillieSuit", unit);
+		Assert.True(civilian.cloaked);
+		Host.Run(1f);
+		Assert.True(civilian.HasBuff(BuffID.CivilianLightUp));
+
+		avatar.transform.position = unit.transform.position + 2 * Vector3.left;
+		UseOn(status, "PlasticExplosive", unit);
+		Assert.True(civilian.HasBuff(BuffID.CivilianDetonationBuff));
+		for (int i = 0; i < 2; i++) {
+			Host.SetMouse(Camera.main.WorldToScreenPoint(unit.transform.position + Vector3.up));
+			Host.KeyDown(KeyCode.Mouse0);
+			Host.Step();
+			Host.KeyUp(KeyCode.Mouse0);
+			Host.Step();
+		}
+		Host.Run(1f);
+		Assert.NotNull(GameObject.Find("BloodExplosion(Clone)"));
+	}
+
 	[Fact]
 	public void J50_TheLandingPadMinibossLevelsOnItsPostAttacksAPlayerNearAndReturnsWhenDrawnAway ()
 	{
