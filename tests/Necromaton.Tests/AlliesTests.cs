@@ -76,6 +76,25 @@ public class AlliesTests
 	}
 
 	[Fact]
+	public void SoldiersChaseAPlayerGoneFarTakeTheirPlaceInFormationOrDoNothing ()
+	{
+		GameObject avatar = Game.Play();
+		CharacterStatus aggressive = Soldier(avatar, SoldierAIMode.FollowAggressive, 3);
+		CharacterStatus formation = Soldier(avatar, SoldierAIMode.FollowFormation, -3);
+		CharacterStatus idle = Soldier(avatar, SoldierAIMode.JackingOff, 2);
+		((SoldierAI)formation.GetComponent(typeof(SoldierAI))).formationOffset = 3 * Vector3.left;
+		Vector3 still = idle.transform.position;
+		Host.Run(3f);
+		Assert.Null(idle.followTarget);
+
+		avatar.transform.position += 40 * Vector3.right;
+		Host.Run(10f);
+		Assert.InRange((aggressive.transform.position - avatar.transform.position).magnitude, 0, 10);
+		Assert.InRange((formation.transform.position - avatar.transform.TransformPoint(3 * Vector3.left)).magnitude, 0, 4);
+		Assert.Equal(still, idle.transform.position);
+	}
+
+	[Fact]
 	public void J52_ACivilianHidesTillFoundFollowsItsFinderAndWaitsToBoardAtTheLandingPad ()
 	{
 		GameObject avatar = Game.Play();
