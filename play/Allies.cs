@@ -12,6 +12,7 @@ public static partial class Prefabs
 		Gun(soldier.transform.Find("Hand_R"), "MARINE_AR", DamageType.Bullet);
 		Put("Characters/Allies/Soldier", soldier.gameObject);
 		CharacterStatus civilian = Unit("Civilian", "NPCHuman", "MARINE", "MinimapIcons/Marine/White");
+		civilian.tag = "Civilian";
 		CivilianAI ai = (CivilianAI)civilian.gameObject.AddComponent(typeof(CivilianAI));
 		ai.speechBubble = Builder.Obj("Speech Bubble", civilian.transform);
 		ai.messageType = ConsoleMessageType.UseItem;

@@ -639,4 +639,122 @@ public class ScenarioTests
 		Assert.Equal(4, Count("Special Forces(Clone)"));
 		Assert.Equal(4, Count("Medkit(Clone)"));
 	}
+
+	// A hardware item as the workshop makes it: one charge.
+	static GameObject Hardware (string tooltipKey)
+	{
+		GameObject go = null;
+		Host.Assets(() => {
+			go = Builder.Obj(tooltipKey, null, typeof(Item), typeof(BoxCollider));
+			go.layer = LayerMask.NameToLayer("Items");
+			Item item = (Item)go.GetComponent(typeof(Item));
+			item.tooltipKey = tooltipKey;
+			item.consLimitedCharges = true;
+			item.consNumberCharges = 1;
+			((GUISkillTooltip)go.GetComponent(typeof(GUISkillTooltip))).tooltipType = TooltipType.Item;
+			((BoxCollider)go.GetComponent(typeof(BoxCollider))).isTrigger = true;
+		});
+		return go;
+	}
+
+	// A machine of the workshop: its platform lowers into it behind its door, its knockback keeps the
+	// units off, and its switch beside it.
+	static T Workshop<T> (Vector3 at) where T : ItemCrafter
+	{
+		GameObject ragdoll = null;
+		Host.Assets(() => ragdoll = Builder.Obj("Zombie Ragdoll", null));
+		T crafter = null;
+		Host.Build(() => {
+			crafter = (T)Builder.Obj(typeof(T).Name, null, typeof(NetworkView), typeof(GUISkillTooltip), typeof(T)).GetComponent(typeof(T));
+			crafter.transform.position = at;
+			((GUISkillTooltip)crafter.GetComponent(typeof(GUISkillTooltip))).tooltipType = TooltipType.Item;
+			TweenPosition platform = Builder.Add<TweenPosition>("Platform", crafter.transform);
+			platform.to = new Vector3(0, -3, 0);
+			platform.duration = 1.5f;
+			crafter.platform = platform;
+			crafter.platformSurface = Builder.Obj("Platform Surface", platform.transform).transform;
+			crafter.door = Door("Door", crafter.transform);
+			crafter.knockbackEffect = Builder.Add<EffectKnockback>("Knockback", crafter.transform);
+			crafter.platformBlood = Builder.Obj("Blood", platform.transform);
+			crafter.deadZombieRagdoll = ragdoll;
+			crafter.switchTrigger = (SwitchTrigger)Builder.Obj("Switch", null, typeof(BoxCollider), typeof(NetworkView), typeof(SwitchTrigger)).GetComponent(typeof(SwitchTrigger));
+			crafter.switchTrigger.transform.position = at + new Vector3(0, 0, -6);
+			crafter.switchTrigger.targets = new[] { crafter.gameObject };
+		});
+		return crafter;
+	}
+
+	// An item or unit of that prefab set down there.
+	static T Put<T> (Object prefab, Vector3 at) where T : Component
+	{
+		return (T)((GameObject)Object.Instantiate(prefab, at, Quaternion.identity)).GetComponent(typeof(T));
+	}
+
+	static int Buffs (Item gear, BuffID id)
+	{
+		return System.Array.FindAll(gear.gearBuffIDs, b => b == id).Length;
+	}
+
+	[Fact]
+	public void J37_TheDestructorTurnsBootsIntoHardwareWhichTheCombinerSpendsOnACivilianAndMagneticBootsHardwareOnGear ()
+	{
+		GameObject avatar = Game.Play();
+		ItemDestructor destructor = Workshop<ItemDestructor>(avatar.transform.position + new Vector3(10, 0, 0));
+		destructor.attackPrefab = Hardware("ITEM_COMBAT_HARDWARE");
+		destructor.defensePrefab = Hardware("ITEM_DEFENSIVE_HARDWARE");
+		destructor.mobilityPrefab = Hardware("ITEM_MOBILITY_HARDWARE");
+		destructor.engineeringPrefab = Hardware("ITEM_ENGINEERING_HARDWARE");
+		Host.Run(0.5f);
+		Item boots = Put<Item>(Resources.Load("Items/Gear/Green/BasicBoots"), destructor.platformSurface.position);
+		Host.Run(0.5f);
+		ClickOn(destructor.switchTrigger.gameObject);
+		Assert.True(destructor.switchTrigger.switchLocked);
+		Host.Run(17f);
+		Assert.False(boots);
+		Item hardware = (Item)destructor.platformSurface.GetComponentInChildren(typeof(Item));
+		Assert.Equal("ITEM_MOBILITY_HARDWARE", hardware.tooltipKey);
+		Assert.Equal(1, hardware.consNumberCharges);
+		Assert.False(destructor.switchTrigger.switchLocked);
+
+		// The combiner spends it on a civilian on its platform, and the magnetic boots hardware on the boots beside it.
+		ItemCombiner combiner = Workshop<ItemCombiner>(avatar.transform.position + new Vector3(-10, 0, 0));
+		Host.Run(0.5f);
+		Vector3 on = combiner.platformSurface.position;
+		hardware.transform.parent = null;
+		hardware.transform.position = on;
+		CharacterStatus civilian = Put<CharacterStatus>(Resources.Load("Characters/Allies/Civilian"), on + new Vector3(1, 0, 0));
+		boots = Put<Item>(Resources.Load("Items/Gear/Green/BasicBoots"), on + new Vector3(0, 0, 1));
+		Item magnetic = Put<Item>(Hardware("ITEM_MAGNETICBOOTS_HARDWARE"), on + new Vector3(-1, 0, 0));
+		Host.Run(0.5f);
+		ClickOn(combiner.switchTrigger.gameObject);
+		Host.Run(17f);
+		Assert.False(hardware || magnetic);
+		Assert.Equal(2, civilian.level);
+		Assert.Equal(1, Buffs(boots, BuffID.HardwareMagneticBoots));
+		Assert.Equal(0, Buffs(boots, BuffID.HardwareMobility));
+		Assert.Contains("ITEM_MAGNETICBOOTS_HARDWARE", boots.tooltip);
+	}
+
+	[Fact]
+	public void TheCombinerLevelsCiviliansToThreeThenBuffsGearAndSkipsGearWithTheSpecialStatAlready ()
+	{
+		GameObject avatar = Game.Play();
+		ItemCombiner combiner = Workshop<ItemCombiner>(avatar.transform.position + new Vector3(-10, 0, 0));
+		Host.Run(0.5f);
+		Vector3 on = combiner.platformSurface.position;
+		Item mobility = Put<Item>(Hardware("ITEM_MOBILITY_HARDWARE"), on);
+		mobility.consNumberCharges = 3;
+		CharacterStatus civilian = Put<CharacterStatus>(Resources.Load("Characters/Allies/Civilian"), on + new Vector3(1, 0, 0));
+		civilian.level = 2;
+		Item boots = Put<Item>(Resources.Load("Items/Gear/Green/BasicBoots"), on + new Vector3(0, 0, 1));
+		boots.gearBuffIDs = new[] { BuffID.ItemBasicBoots, BuffID.HardwareMagneticBoots };
+		Item magnetic = Put<Item>(Hardware("ITEM_MAGNETICBOOTS_HARDWARE"), on + new Vector3(-1, 0, 0));
+		Host.Run(0.5f);
+		ClickOn(combiner.switchTrigger.gameObject);
+		Host.Run(17f);
+		Assert.Equal(3, civilian.level);
+		Assert.Equal(2, Buffs(boots, BuffID.HardwareMobility));
+		Assert.Equal(1, Buffs(boots, BuffID.HardwareMagneticBoots));
+		Assert.True(magnetic);
+	}
 }
