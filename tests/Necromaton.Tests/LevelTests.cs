@@ -10,16 +10,16 @@ public class LevelTests
 	static GameObject[] Tagged (string tag) { return GameObject.FindGameObjectsWithTag(tag); }
 
 	[Fact]
-	public void J9_TheAvatarSpawnsFromItsHeroTheCameraFollowsItAndGearLiesOnTheItemPoints ()
+	public void J9_TheAvatarSpawnsFromItsHeroTheCameraFollowsItAndItemsLieOnTheItemPoints ()
 	{
 		GameObject avatar = Game.Play();
 		Assert.StartsWith("Marine", avatar.name);
 		Assert.Equal(Level.playerSpawnLocation.transform.position, avatar.transform.position);
 		Assert.Same(avatar, ((RTSCamera)Camera.main.GetComponent(typeof(RTSCamera))).yourDude);
 		Vector3[] points = Tagged("SpawnItems").Select(p => p.transform.position).ToArray();
-		Item[] gear = (Item[])Object.FindObjectsOfType(typeof(Item));
-		Assert.Equal(3, gear.Length);
-		Assert.All(gear, i => Assert.Contains(i.transform.position, points));
+		Item[] items = (Item[])Object.FindObjectsOfType(typeof(Item));
+		Assert.Equal(4, items.Length);
+		Assert.All(items, i => Assert.Contains(i.transform.position, points));
 	}
 
 	// Into the level of a game hosted at the difficulty chosen in the main menu.

@@ -23,7 +23,7 @@ public class MenuTests
 		Assert.True(LevelManager.levelManager.levelLoaded);
 		Assert.True(NetworkLevelLoad.networkLevelLoad.levelGenLoaded == NetworkLevelLoad.networkLevelLoad.levelGenUnloaded && Object.FindObjectsOfType(typeof(CustomRoom)).Length > 0);
 		Assert.Equal(0f, AstarPath.active.GetNearest(new Vector3(-10, 0, 50)).clampedPosition.x);
-		Assert.Equal(3, Object.FindObjectsOfType(typeof(Item)).Length);
+		Assert.Equal(4, Object.FindObjectsOfType(typeof(Item)).Length);
 		Assert.True(MasterGUI.masterGUI.lobby.gameObject.activeInHierarchy);
 		Assert.False(MasterGUI.masterGUI.main.gameObject.activeInHierarchy);
 		Assert.Equal("The city has fallen. Hold the square.", MasterGUI.masterGUI.lobby.briefingText.text);
