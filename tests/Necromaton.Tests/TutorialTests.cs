@@ -78,6 +78,35 @@ public class TutorialTests
 	}
 
 	[Fact]
+	public void Tutorials_TheAttackingOneHoldsFireTillItsTargetIsRightClickedAndGoesOnOnceItDies ()
+	{
+		GameObject avatar = Play();
+		CharacterStatus status = (CharacterStatus)avatar.GetComponent(typeof(CharacterStatus));
+		AttackingTutorial attacking = Tutorial<AttackingTutorial>("Attacking Tutorial");
+		attacking.targetPrefab = (GameObject)Resources.LoadAll("Characters/Tier1")[0];
+		attacking.spawnLocations = new Transform[3];
+		for (int i = 0; i < 3; i++) {
+			attacking.spawnLocations[i] = Builder.Obj("Target Spot", attacking.transform).transform;
+			attacking.spawnLocations[i].position = avatar.transform.position + new Vector3(4 * i - 4, 0, 8);
+		}
+		attacking.arrowObject = Builder.Obj("Arrow", attacking.transform, typeof(BoxCollider));
+		Switch(attacking);
+		Ok(5);
+		Assert.Equal("Placeholder text for TUTORIAL_ATTACK6.", Shown());
+		Assert.True(status.cloaked && status.GetWeapon().disabled && ((CharacterSkill)avatar.GetComponent(typeof(CharacterSkill))).silenced);
+		GameObject target = (GameObject)attacking.targetObjects[0];
+		Host.SetMouse(Camera.main.WorldToScreenPoint(target.transform.position + Vector3.up));
+		Host.KeyDown(KeyCode.Mouse1);
+		Host.Step();
+		Host.KeyUp(KeyCode.Mouse1);
+		Host.Step();
+		Assert.False(status.cloaked || status.GetWeapon().disabled);
+		Host.Run(10f);
+		Assert.False(target);
+		Assert.Equal("Placeholder text for TUTORIAL_ATTACK7.", Shown());
+	}
+
+	[Fact]
 	public void Tutorials_TheGeneralOneStartsItselfAndWinsOnceFiveAreReadAndASwitchResetsThePlayer ()
 	{
 		GameObject avatar = Play();
