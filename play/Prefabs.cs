@@ -19,7 +19,7 @@ public static partial class Prefabs
 
 	static Dictionary<string, AnimationClip> clips;
 	static GameObject iconPrefab, cursorDecal, chooser;
-	// The ExtraData of the unit being built, which holds its skill effects, and its PassiveSkills.
+	// The ExtraData of the unit being built (or the consumable), which holds its skill effects, and its PassiveSkills.
 	static Transform extra, passives;
 
 	public static void Register ()
