@@ -17,8 +17,12 @@ public class MenuTests
 	[Fact]
 	public void J2_AnOfflineGameLoadsTheLevelScansItsGraphSpawnsItsObjectsAndOpensTheLobby ()
 	{
-		Game.Offline();
+		Game.Start();
+		Game.Click("difficultyList");
+		Game.Click("Offline");
+		Host.Run(3f);
 		Assert.True(Network.isServer);
+		Assert.Equal(Difficulty.Medium, LevelManager.levelManager.difficulty);
 		Assert.Equal("City", Application.loadedLevelName);
 		Assert.True(LevelManager.levelManager.levelLoaded);
 		Assert.True(NetworkLevelLoad.networkLevelLoad.levelGenLoaded == NetworkLevelLoad.networkLevelLoad.levelGenUnloaded && Object.FindObjectsOfType(typeof(CustomRoom)).Length > 0);

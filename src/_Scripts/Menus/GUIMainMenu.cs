@@ -20,6 +20,7 @@ public class GUIMainMenu : MonoBehaviour
 	
 	public virtual void OfflineButton()
 	{
+		SetDifficulty();
 		UpdateLoadingMessage("Loading");
 		NetworkLevelLoad.networkLevelLoad.StartCoroutine(NetworkLevelLoad.networkLevelLoad.StartOfflineGame(levelList.value));
 	}
@@ -28,10 +29,16 @@ public class GUIMainMenu : MonoBehaviour
 	{
 		NetworkLevelLoad nll = NetworkLevelLoad.networkLevelLoad;
 		nll.hostingGameName = gameNameInput.value;
-		nll.hostingDifficulty = (Difficulty)Math.Max(0, difficultyList.items.IndexOf(difficultyList.value));
+		SetDifficulty();
 		nll.allowLateJoin = allowLateJoinToggle.value;
 		UpdateLoadingMessage("Loading");
 		nll.StartCoroutine(nll.StartOnlineServer(levelList.value));
+	}
+	
+	// the difficulty chosen in the list, for an offline game as for a hosted one
+	public virtual void SetDifficulty()
+	{
+		NetworkLevelLoad.networkLevelLoad.hostingDifficulty = (Difficulty)Math.Max(0, difficultyList.items.IndexOf(difficultyList.value));
 	}
 	
 	public virtual IEnumerator RefreshButton()
