@@ -88,19 +88,29 @@ public class EnemiesTests
 		Assert.Null(stalker.attackTarget);
 	}
 
-	// A special enemy that far from the avatar in the level, after it has had that long to act.
-	CharacterSkill Special (string name, float distance, float seconds)
+	// A special enemy that far from the avatar in the level, at that part of its health, rooted there (so
+	// that only its skills reach the avatar), after it has had that long to act.
+	CharacterSkill Special (string name, float distance, float seconds, float health = 1)
 	{
 		avatar = Game.Play();
-		CharacterSkill skills = (CharacterSkill)Near("Characters/Special/" + name, distance).GetComponent(typeof(CharacterSkill));
+		CharacterStatus unit = Near("Characters/Special/" + name, distance);
+		unit.health *= health;
+		((CharacterMover)unit.GetComponent(typeof(CharacterMover))).rooted = true;
 		Host.Run(seconds);
-		return skills;
+		return (CharacterSkill)unit.GetComponent(typeof(CharacterSkill));
 	}
 
+	// What the avatar has lost of its full health and shields.
+	float Lost () { return Status(avatar).maxHealth + Status(avatar).maxShields - Vitals(avatar); }
+
 	[Fact]
-	public void J42_ASovietZombieThrowsAtWhatShootsIt ()
+	public void J42_ASovietZombieThrowsAtWhatShootsItAndDrinksWhenWounded ()
 	{
-		Assert.True(Special("SovietZombie", 6, 2).SkillOnCooldown(SkillSet.Q));
+		CharacterStatus soviet = Status(Special("SovietZombie", 6, 1.5f).gameObject);
+		Assert.True(Lost() > 5);
+		soviet.health = 10;
+		Host.Step();
+		Assert.True(soviet.HasBuff(BuffID.MarineStimPack));
 	}
 
 	[Fact]
@@ -110,28 +120,31 @@ public class EnemiesTests
 		CharacterStatus wounded = Near("Characters/Tier1/Zombie", 27);
 		Host.Step();
 		wounded.health = 5;
-		CharacterSkill flies = (CharacterSkill)Near("Characters/Special/RedFlies", 25).GetComponent(typeof(CharacterSkill));
+		Near("Characters/Special/RedFlies", 25);
 		Host.Run(2);
-		Assert.True(flies.SkillOnCooldown(SkillSet.Q));
+		Assert.True(wounded.health > 15);
 	}
 
 	[Fact]
 	public void J44_AGreenSpiderSpitsAcidAndWebsTheClosest ()
 	{
-		CharacterSkill spider = Special("GreenSpider", 6, 3.5f);
-		Assert.True(spider.SkillOnCooldown(SkillSet.Q) && spider.SkillOnCooldown(SkillSet.W));
+		Special("GreenSpider", 6, 3.5f);
+		Assert.True(Status(avatar).HasBuff(BuffID.AcidZombieDOT) && Status(avatar).HasBuff(BuffID.SpiderRoot));
 	}
 
+	// Below 60% of its health it calls down its meteors too.
 	[Fact]
-	public void J45_ARedSpiderBreathesFireTowardsTheWeakestAvatar ()
+	public void J45_ARedSpiderBreathesFireTowardsTheWeakestAvatarAndCallsDownMeteorsWhenWounded ()
 	{
-		Assert.True(Special("RedSpider", 6, 2).SkillOnCooldown(SkillSet.Q));
+		Special("RedSpider", 6, 3, 0.25f);
+		Assert.True(Lost() > 30);
 	}
 
 	[Fact]
 	public void J46_ABlueSpiderCastsOnTheFurthestAvatar ()
 	{
-		Assert.True(Special("BlueSpider", 6, 2).SkillOnCooldown(SkillSet.Q));
+		Special("BlueSpider", 6, 2);
+		Assert.True(Lost() > 5);
 	}
 
 	[Fact]
@@ -144,13 +157,15 @@ public class EnemiesTests
 	[Fact]
 	public void J48_ALegionRalliesAndBarragesTheSlowestNearby ()
 	{
-		CharacterSkill legion = Special("Legion", 6, 3);
-		Assert.True(legion.SkillOnCooldown(SkillSet.Q) && legion.SkillOnCooldown(SkillSet.W));
+		CharacterSkill legion = Special("Legion", 6, 4);
+		Assert.True(Status(legion.gameObject).HasBuff(BuffID.MarineAdrenaline));
+		Assert.True(Lost() > 5);
 	}
 
 	[Fact]
 	public void J49_AmaterasuCastsWhereTheEnemiesCluster ()
 	{
-		Assert.True(Special("Amaterasu", 6, 2).SkillOnCooldown(SkillSet.Q));
+		Special("Amaterasu", 6, 2);
+		Assert.True(Lost() > 5);
 	}
 }
