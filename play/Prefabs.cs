@@ -262,12 +262,19 @@ public static partial class Prefabs
 	static ActiveSkill Boost (string key, BuffID buff) { return Skill(key, SkillInterfaceType.SelfTargetInstant, CharacterState.Skill5_Steroids, Apply(extra, key, key, buff)); }
 	static ActiveSkill Mend (string key) { return Skill(key, SkillInterfaceType.SelfTargetInstant, CharacterState.Skill2_Heal, Change(extra, key, key, Vital.Health)); }
 
-	// A skill that puts a thing where it is cast.
-	static ActiveSkill Drop (string key, string thing)
+	// A skill that puts a thing where it is cast: a prop gone after a while, with the game's scripts of that thing.
+	static ActiveSkill Drop (string key, string thing, params Type[] scripts)
+	{
+		GameObject prop = Painted(Plain(thing, 20), typeof(MeshRenderer));
+		foreach (Type script in scripts) prop.AddComponent(script);
+		return Drop(key, prop);
+	}
+
+	static ActiveSkill Drop (string key, GameObject thing)
 	{
 		EffectCreate effect = Builder.Add<EffectCreate>(key, extra);
 		effect.key = key;
-		effect.creationPrefab = new GameObject[] { Painted(Plain(thing, 20), typeof(MeshRenderer)) };
+		effect.creationPrefab = new GameObject[] { thing };
 		effect.useEffectLocationToSpawn = true;
 		return Skill(key, SkillInterfaceType.TargetCursor, CharacterState.Skill1_GrenadeThrow, effect);
 	}
@@ -294,13 +301,29 @@ public static partial class Prefabs
 		}
 	}
 
+	// A unit that a skill puts down, with the game's scripts of it.
+	static CharacterStatus Summoned (string name, string icon, params Type[] scripts)
+	{
+		CharacterStatus unit = Unit(name, "PlayersTeam1", "", icon);
+		unit.canBeRevived = false;
+		foreach (Type script in scripts) unit.gameObject.AddComponent(script);
+		return unit;
+	}
+
 	static void Heroes ()
 	{
+		// The Demo's land mine waits cloaked where it is laid and blows up; the Cyborg's bots follow their player.
+		CharacterStatus mine = Summoned("Land Mine", "MinimapIcons/Demo/White", typeof(Light), typeof(CharacterSkill), typeof(LandMine));
+		mine.cloaked = true;
+		mine.deathPrefab = Plain("Mine Explosion", 3);
+		((CharacterMover)mine.GetComponent(typeof(CharacterMover))).walkSpeed = 0;
+		CharacterStatus flameBot = Summoned("Flame Bot", "MinimapIcons/Cyborg/White", typeof(CharacterInput), typeof(CyborgBot));
+		CharacterStatus frostBot = Summoned("Frost Bot", "MinimapIcons/Cyborg/White", typeof(CharacterInput), typeof(CyborgBot));
 		chooser = new GameObject("Chosen Actives", typeof(ActiveChooser), typeof(NetworkView));
 		chooser.layer = LayerMask.NameToLayer("PlayersTeam1");
 		extra = chooser.transform;
 		ActiveChooser chosen = (ActiveChooser)chooser.GetComponent(typeof(ActiveChooser));
-		chosen.activeSkills = new ActiveSkill[] { Mend("CHOSEN_FIRSTAID"), Curse("CHOSEN_FLASHBANG", BuffID.Stun), Drop("CHOSEN_AUTOTURRET", "Auto Turret"), Boost("CHOSEN_BOOSTCONVERSION", BuffID.BoostConversion), Boost("CHOSEN_RESERVEBATTERY", BuffID.ReserveBattery), Curse("CHOSEN_PARRY", BuffID.Stun), Boost("CHOSEN_EVISCERATE", BuffID.Eviscerate), Boost("CHOSEN_GHOSTPROTOCOL", BuffID.GhostProtocol), Drop("CHOSEN_SPYCAM", "Spy Cam") };
+		chosen.activeSkills = new ActiveSkill[] { Mend("CHOSEN_FIRSTAID"), Curse("CHOSEN_FLASHBANG", BuffID.Stun), Drop("CHOSEN_AUTOTURRET", "Auto Turret"), Boost("CHOSEN_BOOSTCONVERSION", BuffID.BoostConversion), Boost("CHOSEN_RESERVEBATTERY", BuffID.ReserveBattery), Curse("CHOSEN_PARRY", BuffID.Stun), Boost("CHOSEN_EVISCERATE", BuffID.Eviscerate), Boost("CHOSEN_GHOSTPROTOCOL", BuffID.GhostProtocol), Drop("CHOSEN_SPYCAM", "Spy Cam", typeof(Light), typeof(SpyCamAnimation)) };
 		chosen.activeSkillStrings = Array.ConvertAll(chosen.activeSkills, s => s.key);
 
 		CharacterSkill marine = Hero(0, CharacterSoundType.Marine, BuffID.Sprint, "MARINE_AR", DamageType.Bullet, "MARINE_SHOTGUN", DamageType.Shotgun);
@@ -311,7 +334,7 @@ public static partial class Prefabs
 		Apply(passives, "MarksmanshipPersistent", "MARINE_MARKSMANSHIP", BuffID.MarineMarksmanshipBuff);
 
 		CharacterSkill demo = Hero(1, CharacterSoundType.Demo, BuffID.Sprint, "DEMO_LAUNCHER", DamageType.Explosive, "DEMO_FLAMETHROWER", DamageType.Fire);
-		Fill(demo.activeSkills, Blast("DEMO_CONCUSSIONROCKET"), Blast("DEMO_SHRAPNELROCKET"), Blast("DEMO_BARRAGE"), Drop("DEMO_FLARE", "Flare"), Drop("DEMO_LANDMINE", "Land Mine"));
+		Fill(demo.activeSkills, Blast("DEMO_CONCUSSIONROCKET"), Blast("DEMO_SHRAPNELROCKET"), Blast("DEMO_BARRAGE"), Drop("DEMO_FLARE", "Flare", typeof(Light), typeof(Rigidbody), typeof(BoxCollider), typeof(Flare)), Drop("DEMO_LANDMINE", mine.gameObject));
 		Fill(demo.secondaryActive, Curse("DEMO_NAPALM", BuffID.DemoNapalm), Boost("DEMO_WILDFIRE", BuffID.DemoWildfire), Boost("DEMO_HEATSHIELD", BuffID.DemoHeatShield));
 		demo.passiveSkills = new BuffID[] { BuffID.DemoLauncherUpgrade, BuffID.DemoShieldUpgrade, BuffID.DemoThermalHarvestingPassive, BuffID.DemoBlastSuit, BuffID.DemoEnhancedCoolant };
 		demo.secondaryPassive = new BuffID[] { BuffID.DemoFlamethrowerUpgrade };
@@ -325,8 +348,8 @@ public static partial class Prefabs
 		Apply(passives, "NinjutsuApplyBuff", "BLACKOPS_NINJUTSU", BuffID.BlackOpsNinjutsuCloak);
 
 		CharacterSkill cyborg = Hero(3, CharacterSoundType.Cyborg, BuffID.CyborgSprint, "CYBORG_RAILGUN", DamageType.Shock, "CYBORG_MINIGUN", DamageType.Bullet);
-		Fill(cyborg.activeSkills, Curse("CYBORG_ROCKETJUMP", BuffID.CyborgRocketJump), Boost("CYBORG_INCENDIARY", BuffID.CyborgIncendiaryRound), Boost("CYBORG_DISCHARGERAILGUN", BuffID.CyborgDischarge), Boost("CYBORG_SIEGERAILGUN", BuffID.CyborgSiegeRailgun), Drop("CYBORG_FLAMEBOT", "Flame Bot"));
-		Fill(cyborg.secondaryActive, Blast("CYBORG_BODYSLAM"), Curse("CYBORG_TAUNT", BuffID.CyborgTaunt), Boost("CYBORG_DISCHARGEMINIGUN", BuffID.CyborgDischarge), Boost("CYBORG_SIEGEMINIGUN", BuffID.CyborgSiegeMinigun), Drop("CYBORG_FROSTBOT", "Frost Bot"));
+		Fill(cyborg.activeSkills, Curse("CYBORG_ROCKETJUMP", BuffID.CyborgRocketJump), Boost("CYBORG_INCENDIARY", BuffID.CyborgIncendiaryRound), Boost("CYBORG_DISCHARGERAILGUN", BuffID.CyborgDischarge), Boost("CYBORG_SIEGERAILGUN", BuffID.CyborgSiegeRailgun), Drop("CYBORG_FLAMEBOT", flameBot.gameObject));
+		Fill(cyborg.secondaryActive, Blast("CYBORG_BODYSLAM"), Curse("CYBORG_TAUNT", BuffID.CyborgTaunt), Boost("CYBORG_DISCHARGEMINIGUN", BuffID.CyborgDischarge), Boost("CYBORG_SIEGEMINIGUN", BuffID.CyborgSiegeMinigun), Drop("CYBORG_FROSTBOT", frostBot.gameObject));
 		cyborg.passiveSkills = new BuffID[] { BuffID.CyborgArmorUpgrade, BuffID.CyborgShieldUpgrade, BuffID.CyborgShieldBurstPassive, BuffID.CyborgElectrostaticArmor, BuffID.CyborgSelfRepair };
 		cyborg.secondaryPassive = new BuffID[0];
 		Apply(passives, "ShieldBurstPersistent", "CYBORG_SHIELDBURST", BuffID.CyborgShieldBurstBuff);

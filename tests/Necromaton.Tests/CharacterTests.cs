@@ -224,31 +224,31 @@ public class CharacterTests
 		Assert.Equal(0, bars.energyBar.pixelInset.width, 0);
 	}
 
+	// The avatar of the spec that many steps down the lobby's list, its T skill cast on that ground point:
+	// the thing of that script it puts down.
+	static GameObject Cast (int spec, Vector3 offset, System.Type script)
+	{
+		Game.Offline();
+		for (int i = 0; i < spec; i++) Game.Click("Division");
+		Game.Click("Start");
+		Host.Run(3f);
+		avatar = LevelManager.levelManager.localPlayer.avatar;
+		Mouse(avatar.transform.position + offset);
+		Press(KeyCode.T);
+		Host.Run(1f);
+		return ((Component)Object.FindObjectOfType(script)).gameObject;
+	}
+
 	[Fact]
 	public void J28_TheBotKeysTurnTheCameraAndTheLandMineArmsUncloaksAndBlowsOnADoubleClick ()
 	{
-		GameObject mine = null;
-		Play();
-		Host.Assets(() => {
-			mine = new GameObject("Land Mine", typeof(CharacterStatus), typeof(CharacterController), typeof(CharacterMover), typeof(Seeker), typeof(CharacterSkill), typeof(LandMine));
-			mine.layer = LayerMask.NameToLayer("PlayersTeam1");
-			Status(mine).canBeRevived = false;
-			Status(mine).cloaked = true;
-			Builder.Obj("Light", mine.transform, typeof(Light));
-		});
-		Vector3 at = avatar.transform.position + new Vector3(0, 0, -4);
-		mine = (GameObject)Network.Instantiate(mine, at, Quaternion.identity, 0);
-		Status(mine).networkPlayer = Network.player;
-		GameObject bot = (GameObject)Network.Instantiate(Resources.Load("Characters/Heroes/Cyborg"), avatar.transform.position + new Vector3(12, 0, 9), Quaternion.identity, 0);
-		bot.AddComponent(typeof(CyborgBot));
-		Host.Step();
-
-		Mouse(at);
+		GameObject mine = Cast(1, new Vector3(0, 0, -4), typeof(LandMine));
 		Host.KeyDown(KeyCode.V);
 		Press(KeyCode.S);
 		Host.KeyUp(KeyCode.V);
 		Assert.False(Status(mine).cloaked);
 		Assert.NotEqual(0, ((Light)mine.GetComponentInChildren(typeof(Light))).intensity);
+		Mouse(mine.transform.position);
 		Press(KeyCode.Mouse0);
 		Host.Run(0.5f);
 		Assert.True(mine);
@@ -256,6 +256,7 @@ public class CharacterTests
 		Host.Run(0.5f);
 		Assert.False(mine);
 
+		GameObject bot = Cast(3, new Vector3(6, 0, 4), typeof(CyborgBot));
 		RTSCamera view = (RTSCamera)Camera.main.GetComponent(typeof(RTSCamera));
 		Press(KeyCode.Y);
 		Host.KeyDown(KeyCode.Space);

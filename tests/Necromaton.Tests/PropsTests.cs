@@ -36,15 +36,18 @@ public class PropsTests
 		Assert.False(gun.transform.renderer.enabled || gun.transform.light.enabled || barrelClone.transform.renderer.enabled);
 	}
 
+	static GameObject Dropped (ActiveSkill skill) { return ((EffectCreate)skill.effectGameObject.GetComponent(typeof(EffectCreate))).creationPrefab[0]; }
+
 	[Fact]
 	public void J65_ThePropsOfALevelLightAnimateFollowAndGoAsTheyAreMade ()
 	{
 		Game.Offline();
-		GameObject flashlight = null, spyCam = null, turret = null, sword = null, grenade = null, flare = null, pool = null;
+		GameObject flashlight = null, turret = null, sword = null, grenade = null, pool = null;
+		// The Demo's flare and the chosen Spy Cam, as their skills put them down.
+		CharacterSkill demo = (CharacterSkill)((GameObject)Resources.Load("Characters/Heroes/Demo")).GetComponent(typeof(CharacterSkill));
+		GameObject flare = Dropped(demo.activeSkills[3]), spyCam = Dropped(((ActiveChooser)demo.chosenActivePrefab.GetComponent(typeof(ActiveChooser))).activeSkills[8]);
 		Host.Assets(() => {
 			flashlight = new GameObject("Flashlight", typeof(Light), typeof(FlashlightManager));
-			spyCam = new GameObject("Spy Cam", typeof(SpyCamAnimation));
-			new GameObject("Lens", typeof(Light)).transform.parent = spyCam.transform;
 			turret = new GameObject("Mammoth Turret");
 			MammothTurretOpen open = (MammothTurretOpen)turret.AddComponent(typeof(MammothTurretOpen));
 			open.openAnimation = Clips(turret, "Open")["Open"].clip;
@@ -59,7 +62,6 @@ public class PropsTests
 			ZombieGrenade zombie = (ZombieGrenade)grenade.AddComponent(typeof(ZombieGrenade));
 			zombie.flailingAnimation = Clips(grenade, "Flail")["Flail"].clip;
 			zombie.flailingAnimationSpeed = 1.5f;
-			flare = new GameObject("Flare", typeof(Light), typeof(Rigidbody), typeof(BoxCollider), typeof(Flare));
 			TimedSelfDestruct burnOut = (TimedSelfDestruct)flare.GetComponent(typeof(TimedSelfDestruct));
 			burnOut.lifeSpan = 1;
 			burnOut.fallThroughFloor = true;
