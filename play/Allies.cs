@@ -1,6 +1,6 @@
 // The level's allies: the soldier, a marine's body with a rifle that follows or guards as its AI says,
-// and the civilian, who hides till a player finds it, shows its speech bubble at the landing pad and
-// hears of the items used beside it.
+// and the civilian, who hides till a player finds it, shows its speech bubble at the landing pad,
+// hears of the items used beside it and goes when it boards.
 using UnityEngine;
 
 public static partial class Prefabs
@@ -17,6 +17,7 @@ public static partial class Prefabs
 		ai.speechBubble = Builder.Obj("Speech Bubble", civilian.transform);
 		ai.messageType = ConsoleMessageType.UseItem;
 		civilian.canBeRevived = false;
+		((TimedSelfDestruct)civilian.gameObject.AddComponent(typeof(TimedSelfDestruct))).automatic = false;
 		Put("Characters/Allies/Civilian", civilian.gameObject);
 	}
 }

@@ -323,15 +323,7 @@ public class ScenarioTests
 	// A civilian as the VTOL takes it aboard: its trigger on the NPCHuman layer, ready to go when rescued.
 	static GameObject Civilian (Vector3 at)
 	{
-		GameObject civ = Builder.Obj("Civilian", null, typeof(SphereCollider), typeof(NetworkView), typeof(TimedSelfDestruct));
-		civ.tag = "Civilian";
-		civ.layer = LayerMask.NameToLayer("NPCHuman");
-		((SphereCollider)civ.GetComponent(typeof(SphereCollider))).isTrigger = true;
-		TimedSelfDestruct life = (TimedSelfDestruct)civ.GetComponent(typeof(TimedSelfDestruct));
-		life.automatic = false;
-		life.lifeSpan = 0;
-		civ.transform.position = at;
-		return civ;
+		return (GameObject)Network.Instantiate(Resources.Load("Characters/Allies/Civilian"), at, Quaternion.identity, 0);
 	}
 
 	[Fact]
