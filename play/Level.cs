@@ -23,9 +23,10 @@ public static partial class Scenes
 		level.mapBounds = new Vector2(100, 100);
 		level.playlistName = "City";
 		Host.Assets(() => {
-			level.mainCameraPrefab = Builder.Obj("Main Camera", null, typeof(Camera), typeof(RTSCamera), typeof(NetworkView));
+			level.mainCameraPrefab = Builder.Obj("Main Camera", null, typeof(Camera), typeof(RTSCamera), typeof(NetworkView), typeof(Skybox));
 			level.mainCameraPrefab.tag = "MainCamera";
 		});
+		level.mainCameraSkybox = new Material();
 		level.minimapCam = Builder.Add<Camera>("Minimap Camera", level.transform);
 		level.minimapCam.enabled = false;
 		level.playerSpawnLocation = Point("Player Spawn", 50, 15, null);

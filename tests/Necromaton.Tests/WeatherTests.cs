@@ -7,16 +7,13 @@ public class WeatherTests
 	[Fact]
 	public void J64_TheWeatherTurnsDayAndNightWithRainAndLightningAndTheCloudsFollow ()
 	{
-		Host.Reset();
-		Material sky = new Material();
+		Game.Offline();
+		// The level's camera with the skybox LevelManager gives it; the weather with its sun, particle
+		// clouds, tree pass and rain, and a light under passing cloud shadows.
+		Material sky = ((Skybox)Camera.main.GetComponent(typeof(Skybox))).material;
 		WeatherManager weather = null;
 		CloudShadowLight shadow = null;
-		// The level's camera with the skybox LevelManager gives it, the weather with its sun, particle
-		// clouds, tree pass and rain, and a light under passing cloud shadows.
 		Host.Build(() => {
-			GameObject camera = Builder.Obj("Main Camera", null, typeof(Camera), typeof(Skybox));
-			camera.tag = "MainCamera";
-			((Skybox)camera.GetComponent(typeof(Skybox))).material = sky;
 			weather = Builder.Add<WeatherManager>("Weather", null);
 			weather.directionalLight = Builder.Add<Light>("Sun", weather.transform);
 			weather.cloudManager = Clouds("Clouds", weather.transform);
