@@ -80,7 +80,7 @@ public static partial class Scenes
 		}
 		lobby.rosterColors = new Color[] { Color.green, Color.yellow, Color.blue, Color.red, Color.white, Color.black };
 		lobby.rosterPortraits = Textures("Portraits/", "Marine", "Demo", "BlackOps", "Cyborg");
-		lobby.rosterGuns = Textures("Guns/", "MarineAR", "MarineShotgun", "DemoLauncher", "DemoFlamer", "BlackOpsSniper", "BlackOpsBlade", "CyborgMinigun", "CyborgRailgun");
+		lobby.rosterGuns = Textures("Guns/", "MarineAR", "MarineShotgun", "DemoLauncher", "DemoFlamer", "BlackOpsSniper", "BlackOpsSMG", "CyborgRailgun", "CyborgMinigun");
 		lobby.rosterSkills = Textures("Skills/", "FirstAid", "FlashBang", "AutoTurret", "BoostConversion", "ReserveBattery", "Parry", "Eviscerate", "GhostProtocol", "SpyCam");
 		GUILobbySelect select = Builder.Add<GUILobbySelect>("Select", lobby.transform);
 		select.guns = new UIPopupList[4];

@@ -100,16 +100,16 @@ public class SessionTests
 		Game.Offline();
 		GUILobby lobby = MasterGUI.masterGUI.lobby;
 		((GUILobbySelect)lobby.GetComponentInChildren(typeof(GUILobbySelect))).nameEntry.value = "Ash";
-		Game.Click("Division");
-		Game.Click("Demo Gun");
+		for (int i = 0; i < 3; i++) Game.Click("Division");
+		Game.Click("Cyborg Gun");
 		Game.Click("Colour");
 		Host.Step();
 		PlayerInfo me = LevelManager.levelManager.localPlayer;
-		Assert.Equal(new[] { 1, 1, 1 }, new[] { me.spec, me.gun, me.color });
+		Assert.Equal(new[] { 3, 1, 1 }, new[] { me.spec, me.gun, me.color });
 		Assert.Equal("Ash", lobby.rosterModules[0].nameText.text);
 		Assert.Equal(Color.yellow, lobby.rosterModules[0].nameText.color);
-		Assert.Equal("Portraits/Demo", lobby.rosterModules[0].portrait.mainTexture.name);
-		Assert.Equal("Guns/DemoFlamer", lobby.rosterModules[0].gun.mainTexture.name);
+		Assert.Equal("Portraits/Cyborg", lobby.rosterModules[0].portrait.mainTexture.name);
+		Assert.Equal("Guns/CyborgMinigun", lobby.rosterModules[0].gun.mainTexture.name);
 
 		GameObject arrow = LevelManager.levelManager.briefingData[1].arrows[0];
 		float z = Camera.main.transform.position.z;
@@ -124,7 +124,7 @@ public class SessionTests
 		Game.Click("Start");
 		Host.Run(3f);
 		GameObject avatar = LevelManager.levelManager.localPlayer.avatar;
-		Assert.Equal("Demo(Clone)", avatar.name);
+		Assert.Equal("Cyborg(Clone)", avatar.name);
 		Assert.Equal("Ash", ((CharacterStatus)avatar.GetComponent(typeof(CharacterStatus))).playerName);
 		Assert.Same(avatar, MasterGUI.masterGUI.hud.avatar);
 		Assert.True(MasterGUI.masterGUI.hud.gameObject.activeInHierarchy && !lobby.gameObject.activeInHierarchy);
