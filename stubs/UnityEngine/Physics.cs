@@ -106,7 +106,8 @@ namespace UnityEngine
 		public float radius = 0.5f, height = 2f;
 		public bool isGrounded;
 		protected override Vector3 LocalSize { get { return new Vector3(radius * 2f, Mathf.Max(height, radius * 2f), radius * 2f); } }
-		// Moves by the motion and stands on the top of the solid collider below, if it reaches it.
+		// Moves by the motion and stands on the top of the solid collider below, if it reaches it; another
+		// controller that it stands in is beside it, not below it.
 		public CollisionFlags Move (Vector3 motion)
 		{
 			transform.position += motion;
@@ -114,7 +115,7 @@ namespace UnityEngine
 			Bounds b = bounds;
 			Vector3 from = new Vector3(b.center.x, b.center.y, b.center.z);
 			foreach (RaycastHit hit in Physics.RaycastAll(from, Vector3.down, b.extents.y + 1e-3f, Physics.DefaultRaycastLayers)) {
-				if (hit.collider == this || hit.collider.isTrigger || hit.collider.transform.IsChildOf(transform)) continue;
+				if (hit.collider == this || hit.collider.isTrigger || hit.collider.transform.IsChildOf(transform) || (hit.distance == 0 && hit.collider is CharacterController)) continue;
 				transform.position += Vector3.up * (hit.point.y - b.min.y);
 				isGrounded = true;
 			}

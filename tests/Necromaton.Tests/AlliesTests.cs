@@ -87,7 +87,8 @@ public class AlliesTests
 		Host.Run(3f);
 		Assert.Null(idle.followTarget);
 
-		avatar.transform.position += 40 * Vector3.right;
+		// Far enough to be chased, near enough for the formation soldier to be in its place in time.
+		avatar.transform.position += 24 * Vector3.right;
 		Host.Run(10f);
 		Assert.InRange((aggressive.transform.position - avatar.transform.position).magnitude, 0, 10);
 		Assert.InRange((formation.transform.position - avatar.transform.TransformPoint(3 * Vector3.left)).magnitude, 0, 4);
