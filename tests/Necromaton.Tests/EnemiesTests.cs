@@ -19,15 +19,17 @@ public class EnemiesTests
 	static float Vitals (GameObject go) { return Status(go).health + Status(go).shields; }
 
 	[Fact]
-	public void J39_AZombieGoesForTheClosestAvatarAndLevelsUpOverTime ()
+	public void J39_AZombieGoesForTheClosestAvatarBitesItAndLevelsUpOverTime ()
 	{
 		avatar = Game.Play();
 		AI((GameObject)Resources.Load("Characters/Tier1/Zombie")).levelUpPeriod = 1;
-		CharacterStatus zombie = Near("Characters/Tier1/Zombie", 6);
+		CharacterStatus zombie = Near("Characters/Tier1/Zombie", 5);
 		AI(zombie.gameObject).enemyAIMode = EnemyAIMode.SearchAndDestroy;
-		Host.Run(2.5f);
+		float before = Vitals(avatar);
+		Host.Run(2f);
 		Assert.Equal(avatar, zombie.attackTarget);
 		Assert.True((zombie.transform.position - avatar.transform.position).magnitude < 2.5f);
+		Assert.True(Vitals(avatar) < before);
 		Assert.True(zombie.level > 2);
 	}
 
