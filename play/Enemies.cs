@@ -33,8 +33,8 @@ public static partial class Prefabs
 	}
 
 	// The unit, casting its first skill whenever its AI tries its locked skills (the blue spider casts its
-	// own on the furthest avatar, so it has none locked); its caller gives it
-	// its skills once it is built, so that their effects hang under its own ExtraData.
+	// own on the furthest avatar, so it has none locked). Its caller gives it its skills once it is built,
+	// so that their effects hang under its own ExtraData.
 	static CharacterSkill Special (string name, Type ai)
 	{
 		GameObject unit = Zombie("Special/" + name, "Tier3Zombie", ai);
