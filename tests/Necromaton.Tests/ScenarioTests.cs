@@ -320,7 +320,7 @@ public class ScenarioTests
 		Assert.Equal(2, Count("Clerk(Clone)"));
 	}
 
-	// A civilian as the VTOL takes it aboard: its trigger on the NPCHuman layer, ready to go when rescued.
+	// A civilian of the start's prefab, there.
 	static GameObject Civilian (Vector3 at)
 	{
 		return (GameObject)Network.Instantiate(Resources.Load("Characters/Allies/Civilian"), at, Quaternion.identity, 0);
