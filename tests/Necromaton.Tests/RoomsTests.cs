@@ -36,6 +36,17 @@ public class RoomsTests
 			Assert.Contains(Painted(room, "Inner").Single(), library.materialLibrary[0].mats);
 			Assert.Contains(Painted(room, "Door").Single(), library.materialLibrary[4].mats);
 		}
+		// A room set down on its own west of the level's origin gets its walls, its doodads and its blood as well.
+		CustomRoom west = null;
+		Host.Build(() => {
+			west = (CustomRoom)Scenes.RoomPrefab(new Material()).GetComponent(typeof(CustomRoom));
+			west.standAlone = true;
+			west.transform.position = new Vector3(-30, 0, 70);
+		});
+		Host.Run(1f);
+		Assert.All(Walls(west), w => Assert.All(new[] { 0, 1, 2 }, i => Assert.Single(new[] { w.solids[i], w.doors[i], w.windows[i] }, Kept)));
+		Assert.Equal(2, west.transform.Cast<Transform>().Count(c => doodads.Contains(c.name)));
+		Assert.InRange(west.transform.Cast<Transform>().Count(c => c.name.StartsWith("Blood")), 2, 4);
 	}
 
 	[Fact]

@@ -217,7 +217,7 @@ public class CustomRoom : MonoBehaviour
 		while (tempWalls.length > 0)
 		{
 			int index = -1;
-			int hashTracker = -1;
+			int hashTracker = int.MinValue;
 			
 			//Add all the walls, but sort them by their transform's XZ components. Used to keep them consistent across all clients.
 			for (var i=0; i < tempWalls.length; i++)
@@ -241,7 +241,7 @@ public class CustomRoom : MonoBehaviour
 		while (tempDoodads.length > 0)
 		{
 			int index = -1;
-			int hashTracker = -1;
+			int hashTracker = int.MinValue;
 			
 			//Add all the doodads, but sort them by their transform's XZ components. Used to keep them consistent across all clients.
 			for (var i=0; i < tempDoodads.length; i++)
@@ -265,7 +265,7 @@ public class CustomRoom : MonoBehaviour
 		while (tempBlood.length > 0)
 		{
 			int index = -1;
-			int hashTracker = -1;
+			int hashTracker = int.MinValue;
 			
 			//Add all the blood locations, but sort them by their transform's XZ components. Used to keep them consistent across all clients.
 			for (var i=0; i < tempBlood.length; i++)
