@@ -32,6 +32,7 @@ public class RoomsTests
 			Assert.All(spawned, d => Assert.True(!d.GetComponent(typeof(RandomizeDoodad)) && d.Cast<Transform>().Count(c => c.name == "Chair") == 1));
 			Assert.Equal(0, room.transform.Find("SpawnDoodad").childCount);
 			Assert.InRange(children.Count(c => c.name.StartsWith("Blood")), 2, 4);
+			Assert.All(room.transform.Find("SpawnBlood").Cast<Transform>(), s => Assert.Contains(children, c => c.name.StartsWith("Blood") && Mathf.Abs(c.localPosition.x - s.localPosition.x) + Mathf.Abs(c.localPosition.z - s.localPosition.z) < 0.01f));
 			// The City materials, one of each kind for the room: inner walls and doors here.
 			Assert.Contains(Painted(room, "Inner").Single(), library.materialLibrary[0].mats);
 			Assert.Contains(Painted(room, "Door").Single(), library.materialLibrary[4].mats);

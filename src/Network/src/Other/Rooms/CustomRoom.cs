@@ -421,7 +421,7 @@ public class CustomRoom : MonoBehaviour
 			GameObject newBloodInstance = (GameObject)Instantiate(newBlood, spawnLoc, transform.rotation);
 			newBloodInstance.transform.parent = transform;
 			newBloodInstance.transform.localScale = new Vector3(Random.Range(0.2f, bloodScaleMax), 1, Random.Range(0.2f, bloodScaleMax));
-			newBloodInstance.transform.localPosition = new Vector3(0, 0.05f, 0);
+			newBloodInstance.transform.localPosition = new Vector3(newBloodInstance.transform.localPosition.x, 0.05f, newBloodInstance.transform.localPosition.z);
 		}
 	}
 	
