@@ -403,8 +403,11 @@ public class CustomRoom : MonoBehaviour
 	}
 
 	
-	[RPC] public virtual void DeleteDoodadLocations ()
+	[RPC] public virtual IEnumerator DeleteDoodadLocations ()
 	{
+		while (!componentsAcquired || !LevelManager.levelManager)
+			yield return null;
+		
 		foreach (Transform tf in doodadSpawnLocations)
 			Destroy(tf.gameObject);
 		doodadSpawnLocations = null;
