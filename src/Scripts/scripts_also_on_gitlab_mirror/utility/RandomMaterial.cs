@@ -11,7 +11,7 @@ public class RandomMaterial : MonoBehaviour
 	bool isReadyToAssign = false;
 	
 	public virtual IEnumerator ServerAssignMat()  {
-		if (!(Network.isClient) && ((randMats).Length >= 1) && networkView) {				
+		if (!(Network.isClient) && networkView) {				
 			while (!LevelDataLibrary.levelDataLibrary || !LevelManager.levelManager || !isReadyToAssign)
 				yield return (null);
 			for (int i = 0; i < (randMats).Length; i++) {
@@ -24,10 +24,10 @@ public class RandomMaterial : MonoBehaviour
 	[RPC]
 	public virtual IEnumerator AssignMaterial( int tagIndex , float matIndexRatio )  {
 		//Assign a random material
-		if (!LevelDataLibrary.levelDataLibrary || (tagIndex >= (randMats).Length) || randMats[tagIndex] == null)
-			yield break;
 		while (!isReadyToAssign)
 			yield return (null);
+		if (!LevelDataLibrary.levelDataLibrary || (tagIndex >= (randMats).Length) || randMats[tagIndex] == null)
+			yield break;
 		RandMat randMat = randMats[tagIndex];
 		Material mat = LevelDataLibrary.levelDataLibrary.DetermineMaterialFromRatio(randMat.materialLabel,matIndexRatio);
 		if (!mat) yield break;
