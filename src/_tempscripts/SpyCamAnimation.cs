@@ -15,7 +15,7 @@ public class SpyCamAnimation : MonoBehaviour
 	public void Update ()
 	{
 		if (Time.time>rotateTimer){
-			rotateTimer = Time.time + 3 + Random.Range(-1,1);
+			rotateTimer = Time.time + 3 + Random.Range(-1,2);
 			rotateSpeed = 0.2f*Mathf.RoundToInt(Random.Range(-1f,1f));
 		}
 		

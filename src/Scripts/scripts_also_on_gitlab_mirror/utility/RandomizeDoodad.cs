@@ -62,7 +62,7 @@ public class RandomizeDoodad : MonoBehaviour
 			Color colour = new Color();
 			int colorIndex = UnityEngine.Random.Range(0,(rtc.colors).Length);
 			
-			if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(rtc.colors[colorIndex],null)) continue;
+			if ((rtc.colors).Length <= 0 || Boo.Lang.Runtime.RuntimeServices.EqualityOperator(rtc.colors[colorIndex],null)) continue;
 			
 			colour = rtc.colors[colorIndex];
 			Renderer r;

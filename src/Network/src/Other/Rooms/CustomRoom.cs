@@ -294,7 +294,7 @@ public class CustomRoom : MonoBehaviour
 	{
 		if (wallNum > walls.length || !(CustomWall)walls[wallNum]) return;
 				
-		var chance = (noWindows)? 1: Random.Range(0, 5);
+		var chance = (noWindows)? 1: Random.Range(0, 6);
 
 		switch(chance)
 		{
@@ -324,7 +324,7 @@ public class CustomRoom : MonoBehaviour
 		if (wallNum > walls.length || !(CustomWall)walls[wallNum]) return;
 		if (!((CustomWall)walls[wallNum]).GetComponent(typeof(CustomWall))) return;
 		
-		var chance = Random.Range(0, 5);
+		var chance = Random.Range(0, 6);
 		
 		switch(chance)
 		{				
