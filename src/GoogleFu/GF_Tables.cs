@@ -19,7 +19,8 @@ namespace GoogleFu
 			{
 				cells[columns[i]] = values[i];
 				FieldInfo field = GetType().GetField(columns[i]);
-				if (field != null) field.SetValue(this, Convert.ChangeType(values[i], field.FieldType, CultureInfo.InvariantCulture));
+				// an empty number cell keeps the field's default
+				if (field != null && (values[i].Length > 0 || field.FieldType == typeof(string))) field.SetValue(this, Convert.ChangeType(values[i], field.FieldType, CultureInfo.InvariantCulture));
 			}
 		}
 

@@ -69,6 +69,7 @@ public class HudTests
 		GameObject avatar = Game.Play();
 		CharacterStatus status = (CharacterStatus)avatar.GetComponent(typeof(CharacterStatus));
 		// The Marine's stim pack: its buff's amount at the skill's level, and the next level beside it.
+		// Its first row leaves the colour cell empty, as the sheet does for plain text.
 		string stim = "Placeholder name for MARINE_STIMPACK\n\nPlaceholder text for MARINE_STIMPACK.\n\nPlaceholder value for MARINE_STIMPACK: ";
 		status.skillLevels[2] = 0;
 		Host.Step();
