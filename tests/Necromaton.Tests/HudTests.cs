@@ -81,6 +81,9 @@ public class HudTests
 		Assert.Equal(stim + "+180% -> +210%", Tooltip(Skill(2).increaseTooltip));
 		Assert.Equal("Damage", Tooltip(HUD.statsLabels[0]));
 		Assert.Equal(120, GUITooltipManager.guiTooltipManager.label.width);
+		// A stats label whose type is left at None has no tooltip to show.
+		((GUIStatsTooltip)HUD.statsLabels[1].GetComponent(typeof(GUIStatsTooltip))).statTooltipType = StatTooltipType.None;
+		Assert.Null(Tooltip(HUD.statsLabels[1]));
 		GameObject helmet = (GameObject)Object.Instantiate(Resources.Load("Items/Gear/Green/BasicHelmet"));
 		status.PickUpItem(helmet);
 		Host.Step();

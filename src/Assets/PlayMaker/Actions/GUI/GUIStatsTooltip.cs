@@ -60,7 +60,8 @@ public class GUIStatsTooltip : MonoBehaviour
                     stringToUse="Infestation Level";
                     break;            
             }
-            stringToUse.Replace("\\n", "\n");
+            if(stringToUse!=null)
+                stringToUse=stringToUse.Replace("\\n", "\n");
             GUITooltipManager.guiTooltipManager.ShowText(stringToUse, 120, UIWidget.Pivot.Right);
         }
         else
