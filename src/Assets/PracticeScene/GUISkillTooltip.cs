@@ -94,6 +94,7 @@ public class GUISkillTooltip : MonoBehaviour
 							data = data.Substring(0, data.Length-1) + string.Empty + (lev + j);
 							
 							//find data from google fu
+							cell	= string.Empty;
 							index	= nextLineRow._SHEET;
 							if ( index == 0 ) //character stats
 							{
