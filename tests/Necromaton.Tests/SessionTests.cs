@@ -79,6 +79,26 @@ public class SessionTests
 		Game.Click("Quality");
 		Assert.Equal(4, QualitySettings.GetQualityLevel());
 
+		// Under a panel away from the origin the background slides from where it stands.
+		GUIOptionsMenu options = MasterGUI.masterGUI.options;
+		MasterGUI.masterGUI.transform.position = new Vector3(100, 0, 0);
+		Game.Click("Back");
+		Host.Run(0.2f);
+		Assert.Equal(Vector3.zero, options.backgroundWidget.transform.localPosition);
+		// The master volume down to zero keeps the effects' share for when it is raised again.
+		Game.Click("Audio");
+		Host.Run(1f);
+		options.sfxVolumeSlider.value = 0.5f;
+		options.masterVolumeSlider.value = 0f;
+		Game.Click("Master Volume");
+		Game.Click("Back");
+		Host.Run(1f);
+		Game.Click("Audio");
+		Host.Run(1f);
+		options.masterVolumeSlider.value = 1f;
+		Game.Click("Master Volume");
+		Assert.Equal(0.5f, DarkTonic.MasterAudio.MasterAudio.MasterVolumeLevel);
+
 		Key(KeyCode.Escape);
 		Assert.False(MasterGUI.masterGUI.options.gameObject.activeInHierarchy);
 		Assert.Equal(1f, Time.timeScale);

@@ -196,7 +196,7 @@ public virtual IEnumerator ChangeMenu( UIWidget newMenu ) {
 
     (newMenu.GetComponent("TweenAlpha")as TweenAlpha).PlayForward();
 
-    backgroundTweenPosition.from = backgroundWidget.transform.position;
+    backgroundTweenPosition.from = backgroundWidget.transform.localPosition;
     backgroundTweenPosition.to = newMenu.transform.localPosition;
 
     backgroundTweenWidth.from = backgroundWidget.width;
@@ -356,8 +356,11 @@ public virtual void SetAudioMenu () {
 
 public virtual IEnumerator InitializeAudioMenu () {
     masterVolumeSlider.value = masterVolume;
-    sfxVolumeSlider.value = MasterAudio.MasterVolumeLevel / masterVolume;
-    musicVolumeSlider.value = MasterAudio.PlaylistMasterVolume / masterVolume;
+    if(masterVolume > 0)
+    {
+        sfxVolumeSlider.value = MasterAudio.MasterVolumeLevel / masterVolume;
+        musicVolumeSlider.value = MasterAudio.PlaylistMasterVolume / masterVolume;
+    }
 
     masterVolumeMute.value = !(MasterAudio.MixerMuted && MasterAudio.PlaylistsMuted);
     sfxVolumeMute.value = !(MasterAudio.MixerMuted) || MasterAudio.PlaylistsMuted;
