@@ -159,6 +159,11 @@ public class HudTests
 		Press(new Vector3(50, 10, 0), -2, false);
 		Host.Run(12f);
 		Assert.InRange(Vector3.Distance(new Vector3(50, 0, 10), avatar.transform.position), 0f, 2f);
+		// Icons taken off by the indices they were handed: the second still goes once the first has.
+		int first = HUD.minimap.AddToMinimap((MinimapIcon)avatar.GetComponent(typeof(MinimapIcon)));
+		int second = HUD.minimap.AddToMinimap((MinimapIcon)input.pingArrow.GetComponent(typeof(MinimapIcon)));
+		Assert.True(HUD.minimap.RemoveFromMinimap(first));
+		Assert.True(HUD.minimap.RemoveFromMinimap(second));
 	}
 
 	[Fact]

@@ -81,8 +81,9 @@ using System.Collections;
 	}
 	
 	public bool RemoveFromMinimap(int index){
-		if (index < minimapArray.length && (minimapArray[index] as UnityEngine.Object)) {
-			minimapArray.RemoveAt(index);
+		if (index >= 0 && index < minimapArray.length && (minimapArray[index] as UnityEngine.Object)) {
+			//the slot stays, so the indices handed out keep their icons
+			minimapArray[index] = null;
 			return true;
 		} else {
 			return false;
