@@ -28,9 +28,11 @@ using System.Collections;
 		mapBounds = LevelManager.levelManager.mapBounds;
 		cameraBoxSize.x = ((UIWidget)cameraBox.GetComponent(typeof(UIWidget))).drawingDimensions.z - ((UIWidget)cameraBox.GetComponent(typeof(UIWidget))).drawingDimensions.x;
 		cameraBoxSize.y = ((UIWidget)cameraBox.GetComponent(typeof(UIWidget))).drawingDimensions.w - ((UIWidget)cameraBox.GetComponent(typeof(UIWidget))).drawingDimensions.y;
+		minimapSet = true;
 	}
 
 	public void Update(){
+		if (!minimapSet) return;
 		//Update camera box
 		Vector3 cameraPosition = Camera.main.transform.position;
 		Vector2 tempCameraPosition = new Vector2();
@@ -107,7 +109,7 @@ using System.Collections;
 			cameraDest.x = Mathf.Clamp(hitPos.x, 0, minimapSize.x) / minimapSize.x * mapBounds.x ;
 			cameraDest.y = Mathf.Clamp(hitPos.y, 0, minimapSize.y) / minimapSize.y * mapBounds.y;
 			if (Camera.main.GetComponent(typeof(RTSCamera))) cameraDest.y -= Camera.main.transform.position.y / Mathf.Tan(Mathf.Deg2Rad*((RTSCamera)Camera.main.GetComponent(typeof(RTSCamera))).cameraAngle); 
-			((RTSCamera)Camera.main.GetComponent(typeof(RTSCamera))).SetCamera(cameraDest);
+			if (Camera.main.GetComponent(typeof(RTSCamera))) ((RTSCamera)Camera.main.GetComponent(typeof(RTSCamera))).SetCamera(cameraDest);
 		}
 	}
 	
@@ -115,7 +117,7 @@ using System.Collections;
 		if (charInput) charInput.SetClickBlocker();
 		if (isDown == true) {
 			OnDrag(Vector2.zero);
-			((RTSCamera)Camera.main.GetComponent(typeof(RTSCamera))).minimapDrag = true;
+			if (Camera.main.GetComponent(typeof(RTSCamera))) ((RTSCamera)Camera.main.GetComponent(typeof(RTSCamera))).minimapDrag = true;
 		} else {
 			KeyCode[] temp = NetworkLevelLoad.networkLevelLoad.GetKeyBindings();
 			
@@ -143,7 +145,7 @@ using System.Collections;
 					}
 				}
 			}
-			((RTSCamera)Camera.main.GetComponent(typeof(RTSCamera))).minimapDrag = false;	
+			if (Camera.main.GetComponent(typeof(RTSCamera))) ((RTSCamera)Camera.main.GetComponent(typeof(RTSCamera))).minimapDrag = false;	
 		}
 	}
 }
