@@ -69,7 +69,7 @@ public class GUIControlBox : MonoBehaviour
                 buttonTweener.to=Vector3.one;
             }
         }
-        else if(NetworkLevelLoad.networkLevelLoad.keyToChange==(int)inputKey)
+        else if(NetworkLevelLoad.networkLevelLoad && NetworkLevelLoad.networkLevelLoad.keyToChange==(int)inputKey)
             ButtonClicked();
     }
     #endregion
