@@ -54,7 +54,7 @@ public class CursorGUI : MonoBehaviour
 		{
 			// range circle
 			case CursorType.Range:
-				if (Time.time >= activationTime + 0.7f || Time.time <= activationTime + 0.5f)
+				if (transform.localScale == scale || Time.time <= activationTime + 0.5f)
 					break;
 				transform.localScale = Vector3.Lerp(Vector3.zero, scale, (Time.time - activationTime - .5f) / 0.2f);
 				break;
