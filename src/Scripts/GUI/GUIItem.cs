@@ -58,6 +58,10 @@ public class GUIItem : MonoBehaviour
 			{
 				itemCharges.text = string.Empty + item.consNumberCharges;
 			}
+			else
+			{
+				itemCharges.text = string.Empty;
+			}
 		}
 		else if (itemDetected)
 		{
