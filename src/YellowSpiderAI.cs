@@ -31,7 +31,7 @@ public class YellowSpiderAI : EnemyAI{
 				}
 			}
 		}
-		AttemptLockedSkills(furthestEnemy.transform.position, furthestEnemy);
+		AttemptLockedSkills(furthestEnemy ? furthestEnemy.transform.position : transform.position, furthestEnemy);
 		
 		//If mirage has been created, then match its health and set it to attack too.
 		if (mirageCreateEffect.createdArray.length > 0 && (bool)(mirageCreateEffect.createdArray[0] as Object)){

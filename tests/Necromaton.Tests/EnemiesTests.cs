@@ -154,6 +154,12 @@ public class EnemiesTests
 	{
 		Special("YellowSpider", 6, 2);
 		Assert.True(GameObject.Find("Mirage(Clone)"));
+		// With no avatar in its reach, only a soldier, it casts its mirage all the same.
+		Network.Instantiate(Resources.Load("Characters/Allies/Soldier"), avatar.transform.position + 40 * Vector3.forward, Quaternion.identity, 0);
+		CharacterStatus lone = Near("Characters/Special/YellowSpider", 43);
+		((CharacterMover)lone.GetComponent(typeof(CharacterMover))).rooted = true;
+		Host.Run(2);
+		Assert.True(((CharacterSkill)lone.GetComponent(typeof(CharacterSkill))).SkillOnCooldown(SkillSet.Q));
 	}
 
 	[Fact]
