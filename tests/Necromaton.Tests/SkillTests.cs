@@ -108,6 +108,12 @@ public class SkillTests
 
 		Activate(avatar, 1, at);
 		Assert.True(near.HasBuff(BuffID.MarineCripplingShot) && !far.HasBuff(BuffID.MarineCripplingShot));
+
+		// Effects of more than four levels whose key has no row wake with their own values.
+		Made<EffectChangeVital>(own => { own.key = "NO_SUCH_EFFECT"; own.amount = new float[] { -1, -2, -3, -4, -5 }; });
+		Made<EffectApplyBuff>(own => { own.key = "NO_SUCH_EFFECT"; own.duration = new float[] { 1, 2, 3, 4, 5 }; });
+		Host.Step();
+		Assert.DoesNotContain(Host.Log, line => line.Contains("Exception"));
 	}
 
 	[Fact]

@@ -26,7 +26,7 @@ public class EffectApplyBuff : EffectSearch {
 				Debug.Log ("couldn't find google fu row for " + gameObject.name);
 			}
 
-			if ( duration.Length > 4 ) {
+			if ( myRow != null && duration.Length > 4 ) {
 				int index = 0;
 				bool keepGoing = true;
 				while ( keepGoing ) {

@@ -25,7 +25,7 @@ public class EffectChangeVital : EffectSearch{
 			}else{
 				Debug.Log ("couldn't find google fu row for " + gameObject.name);
 			}
-			if ( amount.Length > 4 ) {
+			if ( myRow != null && amount.Length > 4 ) {
 				int index = 0;
 				bool keepGoing = true;
 				while ( keepGoing ) {
