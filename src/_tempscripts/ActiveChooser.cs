@@ -12,7 +12,7 @@ public class ActiveChooser : MonoBehaviour
 		if(activeSkillStrings.Length <= 0)return;//if empty return
 		
 		int i = 0;
-        for(i=0; i<activeSkills.Length;i++){
+        for(i=0; i<activeSkills.Length && i<activeSkillStrings.Length;i++){
             if(string.IsNullOrEmpty(activeSkillStrings[i])){
                 break;
             }

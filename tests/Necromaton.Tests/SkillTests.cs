@@ -81,6 +81,17 @@ public class SkillTests
 		Assert.Equal("CHOSEN_FIRSTAID", chosen.key);
 		Assert.Equal(avatar.transform, chosen.effectGameObject.transform.parent.parent.parent);
 		Assert.Equal(GoogleFu.GF_ActiveSkills.Instance.GetRow("CHOSEN_FIRSTAID")._COST0, chosen.cost[0]);
+
+		// A chooser that names fewer effects than it has skills still gives every skill its row.
+		ActiveChooser fewer = Made<ActiveChooser>(c => {
+			Builder.Obj("Aid", c.transform);
+			ActiveSkill aid = new ActiveSkill(), flash = new ActiveSkill();
+			aid.key = "CHOSEN_FIRSTAID";
+			flash.key = "CHOSEN_FLASHBANG";
+			c.activeSkills = new ActiveSkill[] { aid, flash };
+			c.activeSkillStrings = new string[] { "Aid" };
+		});
+		Assert.Equal(GoogleFu.GF_ActiveSkills.Instance.GetRow("CHOSEN_FLASHBANG")._COST0, fewer.activeSkills[1].cost[0]);
 	}
 
 	// The effect a hero's skill holds, activated as CharacterSkill activates it.
