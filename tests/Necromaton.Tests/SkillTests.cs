@@ -175,6 +175,19 @@ public class SkillTests
 		Host.Run(0.2f);
 		Assert.Equal(avatar, zombie.attackTarget);
 		Assert.True(zombie.HasBuff(BuffID.CyborgTaunt) && zombie.blockCommand);
+
+		// A random creation with no spot of its tag in the level makes nothing.
+		EffectCreate nowhere = Made<EffectCreate>(c => {
+			c.creationPrefab = new GameObject[] { new GameObject("Orb") };
+			c.randomSpawnLocation = true;
+			c.spawnLocationTag = "OrbSpawn";
+			c.avoidanceLayers = new string[0];
+		});
+		Host.Step();
+		nowhere.StartCoroutine(nowhere.Activate(at, null, avatar, 0));
+		Host.Run(0.2f);
+		Assert.Equal(0, nowhere.createdArray.length);
+		Assert.DoesNotContain(Host.Log, line => line.Contains("Exception"));
 	}
 
 	[Fact]

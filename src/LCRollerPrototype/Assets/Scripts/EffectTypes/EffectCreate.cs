@@ -67,9 +67,9 @@ public class EffectCreate : EffectClass {
 
 		effectLevel = effectLevel + levelBoost;
 		if(randomSpawnLocation){
-			for(int i = 0; i < copies; i++){
+			for(int i = 0; i < copies && spawnLocations.length > 0; i++){
 				//Go to a random spawn location
-				int randomIndex = (int)Mathf.Floor(Random.Range(0f, spawnLocations.length));
+				int randomIndex = Random.Range(0, spawnLocations.length);
 				
 				//BREAK AND RETURN IF THERE IS NO VALID SPOT OR IF RAN OUT OF ATTEMPTS!
 				Collider[] colliders;
@@ -81,7 +81,7 @@ public class EffectCreate : EffectClass {
 					//If there is something in the way
 					if(colliders.Length > 0){
 						//Set new random index and try again
-						randomIndex = (int)Mathf.Floor(Random.Range(0f, spawnLocations.length));
+						randomIndex = Random.Range(0, spawnLocations.length);
 					}
 					else{
 						StartCoroutine_Auto(CreationRoutine(((Transform)spawnLocations[randomIndex]).position, offsetLocation, target, owner, effectLevel));
