@@ -42,7 +42,7 @@ public class PropsTests
 	public void J65_ThePropsOfALevelLightAnimateFollowAndGoAsTheyAreMade ()
 	{
 		Game.Offline();
-		GameObject flashlight = null, turret = null, sword = null, grenade = null, pool = null;
+		GameObject flashlight = null, turret = null, sword = null, idleSword = null, bareSword = null, grenade = null, pool = null;
 		// The Demo's flare and the chosen Spy Cam, as their skills put them down.
 		CharacterSkill demo = (CharacterSkill)((GameObject)Resources.Load("Characters/Heroes/Demo")).GetComponent(typeof(CharacterSkill));
 		GameObject flare = Dropped(demo.activeSkills[3]), spyCam = Dropped(((ActiveChooser)demo.chosenActivePrefab.GetComponent(typeof(ActiveChooser))).activeSkills[8]);
@@ -58,6 +58,11 @@ public class PropsTests
 			FlyingSword flying = (FlyingSword)sword.AddComponent(typeof(FlyingSword));
 			flying.idleAnimation = blade["Idle"].clip;
 			flying.attackAnimation = new AnimationClip[] { blade["Slash"].clip, blade["Thrust"].clip };
+			// A sword with only its idle, its attack slots left empty, and one with no clips at all.
+			idleSword = new GameObject("Idle Sword");
+			Animation idleBlade = Clips(idleSword, "Idle");
+			((FlyingSword)idleSword.AddComponent(typeof(FlyingSword))).idleAnimation = idleBlade["Idle"].clip;
+			bareSword = new GameObject("Bare Sword", typeof(Animation), typeof(FlyingSword));
 			grenade = new GameObject("Zombie Grenade");
 			ZombieGrenade zombie = (ZombieGrenade)grenade.AddComponent(typeof(ZombieGrenade));
 			zombie.flailingAnimation = Clips(grenade, "Flail")["Flail"].clip;
@@ -93,6 +98,10 @@ public class PropsTests
 		flying.BroadcastMessage("CharAttackStart", 1);
 		Assert.True(blade["Thrust"].enabled && !blade["Idle"].enabled);
 		flying.BroadcastMessage("Die", Vector3.zero);
+		GameObject idling = (GameObject)Object.Instantiate(idleSword), bare = (GameObject)Object.Instantiate(bareSword);
+		bare.BroadcastMessage("CharAttackStart", 1);
+		Assert.True(((Animation)idling.GetComponent(typeof(Animation)))["Idle"].wrapMode == WrapMode.Loop);
+		Assert.DoesNotContain(Host.Log, line => line.Contains("Exception"));
 		Host.Run(1.5f);
 		Assert.False(flying.GetComponent(typeof(Animation)) || flying.rigidbody.isKinematic);
 		Assert.True(drops.emit);

@@ -27,6 +27,8 @@ public class FlyingSword : MonoBehaviour
 			{
 				if(!attackAnimation[i])
 				attackAnimation[i] = idleAnimation;
+				if(!anim || attackAnimation[i] == idleAnimation)
+				continue;
 				
 				anim[attackAnimation[i].name].wrapMode = WrapMode.ClampForever;
 				anim[attackAnimation[i].name].speed = 1f;
@@ -36,7 +38,7 @@ public class FlyingSword : MonoBehaviour
 	
 	public void CharAttackStart(int index)
 	{
-		if (!anim || index >= attackAnimation.Length)
+		if (!anim || index >= attackAnimation.Length || !attackAnimation[index])
 		return;
 		
 		animTimer = Time.time + anim[attackAnimation[index].name].length;
