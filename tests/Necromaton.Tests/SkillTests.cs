@@ -244,6 +244,14 @@ public class SkillTests
 		launcher.StartCoroutine(launcher.Activate(first.transform.position, first.gameObject, avatar, 0));
 		Host.Run(1f);
 		Assert.True(first.HasBuff(BuffID.Stun) && next.HasBuff(BuffID.Stun));
+
+		// The bullet, reset when it finds no one to chain to, fires again with its effects.
+		CharacterStatus lone = Zombie(avatar.transform.position - new Vector3(0, 0, 30)), last = Zombie(avatar.transform.position - new Vector3(30, 0, 0));
+		launcher.StartCoroutine(launcher.Activate(lone.transform.position, lone.gameObject, avatar, 0));
+		Host.Run(1f);
+		launcher.StartCoroutine(launcher.Activate(last.transform.position, last.gameObject, avatar, 0));
+		Host.Run(1f);
+		Assert.True(last.HasBuff(BuffID.Stun));
 	}
 
 	[Fact]

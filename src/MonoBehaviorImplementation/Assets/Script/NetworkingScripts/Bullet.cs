@@ -326,7 +326,7 @@ public class Bullet : MonoBehaviour {
 		}    
 		foreach (GameObject child in removeChildren)
 		{
-		  DestroyObject (child);
+		  child.active = false;
 		}
 		yield return new WaitForEndOfFrame();
 	}
