@@ -89,7 +89,7 @@ public class EffectSearch : EffectClass
 		
 		switch (searchShape) {
 			case SearchShape.CapsuleTargLoc:
-				if (!target) target = owner;
+				if (!target) target = owner ? owner : gameObject;
 				RaycastHit[] cH = null;
 				Vector3 cRange = location - target.transform.position;
 				float cMag = cRange.magnitude;
