@@ -337,6 +337,7 @@ public class CharacterMover : MonoBehaviour {
 		int newState = 0;
 		if(targetDirection.sqrMagnitude < 0.1f || pauseMovement) {
 			newState = 1;
+			if(animationComponent && (animationComponent.GetAnimation() == CharacterState.Walking || animationComponent.GetAnimation() == CharacterState.Running)) networkView.RPC("startAnimation", RPCMode.All, newState);
 		} else {
 			if(isSprinting) newState = 3;
 			else newState = 2;

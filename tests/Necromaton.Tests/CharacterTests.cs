@@ -55,6 +55,28 @@ public class CharacterTests
 		Host.Run(4f);
 		Assert.Equal("idle", Anim(avatar));
 		Assert.True(Flat(avatar.transform.position, to) < 2.1f);
+
+		// a channel that pauses the walk leaves the avatar standing idle, not frozen in its walk
+		PersistentManager channel = null;
+		Host.Assets(() => {
+			channel = Builder.Add<PersistentManager>("Channel", null);
+			Persistent later = new Persistent();
+			later.timeOffset = 10;
+			channel.effectArray = new Persistent[] { later };
+			channel.endEffects = new EffectClass[0];
+			channel.duration = new float[] { 5 };
+		});
+		channel = (PersistentManager)((GameObject)Object.Instantiate(channel.gameObject)).GetComponent(typeof(PersistentManager));
+		Click(KeyCode.Mouse1, to + new Vector3(-8, 0, 0));
+		Host.Run(0.5f);
+		Assert.Equal("walk", Anim(avatar));
+		channel.Reset();
+		me.CommandChanneling(channel);
+		Vector3 held = avatar.transform.position;
+		Host.Run(0.5f);
+		Assert.True(me.isChanneling());
+		Assert.Equal(held, avatar.transform.position);
+		Assert.Equal("idle", Anim(avatar));
 	}
 
 	[Fact]
