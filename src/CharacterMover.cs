@@ -303,7 +303,7 @@ public class CharacterMover : MonoBehaviour {
 						}
 						else
 							//this character gets jitterd around since literally head on now
-							lAVector += (Vector2)new Vector3(Random.Range(-0.1f, 0.1f), 0, Random.Range(-0.1f, 0.1f));
+							lAVector += new Vector2(Random.Range(-0.1f, 0.1f), Random.Range(-0.1f, 0.1f));
 					}
 				}
 
