@@ -222,7 +222,7 @@ public class Weapon : MonoBehaviour
 				}
 				
 				// fire in a cone, by creating a random orthogonal vector
-				Vector3 bulletDirection = Vector3.zero;
+				Vector3 bulletDirection = attackTargetDirection;
 				if(!pinpoint){
 					Vector3 orthog = Vector3.Cross(attackTargetDirection, Vector3.up);
 					bulletDirection = attackTargetDirection + Mathf.Sin(Random.Range(-coneAngle, coneAngle)) * orthog;

@@ -94,6 +94,15 @@ public class CharacterTests
 		Assert.Equal(380 + given, me.experience);
 		Assert.Equal(2, me.level);
 		Assert.Equal(2, me.unusedSkillPoints);
+
+		// a shot that is both pinpoint and piercing still flies at the zombie and hurts it
+		Weapon gun = me.GetWeapon();
+		gun.pinpointChance = gun.piercingChance = 1;
+		zombie = Zombie(new Vector3(5, 0, 0));
+		float health = Status(zombie).health;
+		Click(KeyCode.Mouse1, zombie.transform.position + Vector3.up);
+		Host.Run(1f);
+		Assert.True(zombie == null || Status(zombie).health < health);
 	}
 
 	[Fact]
