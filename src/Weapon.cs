@@ -281,7 +281,7 @@ public class Weapon : MonoBehaviour
 						Physics.Raycast(weaponObject.transform.position + new Vector3(0, 20, 0), new Vector3(0, -1, 0), out hitInfo, 30, enemyMask);
 
 					if(hitInfo.transform){
-						bulletDestination = launchRef.transform.position + bulletDirection.normalized * hitInfo.distance;
+						bulletDestination = launchRef.transform.position + bulletDirection.normalized * (hitInfo.point - weaponObject.transform.position).magnitude;
 
 						targetStatus = hitInfo.transform.GetComponent(typeof(CharacterStatus)) as CharacterStatus;
 						if(targetStatus && Random.value < accuracy){
