@@ -244,9 +244,9 @@ public class RagdollController : MonoBehaviour
 
         int index = UnityEngine.Random.Range(0,4);
         if(c != null) StartCoroutine(c.SeverData(animName, animTime, sourceLocation, index));
-        if(index < limbs.Length) limbs[index].localScale = new Vector3(0,0,0);
+        if(index < limbs.Length && limbs[index] != null) limbs[index].localScale = new Vector3(0,0,0);
         GameObject severSplatter = (GameObject)Resources.Load("DeathPrefabs/SeverBlood");
-        if(severSplatter != null){
+        if(severSplatter != null && index < limbs.Length && limbs[index] != null){
             GameObject severInst = (GameObject)Instantiate(severSplatter, limbs[index].position, Quaternion.identity);
             severInst.transform.parent = limbs[index];
         }

@@ -196,6 +196,12 @@ public class CharacterTests
 		Assert.NotEqual(0, Count("FreezeDeath(Clone)"));
 		Kill(Zombie(new Vector3(20, 0, 0)), DamageType.Explosive);
 		Assert.Equal(5, Count("Severed Limb(Clone)"));
+
+		// a body that lists no limbs of its own is still cut and still leaves its blood pool
+		body.limbs = new Transform[0];
+		int pools = Count("BloodPool(Clone)");
+		Kill(Zombie(new Vector3(20, 0, 0)), DamageType.Melee);
+		Assert.Equal(pools + 1, Count("BloodPool(Clone)"));
 	}
 
 	[Fact]
