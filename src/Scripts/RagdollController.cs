@@ -240,7 +240,7 @@ public class RagdollController : MonoBehaviour
         GameObject sever = (GameObject)Instantiate(deathPrefab, transform.position, transform.rotation);
         RagdollController c = (RagdollController)sever.GetComponent(typeof(RagdollController));
 
-        c.GrowthData(growthData);
+        if(c != null) c.GrowthData(growthData);
 
         int index = UnityEngine.Random.Range(0,4);
         if(c != null) StartCoroutine(c.SeverData(animName, animTime, sourceLocation, index));
@@ -293,7 +293,7 @@ public class RagdollController : MonoBehaviour
         //After the data is obtained, we need to sever the limb
         Transform limb = limbs[limbIndex];
         Rigidbody rigidbody = (Rigidbody)limb.GetComponentInChildren(typeof(Rigidbody));
-        rigidbody.angularDrag = 1.0f;
+        if(rigidbody != null) rigidbody.angularDrag = 1.0f;
         limb.transform.parent = null;
 
         //Blow it to pieces with the damage location
