@@ -187,7 +187,7 @@ public class RagdollController : MonoBehaviour
                     fixedJoint.gameObject.transform.localPosition = pos;
                     fixedJoint.gameObject.transform.localRotation = rot;
                     GameObject freeze = (GameObject)Resources.Load("DeathPrefabs/FreezeDeath");
-                    if(freeze != null)
+                    if(freeze != null && j == 0)
                     {
                         GameObject freezeInst = (GameObject)Instantiate(freeze, chestAttachment.position, Quaternion.identity);
                         freezeInst.transform.parent = chestAttachment;
