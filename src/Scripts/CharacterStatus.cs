@@ -1620,7 +1620,7 @@ public class CharacterStatus : MonoBehaviour
 				if (bloodPrefabDirectional)
 				{
 					GameObject newTrail = Instantiate(bloodPrefabDirectional,
-					tempTransformClient.position, Quaternion.FromToRotation(tempTransformClient.position - sourceLocation, Vector3.forward)) as GameObject;
+					tempTransformClient.position, Quaternion.FromToRotation(Vector3.forward, tempTransformClient.position - sourceLocation)) as GameObject;
 					newTrail.transform.parent = tempTransformClient;
 					ScaleBuffDisplay(newTrail);
 					MasterAudio.PlaySound3DAtVector3AndForget(deathSoundGroup[0], transform.position);

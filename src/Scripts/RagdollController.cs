@@ -75,7 +75,7 @@ public class RagdollController : MonoBehaviour
                 {
                     GameObject splatter = (GameObject)Resources.Load("DeathPrefabs/BloodSplatterLong");
                     if(splatter != null){
-                        GameObject spInst = (GameObject)Instantiate(splatter, chestAttachment.position, Quaternion.FromToRotation(chestAttachment.position-sourceLocation, Vector3.forward));
+                        GameObject spInst = (GameObject)Instantiate(splatter, chestAttachment.position, Quaternion.FromToRotation(Vector3.forward, chestAttachment.position-sourceLocation));
                         spInst.transform.parent = chestAttachment;
                     }
                     MasterAudio.PlaySound3DAtVector3AndForget(deathSoundGroup[1], transform.position);
