@@ -2452,7 +2452,7 @@ public class CharacterStatus : MonoBehaviour
 						if (bBuff.type != resp) continue;
 						yield return StartCoroutine(HandleBuffResponse(bBuff, target, buffTemp.level));
 						if (bBuff.shouldRemove)
-							buffsToRemove.Add(j);	
+							buffsToRemove.Add(buffTemp);	
 					}
 			}
 		// untimed effects
@@ -2479,12 +2479,12 @@ public class CharacterStatus : MonoBehaviour
 	
 	public IEnumerator ResponseRemove()
 	{
-		yield return typeof(WaitForEndOfFrame);
+		yield return new WaitForEndOfFrame();
 		if (buffsToRemove.length <= 0) yield break;
-		buffsToRemove.Sort();
 		
-		for (int i = buffsToRemove.length - 1; i >= 0; i--)
-			RemoveBuff((int)buffsToRemove[i]);
+		for (int i = activeBuffs.length - 1; i >= 0; i--)
+			foreach (object buffTemp in buffsToRemove)
+				if (activeBuffs[i] == buffTemp) { RemoveBuff(i); break; }
 		
 		buffsToRemove.Clear();
 	}

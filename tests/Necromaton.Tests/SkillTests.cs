@@ -356,6 +356,16 @@ public class SkillTests
 		Add(status, BuffID.MarineCripplingShot, 60);
 		Add(status, BuffID.BlackOpsDispel, 60);
 		Assert.False(status.HasBuff(BuffID.MarineCripplingShot));
+
+		// two bites in one frame take the cloak off once, and the buff added after it stays
+		Add(status, BuffID.Cloak, 60);
+		Add(status, BuffID.ReserveBattery, 60);
+		GameObject biter = Zombie(avatar.transform.position + new Vector3(0, 0, 30)).gameObject;
+		status.StartCoroutine(status.ChangeVital(2, -1, biter, 0, biter.transform.position, avatar.transform.position, (int)DamageType.Bite));
+		status.StartCoroutine(status.ChangeVital(2, -1, biter, 0, biter.transform.position, avatar.transform.position, (int)DamageType.Bite));
+		Host.Run(0.2f);
+		Assert.False(status.HasBuff(BuffID.Cloak));
+		Assert.True(status.HasBuff(BuffID.ReserveBattery));
 	}
 
 	[Fact]
