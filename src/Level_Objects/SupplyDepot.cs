@@ -64,6 +64,10 @@ public class SupplyDepot : MonoBehaviour {
         if (poweringNode && poweringNode.isOn) {
 
             if (Time.time > itemSpawnTimer) {
+                if (Network.isClient) {
+                    return;
+                }
+
                 networkView.RPC("ResetTimer", RPCMode.All);
 
                 foreach (Transform loc in itemSpawnLocations) {

@@ -152,6 +152,42 @@ public class ScenarioTests
 		Assert.Equal(2, spawned());
 	}
 
+	[Fact]
+	public void J38_OnAClientTheDepotCountsDownAndLeavesTheSpawningToTheServer ()
+	{
+		// A client of a started game, joined from the menu's list; the server's calls are played to it.
+		Game.Start();
+		MasterServer.RegisterHost(NetworkLevelLoad.networkLevelLoad.gameTypeName, "Their game", "City\n1\nThem\n40\n1\n1\n1\n");
+		Game.Click("Refresh");
+		Host.Step();
+		((GUIGameListEntry)Object.FindObjectOfType(typeof(GUIGameListEntry))).SendMessage("OnClick");
+		Host.Run(3f);
+		Assert.True(Network.isClient);
+		LevelManager.levelManager.networkView.RPC("StartLevelRPC", RPCMode.All, 1);
+		PowerNode node = null;
+		SupplyDepot depot = null;
+		Host.Build(() => {
+			node = (PowerNode)Builder.Obj("Power Node", null, typeof(NetworkView), typeof(BoxCollider), typeof(SwitchTrigger), typeof(PowerNode)).GetComponent(typeof(PowerNode));
+			node.lightHandler = (LightHandler)Builder.Obj("Lights", node.transform, typeof(LightHandler), typeof(Light)).GetComponent(typeof(LightHandler));
+			depot = Builder.Add<SupplyDepot>("Supply Depot", null);
+			depot.itemPrefab = (GameObject)Resources.Load("Items/Gear/Green/BasicBoots");
+			depot.itemSpawnPeriod = 2;
+			depot.itemSpawnLocations = new[] { Builder.Obj("Spot", depot.transform).transform };
+			depot.itemSpawnLocations[0].position = new Vector3(20, 0, 60);
+			depot.timerText = Builder.Add<TextMesh>("Timer", depot.transform);
+		});
+		Host.Step();
+		// The server makes the node the depot's sink and powers it.
+		node.networkView.RPC("SetSink", RPCMode.All);
+		depot.networkView.RPC("SetNodes", RPCMode.All, node.networkView.viewID);
+		node.networkView.RPC("TurnOnRPC", RPCMode.All, true);
+		Host.Run(1f);
+		Assert.Equal("1", depot.timerText.text);
+		// Its period runs out: the server spawns the item and resets the timer, the client does neither.
+		Host.Run(2f);
+		Assert.Empty(System.Array.FindAll(Object.FindObjectsOfType(typeof(Item)), i => ((Item)i).transform.position.z == 60));
+	}
+
 	// The avatar uses an item of its backpack where it stands, as its input does.
 	static void Use (GameObject avatar, string tooltipKey)
 	{
