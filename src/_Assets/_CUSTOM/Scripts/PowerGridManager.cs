@@ -26,7 +26,10 @@ public class PowerGridManager : MonoBehaviour
 		powerGridManager = this;
 		
 		if(Network.isClient)
+		{
+			gridReady = true;
 			return;
+		}
 			
 		gridReady = false;
 		
