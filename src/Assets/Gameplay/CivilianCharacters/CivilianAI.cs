@@ -268,7 +268,7 @@ public class CivilianAI : GenericListener
 		{
 			speechBubble.active = true;
 			Quaternion bubbleRot = speechBubble.transform.rotation;
-			bubbleRot.y = 0;
+			bubbleRot.eulerAngles = new Vector3(bubbleRot.eulerAngles.x, 0, bubbleRot.eulerAngles.z);
 			speechBubble.transform.rotation = bubbleRot;
 		}
 	}
