@@ -339,7 +339,7 @@ public class VTOLManager : GenericListener
 					{
 						((CivilianAI)((UnityEngine.Component)array2[num]).GetComponent(typeof(CivilianAI))).RescueEffect();
 					}
-					GetComponent<NetworkView>().RPC("LoadPassengersRPC", RPCMode.AllBuffered, ((UnityEngine.Component)array2[num]).networkView.viewID);
+					GetComponent<NetworkView>().RPC("LoadPassengersRPC", RPCMode.All, ((UnityEngine.Component)array2[num]).networkView.viewID);
 					Variables.variables.ModifyAdd("CivEvacCount", (float)1);
 				}
 				if (passengers >= capacity)
