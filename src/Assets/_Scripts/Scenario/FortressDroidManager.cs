@@ -101,7 +101,7 @@ public class FortressDroidManager : MonoBehaviour
 		UnityScript.Lang.Array plist = LevelManager.levelManager.spawnLocations;
 		for(int i2 = 0; i2 < randomDroidCount; i2++)
 		{
-			int spawnPointIndex = (int)Mathf.Floor(Random.Range(0.0f,plist.length));
+			int spawnPointIndex = (int)Mathf.Floor(Random.Range(0,plist.length));
 			Transform locObject = plist[spawnPointIndex] as Transform;
 			int spawnIndex = Random.Range(0, repairDroidPrefabs.Length);
 			Network.Instantiate(repairDroidPrefabs[spawnIndex],locObject.position, Quaternion.identity,0);
