@@ -80,7 +80,8 @@ public class BFGTransport : MonoBehaviour{
 		}
 		else if (repairing){
 			//Go back to following the route.
-			status.CommandMoveTarget(rallyPoints[currentRallyPoint].position);
+			if (currentRallyPoint < rallyPoints.Length)
+				status.CommandMoveTarget(rallyPoints[currentRallyPoint].position);
 			repairing = false;
 			if(EnemyAI.globalAgroTarget == null)
 				EnemyAI.globalAgroTarget = gameObject;
