@@ -79,7 +79,7 @@ public class DebrisManager : GenericListener
 				}
 				else
 				{
-					networkView.RPC("AddExplosive", RPCMode.All);
+					networkView.RPC("AddExplosive", RPCMode.AllBuffered);
 				}
 			}
 		}
