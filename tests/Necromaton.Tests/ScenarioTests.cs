@@ -150,11 +150,7 @@ public class ScenarioTests
 		Host.Run(5f);
 		Assert.True(depot.poweringNode.isOn);
 		Assert.Equal(2, spawned());
-	}
 
-	[Fact]
-	public void J38_OnAClientTheDepotCountsDownAndLeavesTheSpawningToTheServer ()
-	{
 		// A client of a started game, joined from the menu's list; the server's calls are played to it.
 		Game.Start();
 		MasterServer.RegisterHost(NetworkLevelLoad.networkLevelLoad.gameTypeName, "Their game", "City\n1\nThem\n40\n1\n1\n1\n");
@@ -165,7 +161,6 @@ public class ScenarioTests
 		Assert.True(Network.isClient);
 		LevelManager.levelManager.networkView.RPC("StartLevelRPC", RPCMode.All, 1);
 		PowerNode node = null;
-		SupplyDepot depot = null;
 		Host.Build(() => {
 			node = (PowerNode)Builder.Obj("Power Node", null, typeof(NetworkView), typeof(BoxCollider), typeof(SwitchTrigger), typeof(PowerNode)).GetComponent(typeof(PowerNode));
 			node.lightHandler = (LightHandler)Builder.Obj("Lights", node.transform, typeof(LightHandler), typeof(Light)).GetComponent(typeof(LightHandler));
@@ -185,7 +180,7 @@ public class ScenarioTests
 		Assert.Equal("1", depot.timerText.text);
 		// Its period runs out: the server spawns the item and resets the timer, the client does neither.
 		Host.Run(2f);
-		Assert.Empty(System.Array.FindAll(Object.FindObjectsOfType(typeof(Item)), i => ((Item)i).transform.position.z == 60));
+		Assert.Equal(0, spawned());
 	}
 
 	// The avatar uses an item of its backpack where it stands, as its input does.
