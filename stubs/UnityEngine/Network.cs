@@ -30,9 +30,11 @@ namespace UnityEngine
 		public override string ToString () { return index.ToString(); }
 	}
 
+	// The info of an RPC: when it was sent and the peer that sent it (the default is the server, player 0).
 	public struct NetworkMessageInfo
 	{
 		public double timestamp;
+		public NetworkPlayer sender;
 	}
 
 	// What OnSerializeNetworkView writes, read back in the same order once isWriting is off; nothing

@@ -82,7 +82,8 @@ namespace UnityEngine
 		}
 
 		// Calls the [RPC] method of that name whose parameters take the arguments on every script of
-		// this object; a trailing NetworkMessageInfo parameter gets the info of the call.
+		// this object; a trailing NetworkMessageInfo parameter gets the info of the call, whose sender
+		// is this process's player, the peer that made the call.
 		void Receive (string name, object[] args)
 		{
 			bool received = false;
@@ -98,6 +99,7 @@ namespace UnityEngine
 						args.CopyTo(a, 0);
 						NetworkMessageInfo info = new NetworkMessageInfo();
 						info.timestamp = Network.time;
+						info.sender = Network.player;
 						a[args.Length] = info;
 					}
 					Engine.Call(mb, m, a);

@@ -77,6 +77,15 @@ public class CharacterTests
 		Assert.True(me.isChanneling());
 		Assert.Equal(held, avatar.transform.position);
 		Assert.Equal("idle", Anim(avatar));
+
+		// Another player's avatar takes its moves from that player only.
+		GameObject friend = (GameObject)Network.Instantiate(Resources.Load("Characters/Heroes/Demo"), avatar.transform.position + new Vector3(0, 0, 6.5f), Quaternion.identity, 0);
+		Status(friend).networkPlayer = Host.ConnectPlayer();
+		Host.Step();
+		Vector3 at = friend.transform.position;
+		friend.networkView.RPC("SendUserInput", RPCMode.Server, (int)InputKey.RightButton, true, at + new Vector3(6, 0, 3), Camera.main.transform.position, Status(friend).networkPlayer, NetworkViewID.unassigned);
+		Host.Run(2f);
+		Assert.Equal(at, friend.transform.position);
 	}
 
 	[Fact]
@@ -280,6 +289,12 @@ public class CharacterTests
 	public void J28_TheBotKeysTurnTheCameraAndTheLandMineArmsUncloaksAndBlowsOnADoubleClick ()
 	{
 		GameObject mine = Cast(1, new Vector3(0, 0, -4), typeof(LandMine));
+		NetworkPlayer demo = Status(mine).networkPlayer;
+		Status(mine).networkPlayer = Host.ConnectPlayer();
+		mine.networkView.RPC("SendUserInput", RPCMode.Server, 1, mine.transform.position, Camera.main.transform.position, Status(mine).networkPlayer, NetworkViewID.unassigned);
+		Host.Run(0.5f);
+		Assert.True(mine);
+		Status(mine).networkPlayer = demo;
 		Host.KeyDown(KeyCode.V);
 		Press(KeyCode.S);
 		Host.KeyUp(KeyCode.V);

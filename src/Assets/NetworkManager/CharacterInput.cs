@@ -468,10 +468,11 @@ public class CharacterInput : MonoBehaviour
 		}
 	}
 	
+	//only the owner's input is taken; a direct call on the server has the server as its sender
 	[RPC]
-	public virtual void SendUserInput(int inputKey, bool keyUp, Vector3 mousePoint, Vector3 cameraPoint, NetworkPlayer networkPlayer, NetworkViewID selectedObjectNVID)
+	public virtual void SendUserInput(int inputKey, bool keyUp, Vector3 mousePoint, Vector3 cameraPoint, NetworkPlayer networkPlayer, NetworkViewID selectedObjectNVID, NetworkMessageInfo info = new NetworkMessageInfo())
 	{
-		if (Network.isClient)
+		if (Network.isClient || info.sender != status.networkPlayer)
 			return;
 		
 		GameObject selectedObject = null;
@@ -829,10 +830,10 @@ public class CharacterInput : MonoBehaviour
 	}
 	
 	[RPC]
-	public virtual void RightClickMinimap(Vector3 mousePoint)
+	public virtual void RightClickMinimap(Vector3 mousePoint, NetworkMessageInfo info = new NetworkMessageInfo())
 	{
-		//clients should never call this
-		if (Network.isClient)
+		//clients should never call this, and only the owner moves the unit
+		if (Network.isClient || info.sender != status.networkPlayer)
 			return;
 		
 		status.CommandMoveTarget(mousePoint);

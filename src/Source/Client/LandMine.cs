@@ -97,10 +97,11 @@ public class LandMine : MonoBehaviour
             networkView.RPC("SendUserInput", RPCMode.Server, new object[]{inputKey, inputPoint, position, player, viewID});
     }
 
+    // only the owner's input is taken; a direct call on the server has the server as its sender
     [RPC()]
-    public void SendUserInput(int inputKey, Vector3 mousePoint, Vector3 cameraPoint, NetworkPlayer networkPlayer, NetworkViewID selectedObjectNVID)
+    public void SendUserInput(int inputKey, Vector3 mousePoint, Vector3 cameraPoint, NetworkPlayer networkPlayer, NetworkViewID selectedObjectNVID, NetworkMessageInfo info = new NetworkMessageInfo())
     {
-        if (Network.isClient)
+        if (Network.isClient || info.sender != status.networkPlayer)
             return;
         GameObject gameObject = null;
         if (selectedObjectNVID != NetworkViewID.unassigned)
