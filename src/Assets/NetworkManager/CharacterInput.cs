@@ -477,7 +477,7 @@ public class CharacterInput : MonoBehaviour
 		
 		GameObject selectedObject = null;
 		
-		if (selectedObjectNVID != NetworkViewID.unassigned)
+		if (selectedObjectNVID != NetworkViewID.unassigned && NetworkView.Find(selectedObjectNVID))
 			selectedObject = NetworkView.Find(selectedObjectNVID).gameObject;
 		
 		if (inputKey == (int)InputKey.RHoldSkill)

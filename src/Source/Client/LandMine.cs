@@ -104,7 +104,7 @@ public class LandMine : MonoBehaviour
         if (Network.isClient || info.sender != status.networkPlayer)
             return;
         GameObject gameObject = null;
-        if (selectedObjectNVID != NetworkViewID.unassigned)
+        if (selectedObjectNVID != NetworkViewID.unassigned && NetworkView.Find(selectedObjectNVID))
             gameObject = NetworkView.Find(selectedObjectNVID).gameObject;
         int input = inputKey;
         if (input == 14)
