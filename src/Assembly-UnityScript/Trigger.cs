@@ -314,7 +314,7 @@ public class Trigger : UnityEngine.MonoBehaviour
                 }
                 int state = (int)action.argFloat[0];
                 SwitchTrigger switchTrigger = (SwitchTrigger)action.argGO[0].GetComponent(typeof(SwitchTrigger));
-                if (unit.GetComponent(typeof(UnityEngine.NetworkView)))
+                if (unit && unit.GetComponent(typeof(UnityEngine.NetworkView)))
                 {
                     switchTrigger.SwitchRPC(state, ((UnityEngine.NetworkView)unit.GetComponent(typeof(UnityEngine.NetworkView))).viewID);
                 }
@@ -394,7 +394,10 @@ public class Trigger : UnityEngine.MonoBehaviour
                 }
                 foreach (UnityEngine.GameObject go in action.argGO)
                 {
-                    go.SendMessage(action.argString, UnityEngine.SendMessageOptions.DontRequireReceiver);
+                    if (go)
+                    {
+                        go.SendMessage(action.argString, UnityEngine.SendMessageOptions.DontRequireReceiver);
+                    }
                 }
             }
             else if (type == TriggerActionType.StartTimer)

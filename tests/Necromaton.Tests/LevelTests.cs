@@ -160,7 +160,7 @@ public class LevelTests
 	public void J13_TriggersActOnTheirEventWhenTheirConditionsHold ()
 	{
 		GameObject avatar = Game.Play();
-		SwitchTrigger lever = null;
+		SwitchTrigger lever = null, valve = null;
 		Variable counter = null;
 		GameObject gate = null;
 		Host.Build(() => {
@@ -175,7 +175,13 @@ public class LevelTests
 			low.argGO = new GameObject[] { counter.gameObject };
 			low.argFloat = new float[] { 1 };
 			Trigger(lever.gameObject, TriggerEventType.SwitchActivated, 0, new[] { on, low }, Act(TriggerActionType.VariableAddFloat, 2, counter.gameObject), Act(TriggerActionType.EnableObject, 0, gate));
-			Trigger(Builder.Obj("Clock", null), TriggerEventType.TimeElapsed, 60, new TriggerCondition[0], Act(TriggerActionType.VariableMultiplyFloat, 3, counter.gameObject)).oneShot = true;
+			valve = Builder.Add<SwitchTrigger>("Valve", null);
+			TriggerAction open = Act(TriggerActionType.EnableObject, 0, gate);
+			open.argBool = true;
+			GameObject alarm = Trigger(Builder.Obj("Alarm", null), TriggerEventType.TimerExpired, 0, new TriggerCondition[0], open).gameObject;
+			TriggerAction ring = Act(TriggerActionType.SendMessage, 0, alarm, null);
+			ring.argString = "TimerExpired";
+			Trigger(Builder.Obj("Clock", null), TriggerEventType.TimeElapsed, 60, new TriggerCondition[0], Act(TriggerActionType.Switch, 1, valve.gameObject), ring, Act(TriggerActionType.VariableMultiplyFloat, 3, counter.gameObject)).oneShot = true;
 		});
 		Host.Step();
 		lever.SwitchingSequence(avatar, avatar.networkView.viewID);
@@ -190,6 +196,8 @@ public class LevelTests
 		Level.startTime -= 60;
 		Host.Run(1f);
 		Assert.Equal(6f, counter.variable);
+		Assert.Equal(1, valve.GetState());
+		Assert.True(gate.activeSelf);
 	}
 
 	[Fact]
