@@ -265,15 +265,14 @@ public class LevelTests
 		});
 		Host.Step();
 		Assert.Equal(Difficulty.Easy, Level.difficulty);
-		Assert.Equal(plain.maxHealth * 0.6f, scaled.maxHealth, 3);
-		Assert.Equal(Damage(plain) * 0.3f, Damage(scaled), 3);
+		Assert.Equal(plain.maxHealth * 0.6f * 1.5f, scaled.maxHealth, 3);
+		Assert.Equal(Damage(plain) * 0.3f * 1.15f, Damage(scaled), 3);
 		Assert.Equal(plain.experienceGiven * 4, scaled.experienceGiven);
 
-		float health = scaled.maxHealth, damage = Damage(scaled);
 		NetworkLevelLoad.networkLevelLoad.SendMessage("OnPlayerDisconnected", them);
 		Host.Run(3f);
-		Assert.Equal(health / 1.9f * 1.5f, scaled.maxHealth, 3);
-		Assert.Equal(damage / 1.3f * 1.15f, Damage(scaled), 3);
+		Assert.Equal(plain.maxHealth * 0.6f, scaled.maxHealth, 3);
+		Assert.Equal(Damage(plain) * 0.3f, Damage(scaled), 3);
 	}
 
 	[Fact]

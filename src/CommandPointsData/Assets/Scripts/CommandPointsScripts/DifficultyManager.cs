@@ -27,6 +27,7 @@ public class DifficultyManager : MonoBehaviour
 		status = (CharacterStatus)GetComponent(typeof(CharacterStatus));
 		
 		ScaleDifficulty();
+		ScalePlayers();
 		
 		previousPlayerCount = LevelManager.levelManager.playerList.length;
 	}
@@ -63,10 +64,10 @@ public class DifficultyManager : MonoBehaviour
 	public virtual void ScalePlayers()
 	{
 		int playerCount = LevelManager.levelManager.playerList.length;
-		ScaleHealth(1f/(((float)playersHealth[Mathf.Clamp(previousPlayerCount, 0, playersHealth.Length - 1)])));
-		ScaleDamage(1f/(((float)playersDamage[Mathf.Clamp(previousPlayerCount, 0, playersDamage.Length - 1)])));
-		ScaleHealth(((float)playersHealth[Mathf.Clamp(playerCount, 0, playersHealth.Length - 1)]));
-		ScaleDamage(((float)playersDamage[Mathf.Clamp(playerCount, 0, playersDamage.Length - 1)]));
+		ScaleHealth(1f/(((float)playersHealth[Mathf.Clamp(previousPlayerCount - 1, 0, playersHealth.Length - 1)])));
+		ScaleDamage(1f/(((float)playersDamage[Mathf.Clamp(previousPlayerCount - 1, 0, playersDamage.Length - 1)])));
+		ScaleHealth(((float)playersHealth[Mathf.Clamp(playerCount - 1, 0, playersHealth.Length - 1)]));
+		ScaleDamage(((float)playersDamage[Mathf.Clamp(playerCount - 1, 0, playersDamage.Length - 1)]));
 		
 		previousPlayerCount = LevelManager.levelManager.playerList.length;
 	}
