@@ -20,6 +20,17 @@ public class LevelTests
 		Item[] items = (Item[])Object.FindObjectsOfType(typeof(Item));
 		Assert.Equal(4, items.Length);
 		Assert.All(items, i => Assert.Contains(i.transform.position, points));
+
+		// A player who joins while a player stands on every spawn point still comes in, on one of them.
+		NetworkPlayer them = Host.ConnectPlayer();
+		Level.networkView.RPC("AddPlayer", RPCMode.AllBuffered, them, "Them", 1, 1, 0, 0, 0);
+		Vector3[] spawns = Tagged("SpawnZombies").Select(p => p.transform.position).ToArray();
+		foreach (Vector3 p in spawns) Network.Instantiate(Resources.Load("Characters/Heroes/Marine"), p, Quaternion.identity, 0);
+		Host.Step();
+		NetworkLevelLoad.networkLevelLoad.networkView.RPC("JoinGameInProgress", RPCMode.Server, them);
+		Host.Step();
+		Assert.StartsWith("Demo", Level.FindPlayer(them).avatar.name);
+		Assert.Contains(Level.FindPlayer(them).avatar.transform.position, spawns);
 	}
 
 	// Into the level of a game hosted at the difficulty chosen in the main menu.

@@ -459,7 +459,7 @@ public class LevelManager : MonoBehaviour
 		if (spawnLocations.length > 0)
 		{
 			var spawnPointIndex = (int) Mathf.Floor(Random.Range(0f, spawnLocations.length));
-			while (true)
+			for (var i = 0; i < 10; i++)
 			{
 				var playerArray = Physics.OverlapSphere(((Transform) spawnLocations[spawnPointIndex]).position, 13, 1 << LayerMask.NameToLayer("PlayersTeam1"));
 				if (playerArray.Length > 0) spawnPointIndex = (int) Mathf.Floor(Random.Range(0f, spawnLocations.length));
