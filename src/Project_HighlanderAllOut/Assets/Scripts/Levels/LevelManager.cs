@@ -878,6 +878,7 @@ public class LevelManager : MonoBehaviour
 					if (o.displayVariableLimit.Length > 0 && o.displayVariableLimit[jv] > 0)
 					{
 						vk = o.variableKey;
+						s = o.textDisplay;
 						if (Variables.variables.vars.ContainsKey(vk)) s = o.textDisplay + " (" + Variables.variables.vars[vk] + "/" + o.displayVariableLimit[jv] + ")";
 						else Debug.Log("variable key " + vk + " not found");
 					}
@@ -896,6 +897,7 @@ public class LevelManager : MonoBehaviour
 					if (o.displayVariableLimit.Length > 0 && o.displayVariableLimit[jv] > 0)
 					{
 						vk = o.variableKey;
+						s = o.textDisplay;
 						if (Variables.variables.vars.ContainsKey(vk)) s = o.textDisplay + " (" + Variables.variables.vars[vk] + "/" + o.displayVariableLimit[jv] + ")";
 						else Debug.Log("variable key " + vk + " not found");
 					}
@@ -914,6 +916,7 @@ public class LevelManager : MonoBehaviour
 					if (o.displayVariableLimit.Length > 0 && o.displayVariableLimit[jv] > 0)
 					{
 						vk = o.variableKey;
+						s = o.textDisplay;
 						if (Variables.variables.vars.ContainsKey(vk)) s = o.textDisplay + " (" + Variables.variables.vars[vk] + "/" + o.displayVariableLimit[jv] + ")";
 						else Debug.Log("variable key " + vk + " not found");
 					}
@@ -1159,6 +1162,7 @@ public class LevelManager : MonoBehaviour
 			var sgv = (SoundGroupVariation) v.GetComponent(typeof(SoundGroupVariation));
 			foreach (var tr in _transforms)
 			{
+				if (tr == null) continue;
 				var id = tr.gameObject.GetInstanceID();
 				if (sgv.gameObject.name == clipName + id)
 				{
@@ -1174,9 +1178,9 @@ public class LevelManager : MonoBehaviour
 
 					if (_transforms.Length > i)
 					{
-						sgv.transform.position = _transforms[i].position;
-						if (follow) sgv.ObjectToFollow = _transforms[i];
-						sgv.Play(null, volume, new SoundGroupVariation.PlaySoundParams("Level_Ambience", volume, 1, null, _transforms[i], follow));
+						sgv.transform.position = tr.position;
+						if (follow) sgv.ObjectToFollow = tr;
+						sgv.Play(null, volume, new SoundGroupVariation.PlaySoundParams("Level_Ambience", volume, 1, null, tr, follow));
 					}
 					src.loop = true;
 					i++;
