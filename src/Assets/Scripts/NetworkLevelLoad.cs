@@ -100,7 +100,7 @@ public class NetworkLevelLoad : MonoBehaviour {
 			{
 				int whoCares = 0;
 				for(var x = 0; x < keyBindings.Length; x++)
-					if(keyBindings[x] != KeyCode.None && keyBindings[x] == Event.current.keyCode)
+					if(x != keyToChange && keyBindings[x] != KeyCode.None && keyBindings[x] == Event.current.keyCode)
 					{
 						whoCares = x;
 						break;
@@ -496,7 +496,8 @@ public class NetworkLevelLoad : MonoBehaviour {
 			Network.RemoveRPCs(player, 0);
 			Network.DestroyPlayerObjects(player);
 		}
-		LevelManager.levelManager.GetComponent<NetworkView>().RPC("RemovePlayer", RPCMode.AllBuffered, player);
+		if(LevelManager.levelManager)
+			LevelManager.levelManager.GetComponent<NetworkView>().RPC("RemovePlayer", RPCMode.AllBuffered, player);
 	}
 
 	public virtual void OnConnectedToServer()
