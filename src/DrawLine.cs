@@ -5,31 +5,31 @@ public class DrawLine : MonoBehaviour {
 	[System.NonSerialized]
 	static public Texture2D lineTex;
 	
-	public static void adn(Rect rect) {
-		adn(rect, GUI.contentColor, 1.0f);
+	public static void Draw(Rect rect) {
+		Draw(rect, GUI.contentColor, 1.0f);
 	}
-	public static void adn(Rect rect, Color color) {
-		adn(rect, color, 1.0f);
+	public static void Draw(Rect rect, Color color) {
+		Draw(rect, color, 1.0f);
 	}
-	public static void adn(Rect rect, float width) {
-		adn(rect, GUI.contentColor, width);
+	public static void Draw(Rect rect, float width) {
+		Draw(rect, GUI.contentColor, width);
 	}
-	public static void adn(Rect rect, Color color, float width) {
+	public static void Draw(Rect rect, Color color, float width) {
 		Vector2 pointA = new Vector2(rect.x, rect.y);
 		Vector2 pointB = new Vector2(rect.x + rect.width, rect.y + rect.height);
 		
-		adn(pointA, pointB, color, width);	
+		Draw(pointA, pointB, color, width);	
 	}
-	public static void adn(Vector2 pointA, Vector2 pointB) {
-		adn(pointA, pointB, GUI.contentColor, 1.0f);
+	public static void Draw(Vector2 pointA, Vector2 pointB) {
+		Draw(pointA, pointB, GUI.contentColor, 1.0f);
 	}
-	public static void adn(Vector2 pointA, Vector2 pointB, Color color) {
-		adn(pointA, pointB, color, 1.0f);
+	public static void Draw(Vector2 pointA, Vector2 pointB, Color color) {
+		Draw(pointA, pointB, color, 1.0f);
 	}
-	public static void adn(Vector2 pointA, Vector2 pointB, float width) {
-		adn(pointA, pointB, GUI.contentColor, width);
+	public static void Draw(Vector2 pointA, Vector2 pointB, float width) {
+		Draw(pointA, pointB, GUI.contentColor, width);
 	}
-	public static void adn(Vector2 pointA, Vector2 pointB, Color color, float width) {
+	public static void Draw(Vector2 pointA, Vector2 pointB, Color color, float width) {
 		Matrix4x4 matrix = GUI.matrix;
 		GUI.matrix = Matrix4x4.identity;
 		

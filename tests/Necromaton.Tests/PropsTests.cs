@@ -121,7 +121,7 @@ public class PropsTests
 		Assert.True(open.enabled && open.speed == 2 && open.wrapMode == WrapMode.ClampForever && open.time > open.length);
 		// A line drawn on the screen leaves the GUI's colour and matrix as they were.
 		Color color = GUI.color;
-		DrawLine.adn(new Vector2(10, 10), new Vector2(40, 50), Color.red, 2);
+		DrawLine.Draw(new Vector2(10, 10), new Vector2(40, 50), Color.red, 2);
 		Assert.Equal(color, GUI.color);
 		Assert.Equal(Matrix4x4.identity, GUI.matrix);
 	}
