@@ -30,33 +30,33 @@ using System.Collections;
 			}
 		}
 		
-		string chatConent = null;
+		string chatContent = null;
 		UnityScript.Lang.Array chatEntries = LevelManager.levelManager.chatEntries;
 		for (int i = chatEntries.length - 1; i >= 0; i--){
 			ChatLine chatLine = (ChatLine)chatEntries[i];
 			switch (chatLine.senderColor){
-				case 0:
-					chatConent += "[00FF00]"; //Green
+				case (int)TeamColor.Green:
+					chatContent += "[00FF00]"; //Green
 					break;
-				case 1:
-					chatConent += "[FFFF00]"; //Yellow
+				case (int)TeamColor.Yellow:
+					chatContent += "[FFFF00]"; //Yellow
 					break;
-				case 2:
-					chatConent += "[0000FF]"; //Blue
+				case (int)TeamColor.Blue:
+					chatContent += "[0000FF]"; //Blue
 					break;
-				case 3:
-					chatConent += "[FF0000]"; //Red
+				case (int)TeamColor.Red:
+					chatContent += "[FF0000]"; //Red
 					break;
-				case 4:
+				case (int)TeamColor.White:
 				
 				default:
-					chatConent += "[FFFFFF]";
+					chatContent += "[FFFFFF]";
 					break;
 			}  
-			chatConent += chatLine.senderName + "[-]:  " + chatLine.chatString + "\n";
+			chatContent += chatLine.senderName + "[-]:  " + chatLine.chatString + "\n";
 		}
 		
-		log.text = chatConent;
+		log.text = chatContent;
 	}
 	
 	public void OnSubmit(){
