@@ -94,13 +94,13 @@ public class CursorGUI : MonoBehaviour
 				break;
 			// direction tracking, locking to max range
 			case CursorType.LineAOELockDist:
-				LineRenderer lineInfoLineAOSLockDist = GetComponentInChildren(typeof(LineRenderer)) as LineRenderer;
-				if (lineInfoLineAOSLockDist && owner)
+				LineRenderer lineInfoLineAOELockDist = GetComponentInChildren(typeof(LineRenderer)) as LineRenderer;
+				if (lineInfoLineAOELockDist && owner)
 				{
-					Vector3 targetPointDirLineAOSLockDist = new Vector3(targetPoint.x, 0, targetPoint.z) - new Vector3(owner.transform.position.x, 0, owner.transform.position.z);
-					lineInfoLineAOSLockDist.SetPosition(0, owner.transform.position);
-					lineInfoLineAOSLockDist.SetPosition(1, owner.transform.position + targetPointDirLineAOSLockDist.normalized * range);
-					lineInfoLineAOSLockDist.SetColors(new Color(1,1,1, 0.25f + 0.25f * Mathf.Sin(animationSpeed * Time.time)), new Color(1,1,1, 0.25f - 0.25f * Mathf.Sin(animationSpeed * Time.time)));
+					Vector3 targetPointDirLineAOELockDist = new Vector3(targetPoint.x, 0, targetPoint.z) - new Vector3(owner.transform.position.x, 0, owner.transform.position.z);
+					lineInfoLineAOELockDist.SetPosition(0, owner.transform.position);
+					lineInfoLineAOELockDist.SetPosition(1, owner.transform.position + targetPointDirLineAOELockDist.normalized * range);
+					lineInfoLineAOELockDist.SetColors(new Color(1,1,1, 0.25f + 0.25f * Mathf.Sin(animationSpeed * Time.time)), new Color(1,1,1, 0.25f - 0.25f * Mathf.Sin(animationSpeed * Time.time)));
 				}
 				break;
 			default:
