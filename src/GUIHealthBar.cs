@@ -10,13 +10,11 @@ public class GUIHealthBar : MonoBehaviour
 
 	public virtual void Set(float health, float maxHealth)
 	{
-		if ((bool)amount)
+		if (amount)
 		{
-			int num = (int)health;
-			int num2 = (int)maxHealth;
-			amount.text = num + " / " + num2;
+			amount.text = (int)health + " / " + (int)maxHealth;
 		}
-		if ((bool)bar)
+		if (bar)
 		{
 			bar.fillAmount = health / maxHealth;
 		}
