@@ -34,16 +34,16 @@ public class GUIItem : MonoBehaviour
 
 	public virtual void Update()
 	{
-		if ((bool)item)
+		if (item)
 		{
 			if (!itemDetected)
 			{
 				itemDetected = true;
-				if ((bool)item.icon)
+				if (item.icon)
 				{
 					((UITexture)GetComponent(typeof(UITexture))).mainTexture = item.icon;
 				}
-				MasterAudio.PlaySoundAndForget("GUI_Other", 1f, null, (float)0, "ItemPickup");
+				MasterAudio.PlaySoundAndForget("GUI_Other", 1f, null, 0, "ItemPickup");
 			}
 			ActiveSkill consActiveSkill = item.consActiveSkill;
 			if (consActiveSkill != null && consActiveSkill.cooldown.Length > 0)
@@ -69,7 +69,7 @@ public class GUIItem : MonoBehaviour
 			((UITexture)GetComponent(typeof(UITexture))).mainTexture = defaultIcon;
 			SetCooldown(-1f);
 			itemCharges.text = string.Empty;
-			MasterAudio.PlaySoundAndForget("GUI_Other", 1f, null, (float)0, "ItemDrop");
+			MasterAudio.PlaySoundAndForget("GUI_Other", 1f, null, 0, "ItemDrop");
 		}
 	}
 
@@ -112,7 +112,7 @@ public class GUIItem : MonoBehaviour
 	{
 		KeyCode[] keyBindings = NetworkLevelLoad.networkLevelLoad.GetKeyBindings();
 		charInput.SetClickBlocker();
-		if (!NetworkLevelLoad.networkLevelLoad.GetRTSControl() && Input.GetKey(keyBindings[2]))
+		if (!NetworkLevelLoad.networkLevelLoad.GetRTSControl() && Input.GetKey(keyBindings[(int)InputKey.S]))
 		{
 			ItemInput(InputKey.RBDropItem);
 		}
@@ -143,21 +143,21 @@ public class GUIItem : MonoBehaviour
 		}
 	}
 
-	public virtual void ItemInput(InputKey ik)
+	public virtual void ItemInput(InputKey key)
 	{
 		if (Network.isServer)
 		{
-			charInput.SendUserInput((int)ik, true, (float)itemIndex * Vector3.one, Camera.main.transform.position, Network.player, NetworkViewID.unassigned);
+			charInput.SendUserInput((int)key, true, itemIndex * Vector3.one, Camera.main.transform.position, Network.player, NetworkViewID.unassigned);
 		}
 		else
 		{
-			charInput.networkView.RPC("SendUserInput", RPCMode.Server, (int)ik, true, (float)itemIndex * Vector3.one, Camera.main.transform.position, Network.player, NetworkViewID.unassigned);
+			charInput.networkView.RPC("SendUserInput", RPCMode.Server, (int)key, true, itemIndex * Vector3.one, Camera.main.transform.position, Network.player, NetworkViewID.unassigned);
 		}
 	}
 
 	public virtual void OnTooltip(bool show)
 	{
-		if (show && (bool)item)
+		if (show && item)
 		{
 			UITooltip.ShowText(item.tooltip);
 		}
