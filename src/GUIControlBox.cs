@@ -51,7 +51,7 @@ public class GUIControlBox : MonoBehaviour
         buttonLabel.text = "???";
         buttonTweener.to=Vector3.one*1.2f;
         ((UIWidget)GetComponent(typeof(UIWidget))).color = Color.red;
-        NetworkLevelLoad.networkLevelLoad.SetKeyBinding(inputKey,0);
+        NetworkLevelLoad.networkLevelLoad.SetKeyBinding(inputKey,KeyCode.None);
         NetworkLevelLoad.networkLevelLoad.keyToChange = (int)inputKey;
     }
     #endregion
@@ -61,7 +61,7 @@ public class GUIControlBox : MonoBehaviour
         if(keyChanging)
         {
             KeyCode key = NetworkLevelLoad.networkLevelLoad.GetKeyBinding(inputKey);
-            if(key!=0)
+            if(key!=KeyCode.None)
             {
                 keyChanging=false;
                 buttonLabel.text = string.Empty+key;
