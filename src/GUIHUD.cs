@@ -238,7 +238,7 @@ public partial class GUIHUD : MonoBehaviour
 	public virtual void Update()
 	{
 		KeyCode[] keyBindings = NetworkLevelLoad.networkLevelLoad.GetKeyBindings();
-		if (Input.GetKeyUp(keyBindings[18]))
+		if (Input.GetKeyUp(keyBindings[(int)InputKey.Tab]))
 		{
 			ExpandHUD(!hudExpanded);
 		}
@@ -246,7 +246,7 @@ public partial class GUIHUD : MonoBehaviour
 		avatarShieldsBar.Set(avatarStatus.shields, avatarStatus.maxShields);
 		avatarEnergyBar.Set(avatarStatus.energy, avatarStatus.maxEnergy);
 		int level = avatarStatus.level;
-		avatarExpBar.Set((float)(avatarStatus.experience - avatarStatus.levelUpPoints[level - 1]), (float)(avatarStatus.levelUpPoints[level] - avatarStatus.levelUpPoints[level - 1]));
+		avatarExpBar.Set(avatarStatus.experience - avatarStatus.levelUpPoints[level - 1], avatarStatus.levelUpPoints[level] - avatarStatus.levelUpPoints[level - 1]);
 		levelLabel.text = string.Empty + level;
 		Weapon weapon = avatarStatus.GetWeapon();
 		CharacterMover mover = avatarStatus.GetMover();
@@ -255,7 +255,7 @@ public partial class GUIHUD : MonoBehaviour
 		statsLabels[2].text = string.Empty + Mathf.RoundToInt(10 * mover.walkSpeed);
 		statsLabels[3].text = string.Empty + Mathf.RoundToInt(avatarStatus.healthArmor * avatarStatus.effectiveHealthArmor);
 		statsLabels[4].text = string.Empty + Mathf.RoundToInt(avatarStatus.shieldArmor * avatarStatus.effectiveShieldArmor);
-		if ((bool)avatarInput.selectedUnit)
+		if (avatarInput.selectedUnit)
 		{
 			((GUISelection)HUD_select.GetComponent(typeof(GUISelection))).SetStats(avatarInput.selectedUnit);
 		}
@@ -282,22 +282,22 @@ public partial class GUIHUD : MonoBehaviour
 						{
 							skills[i].SetAvailable(false);
 						}
-						int num;
-						int num2;
+						int cooldownLevel;
+						int costLevel;
 						if (i < Extensions.get_length(avatarStatus.skillLevels))
 						{
-							num = Mathf.Clamp(avatarStatus.skillLevels[i], 0, Extensions.get_length(avatarSkills.activeSkills[i].cooldown) - 1);
-							num2 = Mathf.Clamp(avatarStatus.skillLevels[i], 0, Extensions.get_length(avatarSkills.activeSkills[i].cost) - 1);
+							cooldownLevel = Mathf.Clamp(avatarStatus.skillLevels[i], 0, Extensions.get_length(avatarSkills.activeSkills[i].cooldown) - 1);
+							costLevel = Mathf.Clamp(avatarStatus.skillLevels[i], 0, Extensions.get_length(avatarSkills.activeSkills[i].cost) - 1);
 							skills[i].SetLevel(avatarStatus.skillLevels[i] + 1);
 						}
 						else
 						{
-							num = 0;
-							num2 = 0;
+							cooldownLevel = 0;
+							costLevel = 0;
 						}
-						float num3 = (avatarSkills.activeSkills[i].cooldownEndTime - Time.time) / avatarSkills.activeSkills[i].cooldown[num];
-						bool flag = !((float)avatarStatus.energy < avatarSkills.activeSkills[i].cost[num2]);
-						skills[i].SetCooldownMana(num3, flag);
+						float cooldownRatio = (avatarSkills.activeSkills[i].cooldownEndTime - Time.time) / avatarSkills.activeSkills[i].cooldown[cooldownLevel];
+						bool enoughEnergy = !(avatarStatus.energy < avatarSkills.activeSkills[i].cost[costLevel]);
+						skills[i].SetCooldownMana(cooldownRatio, enoughEnergy);
 						break;
 					}
 				case 5:
@@ -339,28 +339,28 @@ public partial class GUIHUD : MonoBehaviour
 					}
 				case 10:
 					{
-						float num3 = (avatarSkills.activeSkills[7].cooldownEndTime - Time.time) / avatarSkills.activeSkills[7].cooldown[0];
-						bool flag = !((float)avatarStatus.energy < avatarSkills.activeSkills[7].cost[0]);
+						float cooldownRatio = (avatarSkills.activeSkills[(int)SkillSet.G].cooldownEndTime - Time.time) / avatarSkills.activeSkills[(int)SkillSet.G].cooldown[0];
+						bool enoughEnergy = !(avatarStatus.energy < avatarSkills.activeSkills[(int)SkillSet.G].cost[0]);
 						skills[i].SetLevel(-100);
-						skills[i].SetCooldownMana(num3, flag);
+						skills[i].SetCooldownMana(cooldownRatio, enoughEnergy);
 						break;
 					}
 				case 11:
 					{
-						float num3 = (avatarSkills.activeSkills[5].cooldownEndTime - Time.time) / avatarSkills.activeSkills[5].cooldown[0];
-						bool flag = !((float)avatarStatus.energy < avatarSkills.activeSkills[5].cost[0]);
+						float cooldownRatio = (avatarSkills.activeSkills[(int)SkillSet.D].cooldownEndTime - Time.time) / avatarSkills.activeSkills[(int)SkillSet.D].cooldown[0];
+						bool enoughEnergy = !(avatarStatus.energy < avatarSkills.activeSkills[(int)SkillSet.D].cost[0]);
 						skills[i].SetLevel(-100);
-						skills[i].SetCooldownMana(num3, flag);
+						skills[i].SetCooldownMana(cooldownRatio, enoughEnergy);
 						break;
 					}
 			}
 		}
 		for (i = 0; i < 7; i++)
 		{
-			GameObject gameObject = avatarStatus.items[i];
-			if ((bool)gameObject && (bool)(Item)gameObject.GetComponent(typeof(Item)))
+			GameObject itemObject = avatarStatus.items[i];
+			if (itemObject && (Item)itemObject.GetComponent(typeof(Item)))
 			{
-				items[i].SetItem((Item)gameObject.GetComponent(typeof(Item)));
+				items[i].SetItem((Item)itemObject.GetComponent(typeof(Item)));
 			}
 			else
 			{
@@ -383,19 +383,19 @@ public partial class GUIHUD : MonoBehaviour
 		int i;
 		for (i = 0; i < 7; i++)
 		{
-			GameObject gameObject = (GameObject)Instantiate(hudItemPrefab, Vector3.zero, Quaternion.identity);
-			gameObject.transform.parent = itemIconPositions[i];
-			gameObject.transform.localPosition = Vector3.zero;
-			gameObject.transform.localEulerAngles = Vector3.zero;
-			gameObject.transform.localScale = Vector3.one;
-			items[i] = (GUIItem)gameObject.GetComponent(typeof(GUIItem));
+			GameObject itemIcon = (GameObject)Instantiate(hudItemPrefab, Vector3.zero, Quaternion.identity);
+			itemIcon.transform.parent = itemIconPositions[i];
+			itemIcon.transform.localPosition = Vector3.zero;
+			itemIcon.transform.localEulerAngles = Vector3.zero;
+			itemIcon.transform.localScale = Vector3.one;
+			items[i] = (GUIItem)itemIcon.GetComponent(typeof(GUIItem));
 			switch (i)
 			{
 				case 0:
 				case 1:
 				case 2:
 					{
-						items[i].SetIcon(defaultItemIcons[i], i, avatarInput, (InputKey)(11 + i));
+						items[i].SetIcon(defaultItemIcons[i], i, avatarInput, (InputKey)((int)InputKey.Item1 + i));
 						break;
 					}
 				case 3:
@@ -414,12 +414,12 @@ public partial class GUIHUD : MonoBehaviour
 	{
 		for (int i = 0; i < 12; i++)
 		{
-			GameObject gameObject = (GameObject)Instantiate(hudSkillPrefab, Vector3.zero, Quaternion.identity);
-			gameObject.transform.parent = skillIconPositions[i];
-			gameObject.transform.localPosition = Vector3.zero;
-			gameObject.transform.localEulerAngles = Vector3.zero;
-			gameObject.transform.localScale = Vector3.one;
-			skills[i] = (GUISkill)gameObject.GetComponent(typeof(GUISkill));
+			GameObject skillIcon = (GameObject)Instantiate(hudSkillPrefab, Vector3.zero, Quaternion.identity);
+			skillIcon.transform.parent = skillIconPositions[i];
+			skillIcon.transform.localPosition = Vector3.zero;
+			skillIcon.transform.localEulerAngles = Vector3.zero;
+			skillIcon.transform.localScale = Vector3.one;
+			skills[i] = (GUISkill)skillIcon.GetComponent(typeof(GUISkill));
 			switch (i)
 			{
 				case 0:
@@ -428,12 +428,12 @@ public partial class GUIHUD : MonoBehaviour
 				case 3:
 				case 4:
 					{
-						StartCoroutine(skills[i].SetIcon(skillIcons[spec].guns[gun].icons[i].icon, skillIcons[spec].guns[gun].icons[i].tooltipKey, 4, i, avatarInput, Color.green, (InputKey)(6 + i)));
+						StartCoroutine(skills[i].SetIcon(skillIcons[spec].guns[gun].icons[i].icon, skillIcons[spec].guns[gun].icons[i].tooltipKey, 4, i, avatarInput, Color.green, (InputKey)((int)InputKey.Q + i)));
 						break;
 					}
 				case 5:
 					{
-						if ((bool)avatar && avatar.tag == "Cyborg")
+						if (avatar && avatar.tag == "Cyborg")
 						{
 							StartCoroutine(skills[i].SetIcon(skillIcons[spec].guns[gun].icons[i].icon, skillIcons[spec].guns[gun].icons[i].tooltipKey, 4, i, avatarInput, Color.cyan, InputKey.None));
 						}
@@ -473,18 +473,18 @@ public partial class GUIHUD : MonoBehaviour
 
 	public virtual void DestroyInstantiatedObjects()
 	{
-		foreach (GUISkill gUISkill in skills)
+		foreach (GUISkill skill in skills)
 		{
-			if ((bool)gUISkill && (bool)gUISkill.gameObject)
+			if (skill && skill.gameObject)
 			{
-				UnityEngine.Object.Destroy(gUISkill.gameObject);
+				UnityEngine.Object.Destroy(skill.gameObject);
 			}
 		}
-		foreach (GUIItem gUIItem in items)
+		foreach (GUIItem item in items)
 		{
-			if ((bool)gUIItem && (bool)gUIItem.gameObject)
+			if (item && item.gameObject)
 			{
-				UnityEngine.Object.Destroy(gUIItem.gameObject);
+				UnityEngine.Object.Destroy(item.gameObject);
 			}
 		}
 	}
