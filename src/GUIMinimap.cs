@@ -44,14 +44,12 @@ using System.Collections;
 		}
 
 		
-		float posx = Mathf.Clamp(tempCameraPosition.x, minimapDim.x + cameraBoxSize.x / 2, minimapDim.z - cameraBoxSize.x / 2);
-		Vector3 tempCameraBoxPosition = cameraBox.localPosition;
-		tempCameraBoxPosition.x = posx;
-		cameraBox.localPosition = tempCameraBoxPosition;
-		float posy = Mathf.Clamp(tempCameraPosition.y, minimapDim.y + cameraBoxSize.y / 2, minimapDim.w - cameraBoxSize.y / 2);
-		Vector3 tempCameraBoxPosition2 = cameraBox.localPosition;
-		tempCameraBoxPosition2.y = posy;
-		cameraBox.localPosition = tempCameraBoxPosition2;
+		Vector3 cameraBoxPosition = cameraBox.localPosition;
+		cameraBoxPosition.x = Mathf.Clamp(tempCameraPosition.x, minimapDim.x + cameraBoxSize.x / 2, minimapDim.z - cameraBoxSize.x / 2);
+		cameraBox.localPosition = cameraBoxPosition;
+		cameraBoxPosition = cameraBox.localPosition;
+		cameraBoxPosition.y = Mathf.Clamp(tempCameraPosition.y, minimapDim.y + cameraBoxSize.y / 2, minimapDim.w - cameraBoxSize.y / 2);
+		cameraBox.localPosition = cameraBoxPosition;
 		
 		foreach (object iconEntry in minimapArray) {
 			MinimapIcon minimapIcon = (MinimapIcon)iconEntry;
@@ -59,23 +57,21 @@ using System.Collections;
 				tempCameraPosition.x = minimapIcon.transform.position.x / mapBounds.x * minimapSize.x;
 				tempCameraPosition.y = minimapIcon.transform.position.z / mapBounds.y * minimapSize.y;
 				
-				float posx2 = Mathf.Clamp(tempCameraPosition.x, minimapDim.x, minimapDim.z);
 				Vector3 iconBoxPosition = minimapIcon.GUIObject.transform.localPosition;
-				iconBoxPosition.x = posx2;
+				iconBoxPosition.x = Mathf.Clamp(tempCameraPosition.x, minimapDim.x, minimapDim.z);
 				minimapIcon.GUIObject.transform.localPosition = iconBoxPosition;
 				
-				float posy2 = Mathf.Clamp(tempCameraPosition.y, minimapDim.y, minimapDim.w);
-				Vector3 iconBoxPosition2 = minimapIcon.GUIObject.transform.localPosition;
-				iconBoxPosition2.y = posy2;
-				minimapIcon.GUIObject.transform.localPosition = iconBoxPosition2;
+				iconBoxPosition = minimapIcon.GUIObject.transform.localPosition;
+				iconBoxPosition.y = Mathf.Clamp(tempCameraPosition.y, minimapDim.y, minimapDim.w);
+				minimapIcon.GUIObject.transform.localPosition = iconBoxPosition;
 			}
 		}
 		
 	}
 
-	public int AddToMinimap(MinimapIcon mmi){
-		if (mmi) {
-			minimapArray.Add(mmi);
+	public int AddToMinimap(MinimapIcon icon){
+		if (icon) {
+			minimapArray.Add(icon);
 			return minimapArray.length - 1;
 		} else {
 			return -1;
@@ -100,9 +96,9 @@ using System.Collections;
 		//This line is to filter out drags from OnDrop being sent to this script
 		if (UICamera.lastHit.collider != collider) return;
 		
-		KeyCode[] temp = NetworkLevelLoad.networkLevelLoad.GetKeyBindings();
+		KeyCode[] keyBindings = NetworkLevelLoad.networkLevelLoad.GetKeyBindings();
 		
-		if (UICamera.currentTouchID == -1 && !Input.GetKey(temp[21])) {
+		if (UICamera.currentTouchID == -1 && !Input.GetKey(keyBindings[(int)InputKey.Shift])) {
 			//Camera movement goes here
 			Vector3 hitPos = transform.InverseTransformPoint(UICamera.lastHit.point);
 			Vector2 cameraDest = new Vector2();
@@ -119,14 +115,14 @@ using System.Collections;
 			OnDrag(Vector2.zero);
 			if (Camera.main.GetComponent(typeof(RTSCamera))) ((RTSCamera)Camera.main.GetComponent(typeof(RTSCamera))).minimapDrag = true;
 		} else {
-			KeyCode[] temp = NetworkLevelLoad.networkLevelLoad.GetKeyBindings();
+			KeyCode[] keyBindings = NetworkLevelLoad.networkLevelLoad.GetKeyBindings();
 			
 			if (charInput) {
 				Vector3 hitPos = transform.InverseTransformPoint(UICamera.lastHit.point);
 				Vector2 dest = new Vector2();
 				//Ping goes here
 				if (UICamera.currentTouchID == -1) {
-					if (Input.GetKey(temp[21])) {
+					if (Input.GetKey(keyBindings[(int)InputKey.Shift])) {
 						dest.x = Mathf.Clamp(hitPos.x, 0, minimapSize.x) / minimapSize.x * mapBounds.x;
 						dest.y = Mathf.Clamp(hitPos.y, 0, minimapSize.y) / minimapSize.y * mapBounds.y;
 						charInput.networkView.RPC("PingMinimap", RPCMode.All, new Vector3(dest.x, 0, dest.y));
