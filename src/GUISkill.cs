@@ -49,9 +49,9 @@ public class GUISkill : MonoBehaviour
 	{
 		charInput.SetClickBlocker();
 		if ( Network.isServer )
-			charInput.SendUserInput( 52, true, levelUpIndex * Vector3.one, Camera.main.transform.position, Network.player, NetworkViewID.unassigned );
+			charInput.SendUserInput( (int)InputKey.SkillUpgrade, true, levelUpIndex * Vector3.one, Camera.main.transform.position, Network.player, NetworkViewID.unassigned );
 		else
-			charInput.networkView.RPC( "SendUserInput", RPCMode.Server, 52, true, levelUpIndex * Vector3.one, Camera.main.transform.position, Network.player, NetworkViewID.unassigned );
+			charInput.networkView.RPC( "SendUserInput", RPCMode.Server, (int)InputKey.SkillUpgrade, true, levelUpIndex * Vector3.one, Camera.main.transform.position, Network.player, NetworkViewID.unassigned );
 	}
 	
 	public virtual void SetCooldownMana( float ratio, bool enoughEnergy )
