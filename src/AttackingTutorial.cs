@@ -83,7 +83,7 @@ public class AttackingTutorial : Tutorial
 		//Tutorial waits until they have done this
 		while(true)
 		{
-			if(Input.GetKeyUp(keyBindings[1]) || Input.GetKeyUp(keyBindings[15]))
+			if(Input.GetKeyUp(keyBindings[(int)InputKey.A]) || Input.GetKeyUp(keyBindings[(int)InputKey.RightButton]))
 			{
 				//Shoot a ray from the camera, mouse honed
 				Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
@@ -140,7 +140,7 @@ public class AttackingTutorial : Tutorial
 		//Tutorial waits until they have done this
 		while(true)
 		{
-			if(Input.GetKeyUp(keyBindings[1]))
+			if(Input.GetKeyUp(keyBindings[(int)InputKey.A]))
 			{
 				//Shoot a ray from the camera, mouse honed
 				Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
@@ -184,25 +184,22 @@ public class AttackingTutorial : Tutorial
 	public override void CleanUpRoutine ()
 	{
 		//Remove target objects
-		foreach(GameObject obj in this.targetObjects)
+		foreach(GameObject targetObject in this.targetObjects)
 		{
 			//If the object doesn't exist or is already destroyed, skip it
-			if(obj == null)
+			if(targetObject == null)
 				continue;
-			
-			//Get the gameobject
-			GameObject myGameObject = (GameObject)obj;
 
-			if(myGameObject.GetComponent(typeof(NetworkView))) 
-				Network.RemoveRPCs(((NetworkView)myGameObject.GetComponent(typeof(NetworkView))).viewID);
+			if(targetObject.GetComponent(typeof(NetworkView))) 
+				Network.RemoveRPCs(((NetworkView)targetObject.GetComponent(typeof(NetworkView))).viewID);
 			
-			foreach(NetworkView nView in myGameObject.GetComponentsInChildren(typeof(NetworkView)))
+			foreach(NetworkView nView in targetObject.GetComponentsInChildren(typeof(NetworkView)))
 			{
 				Network.RemoveRPCs(nView.viewID);
 			}
 			
 			//Clean up the network object
-			Network.Destroy(myGameObject);
+			Network.Destroy(targetObject);
 		}
 		
 		this.targetObjects.Clear();
