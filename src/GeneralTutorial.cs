@@ -24,7 +24,7 @@ public class GeneralTutorial : Tutorial
 
     public override IEnumerator AwakeRoutine()
     {
-        while (!(((UnityEngine.Object)LevelManager.levelManager) && (LevelManager.levelManager.levelStarted)))
+        while (!(LevelManager.levelManager && LevelManager.levelManager.levelStarted))
         {
             yield return null;
         }

@@ -144,12 +144,12 @@ public class ItemsTutorial : Tutorial
     
     public override void CleanUpRoutine()
     {
-        foreach(object a in targetObjects)
+        foreach(object entry in targetObjects)
         {
-            if (!(a as UnityEngine.Object))
+            if (!(entry as UnityEngine.Object))
                 continue;
                 
-            GameObject targetObject = (GameObject)a;
+            GameObject targetObject = (GameObject)entry;
             
             if (targetObject.GetComponent(typeof(NetworkView)))
                 Network.RemoveRPCs(((NetworkView)targetObject.GetComponent(typeof(NetworkView))).viewID);

@@ -146,7 +146,7 @@ public class StatsTutorial : Tutorial
 				Network.RemoveRPCs((obj.GetComponent(typeof(NetworkView)) as NetworkView).viewID);
 			
 			foreach(NetworkView networkView in obj.GetComponentsInChildren(typeof(NetworkView)))
-				Network.RemoveRPCs((networkView as NetworkView).viewID);
+				Network.RemoveRPCs(networkView.viewID);
 			
 			Network.Destroy(obj);	
 		}
