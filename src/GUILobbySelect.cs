@@ -42,8 +42,7 @@ public class GUILobbySelect : MonoBehaviour
 	}
 	public virtual void SetName()
 	{
-        string _playerName = NGUIText.StripSymbols(nameEntry.value);
-        playerName = _playerName; 
+        playerName = NGUIText.StripSymbols(nameEntry.value);
         UpdateSelfInLobby();
 	}
 	public virtual void SetDivision()
