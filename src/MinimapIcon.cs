@@ -57,10 +57,8 @@ public class MinimapIcon : MonoBehaviour
 		if(GUIObject) // add it
 		{
 			GUIObject.active = true;
-			UITweener tweener;
-			foreach(UITweener uit in GUIObject.GetComponents(typeof(UITweener)))
+			foreach(UITweener tweener in GUIObject.GetComponents(typeof(UITweener)))
 			{
-				tweener = uit;
 				tweener.ResetToBeginning();
 			}
 		} else
