@@ -59,16 +59,16 @@ public class MasterGUI : MonoBehaviour
     #endregion  
 	#region Setup HUD
     [RPC]
-	public virtual void SetupHUD(NetworkViewID nvid, int spec, int gun, int active) 
+	public virtual void SetupHUD(NetworkViewID avatarViewID, int spec, int gun, int active) 
 	{	
         StartCoroutine(DisableAll());
         
-        NetworkView nview = NetworkView.Find(nvid);
-		if(nview && hud)
+        NetworkView avatarView = NetworkView.Find(avatarViewID);
+		if(avatarView && hud)
 		{
 			NGUITools.SetActive(hud.gameObject,true);
 			hud.DestroyInstantiatedObjects();
-			hud.SetAvatar(nview.gameObject);
+			hud.SetAvatar(avatarView.gameObject);
             hud.SetSkills(spec,gun,active);
 		}
         Cursor.SetCursor(null, Vector2.zero, CursorMode.Auto);
