@@ -27,12 +27,12 @@ public class GUIMainMenu : MonoBehaviour
 	
 	public virtual void HostButton()
 	{
-		NetworkLevelLoad nll = NetworkLevelLoad.networkLevelLoad;
-		nll.hostingGameName = gameNameInput.value;
+		NetworkLevelLoad levelLoad = NetworkLevelLoad.networkLevelLoad;
+		levelLoad.hostingGameName = gameNameInput.value;
 		SetDifficulty();
-		nll.allowLateJoin = allowLateJoinToggle.value;
+		levelLoad.allowLateJoin = allowLateJoinToggle.value;
 		UpdateLoadingMessage("Loading");
-		nll.StartCoroutine(nll.StartOnlineServer(levelList.value));
+		levelLoad.StartCoroutine(levelLoad.StartOnlineServer(levelList.value));
 	}
 	
 	// the difficulty chosen in the list, for an offline game as for a hosted one
