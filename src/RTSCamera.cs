@@ -38,17 +38,16 @@ public class RTSCamera : MonoBehaviour
 
     new public void Awake()
     {
-        Vector3 angles = new Vector3(cameraAngle, 0, 0);
         Quaternion rotation = transform.rotation;
-        rotation.eulerAngles = angles;
+        rotation.eulerAngles = new Vector3(cameraAngle, 0, 0);
         transform.rotation = rotation;
         Vector3 position = transform.position;
         position.y = zoomTop;
         transform.position = position;
         nominalPosition = transform.position;
         zoomStateVar = ZoomState.Idle;
-        sinCamAngle = Mathf.Sin(cameraAngle * 0.0174532924f);
-        cosCamAngle = Mathf.Cos(cameraAngle * 0.0174532924f);
+        sinCamAngle = Mathf.Sin(cameraAngle * Mathf.Deg2Rad);
+        cosCamAngle = Mathf.Cos(cameraAngle * Mathf.Deg2Rad);
     }
 
     new public void Update()
@@ -64,8 +63,7 @@ public class RTSCamera : MonoBehaviour
         else
             transform.position = nominalPosition;
         KeyCode[] keyBindings = NetworkLevelLoad.networkLevelLoad.GetKeyBindings();
-        ZoomState state = zoomStateVar;
-        if (state == ZoomState.ZoomingOut)
+        if (zoomStateVar == ZoomState.ZoomingOut)
             if (nominalPosition.y <= zoomLevel * (zoomTop - zoomBottom) / maxZoomLevel + zoomBottom)
             {
                 nominalPosition.y += sinCamAngle * zoomSpeed * Time.deltaTime;
@@ -73,7 +71,7 @@ public class RTSCamera : MonoBehaviour
             }
             else
                 zoomStateVar = ZoomState.Idle;
-        else if (state == ZoomState.ZoomingIn)
+        else if (zoomStateVar == ZoomState.ZoomingIn)
             if (nominalPosition.y >= zoomLevel * (zoomTop - zoomBottom) / maxZoomLevel + zoomBottom)
             {
                 nominalPosition.y -= sinCamAngle * zoomSpeed * Time.deltaTime;
@@ -81,7 +79,7 @@ public class RTSCamera : MonoBehaviour
             }
             else
                 zoomStateVar = ZoomState.Idle;
-        else if (state == ZoomState.Panning)
+        else if (zoomStateVar == ZoomState.Panning)
         {
             if ((panDestination - nominalPosition).sqrMagnitude > 1)
                 nominalPosition = Vector3.Lerp(nominalPosition, panDestination, Time.deltaTime);
@@ -143,10 +141,8 @@ public class RTSCamera : MonoBehaviour
 
     public void SetCamera(Vector2 position)
     {
-        Vector2 clamped = position;
-        clamped.x = Mathf.Clamp(clamped.x, cameraBounds.xMin, cameraBounds.xMax);
-        clamped.y = Mathf.Clamp(clamped.y, cameraBounds.yMin, cameraBounds.yMax);
-        position = clamped;
+        position.x = Mathf.Clamp(position.x, cameraBounds.xMin, cameraBounds.xMax);
+        position.y = Mathf.Clamp(position.y, cameraBounds.yMin, cameraBounds.yMax);
         nominalPosition.x = position.x;
         nominalPosition.z = position.y;
     }
@@ -159,10 +155,8 @@ public class RTSCamera : MonoBehaviour
 
     new public void PanCamera(Vector2 position)
     {
-        Vector2 clamped = position;
-        clamped.x = Mathf.Clamp(clamped.x, cameraBounds.xMin, cameraBounds.xMax);
-        clamped.y = Mathf.Clamp(clamped.y, cameraBounds.yMin, cameraBounds.yMax);
-        position = clamped;
+        position.x = Mathf.Clamp(position.x, cameraBounds.xMin, cameraBounds.xMax);
+        position.y = Mathf.Clamp(position.y, cameraBounds.yMin, cameraBounds.yMax);
         panDestination.x = position.x;
         panDestination.z = position.y;
         panDestination.y = nominalPosition.y;
@@ -176,11 +170,11 @@ public class RTSCamera : MonoBehaviour
     }
 
 	[RPC()]
-	new public void StartShake(float dur, float mag)
+	new public void StartShake(float duration, float magnitude)
 	{
 		shaking = true;
-		shakeTimer = Time.time + dur;
-		shakeMagnitude = mag;
+		shakeTimer = Time.time + duration;
+		shakeMagnitude = magnitude;
 	}
 
 }
