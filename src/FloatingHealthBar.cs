@@ -44,22 +44,22 @@ public class FloatingHealthBar : MonoBehaviour
 
 		width = 40;
 		int height = 6;
-		int sizeX = -20;
-		int sizeY = 40;
+		int insetX = -20;
+		int insetY = 40;
 		int border = 1;
 		
 		if(healthBar)
-			healthBar.pixelInset = new Rect((float)sizeX, (float)sizeY, (float)width, (float)height);
+			healthBar.pixelInset = new Rect(insetX, insetY, width, height);
 		if(shieldsBar)
-			shieldsBar.pixelInset = new Rect((float)sizeX, (float)(sizeY-height), (float)width, (float)height);
+			shieldsBar.pixelInset = new Rect(insetX, insetY-height, width, height);
 		if(energyBar)
-			energyBar.pixelInset = new Rect((float)sizeX, (float)(sizeY-height*2), (float)width, (float)height);
+			energyBar.pixelInset = new Rect(insetX, insetY-height*2, width, height);
 		
 		if(barsBack)
 			if(shieldsBar && energyBar)
-				barsBack.pixelInset = new Rect((float)(sizeX-border), (float)(sizeY-height*2-border), (float)(width+2*border), (float)(height*3+2*border));
+				barsBack.pixelInset = new Rect(insetX-border, insetY-height*2-border, width+2*border, height*3+2*border);
 			else
-				barsBack.pixelInset = new Rect((float)(sizeX-border), (float)(sizeY-border), (float)(width+2*border), (float)(height*1+2*border));
+				barsBack.pixelInset = new Rect(insetX-border, insetY-border, width+2*border, height*1+2*border);
 	}
 
 	public virtual void Update ()
