@@ -10,7 +10,7 @@ public class GUISkillTooltip : MonoBehaviour
 	public  virtual void SetTooltips( string tooltipKey, int numLevels )
 	{
 		tooltips = new string[numLevels];
-		int index;
+		int sheet;
 		string finalText;
 		float number;
 		string cell = null;
@@ -23,7 +23,7 @@ public class GUISkillTooltip : MonoBehaviour
 			
 			if ( row != null )
 			{
-				for ( int lev = 0; lev < numLevels; lev++ )
+				for ( int level = 0; level < numLevels; level++ )
 				{
 					finalText	= string.Empty;
 					if ( tooltipType == TooltipType.Description )
@@ -76,7 +76,7 @@ public class GUISkillTooltip : MonoBehaviour
 						string numberText = string.Empty;
 						
 						int start;
-						if ( tooltipType == TooltipType.SkillIncrease && lev > 0 )
+						if ( tooltipType == TooltipType.SkillIncrease && level > 0 )
 							start	= -1;
 						else
 							start 	= 0;
@@ -91,24 +91,24 @@ public class GUISkillTooltip : MonoBehaviour
 							}
 							
 							//get new data string
-							data = data.Substring(0, data.Length-1) + string.Empty + (lev + j);
+							data = data.Substring(0, data.Length-1) + string.Empty + (level + j);
 							
 							//find data from google fu
 							cell	= string.Empty;
-							index	= nextLineRow._SHEET;
-							if ( index == 0 ) //character stats
+							sheet	= nextLineRow._SHEET;
+							if ( sheet == 0 ) //character stats
 							{
-								var scTable	= GoogleFu.GF_CharacterStats.Instance;
-								if ( scTable != null && nextLineRow._KEY.Length > 0 )
+								var statsTable	= GoogleFu.GF_CharacterStats.Instance;
+								if ( statsTable != null && nextLineRow._KEY.Length > 0 )
 								{
-									var scRow = scTable.GetRow(nextLineRow._KEY);
-									if ( scRow != null )
-										cell	= scRow.GetStringData( data );
+									var statsRow = statsTable.GetRow(nextLineRow._KEY);
+									if ( statsRow != null )
+										cell	= statsRow.GetStringData( data );
 									else
 										Debug.Log( "couldn't find google fu row for " + gameObject.name );		
 								}
 							}
-							else if ( index == 1 ) //weapon
+							else if ( sheet == 1 ) //weapon
 							{
 								var weaponTable	= GoogleFu.GF_Weapon.Instance;
 								if ( weaponTable != null && nextLineRow._KEY.Length > 0 )
@@ -119,36 +119,36 @@ public class GUISkillTooltip : MonoBehaviour
 									else
 										Debug.Log( "couldn't find google fu row for " + gameObject.name );							}
 							}
-							else if ( index == 2 ) //skills
+							else if ( sheet == 2 ) //skills
 							{
-								var spTable	= GoogleFu.GF_ActiveSkills.Instance;
-								if ( spTable != null && nextLineRow._KEY.Length > 0 )
+								var skillsTable	= GoogleFu.GF_ActiveSkills.Instance;
+								if ( skillsTable != null && nextLineRow._KEY.Length > 0 )
 								{
-									var spRow = spTable.GetRow(nextLineRow._KEY);
-									if ( spRow != null )
-										cell	= spRow.GetStringData( data );
+									var skillsRow = skillsTable.GetRow(nextLineRow._KEY);
+									if ( skillsRow != null )
+										cell	= skillsRow.GetStringData( data );
 									else
 										Debug.Log( "couldn't find google fu row for " + gameObject.name );							}
 							}
-							else if ( index == 3 ) //effects
+							else if ( sheet == 3 ) //effects
 							{
-								var effTable	= GoogleFu.GF_Effects.Instance;
-								if ( effTable != null && nextLineRow._KEY.Length > 0 )
+								var effectsTable	= GoogleFu.GF_Effects.Instance;
+								if ( effectsTable != null && nextLineRow._KEY.Length > 0 )
 								{
-									var effRow = effTable.GetRow(nextLineRow._KEY);
-									if ( effRow != null )
-										cell	= effRow.GetStringData( data );
+									var effectsRow = effectsTable.GetRow(nextLineRow._KEY);
+									if ( effectsRow != null )
+										cell	= effectsRow.GetStringData( data );
 									else
 										Debug.Log( "couldn't find google fu row for " + gameObject.name );							}
 							}
-							else if ( index == 4 ) //buffs
+							else if ( sheet == 4 ) //buffs
 							{
-								var bTable	= GoogleFu.GF_Buff.Instance;
-								if ( bTable != null && nextLineRow._KEY.Length > 0 )
+								var buffTable	= GoogleFu.GF_Buff.Instance;
+								if ( buffTable != null && nextLineRow._KEY.Length > 0 )
 								{
-									var bRow = bTable.GetRow(nextLineRow._KEY);
-									if ( bRow != null )
-										cell	= bRow.GetStringData( data );
+									var buffRow = buffTable.GetRow(nextLineRow._KEY);
+									if ( buffRow != null )
+										cell	= buffRow.GetStringData( data );
 									else
 										Debug.Log( "couldn't find google fu row for " + gameObject.name );							}
 							}
@@ -232,8 +232,8 @@ public class GUISkillTooltip : MonoBehaviour
 							}
 						}//end loop j
 					}//end loop nextLine
-					tooltips[lev] = finalText.Replace( "\\n", "\n" );
-				}//end lev < numLevels
+					tooltips[level] = finalText.Replace( "\\n", "\n" );
+				}//end level < numLevels
 			}//end rows != null
 			else
 				Debug.Log( "couldn't find google fu row for " + gameObject.name );
