@@ -1356,8 +1356,7 @@ public class BuffLookup : MonoBehaviour
 		if (UnityScript.Lang.Extensions.get_length(buffData) > 0)
 		{
 			int highestID = 0;
-			BuffData[] allBuffs = buffData;
-			foreach (BuffData entry in allBuffs)
+			foreach (BuffData entry in buffData)
 			{
 				if ((int)entry.buffID > highestID)
 				{
@@ -1367,8 +1366,7 @@ public class BuffLookup : MonoBehaviour
 			data = new UnityScript.Lang.Array(highestID + 1);
 			for (int id = 0; id < data.length; id++)
 			{
-				BuffData[] candidates = buffData;
-				foreach (BuffData candidate in candidates)
+				foreach (BuffData candidate in buffData)
 				{
 					if ((int)candidate.buffID == id)
 					{
@@ -1381,7 +1379,7 @@ public class BuffLookup : MonoBehaviour
 
 	public BuffData FindBuff(BuffID buff)
 	{
-		return ((int)buff < data.length) ? ((BuffData)((object)data[(int)buff])) : null;
+		return ((int)buff < data.length) ? ((BuffData)data[(int)buff]) : null;
 	}
 
 	public virtual void Main()

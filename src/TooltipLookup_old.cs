@@ -328,12 +328,11 @@ public class TooltipLookup_old : UnityEngine.MonoBehaviour
         if (global::UnityScript.Lang.Extensions.get_length(this.tooltipGroups) >= 0)
         {
             int maxId = 0;
-            TooltipGroup[] groups = this.tooltipGroups;
             int i = 0;
-            int count = groups.Length;
+            int count = this.tooltipGroups.Length;
             for (; i < count; i = (i + 1))
             {
-                TooltipGroup tooltipGroup = groups[i];
+                TooltipGroup tooltipGroup = this.tooltipGroups[i];
                 if ((int)tooltipGroup.id > maxId)
                 {
                     maxId = (int)tooltipGroup.id;
@@ -343,12 +342,11 @@ public class TooltipLookup_old : UnityEngine.MonoBehaviour
             int id = 0;
             while (id < this.data.length)
             {
-                TooltipGroup[] candidates = this.tooltipGroups;
                 int j = 0;
-                int candidateCount = candidates.Length;
+                int candidateCount = this.tooltipGroups.Length;
                 for (; j < candidateCount; j = (j + 1))
                 {
-                    TooltipGroup candidate = candidates[j];
+                    TooltipGroup candidate = this.tooltipGroups[j];
                     if ((int)candidate.id == id)
                     {
                         this.data[id] = candidate;
