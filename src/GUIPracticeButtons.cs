@@ -60,34 +60,34 @@ public class GUIPracticeButtons : MonoBehaviour
 	
 	public virtual void LevelUp()
 	{
-		foreach ( PlayerInfo pInfo in LevelManager.levelManager.playerList )
+		foreach ( PlayerInfo playerInfo in LevelManager.levelManager.playerList )
 		{
-			if (pInfo.avatar && pInfo.avatar.GetComponent(typeof(CharacterStatus)))
+			if (playerInfo.avatar && playerInfo.avatar.GetComponent(typeof(CharacterStatus)))
 			{
-				(pInfo.avatar.GetComponent(typeof(CharacterStatus)) as CharacterStatus).QuickLevelUp(1);
+				(playerInfo.avatar.GetComponent(typeof(CharacterStatus)) as CharacterStatus).QuickLevelUp(1);
 			}
 		}
 	}
 	
 	public virtual void Restore()
 	{
-		foreach ( PlayerInfo pInfo in LevelManager.levelManager.playerList )
+		foreach ( PlayerInfo playerInfo in LevelManager.levelManager.playerList )
 		{
-			if (pInfo.avatar && pInfo.avatar.GetComponent(typeof(CharacterStatus)))
+			if (playerInfo.avatar && playerInfo.avatar.GetComponent(typeof(CharacterStatus)))
 			{
-				StartCoroutine( (pInfo.avatar.GetComponent(typeof(CharacterStatus)) as CharacterStatus).ChangeVital( 5, 1000f, null, 0f, Vector3.zero, Vector3.zero, 2 ) );
+				StartCoroutine( (playerInfo.avatar.GetComponent(typeof(CharacterStatus)) as CharacterStatus).ChangeVital( 5, 1000f, null, 0f, Vector3.zero, Vector3.zero, 2 ) );
 			}
 		}
 		
-		foreach ( PlayerInfo pInfo in LevelManager.levelManager.playerList )
+		foreach ( PlayerInfo playerInfo in LevelManager.levelManager.playerList )
 		{
-			if (pInfo.avatar && pInfo.avatar.GetComponent(typeof(CharacterStatus)))
+			if (playerInfo.avatar && playerInfo.avatar.GetComponent(typeof(CharacterStatus)))
 			{
-				var cStatus 	= pInfo.avatar.GetComponent(typeof(CharacterStatus)) as CharacterStatus;
-				cStatus.health	= cStatus.maxHealth;
-				cStatus.energy	= cStatus.maxEnergy;
-				cStatus.shields	= cStatus.maxShields;
-				(cStatus.GetComponent(typeof(CharacterSkill)) as CharacterSkill).RefreshAllCooldowns();
+				var status 	= playerInfo.avatar.GetComponent(typeof(CharacterStatus)) as CharacterStatus;
+				status.health	= status.maxHealth;
+				status.energy	= status.maxEnergy;
+				status.shields	= status.maxShields;
+				(status.GetComponent(typeof(CharacterSkill)) as CharacterSkill).RefreshAllCooldowns();
 			}
 		}
 	}
@@ -96,8 +96,8 @@ public class GUIPracticeButtons : MonoBehaviour
 	{
 		for ( var i=0; i<10; i++)
 		{
-			var zArray = GameObject.FindGameObjectsWithTag("BasicZombie");
-			if (zArray != null && zArray.Length < 200)
+			var zombies = GameObject.FindGameObjectsWithTag("BasicZombie");
+			if (zombies != null && zombies.Length < 200)
 			{
 				Network.Instantiate( LevelManager.levelManager.basicZombiePrefab, LevelManager.levelManager.playerWalkToLocation.transform.position, Quaternion.identity, 0 );
 			}
