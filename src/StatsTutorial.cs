@@ -110,18 +110,18 @@ public class StatsTutorial : Tutorial
 		yield return StartCoroutine(TransmitAndWait(senderName,"TUTORIAL_STATS23", playerPortrait, transmissionType));
 		
 		// Target dummy that can be killed
-		GameObject newObj = null;
+		GameObject targetObject = null;
 		
-		newObj = Network.Instantiate(targetPrefab,spawnLocation.position,spawnLocation.rotation,0) as GameObject;
+		targetObject = Network.Instantiate(targetPrefab,spawnLocation.position,spawnLocation.rotation,0) as GameObject;
 		
-		targetObjects.Add(newObj);
+		targetObjects.Add(targetObject);
 		
-		CharacterStatus newStat = newObj.GetComponent(typeof(CharacterStatus)) as CharacterStatus;
-		newStat.health = -1;
+		CharacterStatus targetStatus = targetObject.GetComponent(typeof(CharacterStatus)) as CharacterStatus;
+		targetStatus.health = -1;
 		
 		yield return StartCoroutine(SendTransmissionKey(senderName,"TUTORIAL_STATS24", senderPortrait, TransmissionType.ClassicNoClick));
 		
-		while(newStat.isDowned())
+		while(targetStatus.isDowned())
 			yield return null;
 		
 		yield return StartCoroutine(TransmitAndWait(senderName,"TUTORIAL_STATS25", senderPortrait, transmissionType));
@@ -135,20 +135,20 @@ public class StatsTutorial : Tutorial
 	//custom cleanup to handle target object
 	public override void CleanUpRoutine()
 	{
-		foreach(Object objCheck in targetObjects)
+		foreach(Object entry in targetObjects)
 		{
-			if(objCheck == null)
+			if(entry == null)
 				continue;
 			
-			GameObject obj = objCheck as GameObject;
+			GameObject targetObject = entry as GameObject;
 			
-			if(obj.GetComponent(typeof(NetworkView)))
-				Network.RemoveRPCs((obj.GetComponent(typeof(NetworkView)) as NetworkView).viewID);
+			if(targetObject.GetComponent(typeof(NetworkView)))
+				Network.RemoveRPCs((targetObject.GetComponent(typeof(NetworkView)) as NetworkView).viewID);
 			
-			foreach(NetworkView networkView in obj.GetComponentsInChildren(typeof(NetworkView)))
+			foreach(NetworkView networkView in targetObject.GetComponentsInChildren(typeof(NetworkView)))
 				Network.RemoveRPCs(networkView.viewID);
 			
-			Network.Destroy(obj);	
+			Network.Destroy(targetObject);	
 		}
 		
 		targetObjects.Clear();			
