@@ -38,13 +38,13 @@ public class Tutorial : MonoBehaviour
 		yield break;
 	}
 	
-	public virtual IEnumerator SetSwitch (StateTrigger trig)
+	public virtual IEnumerator SetSwitch (StateTrigger trigger)
 	{
 		if (Network.isClient)
 			yield break;
 		
-		if (trig.@object.GetComponent(typeof(CharacterStatus)))
-			playerStatus = (CharacterStatus)trig.@object.GetComponent(typeof(CharacterStatus));
+		if (trigger.@object.GetComponent(typeof(CharacterStatus)))
+			playerStatus = (CharacterStatus)trigger.@object.GetComponent(typeof(CharacterStatus));
 
 		foreach (GameObject curTut in GameObject.FindGameObjectsWithTag("Tutorial"))
 		{
