@@ -39,7 +39,7 @@ public class DrawLine : MonoBehaviour {
 			lineTex.Apply();
 		}
 		
-		Color color0 = GUI.color;
+		Color savedColor = GUI.color;
 		GUI.color = color;
 		
 		Vector2 offset = new Vector2(0, -20); //These are required to fix an offset bug
@@ -53,6 +53,6 @@ public class DrawLine : MonoBehaviour {
 		GUI.matrix = itranslation * trs * translation;
 		GUI.DrawTexture(new Rect(0,0,1,1), lineTex);
 		GUI.matrix = matrix;
-		GUI.color = color0;
+		GUI.color = savedColor;
 	}
 }
