@@ -35,34 +35,34 @@ using System.Collections;
 		if (!minimapSet) return;
 		//Update camera box
 		Vector3 cameraPosition = Camera.main.transform.position;
-		Vector2 tempCameraPosition = new Vector2();
-		tempCameraPosition.x = (cameraPosition.x) / mapBounds.x * minimapSize.x;
+		Vector2 minimapPosition = new Vector2();
+		minimapPosition.x = (cameraPosition.x) / mapBounds.x * minimapSize.x;
 		if (Camera.main.GetComponent(typeof(RTSCamera))) {
-			tempCameraPosition.y = (cameraPosition.z + cameraPosition.y / Mathf.Tan(Mathf.Deg2Rad*((RTSCamera)Camera.main.GetComponent(typeof(RTSCamera))).cameraAngle)) / mapBounds.y * minimapSize.y; 
+			minimapPosition.y = (cameraPosition.z + cameraPosition.y / Mathf.Tan(Mathf.Deg2Rad*((RTSCamera)Camera.main.GetComponent(typeof(RTSCamera))).cameraAngle)) / mapBounds.y * minimapSize.y; 
 		} else {
-			tempCameraPosition.y = minimapSize.y + Camera.main.transform.position.z / mapBounds.y * minimapSize.y - minimapSize.y / 2;
+			minimapPosition.y = minimapSize.y + Camera.main.transform.position.z / mapBounds.y * minimapSize.y - minimapSize.y / 2;
 		}
 
 		
 		Vector3 cameraBoxPosition = cameraBox.localPosition;
-		cameraBoxPosition.x = Mathf.Clamp(tempCameraPosition.x, minimapDim.x + cameraBoxSize.x / 2, minimapDim.z - cameraBoxSize.x / 2);
+		cameraBoxPosition.x = Mathf.Clamp(minimapPosition.x, minimapDim.x + cameraBoxSize.x / 2, minimapDim.z - cameraBoxSize.x / 2);
 		cameraBox.localPosition = cameraBoxPosition;
 		cameraBoxPosition = cameraBox.localPosition;
-		cameraBoxPosition.y = Mathf.Clamp(tempCameraPosition.y, minimapDim.y + cameraBoxSize.y / 2, minimapDim.w - cameraBoxSize.y / 2);
+		cameraBoxPosition.y = Mathf.Clamp(minimapPosition.y, minimapDim.y + cameraBoxSize.y / 2, minimapDim.w - cameraBoxSize.y / 2);
 		cameraBox.localPosition = cameraBoxPosition;
 		
 		foreach (object iconEntry in minimapArray) {
 			MinimapIcon minimapIcon = (MinimapIcon)iconEntry;
 			if (minimapIcon){
-				tempCameraPosition.x = minimapIcon.transform.position.x / mapBounds.x * minimapSize.x;
-				tempCameraPosition.y = minimapIcon.transform.position.z / mapBounds.y * minimapSize.y;
+				minimapPosition.x = minimapIcon.transform.position.x / mapBounds.x * minimapSize.x;
+				minimapPosition.y = minimapIcon.transform.position.z / mapBounds.y * minimapSize.y;
 				
 				Vector3 iconBoxPosition = minimapIcon.GUIObject.transform.localPosition;
-				iconBoxPosition.x = Mathf.Clamp(tempCameraPosition.x, minimapDim.x, minimapDim.z);
+				iconBoxPosition.x = Mathf.Clamp(minimapPosition.x, minimapDim.x, minimapDim.z);
 				minimapIcon.GUIObject.transform.localPosition = iconBoxPosition;
 				
 				iconBoxPosition = minimapIcon.GUIObject.transform.localPosition;
-				iconBoxPosition.y = Mathf.Clamp(tempCameraPosition.y, minimapDim.y, minimapDim.w);
+				iconBoxPosition.y = Mathf.Clamp(minimapPosition.y, minimapDim.y, minimapDim.w);
 				minimapIcon.GUIObject.transform.localPosition = iconBoxPosition;
 			}
 		}
