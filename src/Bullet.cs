@@ -203,32 +203,32 @@ public class Bullet : MonoBehaviour {
 			transform.Rotate(new Vector3(0f, 0f, spinSpeed * Time.deltaTime), Space.Self);
 		}
 	}
-	public virtual void Fire(GameObject tgo, Vector3 tp, float sp, float ls, GameObject own, int _level) {
+	public virtual void Fire(GameObject target, Vector3 point, float newSpeed, float newLifeSpan, GameObject newOwner, int level) {
 		chainedHitsLeft = maxChainedAttacks;
-		FireRoutine(tgo, tp, sp, ls, own, _level);
+		FireRoutine(target, point, newSpeed, newLifeSpan, newOwner, level);
 	}
-	public virtual void Fire(GameObject tgo, Vector3 tp, GameObject own, int _level) {
-		Fire(tgo, tp, speed, lifeSpan, own, _level);
+	public virtual void Fire(GameObject target, Vector3 point, GameObject newOwner, int level) {
+		Fire(target, point, speed, lifeSpan, newOwner, level);
 	}
-	public virtual void FireChained(GameObject tgo, Vector3 tp, float sp, float ls, GameObject own, int _level) {
+	public virtual void FireChained(GameObject target, Vector3 point, float newSpeed, float newLifeSpan, GameObject newOwner, int level) {
 		if(chainedHitsLeft > 0) {
-			FireRoutine(tgo, tp, sp, ls, own, _level);
+			FireRoutine(target, point, newSpeed, newLifeSpan, newOwner, level);
 		}
 	}
-	public virtual void FireChained(GameObject tgo, Vector3 tp, GameObject own, int _level) {
-		FireChained(tgo, tp, speed, lifeSpan, own, _level);
+	public virtual void FireChained(GameObject target, Vector3 point, GameObject newOwner, int level) {
+		FireChained(target, point, speed, lifeSpan, newOwner, level);
 	}
-	public virtual void FireRoutine(GameObject tgo, Vector3 tp, float sp, float ls, GameObject own, int _level) {
+	public virtual void FireRoutine(GameObject target, Vector3 point, float newSpeed, float newLifeSpan, GameObject newOwner, int level) {
 		if(this.bulletType != BulletType.Particles && chainedHitsLeft <= 0) {
 			networkView.RPC("Reset", RPCMode.All, new object[0]);
 		}
 		activationTime = Time.time;
-		targetGameObject = tgo;
-		targetPoint = tp;
-		lifeSpan = ls;
-		speed = sp;
-		owner = own;
-		bulletLevel = _level;
+		targetGameObject = target;
+		targetPoint = point;
+		lifeSpan = newLifeSpan;
+		speed = newSpeed;
+		owner = newOwner;
+		bulletLevel = level;
 		startPoint = transform.position;
 		BulletType bulletType = this.bulletType;
 		if(bulletType == BulletType.Ballistic) {
