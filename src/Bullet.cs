@@ -77,11 +77,10 @@ public class Bullet : MonoBehaviour {
 			StartCoroutine(End());
 			return;
 		}
-		BulletType bulletType = this.bulletType;
 		if(bulletType == BulletType.Straight) {
 			if(guided && targetGameObject) {
 				CharacterStatus characterStatus = (CharacterStatus)targetGameObject.GetComponent(typeof(CharacterStatus));
-				if((bool)characterStatus && characterStatus.hitRef) {
+				if(characterStatus && characterStatus.hitRef) {
 					targetPoint = characterStatus.hitRef.transform.position;
 				}
 				else {
@@ -98,30 +97,28 @@ public class Bullet : MonoBehaviour {
 		}
 		if(bulletType == BulletType.Ballistic) {
 			if(guided && targetGameObject) {
-				CharacterStatus characterStatus2 = (CharacterStatus)targetGameObject.GetComponent(typeof(CharacterStatus));
-				if((bool)characterStatus2 && characterStatus2.hitRef) {
-					targetPoint = characterStatus2.hitRef.transform.position;
+				CharacterStatus characterStatus = (CharacterStatus)targetGameObject.GetComponent(typeof(CharacterStatus));
+				if(characterStatus && characterStatus.hitRef) {
+					targetPoint = characterStatus.hitRef.transform.position;
 				}
 				else {
 					targetPoint = targetGameObject.transform.position;
 				}
 			}
+			Vector3 lastPosition = transform.position;
+			float timeLeft = activationTime + lifeSpan - Time.time + 0.01f;
+			Vector2 groundVelocity = (new Vector2(targetPoint.x, targetPoint.z) - new Vector2(transform.position.x, transform.position.z)) / timeLeft;
+			transform.position += new Vector3(groundVelocity.x, 0f, groundVelocity.y) * Time.deltaTime;
+			float elapsed = Time.time - activationTime;
 			Vector3 position = transform.position;
-			float num = activationTime + lifeSpan - Time.time + 0.01f;
-			Vector2 vector = (new Vector2(targetPoint.x, targetPoint.z) - new Vector2(transform.position.x, transform.position.z)) / num;
-			transform.position += new Vector3(vector.x, 0f, vector.y) * Time.deltaTime;
-			float num2 = Time.time - activationTime;
-			float y = yInit + num2 * vertInitSpeed + 0.5f * gravity * num2 * num2;
-			Vector3 position2 = transform.position;
-			position2.y = y;
-			transform.position = position2;
+			position.y = yInit + elapsed * vertInitSpeed + 0.5f * gravity * elapsed * elapsed;
+			transform.position = position;
 			if(transform.position.y < 0.1f) {
-				float y2 = 0.1f;
-				Vector3 position3 = transform.position;
-				position3.y = y2;
-				transform.position = position3;
+				Vector3 floored = transform.position;
+				floored.y = 0.1f;
+				transform.position = floored;
 			}
-			BulletSpinSwitch(transform.position - position);
+			BulletSpinSwitch(transform.position - lastPosition);
 			networkView.RPC("UpdateTransformRPC", RPCMode.Others, new object[] {
 				transform.position,
 				transform.rotation
@@ -129,10 +126,10 @@ public class Bullet : MonoBehaviour {
 			return;
 		}
 		if(bulletType == BulletType.Beam) {
-			if((bool)targetGameObject) {
-				CharacterStatus characterStatus3 = (CharacterStatus)targetGameObject.GetComponent(typeof(CharacterStatus));
-				if((bool)characterStatus3 && characterStatus3.hitRef) {
-					targetPoint = characterStatus3.hitRef.transform.position;
+			if(targetGameObject) {
+				CharacterStatus characterStatus = (CharacterStatus)targetGameObject.GetComponent(typeof(CharacterStatus));
+				if(characterStatus && characterStatus.hitRef) {
+					targetPoint = characterStatus.hitRef.transform.position;
 				}
 				else {
 					targetPoint = targetGameObject.transform.position;
@@ -146,22 +143,22 @@ public class Bullet : MonoBehaviour {
 		}
 		if(bulletType == BulletType.Missile) {
 			if(guided && targetGameObject) {
-				CharacterStatus characterStatus4 = (CharacterStatus)targetGameObject.GetComponent(typeof(CharacterStatus));
-				if(characterStatus4 && characterStatus4.hitRef) {
-					targetPoint = characterStatus4.hitRef.transform.position;
+				CharacterStatus characterStatus = (CharacterStatus)targetGameObject.GetComponent(typeof(CharacterStatus));
+				if(characterStatus && characterStatus.hitRef) {
+					targetPoint = characterStatus.hitRef.transform.position;
 				}
 				else {
 					targetPoint = targetGameObject.transform.position;
 				}
 			}
-			Vector3 vactor = targetPoint - transform.position;
-			if(vactor.sqrMagnitude > 9f) {
-				transform.rotation = Quaternion.RotateTowards(transform.rotation, Quaternion.LookRotation(vactor), 180f * Time.deltaTime);
+			Vector3 toTarget = targetPoint - transform.position;
+			if(toTarget.sqrMagnitude > 9f) {
+				transform.rotation = Quaternion.RotateTowards(transform.rotation, Quaternion.LookRotation(toTarget), 180f * Time.deltaTime);
 				transform.position += transform.forward * speed * Time.deltaTime;
 				if(transform.position.y < 0.2f) {
-					Vector3 position4 = transform.position;
-					position4.y = 0.2f;
-					transform.position = position4;
+					Vector3 position = transform.position;
+					position.y = 0.2f;
+					transform.position = position;
 					Vector3 eulerAngles = transform.eulerAngles;
 					eulerAngles.x = 0f;
 					transform.eulerAngles = eulerAngles;
@@ -170,7 +167,7 @@ public class Bullet : MonoBehaviour {
 					transform.eulerAngles = eulerAngles;
 				}
 				startPoint = transform.position;
-				bulletTimer = Time.time + vactor.magnitude / speed;
+				bulletTimer = Time.time + toTarget.magnitude / speed;
 				activationTime = Time.time;
 				lifeSpan = bulletTimer - activationTime;
 			}
@@ -184,22 +181,21 @@ public class Bullet : MonoBehaviour {
 			});
 		}
 	}
-	public virtual void BulletSpinSwitch(Vector3 vect) {
-		BulletSpin bulletSpin = spinType;
-		if(bulletSpin == BulletSpin.Tracking) {
-			transform.rotation = Quaternion.LookRotation(vect);
+	public virtual void BulletSpinSwitch(Vector3 direction) {
+		if(spinType == BulletSpin.Tracking) {
+			transform.rotation = Quaternion.LookRotation(direction);
 		}
-		else if(bulletSpin == BulletSpin.Pitch) {
+		else if(spinType == BulletSpin.Pitch) {
 			transform.Rotate(new Vector3(spinSpeed * Time.deltaTime, 0f, 0f), Space.Self);
 		}
-		else if(bulletSpin == BulletSpin.Yaw) {
+		else if(spinType == BulletSpin.Yaw) {
 			transform.Rotate(new Vector3(0f, spinSpeed * Time.deltaTime, 0f), Space.Self);
 		}
-		else if(bulletSpin == BulletSpin.Roll) {
+		else if(spinType == BulletSpin.Roll) {
 			transform.Rotate(new Vector3(0f, 0f, spinSpeed * Time.deltaTime), Space.Self);
 		}
-		else if(bulletSpin == BulletSpin.TrackingRoll) {
-			transform.rotation = Quaternion.LookRotation(vect);
+		else if(spinType == BulletSpin.TrackingRoll) {
+			transform.rotation = Quaternion.LookRotation(direction);
 			transform.Rotate(new Vector3(0f, 0f, spinSpeed * Time.deltaTime), Space.Self);
 		}
 	}
@@ -230,31 +226,30 @@ public class Bullet : MonoBehaviour {
 		owner = newOwner;
 		bulletLevel = level;
 		startPoint = transform.position;
-		BulletType bulletType = this.bulletType;
 		if(bulletType == BulletType.Ballistic) {
 			yInit = transform.position.y;
 			vertInitSpeed = -0.5f * gravity * lifeSpan - yInit / lifeSpan;
 			bulletTimer = Time.time + lifeSpan;
-			Vector3 vector;
+			Vector3 direction;
 			if(guided && targetGameObject) {
-				vector = targetGameObject.transform.position - transform.position;
+				direction = targetGameObject.transform.position - transform.position;
 			}
 			else {
-				vector = targetPoint - transform.position;
+				direction = targetPoint - transform.position;
 			}
-			transform.rotation = Quaternion.LookRotation(vector);
+			transform.rotation = Quaternion.LookRotation(direction);
 		}
 		else if(bulletType == BulletType.Straight) {
-			Vector3 vector2;
+			Vector3 direction;
 			if(guided && targetGameObject) {
-				vector2 = targetGameObject.transform.position - transform.position;
+				direction = targetGameObject.transform.position - transform.position;
 			}
 			else {
-				vector2 = targetPoint - transform.position;
+				direction = targetPoint - transform.position;
 			}
-			bulletTimer = Time.time + vector2.magnitude / speed;
-			vector2 = vector2.normalized;
-			transform.rotation = Quaternion.LookRotation(vector2);
+			bulletTimer = Time.time + direction.magnitude / speed;
+			direction = direction.normalized;
+			transform.rotation = Quaternion.LookRotation(direction);
 			lifeSpan = bulletTimer - activationTime;
 		}
 		else if(bulletType == BulletType.Beam) {
@@ -262,9 +257,9 @@ public class Bullet : MonoBehaviour {
 		}
 		else if(bulletType != BulletType.Particles) {
 			if(bulletType == BulletType.Missile) {
-				Vector3 vactor = targetPoint - transform.position;
+				Vector3 toTarget = targetPoint - transform.position;
 				transform.rotation = parent.rotation;
-				bulletTimer = Time.time + vactor.magnitude/speed;
+				bulletTimer = Time.time + toTarget.magnitude/speed;
 				activationTime = Time.time;
 				lifeSpan = bulletTimer - activationTime;
 			}
@@ -292,11 +287,10 @@ public class Bullet : MonoBehaviour {
 		activeBullet = false;
 		if(Network.isServer && impactEffects != null && impactEffects.Length > 0) {
 			int index = 0;
-			EffectClass[] array = impactEffects;
-			int length = array.Length;
+			int length = impactEffects.Length;
 			while(index < length) {
-				EffectClass effectClass = array[index];
-				if((bool)effectClass && bulletLevel + effectClass.levelBoost >= 0) {
+				EffectClass effectClass = impactEffects[index];
+				if(effectClass && bulletLevel + effectClass.levelBoost >= 0) {
 					if(guided) {
 						yield return StartCoroutine(effectClass.Activate(targetPoint, targetGameObject, owner, bulletLevel));
 					}
@@ -334,7 +328,7 @@ public class Bullet : MonoBehaviour {
 	public virtual void LineRenderRPC(Vector3 point1, Vector3 point2) {
 		foreach (Transform item_trans in transform) {
 			LineRenderer lineRenderer = (LineRenderer)item_trans.GetComponent(typeof(LineRenderer));
-			if((bool) lineRenderer) {
+			if(lineRenderer) {
 				lineRenderer.SetPosition(0, point1);
 				lineRenderer.SetPosition(1, point2);
 				lineRenderer.material.mainTextureOffset = new Vector2(Time.time*speed, 0f);
