@@ -90,12 +90,12 @@ public class CharacterInput : MonoBehaviour
 	//create the arrow only on the avatar object
 	public virtual void CreatePingArrow(Color _color, string _string)
 	{
-		GameObject A = (GameObject)Resources.Load("Utility/Arrows/PingArrow");
+		GameObject arrowPrefab = (GameObject)Resources.Load("Utility/Arrows/PingArrow");
 		
-		if (A)
+		if (arrowPrefab)
 		{
-			GameObject T = (GameObject)Instantiate(A, this.transform.position, this.transform.rotation);
-			pingArrow = (ObjectiveArrow)T.GetComponent(typeof(ObjectiveArrow));
+			GameObject arrow = (GameObject)Instantiate(arrowPrefab, this.transform.position, this.transform.rotation);
+			pingArrow = (ObjectiveArrow)arrow.GetComponent(typeof(ObjectiveArrow));
 			pingArrow.transform.parent = null;
 			pingArrow.transform.rotation = Quaternion.identity;
 			
@@ -288,12 +288,12 @@ public class CharacterInput : MonoBehaviour
 			}
 			
 			//regular macros
-			for (int A = 1; A < 14; A++)
+			for (int slot = 1; slot < 14; slot++)
 			{
-				if (Input.GetKeyUp(keys[A]))
+				if (Input.GetKeyUp(keys[slot]))
 				{
-					controlCode = A;
-					lastButtonUp = (InputKey)A;
+					controlCode = slot;
+					lastButtonUp = (InputKey)slot;
 					
 					if (quickCast)
 						keyDown = true;
@@ -311,12 +311,12 @@ public class CharacterInput : MonoBehaviour
 			//set skills on keydown if the toggle is on
 			if (quickCast)
 			{
-				for (int A = 1; A < 14; A++)
+				for (int slot = 1; slot < 14; slot++)
 				{
-					if (Input.GetKeyDown(keys[A]))
+					if (Input.GetKeyDown(keys[slot]))
 					{
-						controlCode = A;
-						lastButtonUp = (InputKey)A;
+						controlCode = slot;
+						lastButtonUp = (InputKey)slot;
 						keyDown = false;
 						skills.DestroyCursor();
 						
@@ -371,7 +371,7 @@ public class CharacterInput : MonoBehaviour
 			//shooting mode
 			if (Input.GetKey(keys[2])) //ctrl
 			{
-				inputKey = 53; //spray and pray
+				inputKey = (int)InputKey.SecondaryRight; //spray and pray
 				
 				if (skills)
 					skills.DestroyCursor();
@@ -404,13 +404,13 @@ public class CharacterInput : MonoBehaviour
 		{
 			if (selectedObject)
 			{
-				CharacterStatus TS = (CharacterStatus)selectedObject.GetComponent(typeof(CharacterStatus));
-				Item TI = (Item)selectedObject.GetComponent(typeof(Item));
+				CharacterStatus selectedStatus = (CharacterStatus)selectedObject.GetComponent(typeof(CharacterStatus));
+				Item selectedItem = (Item)selectedObject.GetComponent(typeof(Item));
 				float scaler = -1;
 				
-				if (TS && TS.isVisible)
+				if (selectedStatus && selectedStatus.isVisible)
 				{
-					scaler = TS.radius;
+					scaler = selectedStatus.radius;
 					
 					if ((enemyMask.value & 1 << selectedObject.layer) != 0) //enemy
 					{
@@ -421,7 +421,7 @@ public class CharacterInput : MonoBehaviour
 						Cursor.SetCursor(friendCursor, new Vector2(friendCursor.width/2, friendCursor.height/2), CursorMode.Auto);
 					}
 				}
-				else if (TI)
+				else if (selectedItem)
 				{
 					scaler = 0.5f;
 					Cursor.SetCursor(itemCursor, new Vector2(itemCursor.width/2, itemCursor.height/2), CursorMode.Auto);
@@ -444,17 +444,15 @@ public class CharacterInput : MonoBehaviour
 				
 					if (Physics.Raycast(mouseOverCursor.transform.position + 50*Vector3.up, Vector3.down, out hit, 100, 1 << groundLayer))
 					{
-						float Y = hit.point.y;
-						Vector3 A = mouseOverCursor.transform.position;
-						A.y = Y;
-						mouseOverCursor.transform.position = A;
+						Vector3 position = mouseOverCursor.transform.position;
+						position.y = hit.point.y;
+						mouseOverCursor.transform.position = position;
 					}
 					else
 					{
-						float Y = 0;
-						Vector3 A = mouseOverCursor.transform.position;
-						A.y = Y;
-						mouseOverCursor.transform.position = A;
+						Vector3 position = mouseOverCursor.transform.position;
+						position.y = 0;
+						mouseOverCursor.transform.position = position;
 					}
 				}
 			}
@@ -754,17 +752,15 @@ public class CharacterInput : MonoBehaviour
 				RaycastHit rayHit = new RaycastHit();
 				if (Physics.Raycast(selectionCursor.transform.position + 50*Vector3.up, Vector3.down, out rayHit, 100, 1 << groundLayer))
 				{
-					float Y = rayHit.point.y;
-					Vector3 A = selectionCursor.transform.position;
-					A.y = Y;
-					selectionCursor.transform.position = A;
+					Vector3 position = selectionCursor.transform.position;
+					position.y = rayHit.point.y;
+					selectionCursor.transform.position = position;
 				}
 				else
 				{
-					float Y = 0;
-					Vector3 A = selectionCursor.transform.position;
-					A.y = Y;
-					selectionCursor.transform.position = A;
+					Vector3 position = selectionCursor.transform.position;
+					position.y = 0;
+					selectionCursor.transform.position = position;
 				}
 				
 				selectionCursor.active = true;
@@ -795,17 +791,15 @@ public class CharacterInput : MonoBehaviour
 		
 		if (Physics.Raycast(location + 50*Vector3.up, Vector3.down, out hit, 100, 1 << groundLayer | 1 << LayerMask.NameToLayer("Obstacles")))
 		{
-			float Y = hit.point.y + 0.3f;
-			Vector3 A = cursor.transform.position;
-			A.y = Y;
-			cursor.transform.position = A;
+			Vector3 position = cursor.transform.position;
+			position.y = hit.point.y + 0.3f;
+			cursor.transform.position = position;
 		}
 		else
 		{
-			float Y = 0.3f;
-			Vector3 A = cursor.transform.position;
-			A.y = Y;
-			cursor.transform.position = A;
+			Vector3 position = cursor.transform.position;
+			position.y = 0.3f;
+			cursor.transform.position = position;
 		}
 
 		cursor.particleSystem.startSize = Mathf.Clamp(scale, 1, 100);
