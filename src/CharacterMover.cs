@@ -121,8 +121,8 @@ public class CharacterMover : MonoBehaviour {
 		constraint.constrainWalkability = true;
 
 		if(GetComponent<Seeker>()) {
-			GetComponent<Seeker>().traversableTags.tagsSet = (GetComponent<Seeker>().traversableTags.tagsSet ^ (int)(1<<1));
-			GetComponent<Seeker>().traversableTags.tagsChange = (GetComponent<Seeker>().traversableTags.tagsChange ^ (int)(1<<1));
+			GetComponent<Seeker>().traversableTags.tagsSet = (GetComponent<Seeker>().traversableTags.tagsSet ^ (1<<1));
+			GetComponent<Seeker>().traversableTags.tagsChange = (GetComponent<Seeker>().traversableTags.tagsChange ^ (1<<1));
 		}
 	}
 	
@@ -203,7 +203,7 @@ public class CharacterMover : MonoBehaviour {
 
 			if(rooted) {
 				if(GetComponent(typeof(CharacterAnimation)) && ((CharacterAnimation)GetComponent(typeof(CharacterAnimation))).CheckAnimation(CharacterState.Idle)) {
-					int newState = 1;
+					int newState = (int)CharacterState.Idle;
 					networkView.RPC("startAnimation", RPCMode.All, newState);
 				}
 				return;
@@ -230,8 +230,8 @@ public class CharacterMover : MonoBehaviour {
 		//flatten character position for calculations
 		Vector2 pos = new Vector2(transform.position.x, transform.position.z);
 		
-		Vector2 targetDirection2d = new Vector2(targetPoint.x, targetPoint.z);
-		float sqrDist = (targetDirection2d-pos).sqrMagnitude;
+		Vector2 targetPoint2d = new Vector2(targetPoint.x, targetPoint.z);
+		float sqrDist = (targetPoint2d-pos).sqrMagnitude;
 
 		if(sqrDist < 0.5f){
 			atEndOfPath = true;
@@ -251,9 +251,9 @@ public class CharacterMover : MonoBehaviour {
 
 			} else if(!pauseMovement) {
 				Vector3 node = path.vectorPath[currentWaypoint];
-				Vector2 nodeDirection2d = new Vector2(node.x, node.z);
+				Vector2 node2d = new Vector2(node.x, node.z);
 
-				nextTarget = nodeDirection2d-pos;
+				nextTarget = node2d-pos;
 
 				if(nextTarget.sqrMagnitude < nextWaypointDistSq) {
 					currentWaypoint++;
@@ -266,7 +266,7 @@ public class CharacterMover : MonoBehaviour {
 		} else {
 			//move straight towards target
 			if(testRaycastOnMove) {
-				nextTarget = targetDirection2d-pos;
+				nextTarget = targetPoint2d-pos;
 			}
 		}
 
@@ -311,10 +311,10 @@ public class CharacterMover : MonoBehaviour {
 
 				//nudge character out of immobile locations, nudging to the right
 				if(targets.sqrMagnitude < 0.01f && !pauseMovement) {
-					Vector3 scale;
-					if(targets.sqrMagnitude > 0.0001f) scale = Vector3.Cross(new Vector3(targets.x, 0, targets.y), Vector3.up).normalized * Random.Range(0f, 1f);
-					else scale = new Vector3(Random.Range (-0.5f, 0.5f), 0, Random.Range (-0.5f, 0.5f));
-						lAVector += new Vector2(scale.x, scale.z);
+					Vector3 nudge;
+					if(targets.sqrMagnitude > 0.0001f) nudge = Vector3.Cross(new Vector3(targets.x, 0, targets.y), Vector3.up).normalized * Random.Range(0f, 1f);
+					else nudge = new Vector3(Random.Range (-0.5f, 0.5f), 0, Random.Range (-0.5f, 0.5f));
+						lAVector += new Vector2(nudge.x, nudge.z);
 				}
 			} else lACounter++;
 			
@@ -336,11 +336,11 @@ public class CharacterMover : MonoBehaviour {
 		//depending on how close to zero target velocity is, animation chooses what to do
 		int newState = 0;
 		if(targetDirection.sqrMagnitude < 0.1f || pauseMovement) {
-			newState = 1;
+			newState = (int)CharacterState.Idle;
 			if(animationComponent && (animationComponent.GetAnimation() == CharacterState.Walking || animationComponent.GetAnimation() == CharacterState.Running)) networkView.RPC("startAnimation", RPCMode.All, newState);
 		} else {
-			if(isSprinting) newState = 3;
-			else newState = 2;
+			if(isSprinting) newState = (int)CharacterState.Running;
+			else newState = (int)CharacterState.Walking;
 
 			CharacterAnimation characterAnimation = ((CharacterAnimation)GetComponent(typeof(CharacterAnimation)));
 			if(characterAnimation && characterAnimation.CheckAnimation((CharacterState)newState)) networkView.RPC("startAnimation", RPCMode.All, newState);
@@ -376,31 +376,28 @@ public class CharacterMover : MonoBehaviour {
 				newRotationRequirement = transform.localRotation;
 
 			//fix up for coplanar
-			float x = 0;
-			Vector3 euler2 = newRotationRequirement.eulerAngles;
-			euler2.x = x;
-			newRotationRequirement.eulerAngles = euler2;
+			Vector3 withoutPitch = newRotationRequirement.eulerAngles;
+			withoutPitch.x = 0;
+			newRotationRequirement.eulerAngles = withoutPitch;
 
-			float z = 0;
-			Vector3 euler3 = newRotationRequirement.eulerAngles;
-			euler3.z = z;
-			newRotationRequirement.eulerAngles = euler3;
+			Vector3 withoutRoll = newRotationRequirement.eulerAngles;
+			withoutRoll.z = 0;
+			newRotationRequirement.eulerAngles = withoutRoll;
 
-			var angle = newRotationRequirement.eulerAngles.y%360.0f;
-			Vector3 euler5 = newRotationRequirement.eulerAngles;
-			euler5.y = angle;
-			newRotationRequirement.eulerAngles = euler5;
+			Vector3 wrappedYaw = newRotationRequirement.eulerAngles;
+			wrappedYaw.y = newRotationRequirement.eulerAngles.y%360.0f;
+			newRotationRequirement.eulerAngles = wrappedYaw;
 
 			//clamp to the nearest edge of the allowed freedom around the parent's forward
 			if(newRotationRequirement.eulerAngles.y < 360 - rotateFreedom && newRotationRequirement.eulerAngles.y > 0 + rotateFreedom) {
 				if(newRotationRequirement.eulerAngles.y > 180) {
-					Vector3 euler8 = newRotationRequirement.eulerAngles;
-					euler8.y = 360 - rotateFreedom;
-					newRotationRequirement.eulerAngles = euler8;
+					Vector3 clampedYaw = newRotationRequirement.eulerAngles;
+					clampedYaw.y = 360 - rotateFreedom;
+					newRotationRequirement.eulerAngles = clampedYaw;
 				} else {
-					Vector3 euler9 = newRotationRequirement.eulerAngles;
-					euler9.y = 0 + rotateFreedom;
-					newRotationRequirement.eulerAngles = euler9;
+					Vector3 clampedYaw = newRotationRequirement.eulerAngles;
+					clampedYaw.y = 0 + rotateFreedom;
+					newRotationRequirement.eulerAngles = clampedYaw;
 				}
 			}
 
@@ -409,17 +406,13 @@ public class CharacterMover : MonoBehaviour {
 
 		//avoid rotation flipping
 		if (!transform.parent) {
-			float x2 = 0;
-			transform.eulerAngles = new Vector3(x2, transform.eulerAngles.y, transform.eulerAngles.z);
-			float z2 = 0;
-			transform.eulerAngles = new Vector3(transform.eulerAngles.x, transform.eulerAngles.y, z2);
+			transform.eulerAngles = new Vector3(0, transform.eulerAngles.y, transform.eulerAngles.z);
+			transform.eulerAngles = new Vector3(transform.eulerAngles.x, transform.eulerAngles.y, 0);
 		}
 		//avoid rotation flipping local z and x axis to unrequired rotation next frame
 		else {
-			float x = 0;
-			transform.localEulerAngles = new Vector3(x, transform.localEulerAngles.y, transform.localEulerAngles.z);
-			float z = 0;
-			transform.localEulerAngles = new Vector3(transform.localEulerAngles.x, transform.localEulerAngles.y, z);
+			transform.localEulerAngles = new Vector3(0, transform.localEulerAngles.y, transform.localEulerAngles.z);
+			transform.localEulerAngles = new Vector3(transform.localEulerAngles.x, transform.localEulerAngles.y, 0);
 		}
 	}
 
