@@ -38,29 +38,29 @@ public class CharacterSkill : MonoBehaviour
 		mover = GetComponent("CharacterMover") as CharacterMover;
 		status = GetComponent("CharacterStatus") as CharacterStatus;
 		
-		GF_ActiveSkills a = GF_ActiveSkills.Instance;
-		if (a != null){
-			foreach (ActiveSkill i in this.activeSkills){
-				if (i == null || (i.key).Length <= 0) {
+		GF_ActiveSkills skillTable = GF_ActiveSkills.Instance;
+		if (skillTable != null){
+			foreach (ActiveSkill skill in this.activeSkills){
+				if (skill == null || (skill.key).Length <= 0) {
 					continue;
 				}
-				GF_ActiveSkillsRow r = a.GetRow(i.key);
-				if (r != null){
-					i.range = new float[]{r._RANGE0,r._RANGE1,r._RANGE2,r._RANGE3};
-					i.cooldown = new float[]{r._COOLDOWN0,r._COOLDOWN1,r._COOLDOWN2,r._COOLDOWN3};
-					i.cost = new int[]{r._COST0,r._COST1,r._COST2,r._COST3};
-				} else Debug.Log("couldn't find google fu row for " + i.name);
+				GF_ActiveSkillsRow row = skillTable.GetRow(skill.key);
+				if (row != null){
+					skill.range = new float[]{row._RANGE0,row._RANGE1,row._RANGE2,row._RANGE3};
+					skill.cooldown = new float[]{row._COOLDOWN0,row._COOLDOWN1,row._COOLDOWN2,row._COOLDOWN3};
+					skill.cost = new int[]{row._COST0,row._COST1,row._COST2,row._COST3};
+				} else Debug.Log("couldn't find google fu row for " + skill.name);
 			}			
-			foreach (ActiveSkill j in this.secondaryActive){
-				if (j == null || (j.key).Length <= 0) {
+			foreach (ActiveSkill skill in this.secondaryActive){
+				if (skill == null || (skill.key).Length <= 0) {
 					continue;
 				}
-				GF_ActiveSkillsRow r = a.GetRow(j.key);
-				if (r != null){
-					j.range = new float[]{r._RANGE0,r._RANGE1,r._RANGE2,r._RANGE3};
-					j.cooldown = new float[]{r._COOLDOWN0,r._COOLDOWN1,r._COOLDOWN2,r._COOLDOWN3};
-					j.cost = new int[]{r._COST0,r._COST1,r._COST2,r._COST3};
-				} else Debug.Log("couldn't find google fu row for " + j.name);
+				GF_ActiveSkillsRow row = skillTable.GetRow(skill.key);
+				if (row != null){
+					skill.range = new float[]{row._RANGE0,row._RANGE1,row._RANGE2,row._RANGE3};
+					skill.cooldown = new float[]{row._COOLDOWN0,row._COOLDOWN1,row._COOLDOWN2,row._COOLDOWN3};
+					skill.cost = new int[]{row._COST0,row._COST1,row._COST2,row._COST3};
+				} else Debug.Log("couldn't find google fu row for " + skill.name);
 			}
 		}
 		//retrieve the number of skills the character has
@@ -104,7 +104,7 @@ public class CharacterSkill : MonoBehaviour
 		if (this.activeSkills[(int)skill].interfaceType == SkillInterfaceType.SelfTargetInstant){ 
 			if ((CharacterInput)this.GetComponent("CharacterInput") && !((CharacterInput)this.GetComponent("CharacterInput")).quickCast) this.ButtonUp(mousePoint, player, skill, cameraPoint); //if self targeted, then we just cast
 		}
-		int s = (int)skill;
+		int skillIndex = (int)skill;
 		SkillCursor cursor = this.activeSkills[(int)skill].cursor;
 		
 		if (this.skillCursorObjects.Length > (int)cursor.cursorType && this.skillCursorObjects[(int)cursor.cursorType]){
@@ -113,10 +113,10 @@ public class CharacterSkill : MonoBehaviour
 				if ((int)skill < (this.status.skillLevels).Length) index = Mathf.Clamp(this.status.skillLevels[(int)skill], 0, (this.activeSkills[(int)skill].range).Length - 1);
 				else index = 0;
 				if (this.activeSkills[(int)skill].range[index] > 0){
-					this.CreateCursor(mousePoint, s, player);
+					this.CreateCursor(mousePoint, skillIndex, player);
 				}
 			} else {
-				this.CreateCursor(mousePoint, s, player);
+				this.CreateCursor(mousePoint, skillIndex, player);
 			}
 		}
 	}
@@ -156,15 +156,15 @@ public class CharacterSkill : MonoBehaviour
 					return;
 				}
 			}
-			TargetingLocation s = this.activeSkills[(int)skill].targetingLocation;
-			if (s == TargetingLocation.Other) this.currentLocation = hitObject.transform.position; //target target
-			else if (s == TargetingLocation.Self) this.currentLocation = this.transform.position; //target self
+			TargetingLocation targetingLocation = this.activeSkills[(int)skill].targetingLocation;
+			if (targetingLocation == TargetingLocation.Other) this.currentLocation = hitObject.transform.position; //target target
+			else if (targetingLocation == TargetingLocation.Self) this.currentLocation = this.transform.position; //target self
 			else { //target cursor
 				this.currentLocation = mousePoint;
 			}
-			TargetingTarget k = this.activeSkills[(int)skill].targetingTarget;
-			if (k == TargetingTarget.Other) this.currentTarget = hitObject; //target target
-			else if (k == TargetingTarget.Self) this.currentTarget = this.gameObject; //target self
+			TargetingTarget targetingTarget = this.activeSkills[(int)skill].targetingTarget;
+			if (targetingTarget == TargetingTarget.Other) this.currentTarget = hitObject; //target target
+			else if (targetingTarget == TargetingTarget.Self) this.currentTarget = this.gameObject; //target self
 			else this.currentTarget = null; //target null
 			this.StartCoroutine(this.status.CommandSkill(this.currentLocation));
 		} else if (skillType == SkillInterfaceType.TargetDirection){ //targeted in a direction (like firewave)
@@ -202,7 +202,7 @@ public class CharacterSkill : MonoBehaviour
 	public virtual IEnumerator ExecuteSkill(SkillSet skill) {
 	//assign variables
 		if (this.ActiveSkillAvailable((int)skill)){
-			int skillI = (int)skill;
+			int skillIndex = (int)skill;
 			this.DisableSkills(this.activeSkills[(int)skill].preSkillLockTime + this.activeSkills[(int)skill].postSkillLockTime); //disable all active skills for the given unit of time
 			this.status.blockCommand = true; //cannot move or take another command until this block is unset
 			int index;
@@ -225,15 +225,15 @@ public class CharacterSkill : MonoBehaviour
 			GameObject instantiateObject = this.activeSkills[(int)skill].effectGameObject;
 			if (instantiateObject){ //if there is a prefab to instantiate
 				int level;
-				if (skillI <= this.numberActiveSkills && skillI < (this.status.skillLevels).Length) level = this.status.skillLevels[skillI];
+				if (skillIndex <= this.numberActiveSkills && skillIndex < (this.status.skillLevels).Length) level = this.status.skillLevels[skillIndex];
 				else level = 0;
 				if (skill == SkillSet.Revive) level = this.status.reviveLevel;
 				this.StartCoroutine(((EffectClass)instantiateObject.GetComponent("EffectClass")).Activate(this.currentLocation, this.currentTarget, this.gameObject, level));
-				this.StartCoroutine(this.status.DecreaseItemCharge(skillI));
+				this.StartCoroutine(this.status.DecreaseItemCharge(skillIndex));
 			} else Debug.Log("No game object attached to this skill");
 			
 		//Sound effect
-			this.networkView.RPC("PlaySkillSound", RPCMode.All, skillI);
+			this.networkView.RPC("PlaySkillSound", RPCMode.All, skillIndex);
 			if (this.activeSkills[(int)skill].interfaceType != SkillInterfaceType.SelfTargetInstant){
 				yield return new WaitForSeconds(this.activeSkills[(int)skill].postSkillLockTime);
 				//unset the block, set to hold position
@@ -265,8 +265,8 @@ public class CharacterSkill : MonoBehaviour
 		//construct data
 		float scale = 0; float range = 0;
 		//scale and range are based on the skill level when it is known, otherwise on the first entries
-		if ((int)skill < (this.activeSkills).Length){
-			if ((int)skill < (this.status.skillLevels).Length){
+		if (skill < (this.activeSkills).Length){
+			if (skill < (this.status.skillLevels).Length){
 				if ((cursor.scale).Length > 0){
 					int index = Mathf.Clamp(this.status.skillLevels[skill], 0, (cursor.scale).Length - 1);
 					scale = cursor.scale[index];
@@ -350,8 +350,7 @@ public class CharacterSkill : MonoBehaviour
 		else index = 0;
 		this.activeSkills[(int)skill].cooldownEndTime = Time.time + this.activeSkills[(int)skill].cooldown[index];
 		
-		int specSkill = (int)skill;
-		if (this.status.networkPlayer != Network.player) this.networkView.RPC("syncCooldown", this.status.networkPlayer, specSkill, this.activeSkills[(int)skill].cooldown[index]); //sync it on client side
+		if (this.status.networkPlayer != Network.player) this.networkView.RPC("syncCooldown", this.status.networkPlayer, (int)skill, this.activeSkills[(int)skill].cooldown[index]); //sync it on client side
 	}
 	
 	public virtual bool SkillOnCooldown(SkillSet skill){ //check to see if its on cooldown (only runs locally, last sync we got from the server)
@@ -380,10 +379,10 @@ public class CharacterSkill : MonoBehaviour
 			Vector3 current;
 			if (this.currentTarget) current = this.currentTarget.transform.position;
 			else current = this.currentLocation;
-			TargetingTarget t = this.activeSkills[(int)this.currentSkill].targetingTarget;
-			if (t == TargetingTarget.Other) targetPosition = current; //target target
-			else if (t == TargetingTarget.Self) if (this.activeSkills[(int)this.currentSkill].targetingLocation == TargetingLocation.Effect) targetPosition = this.currentLocation; else targetPosition = current; //target self, but if we're targeting effect as location then we target mouse point as our target
-			else if (t == TargetingTarget.Null) targetPosition = this.currentLocation; //you target null because you do not specifically need a target
+			TargetingTarget targetingTarget = this.activeSkills[(int)this.currentSkill].targetingTarget;
+			if (targetingTarget == TargetingTarget.Other) targetPosition = current; //target target
+			else if (targetingTarget == TargetingTarget.Self) if (this.activeSkills[(int)this.currentSkill].targetingLocation == TargetingLocation.Effect) targetPosition = this.currentLocation; else targetPosition = current; //target self, but if we're targeting effect as location then we target mouse point as our target
+			else if (targetingTarget == TargetingTarget.Null) targetPosition = this.currentLocation; //you target null because you do not specifically need a target
 			else targetPosition = this.currentLocation;
 		}
 		else if (skillType == SkillInterfaceType.TargetDirection) targetPosition = this.currentLocation; //targeted location in a certain direction
@@ -425,8 +424,7 @@ public class CharacterSkill : MonoBehaviour
 		this.activeSkills[index] = null;
 	}
 	public virtual void SwitchWeaponSkills(int weapon){
-		int index = weapon;
-		if (index == 1){ //secondary weapon
+		if (weapon == 1){ //secondary weapon
 			for (int i = 0; i < this.secondaryActive.Length; i++){
 				if (i >= this.activeSkills.Length || this.secondaryActive[i] == null || !((this.secondaryActive[i]).effectGameObject)) continue;
 				ActiveSkill swap = this.activeSkills[i];
@@ -446,7 +444,7 @@ public class CharacterSkill : MonoBehaviour
 	//interface between ActiveSkill and CharacterSkill
 	public virtual void SetChosenSkills(int _active, int _passive){
 		if (!this.activeChooser) return;
-		this.BindActiveSkill(this.activeChooser.FindActiveSkill(_active), 7);
+		this.BindActiveSkill(this.activeChooser.FindActiveSkill(_active), (int)SkillSet.G);
 		this.StartCoroutine(this.activeChooser.CleanActiveSkills(_active));
 	}
 	//Destroy Objects
