@@ -1113,7 +1113,7 @@ public class CharacterStatus : MonoBehaviour
 		
 		// multiplication is cheaper than square root
 		float closestSqrDistance = 1000000; // initial search radius
-		GameObject targeter = null;
+		GameObject closestEnemy = null;
 		
 		Collider [] targets = Physics.OverlapSphere(transform.position, _radius, enemyMask);
 		
@@ -1127,14 +1127,14 @@ public class CharacterStatus : MonoBehaviour
 				if (distance < closestSqrDistance)
 				{
 					closestSqrDistance = distance;
-					targeter = target.gameObject;
+					closestEnemy = target.gameObject;
 				}
 			}
 		}
 		
 		// attempt to look for a closer targets from above, this helps player controls work better
 		GameObject foundTarget;
-		if (targeter) foundTarget = targeter;
+		if (closestEnemy) foundTarget = closestEnemy;
 		else
 		{
 			RaycastHit closestFlyingHit = new RaycastHit();
@@ -1919,10 +1919,10 @@ public class CharacterStatus : MonoBehaviour
 			if(humanControlled) transform.position = Vector3.Lerp(transform.position, desiredPosition,
 				5f*Time.deltaTime);
 			
-			Quaternion to1 = newest.rotation;
-			Quaternion to2 = previous.rotation;
+			Quaternion newestRotation = newest.rotation;
+			Quaternion previousRotation = previous.rotation;
 	
-			Quaternion extrapolationRotDifference = to1*Quaternion.Inverse(to2);
+			Quaternion extrapolationRotDifference = newestRotation*Quaternion.Inverse(previousRotation);
 			float extrapolationAngle;
 			Vector3 extrapolationAxis;
 				
@@ -1934,7 +1934,7 @@ public class CharacterStatus : MonoBehaviour
 			
 			float totalAngle = (rotTime*extrapolationAngle) % 360;
 				
-			desiredRotation = Quaternion.AngleAxis(totalAngle, extrapolationAxis)*to2;
+			desiredRotation = Quaternion.AngleAxis(totalAngle, extrapolationAxis)*previousRotation;
 			
 			transform.rotation = Quaternion.Slerp(transform.rotation, desiredRotation,
 				10f*Time.deltaTime);
@@ -1942,10 +1942,10 @@ public class CharacterStatus : MonoBehaviour
 	}
 	
 	[RPC]
-	public void InitializeStats(NetworkPlayer np, string name, int color, int gun, int active, int passive)
+	public void InitializeStats(NetworkPlayer player, string name, int color, int gun, int active, int passive)
 	{
-		networkPlayer = np;
-		if (Network.player == np) NetworkLevelLoad.networkLevelLoad.UploadGameplayOptions(GetComponent(typeof(CharacterInput)) as CharacterInput);
+		networkPlayer = player;
+		if (Network.player == player) NetworkLevelLoad.networkLevelLoad.UploadGameplayOptions(GetComponent(typeof(CharacterInput)) as CharacterInput);
 		this.playerName = name;
 		
 		// color
@@ -1976,7 +1976,7 @@ public class CharacterStatus : MonoBehaviour
 			skills.SwitchWeaponSkills(gun);
 			
 			// assign weapon color
-			newWeapon.SetColoredAttackTimer(np, this);
+			newWeapon.SetColoredAttackTimer(player, this);
 		}
 		if(skills) skills.SetChosenSkills(active, passive);
 	}
@@ -2018,9 +2018,9 @@ public class CharacterStatus : MonoBehaviour
 	{
 		if (index >= untimedBuffs.length || index < 0 || arr.length <= 0) return;
 		
-		foreach(object boolTemp in arr)
+		foreach(object buffObject in arr)
 		{
-			Buff buffTemp = boolTemp as Buff;
+			Buff buffTemp = buffObject as Buff;
 			if (buffTemp == null) continue;
 			
 			ApplyBuffStatChanges(buffTemp, true);
@@ -2051,9 +2051,9 @@ public class CharacterStatus : MonoBehaviour
 		untimedBuffs[index] == null || ((Array)untimedBuffs[index]).length <= 0)
 			return;
 		
-		foreach(object boolTemp in (Array)untimedBuffs[index])
+		foreach(object buffObject in (Array)untimedBuffs[index])
 		{
-			Buff buffTemp = boolTemp as Buff;
+			Buff buffTemp = buffObject as Buff;
 			if (buffTemp == null) continue;
 			
 			ApplyBuffStatChanges(buffTemp, false);
@@ -2271,9 +2271,9 @@ public class CharacterStatus : MonoBehaviour
 				frr.radius *= Mathf.Clamp(sightRangeTracker,.1f,5);
 				break;
 			case BuffType.Awareness:
-				FogOfWarCircleRevealer frr2 = GetComponent(typeof(FogOfWarCircleRevealer)) as FogOfWarCircleRevealer;
-				if(!frr2) break;
-				frr2.autoRevealRadius = frr2.autoRevealRadius + addOrRemove*bStat.amount[attributeLevel];
+				FogOfWarCircleRevealer awarenessRevealer = GetComponent(typeof(FogOfWarCircleRevealer)) as FogOfWarCircleRevealer;
+				if(!awarenessRevealer) break;
+				awarenessRevealer.autoRevealRadius = awarenessRevealer.autoRevealRadius + addOrRemove*bStat.amount[attributeLevel];
 				break;
 			case BuffType.WeaponEffectLevel:
 				weapon.weaponEffectLevel = (int)(weapon.weaponEffectLevel + addOrRemove*bStat.amount[attributeLevel]);
@@ -2424,9 +2424,9 @@ public class CharacterStatus : MonoBehaviour
 			foreach (Array buff in untimedBuffs)
 			{
 				if (buff == null) continue;
-				foreach (object boolTemp in buff)
+				foreach (object buffObject in buff)
 				{
-					Buff buffTemp = boolTemp as Buff;
+					Buff buffTemp = buffObject as Buff;
 					if (buffTemp != null && buffTemp.buffID == buffID)
 						return true;
 				}
@@ -2461,9 +2461,9 @@ public class CharacterStatus : MonoBehaviour
 			{
 				// equipment
 				if (untimedBuffs[j] == null) continue;
-				foreach (object boolTemp in (Array)untimedBuffs[j])
+				foreach (object buffObject in (Array)untimedBuffs[j])
 				{
-					Buff buffTemp = boolTemp as Buff;
+					Buff buffTemp = buffObject as Buff;
 					if (buffTemp == null) continue;
 					
 					BuffData bData = BuffLookup.buffLookup.FindBuff(buffTemp.buffID);
@@ -2768,18 +2768,18 @@ public class CharacterStatus : MonoBehaviour
 		RemoveUntimedBuff(gearIndex+itemGearBuffOffset);
 		
 		// create buffs to pass into characterstatus object
-		Array boolTempArr = new Array();
+		Array gearBuffs = new Array();
 		foreach(BuffID id in item.gearBuffIDs)
 		{
 			Buff tempBuff = new Buff();
 			tempBuff.buffID = id;
-			boolTempArr.Add(tempBuff);
+			gearBuffs.Add(tempBuff);
 		}
 		
 		// bind new untimed item effects and skills
 		// runs server side, clientside side effect objects are bound in displaybuffs RPC
 		skills.BindActiveSkill(item.consActiveSkill, gearIndex + itemSkillIndexOffset);
-		AddUntimedBuff(boolTempArr, gearIndex+itemGearBuffOffset);
+		AddUntimedBuff(gearBuffs, gearIndex+itemGearBuffOffset);
 		
 		// move gear
 		GameObject tempObject = items[gearIndex];
