@@ -22,7 +22,7 @@ public class EnemyAI : UnityEngine.MonoBehaviour
         movingBackToBase = false;
         foreach (EffectClass e in this.skillObjects)
         {
-            if ((bool) e)
+            if (e)
             {
                 e.levelBoost = (int) LevelManager.levelManager.difficulty;
             }
@@ -83,8 +83,8 @@ public class EnemyAI : UnityEngine.MonoBehaviour
         }
         if (UnityEngine.Time.time > searchTimer)
         {
-            UnityScript.Lang.Array des = SearchRoutine();
-            DecisionRoutine(des);
+            UnityScript.Lang.Array enemies = SearchRoutine();
+            DecisionRoutine(enemies);
         }
         UpdateRoutine();
     }
@@ -110,7 +110,7 @@ public class EnemyAI : UnityEngine.MonoBehaviour
             UnityEngine.GameObject player = null;
             if (enemies.length == 0)
             {
-                if ((bool) globalAgroTarget)
+                if (globalAgroTarget)
                 {
                     player = globalAgroTarget;
                 }
@@ -123,7 +123,7 @@ public class EnemyAI : UnityEngine.MonoBehaviour
             {
                 player = FindClosestEnemy(enemies);
             }
-            if ((bool) player)
+            if (player)
             {
                 float add_distance = stalkDistance + 2;
                 float dist = (player.transform.position - this.transform.position).sqrMagnitude;
@@ -137,20 +137,20 @@ public class EnemyAI : UnityEngine.MonoBehaviour
                 }
                 else if (dist < add_distance * add_distance)
                 {
-                    int num = 0;
+                    int followers = 0;
                     UnityEngine.Collider[] cols = UnityEngine.Physics.OverlapSphere(player.transform.position, stalkDistance + 2, friendMask.value);
                     foreach (UnityEngine.Collider c in cols)
                     {
-                        if (c.isTrigger || !(bool) c.GetComponent(typeof(CharacterStatus)))
+                        if (c.isTrigger || !c.GetComponent(typeof(CharacterStatus)))
                             continue;
                         if (((CharacterStatus)c.GetComponent(typeof(CharacterStatus))).followTarget == player || ((CharacterStatus)c.GetComponent(typeof(CharacterStatus))).attackTarget == player)
-                            ++num;
+                            ++followers;
                     }
-                    if (num > stalkBuddies)
+                    if (followers > stalkBuddies)
                     {
                         foreach (UnityEngine.Collider c in cols)
                         {
-                            if ((bool) c.GetComponent(typeof(EnemyAI)) && ((EnemyAI)c.GetComponent(typeof(EnemyAI))).enemyAIMode == EnemyAIMode.Stalk)
+                            if (c.GetComponent(typeof(EnemyAI)) && ((EnemyAI)c.GetComponent(typeof(EnemyAI))).enemyAIMode == EnemyAIMode.Stalk)
                             {
                                 ((EnemyAI)c.GetComponent(typeof(EnemyAI))).enemyAIMode = EnemyAIMode.SearchAndDestroy;
                             }
@@ -179,18 +179,18 @@ public class EnemyAI : UnityEngine.MonoBehaviour
             }
             else
             {
-                UnityEngine.GameObject p = null;
-                if ((bool) globalAgroTarget)
+                UnityEngine.GameObject target = null;
+                if (globalAgroTarget)
                 {
-                    p = globalAgroTarget;
+                    target = globalAgroTarget;
                 }
                 else
                 {
-                    p = LevelManager.levelManager.FindClosestAttackableAvatar(this.gameObject);
+                    target = LevelManager.levelManager.FindClosestAttackableAvatar(this.gameObject);
                 }
-                if ((bool) p)
+                if (target)
                 {
-                    enemies.Add(p);
+                    enemies.Add(target);
                     StartCoroutine_Auto(this.EnemyAcquisitionRoutine(enemies));
                     return;
                 }
@@ -262,15 +262,15 @@ public class EnemyAI : UnityEngine.MonoBehaviour
         if (UnityEngine.Time.time > levelTimer && status.level < status.maxLevel)
         {
             status.QuickLevelUp(1);
-            int diffic = (int) LevelManager.levelManager.difficulty;
-            levelTimer = UnityEngine.Time.time + levelUpPeriod / (diffic + 5);
+            int difficulty = (int) LevelManager.levelManager.difficulty;
+            levelTimer = UnityEngine.Time.time + levelUpPeriod / (difficulty + 5);
         }
     }
     public virtual System.Collections.IEnumerator EnemyAcquisitionRoutine(UnityScript.Lang.Array enemies)
     {
         UnityEngine.GameObject target = FindClosestEnemyPrioritizePlayer(enemies);
-        AttemptLockedSkills((bool)target ? target.transform.position : this.transform.position, target);
-        if ((bool)target)
+        AttemptLockedSkills(target ? target.transform.position : this.transform.position, target);
+        if (target)
             StartCoroutine_Auto(status.CommandAttackTarget(target));
         else
             status.CommandHoldPosition();
@@ -300,38 +300,38 @@ public class EnemyAI : UnityEngine.MonoBehaviour
         {
             if (status.health < su.fractionalHealth * status.maxHealth && !skills.SkillOnCooldown(su.skill))
             {
-                UnityEngine.Vector3 tmp_location = this.transform.position;
-                UnityEngine.GameObject tmp_gameObject = null;
+                UnityEngine.Vector3 skillLocation = this.transform.position;
+                UnityEngine.GameObject skillTarget = null;
                 switch (su.preferredLocation)
                 {
                 case TargetingLocation.Self:
-                    tmp_location = this.transform.position;
+                    skillLocation = this.transform.position;
                     break;
                 case TargetingLocation.Effect:
-                    tmp_location = location;
+                    skillLocation = location;
                     break;
                 case TargetingLocation.Other:
                 default:
-                    if ((bool) enemy)
-                        tmp_location = enemy.transform.position;
+                    if (enemy)
+                        skillLocation = enemy.transform.position;
                     else
-                        tmp_location = this.transform.position;
+                        skillLocation = this.transform.position;
                     break;
                 }
                 switch (su.preferredTarget)
                 {
                 case TargetingTarget.Self:
-                    tmp_gameObject = this.gameObject;
+                    skillTarget = this.gameObject;
                     break;
                 case TargetingTarget.Other:
-                    tmp_gameObject = enemy;
+                    skillTarget = enemy;
                     break;
                 case TargetingTarget.Null:
                 default:
-                    tmp_gameObject = null;
+                    skillTarget = null;
                     break;
                 }
-                skills.AIExecuteSkill(su.skill, tmp_location, tmp_gameObject);
+                skills.AIExecuteSkill(su.skill, skillLocation, skillTarget);
             }
         }
     }
@@ -409,7 +409,7 @@ public class EnemyAI : UnityEngine.MonoBehaviour
         {
             if (c.isTrigger)
                 continue;
-            if ((bool) c.GetComponent(typeof(EnemyAI)) && ((EnemyAI)c.GetComponent(typeof(EnemyAI))).enemyAIMode == EnemyAIMode.Stalk)
+            if (c.GetComponent(typeof(EnemyAI)) && ((EnemyAI)c.GetComponent(typeof(EnemyAI))).enemyAIMode == EnemyAIMode.Stalk)
             {
                 ((EnemyAI)c.GetComponent(typeof(EnemyAI))).enemyAIMode = EnemyAIMode.SearchAndDestroy;
             }
