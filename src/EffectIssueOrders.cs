@@ -3,7 +3,6 @@ using System.Collections;
 using GoogleFu;
 using UnityEngine;
 using UnityScript.Lang;
-using Array = System.Array;
 
 [Serializable]
 public class EffectIssueOrders : EffectSearch
@@ -24,10 +23,10 @@ public class EffectIssueOrders : EffectSearch
 
     public override IEnumerator AwakeRoutine()
     {
-        GF_Effects gF_Effects = GF_Effects.Instance;
-        if (gF_Effects != null && UnityScript.Lang.Extensions.get_length(key) > 0)
+        GF_Effects effectsTable = GF_Effects.Instance;
+        if (effectsTable != null && UnityScript.Lang.Extensions.get_length(key) > 0)
         {
-            GF_EffectsRow row = gF_Effects.GetRow(key);
+            GF_EffectsRow row = effectsTable.GetRow(key);
             if (row != null)
             {
                 radius = new float[4] { row._RADIUS0, row._RADIUS1, row._RADIUS2, row._RADIUS3 };
@@ -38,7 +37,7 @@ public class EffectIssueOrders : EffectSearch
                 Debug.Log("couldn't find google fu row for " + base.gameObject.name);
             }
         }
-        else if (UnityScript.Lang.Extensions.get_length((Array)duration) <= 0)
+        else if (UnityScript.Lang.Extensions.get_length(duration) <= 0)
         {
             duration = new float[1];
         }
@@ -47,7 +46,7 @@ public class EffectIssueOrders : EffectSearch
 
     public override IEnumerator EffectRoutine(Vector3 location, GameObject target, GameObject owner, int effectLevel)
     {
-        int level = Mathf.Clamp(effectLevel, 0, UnityScript.Lang.Extensions.get_length((Array)duration) - 1);
+        int level = Mathf.Clamp(effectLevel, 0, UnityScript.Lang.Extensions.get_length(duration) - 1);
         CharacterStatus targetStatus = (CharacterStatus)target.GetComponent(typeof(CharacterStatus));
         CharacterStatus ownerStatus = (CharacterStatus)owner.GetComponent(typeof(CharacterStatus));
         if (applyToOwner)

@@ -3,7 +3,6 @@ using System.Collections;
 using GoogleFu;
 using UnityEngine;
 using UnityScript.Lang;
-using Array = System.Array;
 
 [Serializable]
 public class EffectKnockback : EffectSearch
@@ -32,10 +31,10 @@ public class EffectKnockback : EffectSearch
 
     public override IEnumerator AwakeRoutine()
     {
-        GF_Effects gF_Effects = GF_Effects.Instance;
-        if (gF_Effects != null && UnityScript.Lang.Extensions.get_length(key) > 0)
+        GF_Effects effectsTable = GF_Effects.Instance;
+        if (effectsTable != null && UnityScript.Lang.Extensions.get_length(key) > 0)
         {
-            GF_EffectsRow row = gF_Effects.GetRow(key);
+            GF_EffectsRow row = effectsTable.GetRow(key);
             if (row != null)
             {
                 radius = new float[4] { row._RADIUS0, row._RADIUS1, row._RADIUS2, row._RADIUS3 };
@@ -46,7 +45,7 @@ public class EffectKnockback : EffectSearch
                 Debug.Log("couldn't find google fu row for " + base.gameObject.name);
             }
         }
-        else if (UnityScript.Lang.Extensions.get_length((Array)amount) <= 0)
+        else if (UnityScript.Lang.Extensions.get_length(amount) <= 0)
         {
             amount = new float[1] { 1f };
         }
@@ -55,7 +54,7 @@ public class EffectKnockback : EffectSearch
 
     public override IEnumerator EffectRoutine(Vector3 location, GameObject target, GameObject owner, int effectLevel)
     {
-        int level = Mathf.Clamp(effectLevel, 0, UnityScript.Lang.Extensions.get_length((Array)amount) - 1);
+        int level = Mathf.Clamp(effectLevel, 0, UnityScript.Lang.Extensions.get_length(amount) - 1);
         Vector3 source = default(Vector3);
         Vector3 direction = default(Vector3);
         float distance = 0f;
@@ -66,11 +65,11 @@ public class EffectKnockback : EffectSearch
         }
         else if (sourceOrDestination == EffectParamType.Target)
         {
-            if ((bool)target)
+            if (target)
             {
                 source = target.transform.position;
             }
-            else if ((bool)owner)
+            else if (owner)
             {
                 source = owner.transform.position;
             }
@@ -79,11 +78,11 @@ public class EffectKnockback : EffectSearch
                 source = location;
             }
         }
-        else if ((bool)owner)
+        else if (owner)
         {
             source = owner.transform.position;
         }
-        else if ((bool)target)
+        else if (target)
         {
             source = target.transform.position;
         }
@@ -102,7 +101,7 @@ public class EffectKnockback : EffectSearch
         Vector3 offset;
         if (afterSearchOffset != Vector3.zero)
         {
-            if ((bool)owner)
+            if (owner)
             {
                 offset = owner.transform.TransformDirection(afterSearchOffset);
             }

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using UnityEngine;
 using UnityScript.Lang;
-using Array = System.Array;
 
 [Serializable]
 public class EffectLaunchBullet : EffectSearch
@@ -29,7 +28,7 @@ public class EffectLaunchBullet : EffectSearch
     public override void StartRoutine2()
     {
         maxCount = 1;
-        if ((bool)launchRef && (bool)bulletObject && (bool)(Bullet)bulletObject.GetComponent(typeof(Bullet)))
+        if (launchRef && bulletObject && (Bullet)bulletObject.GetComponent(typeof(Bullet)))
         {
             ((Bullet)bulletObject.GetComponent(typeof(Bullet))).SetParent(launchRef.transform);
         }
@@ -37,7 +36,7 @@ public class EffectLaunchBullet : EffectSearch
 
     public override IEnumerator EffectRoutine(Vector3 location, GameObject target, GameObject owner, int effectLevel)
     {
-        if ((bool)bulletObject && (bool)(Bullet)bulletObject.GetComponent(typeof(Bullet)))
+        if (bulletObject && (Bullet)bulletObject.GetComponent(typeof(Bullet)))
         {
             Bullet bullet = (Bullet)bulletObject.GetComponent(typeof(Bullet));
             if (!launchRef)
@@ -48,10 +47,10 @@ public class EffectLaunchBullet : EffectSearch
             CharacterStatus characterStatus = null;
             if (resetFireChain)
             {
-                if ((bool)target)
+                if (target)
                 {
                     characterStatus = (CharacterStatus)target.GetComponent(typeof(CharacterStatus));
-                    if ((bool)characterStatus && (bool)characterStatus.hitRef)
+                    if (characterStatus && characterStatus.hitRef)
                     {
                         StartCoroutine_Auto(FireBulletRoutine(bullet, target, characterStatus.hitRef.transform.position, owner, effectLevel));
                     }
@@ -65,10 +64,10 @@ public class EffectLaunchBullet : EffectSearch
                     StartCoroutine_Auto(FireBulletRoutine(bullet, null, location, owner, effectLevel));
                 }
             }
-            else if ((bool)target)
+            else if (target)
             {
                 characterStatus = (CharacterStatus)target.GetComponent(typeof(CharacterStatus));
-                if ((bool)characterStatus && (bool)characterStatus.hitRef)
+                if (characterStatus && characterStatus.hitRef)
                 {
                     StartCoroutine_Auto(FireBulletChainedRoutine(bullet, target, characterStatus.hitRef.transform.position, owner, effectLevel));
                 }
@@ -109,12 +108,9 @@ public class EffectLaunchBullet : EffectSearch
 
     public override IEnumerator NoHitsRoutine(Vector3 location, GameObject owner, int effectLevel)
     {
-        if ((bool)bulletObject)
+        if (bulletObject)
         {
-            NetworkView networkView = bulletObject.networkView;
-            object[] array = new object[0];
-            RPCMode mode = RPCMode.All;
-            networkView.RPC("Reset", mode, array);
+            bulletObject.networkView.RPC("Reset", RPCMode.All, new object[0]);
         }
         return UnityRuntimeServices.EmptyEnumerator;
     }
@@ -123,10 +119,10 @@ public class EffectLaunchBullet : EffectSearch
     {
         if (searchForLaunchRef)
         {
-            if ((bool)owner)
+            if (owner)
             {
                 CharacterStatus characterStatus = (CharacterStatus)owner.GetComponent(typeof(CharacterStatus));
-                if ((bool)characterStatus && (int)launchRefSearch < UnityScript.Lang.Extensions.get_length((Array)characterStatus.bodyAttachRef) && (bool)characterStatus.bodyAttachRef[(int)launchRefSearch])
+                if (characterStatus && (int)launchRefSearch < UnityScript.Lang.Extensions.get_length(characterStatus.bodyAttachRef) && characterStatus.bodyAttachRef[(int)launchRefSearch])
                 {
                     launchRef = characterStatus.bodyAttachRef[(int)launchRefSearch];
                 }
@@ -139,7 +135,7 @@ public class EffectLaunchBullet : EffectSearch
             {
                 launchRef = base.gameObject;
             }
-            if ((bool)bulletObject && (bool)(Bullet)bulletObject.GetComponent(typeof(Bullet)))
+            if (bulletObject && (Bullet)bulletObject.GetComponent(typeof(Bullet)))
             {
                 ((Bullet)bulletObject.GetComponent(typeof(Bullet))).SetParent(launchRef.transform);
             }

@@ -27,7 +27,7 @@ public class EffectPersistent : EffectClass
                 persistentObject = base.gameObject;
             }
             PersistentManager persistentManager = (PersistentManager)persistentObject.GetComponent(typeof(PersistentManager));
-            if ((bool)persistentManager)
+            if (persistentManager)
             {
                 if (persistentManager.CanActivate())
                 {
@@ -37,7 +37,7 @@ public class EffectPersistent : EffectClass
                     }
                     persistentManager.SetParameters(target, owner, effectLevel);
                     persistentManager.Reset();
-                    if (channeling && (bool)owner && (bool)(CharacterStatus)owner.GetComponent(typeof(CharacterStatus)))
+                    if (channeling && owner && (CharacterStatus)owner.GetComponent(typeof(CharacterStatus)))
                     {
                         ((CharacterStatus)owner.GetComponent(typeof(CharacterStatus))).blockCommand = false;
                         ((CharacterStatus)owner.GetComponent(typeof(CharacterStatus))).CommandChanneling(persistentManager);
