@@ -47,11 +47,9 @@ public class Item : MonoBehaviour
 	public virtual void PickedUp()
 	{
 		HideItem();
-		Collider renCol;
-		foreach(Collider renCol_loopVariable in GetComponentsInChildren(typeof(Collider)))
+		foreach(Collider col in GetComponentsInChildren(typeof(Collider)))
 		{
-			renCol = renCol_loopVariable;
-			renCol.enabled = false;
+			col.enabled = false;
 		}
 		beingCarried = true;
 	}
@@ -60,11 +58,9 @@ public class Item : MonoBehaviour
 	public virtual void Dropped(Vector3 location)
 	{
 		ShowItem();
-		Collider renCol;
-		foreach(Collider renCol_loopVariable in GetComponentsInChildren(typeof(Collider)))
+		foreach(Collider col in GetComponentsInChildren(typeof(Collider)))
 		{
-			renCol = renCol_loopVariable;
-			renCol.enabled = true;
+			col.enabled = true;
 		}
 		beingCarried = false;
 		transform.position = new Vector3(location.x,0,location.z);
@@ -74,10 +70,8 @@ public class Item : MonoBehaviour
 	{
 		yield return new WaitForSeconds(0.5f);
 		Network.RemoveRPCs(((NetworkView)GetComponent(typeof(NetworkView))).viewID);
-		NetworkView nv;
-		foreach(NetworkView nv_loopVariable in GetComponentsInChildren(typeof(NetworkView)))
+		foreach(NetworkView nv in GetComponentsInChildren(typeof(NetworkView)))
 		{
-			nv = nv_loopVariable;
 			Network.RemoveRPCs(nv.viewID);
 		}
 		Network.Destroy(gameObject);
@@ -98,22 +92,16 @@ public class Item : MonoBehaviour
 	[RPC]
 	public virtual void HideItem()
 	{
-		ParticleEmitter parEm;
-		Renderer renCol;
-		Collider col;
-		foreach(ParticleEmitter parEm_loopVariable in GetComponentsInChildren(typeof(ParticleEmitter)))
+		foreach(ParticleEmitter parEm in GetComponentsInChildren(typeof(ParticleEmitter)))
 		{
-			parEm = parEm_loopVariable;
 			parEm.ClearParticles();
 		}
-		foreach(Renderer renCol_loopVariable in GetComponentsInChildren(typeof(Renderer)))
+		foreach(Renderer childRenderer in GetComponentsInChildren(typeof(Renderer)))
 		{
-			renCol = renCol_loopVariable;
-			renCol.enabled = false;
+			childRenderer.enabled = false;
 		}
-		foreach(Collider col_loopVariable in GetComponentsInChildren(typeof(Collider)))
+		foreach(Collider col in GetComponentsInChildren(typeof(Collider)))
 		{
-			col = col_loopVariable;
 			col.enabled = false;
 		}
 	}
@@ -121,16 +109,12 @@ public class Item : MonoBehaviour
 	[RPC]
 	public virtual void ShowItem()
 	{
-		Renderer renCol;
-		Collider col;
-		foreach(Renderer renCol_loopVariable in GetComponentsInChildren(typeof(Renderer)))
+		foreach(Renderer childRenderer in GetComponentsInChildren(typeof(Renderer)))
 		{
-			renCol = renCol_loopVariable;
-			renCol.enabled = true;
+			childRenderer.enabled = true;
 		}
-		foreach(Collider col_loopVariable in GetComponentsInChildren(typeof(Collider)))
+		foreach(Collider col in GetComponentsInChildren(typeof(Collider)))
 		{
-			col = col_loopVariable;
 			col.enabled = true;
 		}
 	}
