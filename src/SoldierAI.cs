@@ -119,14 +119,14 @@ public class SoldierAI : MonoBehaviour
 				// no buddy so grab one
 				if(!following)
 				{
-					Collider[] objects2 = null;
-					objects2 = Physics.OverlapSphere(transform.position, 5,   1 << (LayerMask.NameToLayer ("PlayersTeam1") & 31));
-					for (int n2 = 0; n2 < objects2.Length; n2 ++)
+					Collider[] objects = null;
+					objects = Physics.OverlapSphere(transform.position, 5,   1 << (LayerMask.NameToLayer ("PlayersTeam1") & 31));
+					for (int n = 0; n < objects.Length; n ++)
 					{
-						if(objects2[n2].gameObject.GetComponent<CharacterInput>())
+						if(objects[n].gameObject.GetComponent<CharacterInput>())
 						{
 							following = true;
-							buddy = objects2[n2].gameObject;
+							buddy = objects[n].gameObject;
 							// Make him follow the person that talked to him
 							if(buddy.GetComponent<CharacterStatus>())
 								status.CommandFollowAtADistance(buddy, followDistance);
@@ -167,14 +167,14 @@ public class SoldierAI : MonoBehaviour
 				// no buddy so grab one
 				if(!following)
 				{
-					Collider[] objects3 = null;
-					objects3 = Physics.OverlapSphere(transform.position, 5,   1 << (LayerMask.NameToLayer ("PlayersTeam1") & 31));
-					for (int n3 = 0; n3 < objects3.Length; n3 ++)
+					Collider[] objects = null;
+					objects = Physics.OverlapSphere(transform.position, 5,   1 << (LayerMask.NameToLayer ("PlayersTeam1") & 31));
+					for (int n = 0; n < objects.Length; n ++)
 					{
-						if(objects3[n3].gameObject.GetComponent<CharacterInput>())
+						if(objects[n].gameObject.GetComponent<CharacterInput>())
 						{
 							following = true;
-							buddy = objects3[n3].gameObject;
+							buddy = objects[n].gameObject;
 							// Make him follow the person that talked to him
 							if(buddy.GetComponent<CharacterStatus>())
 								status.CommandFollowAtADistance(buddy, followDistance);
@@ -213,12 +213,12 @@ public class SoldierAI : MonoBehaviour
 			
 			// guard point until players have arrived
 			case SoldierAIMode.GuardWhenPlayerNearby:
-				Collider[] objects1 = null;
-				objects1 = Physics.OverlapSphere(transform.position, followDistance,   1 << (LayerMask.NameToLayer ("PlayersTeam1") & 31));
+				Collider[] nearbyColliders = null;
+				nearbyColliders = Physics.OverlapSphere(transform.position, followDistance,   1 << (LayerMask.NameToLayer ("PlayersTeam1") & 31));
 				bool playerNearby = false;
-				for (int n4 = 0; n4 < objects1.Length; n4 ++)
+				for (int n = 0; n < nearbyColliders.Length; n ++)
 				{
-					if(objects1[n4].gameObject.GetComponent<CharacterStatus>().isAvatar)
+					if(nearbyColliders[n].gameObject.GetComponent<CharacterStatus>().isAvatar)
 						playerNearby = true;
 				}
 				
