@@ -57,20 +57,20 @@ public class LandMine : MonoBehaviour
         int key = 0;
         if (Input.GetKeyUp(KeyCode.Mouse0))
         {
-            key = 14;
+            key = (int)InputKey.LeftButton;
             SendInput(key, groundPoint);
             lastButtonUp = InputKey.None;
         }
         else if (Input.GetKey(keyBindings[(int)InputKey.V]))
             if (Input.GetKeyDown(keyBindings[(int)InputKey.A]))
             {
-                key = 1;
+                key = (int)InputKey.A;
                 lastButtonUp = InputKey.A;
                 SendInput(key, groundPoint);
             }
             else if (Input.GetKeyDown(keyBindings[(int)InputKey.S]))
             {
-                key = 2;
+                key = (int)InputKey.S;
                 lastButtonUp = InputKey.S;
                 SendInput(key, groundPoint);
             }
@@ -87,7 +87,7 @@ public class LandMine : MonoBehaviour
         else if (Physics.CapsuleCast(position, position, 0.5f, direction, out raycastHit, 50, clickableMask))
             go = raycastHit.collider.gameObject;
         NetworkViewID viewID;
-        if ((bool)go && (bool)(NetworkView)go.GetComponent(typeof(NetworkView)))
+        if (go && (NetworkView)go.GetComponent(typeof(NetworkView)))
             viewID = ((NetworkView)go.GetComponent(typeof(NetworkView))).viewID;
         else
             viewID = NetworkViewID.unassigned;
@@ -103,11 +103,10 @@ public class LandMine : MonoBehaviour
     {
         if (Network.isClient || info.sender != status.networkPlayer)
             return;
-        GameObject gameObject = null;
+        GameObject selectedObject = null;
         if (selectedObjectNVID != NetworkViewID.unassigned && NetworkView.Find(selectedObjectNVID))
-            gameObject = NetworkView.Find(selectedObjectNVID).gameObject;
-        int input = inputKey;
-        if (input == 14)
+            selectedObject = NetworkView.Find(selectedObjectNVID).gameObject;
+        if (inputKey == (int)InputKey.LeftButton)
             if (selectedObjectNVID == networkView.viewID)
                 if (armed)
                     status.health = -10f;
@@ -115,9 +114,9 @@ public class LandMine : MonoBehaviour
                     armed = true;
             else
                 armed = false;
-        else if (input == 1)
+        else if (inputKey == (int)InputKey.A)
             status.health = -10f;
-        else if (input == 2)
+        else if (inputKey == (int)InputKey.S)
         {
             status.cloaked = false;
             networkView.RPC("ArmedAnimation", RPCMode.All, new object[0]);
