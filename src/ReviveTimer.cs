@@ -46,21 +46,19 @@ public class ReviveTimer : EffectClass
 			timerText.transform.parent = target.transform;
 			timerText.transform.localPosition = new Vector3(0,3,0);
 			
-			int i=0;			
 			Quaternion tempRot = timerText.transform.rotation;
 			Vector3 tempRotEuler = tempRot.eulerAngles;
-			tempRotEuler.y = i;
+			tempRotEuler.y = 0;
 			tempRot.eulerAngles = tempRotEuler;
 			
 			timerText.transform.rotation = tempRot;	
 		}
 		else{
 			timerText.transform.position = _location;	
-			int i=0;
 			
 			Quaternion tempRot = timerText.transform.rotation;
 			Vector3 tempRotEuler = tempRot.eulerAngles;
-			tempRotEuler.y = i;
+			tempRotEuler.y = 0;
 			tempRot.eulerAngles = tempRotEuler;
 			
 			timerText.transform.rotation = tempRot;			
@@ -77,10 +75,9 @@ public class ReviveTimer : EffectClass
 		if (targetNVID == NetworkViewID.unassigned){
 			timerText.transform.position = location;
 			
-			int i=0;
 			Quaternion tempRot = timerText.transform.rotation;
 			Vector3 tempRotEuler = tempRot.eulerAngles;
-			tempRotEuler.y = i;
+			tempRotEuler.y = 0;
 			tempRot.eulerAngles = tempRotEuler;
 			
 			timerText.transform.rotation = tempRot;	
@@ -91,10 +88,9 @@ public class ReviveTimer : EffectClass
 				timerText.transform.parent = target.transform;
 				timerText.transform.localPosition = new Vector3(0,3,0);
 				
-				int i=0;			
 				Quaternion tempRot = timerText.transform.rotation;
 				Vector3 tempRotEuler = tempRot.eulerAngles;
-				tempRotEuler.y = i;
+				tempRotEuler.y = 0;
 				tempRot.eulerAngles = tempRotEuler;
 				
 				timerText.transform.rotation = tempRot;		
@@ -102,10 +98,9 @@ public class ReviveTimer : EffectClass
 			else{
 				timerText.transform.position = location;	
 				
-				int i=0;
 				Quaternion tempRot = timerText.transform.rotation;
 				Vector3 tempRotEuler = tempRot.eulerAngles;
-				tempRotEuler.y = i;
+				tempRotEuler.y = 0;
 				tempRot.eulerAngles = tempRotEuler;
 				
 				timerText.transform.rotation = tempRot;		
