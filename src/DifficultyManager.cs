@@ -54,20 +54,20 @@ public class DifficultyManager : MonoBehaviour
 	public virtual void ScaleDifficulty()
 	{
 		int diff = (int)LevelManager.levelManager.difficulty;
-		ScaleHealth(((float)difficultyHealth[Mathf.Clamp(diff, 0, difficultyHealth.Length - 1)]));
-		ScaleDamage(((float)difficultyDamage[Mathf.Clamp(diff, 0, difficultyDamage.Length - 1)]));
-		ScaleStats(((float)difficultyStats[Mathf.Clamp(diff, 0, difficultyStats.Length - 1)]));
-		ScaleExp(((float)difficultyExp[Mathf.Clamp(diff, 0, difficultyExp.Length - 1)]));
+		ScaleHealth(difficultyHealth[Mathf.Clamp(diff, 0, difficultyHealth.Length - 1)]);
+		ScaleDamage(difficultyDamage[Mathf.Clamp(diff, 0, difficultyDamage.Length - 1)]);
+		ScaleStats(difficultyStats[Mathf.Clamp(diff, 0, difficultyStats.Length - 1)]);
+		ScaleExp(difficultyExp[Mathf.Clamp(diff, 0, difficultyExp.Length - 1)]);
 	}
 	
 	[RPC]
 	public virtual void ScalePlayers()
 	{
 		int playerCount = LevelManager.levelManager.playerList.length;
-		ScaleHealth(1f/(((float)playersHealth[Mathf.Clamp(previousPlayerCount - 1, 0, playersHealth.Length - 1)])));
-		ScaleDamage(1f/(((float)playersDamage[Mathf.Clamp(previousPlayerCount - 1, 0, playersDamage.Length - 1)])));
-		ScaleHealth(((float)playersHealth[Mathf.Clamp(playerCount - 1, 0, playersHealth.Length - 1)]));
-		ScaleDamage(((float)playersDamage[Mathf.Clamp(playerCount - 1, 0, playersDamage.Length - 1)]));
+		ScaleHealth(1f/playersHealth[Mathf.Clamp(previousPlayerCount - 1, 0, playersHealth.Length - 1)]);
+		ScaleDamage(1f/playersDamage[Mathf.Clamp(previousPlayerCount - 1, 0, playersDamage.Length - 1)]);
+		ScaleHealth(playersHealth[Mathf.Clamp(playerCount - 1, 0, playersHealth.Length - 1)]);
+		ScaleDamage(playersDamage[Mathf.Clamp(playerCount - 1, 0, playersDamage.Length - 1)]);
 		
 		previousPlayerCount = LevelManager.levelManager.playerList.length;
 	}
