@@ -196,7 +196,7 @@ public class Weapon : MonoBehaviour
 			
 			if(launchDelay > 0) yield return new WaitForSeconds(launchDelay);
 			if(targetStatus && Random.value < accuracy)
-				StartCoroutine(targetStatus.ChangeVital(2, -1 * totalDamage, status.gameObject, damageDelay, weaponObject.transform.position, attackTarget.transform.position, damageTypeInt));
+				StartCoroutine(targetStatus.ChangeVital((int)Vital.Damage, -1 * totalDamage, status.gameObject, damageDelay, weaponObject.transform.position, attackTarget.transform.position, damageTypeInt));
 			networkView.RPC("MuzzleFlash", RPCMode.All, isCrit);
 			StartCoroutine(status.OnResponse(BuffResponseType.Attack, status.gameObject));
 			StartCoroutine(RaycastEffectRoutine(targetStatus));
@@ -248,7 +248,7 @@ public class Weapon : MonoBehaviour
 							if(cols[ci].isTrigger) { continue;}
 							targetStatus = cols[ci].transform.GetComponent(typeof(CharacterStatus)) as CharacterStatus;
 							if(targetStatus && Random.value < accuracy){
-								StartCoroutine(targetStatus.ChangeVital(2, -1 * totalDamage, status.gameObject, damageDelay, weaponObject.transform.position, cols[ci].transform.position, damageTypeInt));
+								StartCoroutine(targetStatus.ChangeVital((int)Vital.Damage, -1 * totalDamage, status.gameObject, damageDelay, weaponObject.transform.position, cols[ci].transform.position, damageTypeInt));
 								StartCoroutine(RaycastEffectRoutine(targetStatus));					
 							}
 						}
@@ -261,7 +261,7 @@ public class Weapon : MonoBehaviour
 						}
 						targetStatus = hitInfo.transform.GetComponent(typeof(CharacterStatus)) as CharacterStatus;
 						if(targetStatus && Random.value < accuracy){
-							StartCoroutine(targetStatus.ChangeVital(2, -1 * totalDamage, status.gameObject, damageDelay, weaponObject.transform.position, hitInfo.point, damageTypeInt));
+							StartCoroutine(targetStatus.ChangeVital((int)Vital.Damage, -1 * totalDamage, status.gameObject, damageDelay, weaponObject.transform.position, hitInfo.point, damageTypeInt));
 							StartCoroutine(RaycastEffectRoutine(targetStatus));
 						}
 					}
@@ -270,7 +270,7 @@ public class Weapon : MonoBehaviour
 					if(targetStatus){
 						if(targetStatus && targetStatus.hitRef) bulletDestination = targetStatus.hitRef.transform.position; // use the specific box col accuracy
 						else bulletDestination = targetStatus.transform.position;
-						StartCoroutine(targetStatus.ChangeVital(2, -1 * totalDamage, status.gameObject, damageDelay, weaponObject.transform.position, bulletDestination, damageTypeInt));
+						StartCoroutine(targetStatus.ChangeVital((int)Vital.Damage, -1 * totalDamage, status.gameObject, damageDelay, weaponObject.transform.position, bulletDestination, damageTypeInt));
 						StartCoroutine(RaycastEffectRoutine(targetStatus));
 					}
 					else bulletDestination = launchRef.transform.position + attackTargetDirection;
@@ -285,7 +285,7 @@ public class Weapon : MonoBehaviour
 
 						targetStatus = hitInfo.transform.GetComponent(typeof(CharacterStatus)) as CharacterStatus;
 						if(targetStatus && Random.value < accuracy){
-							StartCoroutine(targetStatus.ChangeVital(2, -1 * totalDamage, status.gameObject, damageDelay, weaponObject.transform.position, hitInfo.point, damageTypeInt));
+							StartCoroutine(targetStatus.ChangeVital((int)Vital.Damage, -1 * totalDamage, status.gameObject, damageDelay, weaponObject.transform.position, hitInfo.point, damageTypeInt));
 							StartCoroutine(RaycastEffectRoutine(targetStatus));
 						}
 					}
@@ -351,7 +351,7 @@ public class Weapon : MonoBehaviour
 		mover = parentObject.GetComponent(typeof(CharacterMover)) as CharacterMover;
 		status = parentObject.GetComponent(typeof(CharacterStatus)) as CharacterStatus;
 		charAnim = parentObject.GetComponent(typeof(CharacterAnimation)) as CharacterAnimation;
-		if(weaponObject) status.bodyAttachRef[6] = weaponObject;//修改枪的位置
+		if(weaponObject) status.bodyAttachRef[(int)AttachRef.Weapon] = weaponObject;//修改枪的位置
 	}
 
 	[RPC]
@@ -397,8 +397,8 @@ public class Weapon : MonoBehaviour
 		}
 	}
 	
-	public void SetColoredAttackTimer(NetworkPlayer np, CharacterStatus _status){
-		if(_status && np!=null && Network.player==np){
+	public void SetColoredAttackTimer(NetworkPlayer player, CharacterStatus _status){
+		if(_status && player!=null && Network.player==player){
 			FloatingHealthBar fhb = _status.GetComponent(typeof(FloatingHealthBar)) as FloatingHealthBar;
 			if(fhb && fhb.barsBack) colorAttackTimer = true;
 		}
