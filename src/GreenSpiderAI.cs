@@ -34,10 +34,10 @@ public class GreenSpiderAI : EnemyAI
 
 	public virtual Vector3 GetBestTarget(Array enemies)
 	{
-		var cliqueMap = new bool[(int)enemies.length, (int)enemies.length];
-		var cliques = new Array();
+		var cliqueMap = new bool[enemies.length, enemies.length];
+		var candidates = new Array();
 		for (var i = 0; i < enemies.length; i++) {
-			cliques.push(i);
+			candidates.push(i);
 			var enemy1 = (GameObject)enemies[i];
 			for (var j = i+1; j < enemies.length; j++) {
 				var enemy2 = (GameObject)enemies[j];
@@ -48,15 +48,15 @@ public class GreenSpiderAI : EnemyAI
 				}
 			}
 		}
-		var clique = MaxClique(cliqueMap, new Array(), cliques);
-		var num = 0;
+		var clique = MaxClique(cliqueMap, new Array(), candidates);
+		var count = 0;
 		var position = new Vector3(0, 0, 0);
 		foreach (int i in clique) {
 			var enemy = (GameObject)enemies[i];
 			position += enemy.transform.position;
-			num++;
+			count++;
 		}
-		return position / num;
+		return position / count;
 	}
 
 	public virtual Array MaxClique(bool[,] adjacency, Array clique,
