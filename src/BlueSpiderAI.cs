@@ -16,7 +16,7 @@ public class BlueSpiderAI : EnemyAI
         foreach (object _enemy in enemies)
         {
             UnityEngine.GameObject enemy = (UnityEngine.GameObject)_enemy;
-            if ((bool)enemy.GetComponent(typeof(CharacterInput)))
+            if (enemy.GetComponent(typeof(CharacterInput)))
             {
                 status.maxLevel = 0;
                 if ((enemy.transform.position - transform.position).sqrMagnitude > distance)
@@ -27,7 +27,7 @@ public class BlueSpiderAI : EnemyAI
             }
         }
         AttemptLockedSkills(this.transform.position, this.gameObject);
-        if ((bool)furthestEnemy)
+        if (furthestEnemy)
             skills.AIExecuteSkill(SkillSet.Q, gameObject.transform.position, furthestEnemy);
         yield return null;
         StartCoroutine_Auto(status.CommandAttackTarget(FindClosestEnemy(enemies)));

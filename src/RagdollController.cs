@@ -172,7 +172,7 @@ public class RagdollController : MonoBehaviour
                 break;
 
             case DamageType.Freeze:
-                Component[] joints = (Component[])GetComponentsInChildren(typeof(CharacterJoint));
+                Component[] joints = GetComponentsInChildren(typeof(CharacterJoint));
                 for(int j=0; j<joints.Length; j++)
                 {
                     Joint joint = (Joint)joints[j];
@@ -301,17 +301,17 @@ public class RagdollController : MonoBehaviour
         if(rigidbody != null) rigidbody.AddForce((force)*(((transform.position-sourceLocation).normalized+1f*Vector3.up)),ForceMode.Impulse);
         
         //Destroy the joints, rigidbodies, and colliders
-        Component[] joints = (Component[])GetComponentsInChildren(typeof(Joint));
+        Component[] joints = GetComponentsInChildren(typeof(Joint));
         for(int i = 0; i < joints.Length; i++)
         {
             Destroy((Joint)joints[i]);
         }
-        Component[] rigids = (Component[])GetComponentsInChildren(typeof(Rigidbody));
+        Component[] rigids = GetComponentsInChildren(typeof(Rigidbody));
         for(int i = 0; i < rigids.Length; i++)
         {
             Destroy((Rigidbody)rigids[i]);
         }
-        Component[] colliders = (Component[])GetComponentsInChildren(typeof(Collider));
+        Component[] colliders = GetComponentsInChildren(typeof(Collider));
         for(int i = 0; i < colliders.Length; i++)
         {
             ((Collider)colliders[i]).enabled = false;

@@ -31,7 +31,7 @@ public class RedSpiderAI : EnemyAI
 						var playerStatus = (CharacterStatus)playerObject.GetComponent(typeof(CharacterStatus));
 						if (playerStatus && (playerStatus.health + playerStatus.shields < health)) {
 							health = (int)(playerStatus.health + playerStatus.shields);
-							target = (GameObject)playerObject;
+							target = playerObject;
 						}
 					}
 				}

@@ -34,7 +34,7 @@ public class YellowSpiderAI : EnemyAI{
 		AttemptLockedSkills(furthestEnemy ? furthestEnemy.transform.position : transform.position, furthestEnemy);
 		
 		//If mirage has been created, then match its health and set it to attack too.
-		if (mirageCreateEffect.createdArray.length > 0 && (bool)(mirageCreateEffect.createdArray[0] as Object)){
+		if (mirageCreateEffect.createdArray.length > 0 && (mirageCreateEffect.createdArray[0] as Object)){
 			//Typecast.
 			GameObject phantom = mirageCreateEffect.createdArray[0] as GameObject;
 			CharacterStatus phantomStatus = phantom.GetComponent(typeof(CharacterStatus)) as CharacterStatus;
