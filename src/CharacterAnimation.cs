@@ -316,20 +316,20 @@ public class CharacterAnimation : MonoBehaviour
 		}
 	}
 	
-	public void SkillAnim (int num)
+	public void SkillAnim (int index)
 	{
-		if (num < skillAnimation.Length)
+		if (index < skillAnimation.Length)
 		{
-			if (num < skillAnimationSpeed.Length)
+			if (index < skillAnimationSpeed.Length)
 			{
-				_animation[skillAnimation[num].name].speed = skillAnimationSpeed[num];
+				_animation[skillAnimation[index].name].speed = skillAnimationSpeed[index];
 			}
 			else
 			{
-				_animation[skillAnimation[num].name].speed = 1f;
+				_animation[skillAnimation[index].name].speed = 1f;
 			}
-			_animation.CrossFade(skillAnimation[num].name);
-			currentAnimString = skillAnimation[num].name;
+			_animation.CrossFade(skillAnimation[index].name);
+			currentAnimString = skillAnimation[index].name;
 		}
 	}
 	
