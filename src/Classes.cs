@@ -294,12 +294,12 @@ public class SpawnParams {
 		chanceH = 0.70f;
 	}
 	
-	public SpawnParams (int _typeLimit, int _startTime, int _maxTime, float _chanceL, float _chanceR) {
+	public SpawnParams (int _typeLimit, int _startTime, int _maxTime, float _chanceL, float _chanceH) {
 		typeLimit = _typeLimit;
 		startTime = _startTime;
 		maxTime = _maxTime;
 		chanceL = _chanceL;
-		chanceH = _chanceR;
+		chanceH = _chanceH;
 	}
 }
 
