@@ -2672,7 +2672,7 @@ public class CharacterStatus : MonoBehaviour
 			if (index < 0 || index >= items.Length) return;
 			
 			// check for stackable items (consumables policy)
-			int temp = -1;
+			int slot = -1;
 			for (int i = 0; i < 3; i++)
 				if (items[i] && items[i].GetComponent(typeof(Item)) as Item &&
 				(items[i].GetComponent(typeof(Item)) as Item).tooltipKey == (item.GetComponent(typeof(Item)) as Item).tooltipKey &&
@@ -2680,7 +2680,7 @@ public class CharacterStatus : MonoBehaviour
 				{
 					(items[i].GetComponent(typeof(Item)) as Item).consNumberCharges +=
 						(item.GetComponent(typeof(Item)) as Item).consNumberCharges;
-					temp = i;
+					slot = i;
 					items[i].networkView.RPC("SyncCharges", RPCMode.All,
 						(items[i].GetComponent(typeof(Item)) as Item).consNumberCharges);
 					break;
@@ -2688,17 +2688,17 @@ public class CharacterStatus : MonoBehaviour
 			
 			// item could not find a stackable spot, try to pick it up anyway if there is room (bypass level, though)
 			// item loses out to the first 3 indices for indexing reasons (abilities 4-6 == items 0-2)
-			if (temp < 0)
+			if (slot < 0)
 			{
-				if (!items[0]) temp = 0;
-				else if (!items[1]) temp = 1;
-				else if (!items[2]) temp = 2;
+				if (!items[0]) slot = 0;
+				else if (!items[1]) slot = 1;
+				else if (!items[2]) slot = 2;
 				else return;
-				items[temp] = item;
+				items[slot] = item;
 				
 				// bind skills
 				if (skills) skills.BindActiveSkill((item.GetComponent(typeof(Item)) as Item).consActiveSkill,
-					temp + itemSkillIndexOffset);
+					slot + itemSkillIndexOffset);
 			}
 		}
 		
