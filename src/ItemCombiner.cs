@@ -84,8 +84,8 @@ public class ItemCombiner : ItemCrafter {
 		int levelingUpCount = 0;
 		if (deserterList.length > 0) {
 			while (attackCount + defenseCount + mobilityCount + engineerCount > 0 && deserterList.length > 0) {
-				GameObject cs = (GameObject)deserterList[0];
-				if (cs.GetComponent<CharacterStatus>().level >= 3) {
+				GameObject civilian = (GameObject)deserterList[0];
+				if (civilian.GetComponent<CharacterStatus>().level >= 3) {
 					deserterList.RemoveAt(0);
 					continue;
 				}
@@ -96,22 +96,22 @@ public class ItemCombiner : ItemCrafter {
 				switch(levelingUpCount) {
 					case 0: if (attackCount > 0) {
 						attackCount -= 1;
-						cs.GetComponent<CharacterStatus>().LevelUp();
+						civilian.GetComponent<CharacterStatus>().LevelUp();
 					}
 					break;
 					case 1: if (defenseCount > 0) {
 						defenseCount -= 1;
-						cs.GetComponent<CharacterStatus>().LevelUp();
+						civilian.GetComponent<CharacterStatus>().LevelUp();
 					}
 					break;
 					case 2: if (mobilityCount > 0) {
 						mobilityCount -= 1;
-						cs.GetComponent<CharacterStatus>().LevelUp();
+						civilian.GetComponent<CharacterStatus>().LevelUp();
 					}
 					break;
 					case 3: if (engineerCount > 0) {
 						engineerCount -= 1;
-						cs.GetComponent<CharacterStatus>().LevelUp();
+						civilian.GetComponent<CharacterStatus>().LevelUp();
 					}
 					break;
 					default: levelingUpCount = 0;
