@@ -49,13 +49,13 @@ public class TimedSelfDestruct : MonoBehaviour
 		}
 		else if (phaseOut){
 			
-			Component[] rend = GetComponentsInChildren(typeof(Renderer));
-			foreach(Renderer r2 in rend){
-				foreach (Material m in r2.materials) m.shader = Shader.Find("Transparent/Diffuse");
+			Component[] renderers = GetComponentsInChildren(typeof(Renderer));
+			foreach(Renderer r in renderers){
+				foreach (Material m in r.materials) m.shader = Shader.Find("Transparent/Diffuse");
 			}
 			
 			for(float start = Time.time; Time.time < start+destroyEffectDuration; ){
-				foreach(Renderer r in rend){
+				foreach(Renderer r in renderers){
 					if (r){
 						for(int i=0; i<r.materials.Length; i++){
 							float alpha =(r.materials[i].color.a * phaseFactor);
