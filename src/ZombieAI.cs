@@ -23,8 +23,8 @@ public class ZombieAI : EnemyAI{
 		Array randoms = new Array();
 		int i;
 		for (i = 0; i < randomCount; i++){
-			int random2 = Random.Range(0,growthObjects.Length);
-			randoms.Add(random2);
+			int random = Random.Range(0,growthObjects.Length);
+			randoms.Add(random);
 		}
 		for (i = 0; i < growthObjects.Length; i++){
 			if (!growthObjects[i]){
