@@ -488,15 +488,15 @@ public class CharacterMover : MonoBehaviour {
 		float distSq = (startPoint - transform.position).sqrMagnitude;
 		targetPoint = startPoint;
 		atEndOfPath = false;
-		Vector3 p = transform.position;
-		p.y = 0.5f;
+		Vector3 rayStart = transform.position;
+		rayStart.y = 0.5f;
 
 		if(GetComponent<Seeker>() && distSq > 1) {
 			if(testRaycastOnMove) {
 				Vector3 direction = point - transform.position;
 				direction.y = 0;
 
-				if(!Physics.Raycast(p, direction, direction.magnitude, knockbackMask)) path = null;
+				if(!Physics.Raycast(rayStart, direction, direction.magnitude, knockbackMask)) path = null;
 				else {
 					((Seeker)GetComponent(typeof(Seeker))).StartPath(transform.position, startPoint, OnPathComplete);
 				}
