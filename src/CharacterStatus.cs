@@ -2722,8 +2722,8 @@ public class CharacterStatus : MonoBehaviour
 			
 			// determine direction to drop item
 			Vector3 newDropPos = Vector3.zero;
-			newDropPos.x = Mathf.Cos(0.0174532924f*((((float)(index-1))/7*360)-90));
-			newDropPos.z = Mathf.Sin(0.0174532924f*((((float)(index-1))/7*360)-90));
+			newDropPos.x = Mathf.Cos(Mathf.Deg2Rad*((((float)(index-1))/7*360)-90));
+			newDropPos.z = Mathf.Sin(Mathf.Deg2Rad*((((float)(index-1))/7*360)-90));
 			RaycastHit checkPath = new RaycastHit();
 			Vector3 playerPosition = transform.position;
 			playerPosition.y += 0.5f; // catch crates
