@@ -33,23 +33,22 @@ public class VTOLManager : GenericListener
 	
 	public override void Awake()
 	{
-		UnityEngine.GameObject gameObject = (UnityEngine.GameObject)UnityEngine.Resources.Load("Utility/Arrows/MainObjectiveArrow");
-		if ((bool)gameObject)
+		UnityEngine.GameObject arrowPrefab = (UnityEngine.GameObject)UnityEngine.Resources.Load("Utility/Arrows/MainObjectiveArrow");
+		if (arrowPrefab)
 		{
-			objectiveArrow = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gameObject, objectiveArrowLoc1.position, objectiveArrowLoc1.rotation);
+			objectiveArrow = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(arrowPrefab, objectiveArrowLoc1.position, objectiveArrowLoc1.rotation);
 			((ObjectiveArrow)objectiveArrow.GetComponent(typeof(ObjectiveArrow))).TurnOff();
 		}
 		InAir();
 		vtolstate = 4;
-		if ((bool)passengerText)
+		if (passengerText)
 		{
-			UnityEngine.Transform transform = passengerText.transform;
-			Quaternion rotation = transform.rotation;
+			UnityEngine.Transform textTransform = passengerText.transform;
+			Quaternion rotation = textTransform.rotation;
 			Vector3 eulerAngles = rotation.eulerAngles;
-			float value;
-			eulerAngles.y = value = 0.0F;
+			eulerAngles.y = 0.0F;
 			rotation.eulerAngles = eulerAngles;
-			transform.rotation = rotation;
+			textTransform.rotation = rotation;
 			passengerText.active = false;
 		}
 	}
@@ -74,43 +73,37 @@ public class VTOLManager : GenericListener
 		{
 		case 0:
 			Oscillate();
-			if ((bool)passengerText)
+			if (passengerText)
 			{
 				passengerText.text = passengers + " / " + capacity;
 			}
 			LoadPassengers();
 			break;
 		case 1:
-			if (Time.time - vtoltimer > inAirTime[difficulty] && (bool)GetComponent<NetworkView>() && Network.isServer)
+			if (Time.time - vtoltimer > inAirTime[difficulty] && GetComponent<NetworkView>() && Network.isServer)
 			{
 				GetComponent<NetworkView>().RPC("LandRPC", RPCMode.All);
 			}
 			else
 			{
-				if ((bool)passengerText)
+				if (passengerText)
 				{
-					int num = (int)(inAirTime[difficulty] - (Time.time - vtoltimer));
-					passengerText.text = string.Empty + num;
+					int timeLeft = (int)(inAirTime[difficulty] - (Time.time - vtoltimer));
+					passengerText.text = string.Empty + timeLeft;
 				}
 			}
 			break;
 		case 2:
 			Oscillate();
-			float value;
-			value = Mathf.Lerp(0.0F, 15.0F, (Time.time - vtoltimer) / 5.0F);
 			Vector3 localPosition;
 			localPosition = vtolfbx.transform.localPosition;
-			float value2;
-			localPosition.y = value2 = value;
+			localPosition.y = Mathf.Lerp(0.0F, 15.0F, (Time.time - vtoltimer) / 5.0F);
 			vtolfbx.transform.localPosition = localPosition;
-			float value3;
-			value3 = Mathf.Lerp(0.0F, 180.0F, (Time.time - vtoltimer) / 5.0F);
 			Quaternion localRotation;
 			localRotation = vtolfbx.transform.localRotation;
 			Vector3 eulerAngles;
 			eulerAngles = localRotation.eulerAngles;
-			float value4;
-			eulerAngles.y = value4 = value3;
+			eulerAngles.y = Mathf.Lerp(0.0F, 180.0F, (Time.time - vtoltimer) / 5.0F);
 			localRotation.eulerAngles = eulerAngles;
 			vtolfbx.transform.localRotation = localRotation;
 			if ((Time.time - vtoltimer) / 5.0F > 1)
@@ -120,23 +113,17 @@ public class VTOLManager : GenericListener
 			break;
 		case 3:
 			Oscillate();
-			float value5;
-			value5 = Mathf.Lerp(15.0F, 0.0F, (Time.time - vtoltimer) / 5.0F);
-			Vector3 localPosition2;
-			localPosition2 = vtolfbx.transform.localPosition;
-			float value6;
-			localPosition2.y = value6 = value5;
-			vtolfbx.transform.localPosition = localPosition2;
-			float value7;
-			value7 = Mathf.Lerp(180.0F, 0.0F, (Time.time - vtoltimer) / 5.0F);
-			Quaternion localRotation2;
-			localRotation2 = vtolfbx.transform.localRotation;
-			Vector3 eulerAngles2;
-			eulerAngles2 = localRotation2.eulerAngles;
-			float value8;
-			eulerAngles2.y = value8 = value7;
-			localRotation2.eulerAngles = eulerAngles2;
-			vtolfbx.transform.localRotation = localRotation2;
+			Vector3 landingPosition;
+			landingPosition = vtolfbx.transform.localPosition;
+			landingPosition.y = Mathf.Lerp(15.0F, 0.0F, (Time.time - vtoltimer) / 5.0F);
+			vtolfbx.transform.localPosition = landingPosition;
+			Quaternion landingRotation;
+			landingRotation = vtolfbx.transform.localRotation;
+			Vector3 landingAngles;
+			landingAngles = landingRotation.eulerAngles;
+			landingAngles.y = Mathf.Lerp(180.0F, 0.0F, (Time.time - vtoltimer) / 5.0F);
+			landingRotation.eulerAngles = landingAngles;
+			vtolfbx.transform.localRotation = landingRotation;
 			if ((Time.time - vtoltimer) / 5.0F > 1)
 			{
 				Waiting();
@@ -145,25 +132,25 @@ public class VTOLManager : GenericListener
 		case 4:
 			break;
 		}
-		if (UnityEngine.Network.isServer && currentMinibossLevel < minibossLevel && (bool)randomBossCreate)
+		if (UnityEngine.Network.isServer && currentMinibossLevel < minibossLevel && randomBossCreate)
 		{
 			System.Collections.IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(randomBossCreate.createdArray);
-			UnityEngine.GameObject gameObject;
+			UnityEngine.GameObject boss;
 			for (; enumerator.MoveNext(); )
 			{
-				object obj = enumerator.Current;
-				object obj2 = obj;
-				if (!(obj is UnityEngine.GameObject))
+				object current = enumerator.Current;
+				object item = current;
+				if (!(current is UnityEngine.GameObject))
 				{
-					obj2 = global::Boo.Lang.Runtime.RuntimeServices.Coerce(obj2, typeof(UnityEngine.GameObject));
+					item = global::Boo.Lang.Runtime.RuntimeServices.Coerce(item, typeof(UnityEngine.GameObject));
 				}
-				gameObject = (UnityEngine.GameObject)obj2;
-				UnityRuntimeServices.Update(enumerator, obj);
-				if ((bool)gameObject && (bool)((CharacterStatus)gameObject.GetComponent(typeof(CharacterStatus))))
+				boss = (UnityEngine.GameObject)item;
+				UnityRuntimeServices.Update(enumerator, current);
+				if (boss && boss.GetComponent(typeof(CharacterStatus)))
 				{
-					((CharacterStatus)gameObject.GetComponent(typeof(CharacterStatus))).maxHealth = ((CharacterStatus)gameObject.GetComponent(typeof(CharacterStatus))).maxHealth * 1.3F;
-					((CharacterStatus)gameObject.GetComponent(typeof(CharacterStatus))).health = ((CharacterStatus)gameObject.GetComponent(typeof(CharacterStatus))).health * 1.3F;
-					((CharacterStatus)gameObject.GetComponent(typeof(CharacterStatus))).healthRegen = ((CharacterStatus)gameObject.GetComponent(typeof(CharacterStatus))).healthRegen + 10;
+					((CharacterStatus)boss.GetComponent(typeof(CharacterStatus))).maxHealth = ((CharacterStatus)boss.GetComponent(typeof(CharacterStatus))).maxHealth * 1.3F;
+					((CharacterStatus)boss.GetComponent(typeof(CharacterStatus))).health = ((CharacterStatus)boss.GetComponent(typeof(CharacterStatus))).health * 1.3F;
+					((CharacterStatus)boss.GetComponent(typeof(CharacterStatus))).healthRegen = ((CharacterStatus)boss.GetComponent(typeof(CharacterStatus))).healthRegen + 10;
 				}
 			}
 			currentMinibossLevel = minibossLevel;
@@ -172,35 +159,27 @@ public class VTOLManager : GenericListener
 	
 	public virtual void Oscillate()
 	{
-		float num = Mathf.Sin(Time.time / 2);
-		float value;
-		value = num;
+		float sway = Mathf.Sin(Time.time / 2);
 		Vector3 localPosition;
 		localPosition = vtolfbx.transform.localPosition;
-		float value2;
-		localPosition.x = value2 = value;
+		localPosition.x = sway;
 		vtolfbx.transform.localPosition = localPosition;
-		float localPosition2;
-		localPosition2 = vtolfbx.transform.localPosition.x;
-		Vector3 localPosition3;
-		localPosition3 = vtoldust.transform.localPosition;
-		float value3;
-		localPosition3.x = value3 = localPosition2;
-		vtoldust.transform.localPosition = localPosition3;
-		float num2 = 3 * num;
+		Vector3 dustPosition;
+		dustPosition = vtoldust.transform.localPosition;
+		dustPosition.x = vtolfbx.transform.localPosition.x;
+		vtoldust.transform.localPosition = dustPosition;
 		Quaternion rotation;
 		rotation = vtolfbx.transform.rotation;
 		Vector3 eulerAngles;
 		eulerAngles = rotation.eulerAngles;
-		float value4;
-		eulerAngles.z = value4 = num2;
+		eulerAngles.z = 3 * sway;
 		rotation.eulerAngles = eulerAngles;
 		vtolfbx.transform.rotation = rotation;
 	}
 	
 	public virtual void TakeOff()
 	{
-		if ((bool)GetComponent<NetworkView>() && Network.isServer)
+		if (GetComponent<NetworkView>() && Network.isServer)
 		{
 			GetComponent<NetworkView>().RPC("TakeOffRPC", RPCMode.All);
 		}
@@ -220,7 +199,7 @@ public class VTOLManager : GenericListener
 	
 	public virtual void Land()
 	{
-		if ((bool)GetComponent<NetworkView>() && Network.isServer)
+		if (GetComponent<NetworkView>() && Network.isServer)
 		{
 			GetComponent<NetworkView>().RPC("LandRPC", RPCMode.All);
 		}
@@ -242,19 +221,15 @@ public class VTOLManager : GenericListener
 		vtoltimer = Time.time;
 		vtolstate = 1;
 		vtolfbx.active = false;
-		int num = 100;
 		Vector3 localPosition;
 		localPosition = vtolfbx.transform.localPosition;
-		float value;
-		localPosition.y = value = num;
+		localPosition.y = 100;
 		vtolfbx.transform.localPosition = localPosition;
-		int num2 = 180;
 		Quaternion localRotation;
 		localRotation = vtolfbx.transform.localRotation;
 		Vector3 eulerAngles;
 		eulerAngles = localRotation.eulerAngles;
-		float value2;
-		eulerAngles.y = value2 = num2;
+		eulerAngles.y = 180;
 		localRotation.eulerAngles = eulerAngles;
 		vtolfbx.transform.localRotation = localRotation;
 		vtoldust.active = false;
@@ -264,7 +239,7 @@ public class VTOLManager : GenericListener
 	
 	public virtual void Waiting()
 	{
-		if ((bool)GetComponent<NetworkView>() && Network.isServer)
+		if (GetComponent<NetworkView>() && Network.isServer)
 		{
 			GetComponent<NetworkView>().RPC("WaitingRPC", RPCMode.All);
 			if (!hasSpawnedSpecForces)
@@ -283,34 +258,30 @@ public class VTOLManager : GenericListener
 		vtoldust.active = true;
 		passengerText.active = true;
 		vtolstate = 0;
-		int num = 0;
 		Vector3 localPosition;
 		localPosition = vtolfbx.transform.localPosition;
-		float value;
-		localPosition.y = value = num;
+		localPosition.y = 0;
 		vtolfbx.transform.localPosition = localPosition;
-		int num2 = 0;
 		Quaternion localRotation;
 		localRotation = vtolfbx.transform.localRotation;
 		Vector3 eulerAngles;
 		eulerAngles = localRotation.eulerAngles;
-		float value2;
-		eulerAngles.y = value2 = num2;
+		eulerAngles.y = 0;
 		localRotation.eulerAngles = eulerAngles;
 		vtolfbx.transform.localRotation = localRotation;
 	}
 	
 	public virtual void SpawnSquadron(UnityEngine.Vector3 location)
 	{
-		int num = 0;
+		int i = 0;
 		int length;
 		length = squadronOffsets.Length;
-		for (; num < length; num++)
+		for (; i < length; i++)
 		{
-			UnityEngine.GameObject gameObject = (UnityEngine.GameObject)UnityEngine.Network.Instantiate(specialForcesPrefab, location, UnityEngine.Quaternion.identity, 0);
-			if ((bool)gameObject && (bool)((CharacterStatus)gameObject.GetComponent(typeof(CharacterStatus))))
+			UnityEngine.GameObject soldier = (UnityEngine.GameObject)UnityEngine.Network.Instantiate(specialForcesPrefab, location, UnityEngine.Quaternion.identity, 0);
+			if (soldier && soldier.GetComponent(typeof(CharacterStatus)))
 			{
-				((CharacterStatus)gameObject.GetComponent(typeof(CharacterStatus))).CommandMoveTarget(vtolfbx.transform.TransformPoint(squadronOffsets[num]));
+				((CharacterStatus)soldier.GetComponent(typeof(CharacterStatus))).CommandMoveTarget(vtolfbx.transform.TransformPoint(squadronOffsets[i]));
 			}
 		}
 	}
@@ -327,20 +298,19 @@ public class VTOLManager : GenericListener
 		}
 		else
 		{
-			global::UnityEngine.Collider[] array = global::UnityEngine.Physics.OverlapSphere(new UnityEngine.Vector3(transform.position.x, 0, transform.position.z), 5.0F, 1 << (UnityEngine.LayerMask.NameToLayer("NPCHuman") & 31));
-			int num = 0;
-			UnityEngine.Collider[] array2 = array;
+			global::UnityEngine.Collider[] colliders = global::UnityEngine.Physics.OverlapSphere(new UnityEngine.Vector3(transform.position.x, 0, transform.position.z), 5.0F, 1 << UnityEngine.LayerMask.NameToLayer("NPCHuman"));
+			int i = 0;
 			int length;
-			for (length = array2.Length; num < length; num++)
+			for (length = colliders.Length; i < length; i++)
 			{
-				if (((UnityEngine.Component)array2[num]).tag == "Civilian" && array2[num].isTrigger && (bool)((TimedSelfDestruct)((UnityEngine.Component)array2[num]).GetComponent(typeof(TimedSelfDestruct))) && (bool)((UnityEngine.Component)array2[num]).networkView)
+				if (colliders[i].tag == "Civilian" && colliders[i].isTrigger && colliders[i].GetComponent(typeof(TimedSelfDestruct)) && colliders[i].networkView)
 				{
-					if ((bool)((CivilianAI)((UnityEngine.Component)array2[num]).GetComponent(typeof(CivilianAI))))
+					if (colliders[i].GetComponent(typeof(CivilianAI)))
 					{
-						((CivilianAI)((UnityEngine.Component)array2[num]).GetComponent(typeof(CivilianAI))).RescueEffect();
+						((CivilianAI)colliders[i].GetComponent(typeof(CivilianAI))).RescueEffect();
 					}
-					GetComponent<NetworkView>().RPC("LoadPassengersRPC", RPCMode.All, ((UnityEngine.Component)array2[num]).networkView.viewID);
-					Variables.variables.ModifyAdd("CivEvacCount", (float)1);
+					GetComponent<NetworkView>().RPC("LoadPassengersRPC", RPCMode.All, colliders[i].networkView.viewID);
+					Variables.variables.ModifyAdd("CivEvacCount", 1);
 				}
 				if (passengers >= capacity)
 				{
@@ -353,9 +323,9 @@ public class VTOLManager : GenericListener
 	[UnityEngine.RPC]
 	public virtual void LoadPassengersRPC(UnityEngine.NetworkViewID id)
 	{
-		UnityEngine.GameObject gameObject = ((UnityEngine.Component)UnityEngine.NetworkView.Find(id)).gameObject;
-		gameObject.tag = "Untagged";
-		gameObject.SendMessage("DestroyObject");
+		UnityEngine.GameObject passenger = UnityEngine.NetworkView.Find(id).gameObject;
+		passenger.tag = "Untagged";
+		passenger.SendMessage("DestroyObject");
 		passengers++;
 	}
 	
@@ -365,11 +335,11 @@ public class VTOLManager : GenericListener
 		{
 			return;
 		}
-		if ((bool)GetComponent<NetworkView>())
+		if (GetComponent<NetworkView>())
 		{
 			GetComponent<NetworkView>().RPC("ActivateRPC", RPCMode.All);
 		}
-		Variables.variables.ModifyAdd("LandingPadCount", (float)1);
+		Variables.variables.ModifyAdd("LandingPadCount", 1);
 		minibossLevel++;
 	}
 	
