@@ -51,8 +51,7 @@ public class LevelDataLibrary : MonoBehaviour
         Material r;
         if (materialLibrary != null && materialLibrary.mats != null && matIndex < materialLibrary.mats.Length && !string.IsNullOrEmpty(materialLibrary.mats[matIndex]))
         {
-            Material material = (Material)Resources.Load(materialLibrary.mats[matIndex]);
-            r = material;
+            r = (Material)Resources.Load(materialLibrary.mats[matIndex]);
         }
         else
         {
@@ -91,26 +90,26 @@ public class LevelDataLibrary : MonoBehaviour
 
     public virtual Material DetermineMaterialFromRatio(string label, float ratio)
     {
-        int num = -1;
+        int libIndex = -1;
         int i = 0;
         while (i < this.materialLibrary.Length)
         {
             if (this.materialLibrary[i] != null && this.materialLibrary[i].label == label)
             {
-                num = i;
+                libIndex = i;
                 break;
             }
             i++;
         }
         Material r;
-        if (num < 0)
+        if (libIndex < 0)
         {
             r = null;
         }
         else
         {
-            float num2 = this.MaterialLibIndexLength(num) * ratio;
-            r = this.LookUpMaterial(num, (int)num2);
+            float matIndex = this.MaterialLibIndexLength(libIndex) * ratio;
+            r = this.LookUpMaterial(libIndex, (int)matIndex);
         }
         return r;
     }
@@ -129,8 +128,7 @@ public class LevelDataLibrary : MonoBehaviour
         GameObject r;
         if (doodadLibrary != null && doodadLibrary.doodads != null && doodadIndex < doodadLibrary.doodads.Length && !string.IsNullOrEmpty(doodadLibrary.doodads[doodadIndex]))
         {
-            GameObject gameObject = (GameObject)Resources.Load(doodadLibrary.doodads[doodadIndex]);
-            r = gameObject;
+            r = (GameObject)Resources.Load(doodadLibrary.doodads[doodadIndex]);
         }
         else
         {
@@ -163,14 +161,12 @@ public class LevelDataLibrary : MonoBehaviour
                 return null;
             }
         }
-        GameObject result = this.bloodDecals[index];
-        return result;
+        return this.bloodDecals[index];
     }
 
     public virtual GameObject RandomBloodDecal()
     {
-        GameObject result = this.LookUpBloodDecal(UnityEngine.Random.Range(0, this.bloodDecals.Length));
-        return result;
+        return this.LookUpBloodDecal(UnityEngine.Random.Range(0, this.bloodDecals.Length));
     }
 
     public virtual void AssignDoodadLibrary()
