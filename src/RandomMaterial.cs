@@ -11,10 +11,10 @@ public class RandomMaterial : MonoBehaviour
 	bool isReadyToAssign = false;
 	
 	public virtual IEnumerator ServerAssignMat()  {
-		if (!(Network.isClient) && networkView) {				
+		if (!Network.isClient && networkView) {				
 			while (!LevelDataLibrary.levelDataLibrary || !LevelManager.levelManager || !isReadyToAssign)
 				yield return (null);
-			for (int i = 0; i < (randMats).Length; i++) {
+			for (int i = 0; i < randMats.Length; i++) {
 				float matIndexRatio = UnityEngine.Random.Range(0f, 1f);
 				networkView.RPC("AssignMaterial",RPCMode.AllBuffered,new object[]{i,matIndexRatio});
 			}
@@ -26,21 +26,21 @@ public class RandomMaterial : MonoBehaviour
 		//Assign a random material
 		while (!isReadyToAssign)
 			yield return (null);
-		if (!LevelDataLibrary.levelDataLibrary || (tagIndex >= (randMats).Length) || randMats[tagIndex] == null)
+		if (!LevelDataLibrary.levelDataLibrary || (tagIndex >= randMats.Length) || randMats[tagIndex] == null)
 			yield break;
 		RandMat randMat = randMats[tagIndex];
 		Material mat = LevelDataLibrary.levelDataLibrary.DetermineMaterialFromRatio(randMat.materialLabel,matIndexRatio);
 		if (!mat) yield break;
 			
-		UnityScript.Lang.Array randMatGameObjectNamer = new UnityScript.Lang.Array();
-		Component[] obja = GetComponentsInChildren(typeof(Transform));
-		foreach (Component t in obja) {
-			if ((((Transform)t)).gameObject.tag == (randMat).objectTag) {
-				randMatGameObjectNamer.Add(((Transform)t).gameObject);
+		UnityScript.Lang.Array taggedObjects = new UnityScript.Lang.Array();
+		Component[] transforms = GetComponentsInChildren(typeof(Transform));
+		foreach (Component t in transforms) {
+			if (t.gameObject.tag == randMat.objectTag) {
+				taggedObjects.Add(t.gameObject);
 			}
 		}
-		if ((randMatGameObjectNamer).length <= 0) yield break;
-		IEnumerator taggedEnumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(randMatGameObjectNamer);
+		if (taggedObjects.length <= 0) yield break;
+		IEnumerator taggedEnumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(taggedObjects);
 		while (taggedEnumerator.MoveNext()) {
 			object current = taggedEnumerator.Current;
 			if (!(current is GameObject))
@@ -49,10 +49,10 @@ public class RandomMaterial : MonoBehaviour
 			
 			UnityScript.Lang.Array randMatGameObjects = new UnityScript.Lang.Array();
 			
-			if (obj && ((RecursiveObjectFinder)obj.GetComponent(typeof(RecursiveObjectFinder)))) {
-				RecursiveObjectFinder rOBJ = (RecursiveObjectFinder)obj.GetComponent(typeof(RecursiveObjectFinder));
-				if (rOBJ)
-					randMatGameObjects = rOBJ.FindObjects();
+			if (obj && obj.GetComponent(typeof(RecursiveObjectFinder))) {
+				RecursiveObjectFinder finder = (RecursiveObjectFinder)obj.GetComponent(typeof(RecursiveObjectFinder));
+				if (finder)
+					randMatGameObjects = finder.FindObjects();
 			}
 			else {
 				randMatGameObjects.Add(obj);
@@ -60,16 +60,16 @@ public class RandomMaterial : MonoBehaviour
 			
 			IEnumerator foundEnumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(randMatGameObjects);
 			while (foundEnumerator.MoveNext()) {
-				object obj1 = foundEnumerator.Current;
-				if (!(obj1 is GameObject))
-					obj1 = Boo.Lang.Runtime.RuntimeServices.Coerce(obj1, typeof(GameObject));
-				GameObject o = (GameObject)obj1;
-				if (!o) {
+				object found = foundEnumerator.Current;
+				if (!(found is GameObject))
+					found = Boo.Lang.Runtime.RuntimeServices.Coerce(found, typeof(GameObject));
+				GameObject foundObject = (GameObject)found;
+				if (!foundObject) {
 					continue;
 				}
 				
 				
-				Component[] trueRenderers = o.GetComponentsInChildren(typeof(Renderer));
+				Component[] trueRenderers = foundObject.GetComponentsInChildren(typeof(Renderer));
 				if (trueRenderers == null) {
 					
 					continue;
@@ -94,8 +94,7 @@ public class RandomMaterial : MonoBehaviour
 	}
 	
 	public virtual void SetAndAssignMaterial( CustomRoomSetting setting )  {
-		int targSet = (int)setting;
-		networkView.RPC( "SetRandomMaterialType", RPCMode.AllBuffered, new object[]{targSet});
+		networkView.RPC( "SetRandomMaterialType", RPCMode.AllBuffered, new object[]{(int)setting});
 		StartCoroutine( ServerAssignMat() );
 	}
 	

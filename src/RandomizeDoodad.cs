@@ -14,29 +14,29 @@ public class RandomizeDoodad : MonoBehaviour
 	public RandomTintColor[] randomTintColor;
 								
 	public virtual void Start()  {
-		for (int i = 0; i < (randomDoodadExclusive).Length; i++) {
+		for (int i = 0; i < randomDoodadExclusive.Length; i++) {
 			RandomDoodadExclusive rd = randomDoodadExclusive[i];
-			if (rd == null || (rd.objects).Length <= 0) continue;
-			int randObjectIndex = (int)(UnityEngine.Random.Range(0f,(float)(rd.objects).Length+0f));
-			if (randObjectIndex >= (rd.objects).Length) randObjectIndex = 0;
-			for (int j = 0; j < (rd.objects).Length; j++) {
+			if (rd == null || rd.objects.Length <= 0) continue;
+			int randObjectIndex = (int)(UnityEngine.Random.Range(0f,rd.objects.Length+0f));
+			if (randObjectIndex >= rd.objects.Length) randObjectIndex = 0;
+			for (int j = 0; j < rd.objects.Length; j++) {
 				if (rd.objects[j] != rd.objects[randObjectIndex]) Destroy(rd.objects[j]);
 			}
 		}
 		
-		foreach (GameObject objs in objects) {
-			if (!objs) continue;
+		foreach (GameObject obj in objects) {
+			if (!obj) continue;
 			
 			
-			if (UnityEngine.Random.Range(0f,1f) < destructionChance) Destroy(objs);
+			if (UnityEngine.Random.Range(0f,1f) < destructionChance) Destroy(obj);
 			else {
-				Vector3 objsPos = objs.transform.localPosition;
-				objsPos.x += UnityEngine.Random.Range(-1 * xRange, xRange);
-				objs.transform.localPosition = objsPos;
-				objsPos = objs.transform.localPosition;
-				objsPos.z += UnityEngine.Random.Range(-1 * zRange, zRange);
-				objs.transform.localPosition = objsPos;
-				objs.transform.localRotation = objs.transform.localRotation*Quaternion.AngleAxis(UnityEngine.Random.Range(-1 * rotRangeDeg, rotRangeDeg),Vector3.up);
+				Vector3 objPos = obj.transform.localPosition;
+				objPos.x += UnityEngine.Random.Range(-1 * xRange, xRange);
+				obj.transform.localPosition = objPos;
+				objPos = obj.transform.localPosition;
+				objPos.z += UnityEngine.Random.Range(-1 * zRange, zRange);
+				obj.transform.localPosition = objPos;
+				obj.transform.localRotation = obj.transform.localRotation*Quaternion.AngleAxis(UnityEngine.Random.Range(-1 * rotRangeDeg, rotRangeDeg),Vector3.up);
 				
 			}
 		}
@@ -72,7 +72,7 @@ public class RandomizeDoodad : MonoBehaviour
 						r = (Renderer)renderer;
 						
 						if (r.material) r.material.color = colour;
-						foreach (Material mat in (Material[])r.materials){
+						foreach (Material mat in r.materials){
 							mat.color = colour;
 						}
 					}
@@ -82,7 +82,7 @@ public class RandomizeDoodad : MonoBehaviour
 					if (r) {
 						r = (Renderer)obj.GetComponent(typeof(Renderer));
 						if (r.material) r.material.color = colour;
-						foreach (Material mat in (Material[])r.materials){
+						foreach (Material mat in r.materials){
 							mat.color = colour;
 						}
 					}

@@ -9,16 +9,16 @@ public class RecursiveObjectFinder : MonoBehaviour
 			
 	public virtual UnityScript.Lang.Array FindObjects()  {
 		UnityScript.Lang.Array foundObjects = new UnityScript.Lang.Array();
-		if ((objects).Length <= 0) return foundObjects;
+		if (objects.Length <= 0) return foundObjects;
 		
 		
 		foreach (GameObject obj in objects) {
 			if (!obj) continue;
 			
-			if ((RecursiveObjectFinder)obj.GetComponent(typeof(RecursiveObjectFinder))) {
-				RecursiveObjectFinder rObj = (RecursiveObjectFinder)obj.GetComponent(typeof(RecursiveObjectFinder));
-				if (rObj) {
-					IEnumerator childEnumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(rObj.FindObjects());
+			if (obj.GetComponent(typeof(RecursiveObjectFinder))) {
+				RecursiveObjectFinder finder = (RecursiveObjectFinder)obj.GetComponent(typeof(RecursiveObjectFinder));
+				if (finder) {
+					IEnumerator childEnumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(finder.FindObjects());
 					while (childEnumerator.MoveNext()) {
 						GameObject insertObj;
 						if (childEnumerator.Current is GameObject) {
@@ -40,7 +40,7 @@ public class RecursiveObjectFinder : MonoBehaviour
 	}
 	
 	public virtual int ArrayLength()  {
-		return (objects).Length;
+		return objects.Length;
 	}
 	
 	public virtual void Main()  {
