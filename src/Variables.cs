@@ -29,48 +29,48 @@ public class Variables : MonoBehaviour {
     }
 
     ////////////////////////////////////////////////////////////////////////////////////////////////////
-    public void Modify(string key, float value2, VariableOperation operation) {
+    public void Modify(string key, float value, VariableOperation operation) {
         switch (operation) {
             case VariableOperation.Set:
                 if (networkView) {
-                    networkView.RPC("ModifySetRPC", RPCMode.AllBuffered, key, value2);
+                    networkView.RPC("ModifySetRPC", RPCMode.AllBuffered, key, value);
                 }
-                else ModifySetRPC(key, value2);
+                else ModifySetRPC(key, value);
                 break;
             case VariableOperation.Add:
                 if (networkView) {
-                    networkView.RPC("ModifyAddRPC", RPCMode.AllBuffered, key, value2);
+                    networkView.RPC("ModifyAddRPC", RPCMode.AllBuffered, key, value);
                 }
-                else ModifyAddRPC(key, value2);
+                else ModifyAddRPC(key, value);
                 break;
             case VariableOperation.Multiply:
                 if (networkView) {
-                    networkView.RPC("ModifyMultiplyRPC", RPCMode.AllBuffered, key, value2);
+                    networkView.RPC("ModifyMultiplyRPC", RPCMode.AllBuffered, key, value);
                 }
-                else ModifyMultiplyRPC(key, value2);
+                else ModifyMultiplyRPC(key, value);
                 break;
         }
     }
 
     ////////////////////////////////////////////////////////////////////////////////////////////////////
-    public void ModifyAdd(string key, float value2) {
+    public void ModifyAdd(string key, float value) {
         if (networkView) {
-            networkView.RPC("ModifyAddRPC", RPCMode.AllBuffered, key, value2);
+            networkView.RPC("ModifyAddRPC", RPCMode.AllBuffered, key, value);
         }
-        else ModifyAddRPC(key, value2);
+        else ModifyAddRPC(key, value);
     }
 
     [RPC]
     ////////////////////////////////////////////////////////////////////////////////////////////////////
-    public void ModifyAddRPC(string key, float value2) {
+    public void ModifyAddRPC(string key, float value) {
         if (vars.ContainsKey(key)) {
-            float string1 = (float)(vars[key]);
-            vars[key] = string1 + value2;
+            float oldValue = (float)(vars[key]);
+            vars[key] = oldValue + value;
 
             ConsoleMessage message = new ConsoleMessage(ConsoleMessageType.VariableChange);
             message.messageInfo.Add(key);
             message.messageInfo.Add(VariableOperation.Add);
-            message.messageInfo.Add(string1);
+            message.messageInfo.Add(oldValue);
             message.messageInfo.Add(vars[key]);
 
             LevelManager.levelManager.AddMessage(message);
@@ -79,24 +79,24 @@ public class Variables : MonoBehaviour {
     }
 
     ////////////////////////////////////////////////////////////////////////////////////////////////////
-    public void ModifyMultiply(string key, float value2) {
+    public void ModifyMultiply(string key, float value) {
         if (networkView) {
-            networkView.RPC("ModifyMultiplyRPC", RPCMode.AllBuffered, key, value2);
+            networkView.RPC("ModifyMultiplyRPC", RPCMode.AllBuffered, key, value);
         }
-        else ModifyMultiplyRPC(key, value2);
+        else ModifyMultiplyRPC(key, value);
     }
 
     [RPC]
     ////////////////////////////////////////////////////////////////////////////////////////////////////
-    public void ModifyMultiplyRPC(string key, float value2) {
+    public void ModifyMultiplyRPC(string key, float value) {
         if (vars.ContainsKey(key)) {
-            float string1 = (float)(vars[key]);
-            vars[key] = string1 * value2;
+            float oldValue = (float)(vars[key]);
+            vars[key] = oldValue * value;
 
             ConsoleMessage message = new ConsoleMessage(ConsoleMessageType.VariableChange);
             message.messageInfo.Add(key);
             message.messageInfo.Add(VariableOperation.Multiply);
-            message.messageInfo.Add(string1);
+            message.messageInfo.Add(oldValue);
             message.messageInfo.Add(vars[key]);
 
             LevelManager.levelManager.AddMessage(message);
@@ -107,24 +107,24 @@ public class Variables : MonoBehaviour {
 
     //// SET
     ////////////////////////////////////////////////////////////////////////////////////////////////////
-    public void ModifySet(string key, float value2) {
+    public void ModifySet(string key, float value) {
         if (networkView) {
-            networkView.RPC("ModifySetRPC", RPCMode.AllBuffered, key, value2);
+            networkView.RPC("ModifySetRPC", RPCMode.AllBuffered, key, value);
         }
-        else ModifySetRPC(key, value2);
+        else ModifySetRPC(key, value);
     }
 
     [RPC]
     ////////////////////////////////////////////////////////////////////////////////////////////////////
-    public void ModifySetRPC(string key, float value2) {
+    public void ModifySetRPC(string key, float value) {
         if (vars.ContainsKey(key)) {
-            float string1 = (float)(vars[key]);
-            vars[key] = value2;
+            float oldValue = (float)(vars[key]);
+            vars[key] = value;
 
             ConsoleMessage message = new ConsoleMessage(ConsoleMessageType.VariableChange);
             message.messageInfo.Add(key);
             message.messageInfo.Add(VariableOperation.Set);
-            message.messageInfo.Add(string1);
+            message.messageInfo.Add(oldValue);
             message.messageInfo.Add(vars[key]);
 
             LevelManager.levelManager.AddMessage(message);
