@@ -133,10 +133,10 @@ using UnityEngine;
 		}
 	}
 
-	public void SetParameters(GameObject effectTarg, GameObject own, int effLevel){
-		effectTarget = effectTarg;
-		owner = own;
-		if (own) gameObject.layer = own.layer;
+	public void SetParameters(GameObject target, GameObject owner, int level){
+		effectTarget = target;
+		this.owner = owner;
+		if (owner) gameObject.layer = owner.layer;
 		
 		
 		if (transform.parent) {
@@ -161,7 +161,7 @@ using UnityEngine;
 			}
 		}	
 		
-		effectLevel = effLevel;
+		effectLevel = level;
 		durationLevel = Mathf.Clamp(effectLevel, 0, duration.Length - 1);
 		periodLevel = Mathf.Clamp(effectLevel, 0, period.Length - 1);
 	}
@@ -185,10 +185,10 @@ using UnityEngine;
 	public void StopChanneling(){
 		unlocked = false;
 		foreach (Persistent persistent in effectArray) {
-			if (persistent.effectGO && (EffectPersistent)persistent.effectGO.GetComponent(typeof(EffectPersistent))) {
-				EffectPersistent efp = ((EffectPersistent)persistent.effectGO.GetComponent(typeof(EffectPersistent)));
-				if (efp && efp.persistentObject && (PersistentManager)efp.persistentObject.GetComponent(typeof(PersistentManager))) {
-					((PersistentManager)efp.persistentObject.GetComponent(typeof(PersistentManager))).StopChanneling();
+			if (persistent.effectGO && persistent.effectGO.GetComponent(typeof(EffectPersistent))) {
+				EffectPersistent persistentEffect = (EffectPersistent)persistent.effectGO.GetComponent(typeof(EffectPersistent));
+				if (persistentEffect && persistentEffect.persistentObject && persistentEffect.persistentObject.GetComponent(typeof(PersistentManager))) {
+					((PersistentManager)persistentEffect.persistentObject.GetComponent(typeof(PersistentManager))).StopChanneling();
 				}
 			}
 		}
