@@ -60,10 +60,10 @@ public class CheckpointStation : MonoBehaviour
 		if(nvid == NetworkViewID.unassigned)
 			return;
 		
-		GameObject nv = NetworkView.Find(nvid).gameObject;
+		GameObject nodeObject = NetworkView.Find(nvid).gameObject;
 		
-		if(nv.GetComponent(typeof(PowerNode)))
-			poweringNode = (PowerNode)nv.GetComponent(typeof(PowerNode));
+		if(nodeObject.GetComponent(typeof(PowerNode)))
+			poweringNode = (PowerNode)nodeObject.GetComponent(typeof(PowerNode));
 	}
 	
 	[RPC]

@@ -76,16 +76,16 @@ public class PowerGridManager : MonoBehaviour
 			{
 				if(row[c] as PowerNode)
 				{
-					PowerNode pn = row[c] as PowerNode;
+					PowerNode node = row[c] as PowerNode;
 					
 					if(c >= 1)
-						pn.networkView.RPC("AssignNode", RPCMode.AllBuffered, 0, (row[c-1] as PowerNode).networkView.viewID);
+						node.networkView.RPC("AssignNode", RPCMode.AllBuffered, 0, (row[c-1] as PowerNode).networkView.viewID);
 					if(c <= cols-2)
-						pn.networkView.RPC("AssignNode", RPCMode.AllBuffered, 2, (row[c+1] as PowerNode).networkView.viewID);
+						node.networkView.RPC("AssignNode", RPCMode.AllBuffered, 2, (row[c+1] as PowerNode).networkView.viewID);
 					if(r+1 < rows)
-						pn.networkView.RPC("AssignNode", RPCMode.AllBuffered, 3, (rowup[c] as PowerNode).networkView.viewID);
+						node.networkView.RPC("AssignNode", RPCMode.AllBuffered, 3, (rowup[c] as PowerNode).networkView.viewID);
 					if(r > 0)
-						pn.networkView.RPC("AssignNode", RPCMode.AllBuffered, 1, (rowdown[c] as PowerNode).networkView.viewID);
+						node.networkView.RPC("AssignNode", RPCMode.AllBuffered, 1, (rowdown[c] as PowerNode).networkView.viewID);
 				}
 			}
 		}
@@ -123,11 +123,11 @@ public class PowerGridManager : MonoBehaviour
 			
 			if(row != null && c < row.length && row[c] as PowerNode)
 			{
-				PowerNode pn = row[c] as PowerNode;
+				PowerNode node = row[c] as PowerNode;
 				
-				pn.isSource = true;
+				node.isSource = true;
 				
-				pn.TurnOn(true);
+				node.TurnOn(true);
 				
 				return true;
 			}
@@ -144,9 +144,9 @@ public class PowerGridManager : MonoBehaviour
 			
 			if(c < row.length && row[c] as PowerNode)
 			{
-				PowerNode pn = row[c] as PowerNode;
+				PowerNode node = row[c] as PowerNode;
 				
-				pn.networkView.RPC("SetSink", RPCMode.AllBuffered);
+				node.networkView.RPC("SetSink", RPCMode.AllBuffered);
 				
 				return true;
 			}
@@ -163,9 +163,9 @@ public class PowerGridManager : MonoBehaviour
 			
 			if(c < row.length && row[c] as PowerNode)
 			{
-				PowerNode pn = row[c] as PowerNode;
+				PowerNode node = row[c] as PowerNode;
 				
-				return pn;
+				return node;
 			}
 		}
 		

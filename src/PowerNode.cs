@@ -168,14 +168,14 @@ public class PowerNode : MonoBehaviour {
 
     ////////////////////////////////////////////////////////////////////////////////////////////////////
     public void UpdateMMI() {
-        MinimapIcon myMMI = (MinimapIcon)GetComponent(typeof(MinimapIcon));
+        MinimapIcon minimapIcon = (MinimapIcon)GetComponent(typeof(MinimapIcon));
 
-        if (myMMI) {
+        if (minimapIcon) {
             if (isOn) {
-                myMMI.UpdateIcon(onIcons[direction]);
+                minimapIcon.UpdateIcon(onIcons[direction]);
             }
             else {
-                myMMI.UpdateIcon(offIcon);
+                minimapIcon.UpdateIcon(offIcon);
             }
         }
     }
@@ -197,12 +197,12 @@ public class PowerNode : MonoBehaviour {
 
     [RPC]
     ////////////////////////////////////////////////////////////////////////////////////////////////////
-    public void SyncParams(int dir, bool _on) {
+    public void SyncParams(int dir, bool on) {
         direction = dir;
         SetDirectionRPC(dir);
 
-        isOn = _on;
-        TurnOnRPC(_on);
+        isOn = on;
+        TurnOnRPC(on);
     }
 
     [RPC]

@@ -53,9 +53,9 @@ public class SatelliteTower : GenericListener {
             return;
         }
 
-        GameObject g = NetworkView.Find(nvid).gameObject;
-        if (g.GetComponent(typeof(PowerNode))) {
-            poweringNode = (PowerNode)g.GetComponent(typeof(PowerNode));
+        GameObject nodeObject = NetworkView.Find(nvid).gameObject;
+        if (nodeObject.GetComponent(typeof(PowerNode))) {
+            poweringNode = (PowerNode)nodeObject.GetComponent(typeof(PowerNode));
         }
 
     }
@@ -144,8 +144,8 @@ public class SatelliteTower : GenericListener {
 
     [RPC]
     ////////////////////////////////////////////////////////////////////////////////////////////////////
-    public void SyncTimer(float _timer) {
-        ionStrikeTimer = _timer + Time.time;
+    public void SyncTimer(float timeLeft) {
+        ionStrikeTimer = timeLeft + Time.time;
     }
 
     ////////////////////////////////////////////////////////////////////////////////////////////////////

@@ -48,9 +48,9 @@ public class SupplyDepot : MonoBehaviour {
             return;
         }
 
-        GameObject g = NetworkView.Find(nvid).gameObject;
-        if (g.GetComponent(typeof(PowerNode))) {
-            poweringNode = (PowerNode)g.GetComponent(typeof(PowerNode));
+        GameObject nodeObject = NetworkView.Find(nvid).gameObject;
+        if (nodeObject.GetComponent(typeof(PowerNode))) {
+            poweringNode = (PowerNode)nodeObject.GetComponent(typeof(PowerNode));
         }
 
     }
@@ -107,8 +107,8 @@ public class SupplyDepot : MonoBehaviour {
 
     [RPC]
     ////////////////////////////////////////////////////////////////////////////////////////////////////
-    public void SyncTimer(float _timer) {
-        itemSpawnTimer = _timer + Time.time;
+    public void SyncTimer(float timeLeft) {
+        itemSpawnTimer = timeLeft + Time.time;
     }
 
     ////////////////////////////////////////////////////////////////////////////////////////////////////
