@@ -88,50 +88,50 @@ public class CloudShadowMove : MonoBehaviour
 			return;
 		
 		// normal operation
-		foreach (Transform go in transform)
+		foreach (Transform cloud in transform)
 		{
 			// exclude parent from calculations
-			if (go == transform)
+			if (cloud == transform)
 				continue;
 			
 			if (!holdClouds)
 			{
 				// beyond travelDist, move back to z = -1
-				if (go.localPosition.z > travelDist)
+				if (cloud.localPosition.z > travelDist)
 				{
 					// set new z position
-					Vector3 positionZ = go.localPosition;
+					Vector3 positionZ = cloud.localPosition;
 					positionZ.z = -1;
-					go.localPosition = positionZ;
+					cloud.localPosition = positionZ;
 					
 					// random rotation
 					if (randomRotation)
 					{
 						int dice = Random.Range(-180, 180);
-						Vector3 angles = go.localEulerAngles;
+						Vector3 angles = cloud.localEulerAngles;
 						angles.y = dice;
-						go.localEulerAngles = angles;
+						cloud.localEulerAngles = angles;
 					}
 					
 					// random x position within spawnRangeSideDist
 					float xValue = Random.Range(-spawnRangeSideDist, spawnRangeSideDist);
-					Vector3 positionX = go.localPosition;
+					Vector3 positionX = cloud.localPosition;
 					positionX.x = xValue;
-					go.localPosition = positionX;
+					cloud.localPosition = positionX;
 				}
 				// otherwise move towards travelDist
 				else
 				{
-					float newZ = go.localPosition.z + speed * Time.deltaTime;
-					Vector3 positionZ = go.localPosition;
+					float newZ = cloud.localPosition.z + speed * Time.deltaTime;
+					Vector3 positionZ = cloud.localPosition;
 					positionZ.z = newZ;
-					go.localPosition = positionZ;
+					cloud.localPosition = positionZ;
 				}
 			}
 			else
 			{
 				// beyond travelDist, line up behind the start and stay there
-				if (go.localPosition.z > travelDist)
+				if (cloud.localPosition.z > travelDist)
 				{
 					// all position mods:
 					// increment cloudCounter
@@ -139,32 +139,32 @@ public class CloudShadowMove : MonoBehaviour
 					
 					// calculate z position by multiplying increment by counter
 					float zValue = -1 * cloudIncrement * cloudCounter;
-					Vector3 positionZ = go.localPosition;
+					Vector3 positionZ = cloud.localPosition;
 					positionZ.z = zValue;
-					go.localPosition = positionZ;
+					cloud.localPosition = positionZ;
 					
 					// random rotation
 					if (randomRotation)
 					{
 						int dice = Random.Range(-180, 180);
-						Vector3 angles = go.localEulerAngles;
+						Vector3 angles = cloud.localEulerAngles;
 						angles.y = dice;
-						go.localEulerAngles = angles;
+						cloud.localEulerAngles = angles;
 					}
 					
 					// random x position within spawnRangeSideDist
 					float xValue = Random.Range(-spawnRangeSideDist, spawnRangeSideDist);
-					Vector3 positionX = go.localPosition;
+					Vector3 positionX = cloud.localPosition;
 					positionX.x = xValue;
-					go.localPosition = positionX;
+					cloud.localPosition = positionX;
 				}
 				// at z > 0, move towards travelDist
-				else if (go.localPosition.z > 0)
+				else if (cloud.localPosition.z > 0)
 				{
-					float newZ = go.localPosition.z + speed * Time.deltaTime;
-					Vector3 positionZ = go.localPosition;
+					float newZ = cloud.localPosition.z + speed * Time.deltaTime;
+					Vector3 positionZ = cloud.localPosition;
 					positionZ.z = newZ;
-					go.localPosition = positionZ;
+					cloud.localPosition = positionZ;
 				}
 			}
 		}

@@ -56,22 +56,22 @@ public class WeatherManager : MonoBehaviour {
 			}
 		// Lightning effect at night.
 		} else if (Time.time < lightningTimer) {
-			float lTime;
-			Color lColor;
+			float targetIntensity;
+			Color targetColor;
 			if (Time.time < lightningTimer - lightningDuration / 2) {
-				lTime = lightningIntensity;
-				lColor = lightningColor;
+				targetIntensity = lightningIntensity;
+				targetColor = lightningColor;
 			} else {
 				if (isDay) {
-					lTime = dayLightIntensity;
-					lColor = dayLightColor;
+					targetIntensity = dayLightIntensity;
+					targetColor = dayLightColor;
 				} else {
-					lTime = nightLightIntensity;
-					lColor = nightLightColor;
+					targetIntensity = nightLightIntensity;
+					targetColor = nightLightColor;
 				}
 			}
-			directionalLight.intensity = Mathf.Lerp(directionalLight.intensity, lTime, lightningLerpSpeed);
-			directionalLight.color = Color.Lerp(directionalLight.color, lColor, lightningLerpSpeed);
+			directionalLight.intensity = Mathf.Lerp(directionalLight.intensity, targetIntensity, lightningLerpSpeed);
+			directionalLight.color = Color.Lerp(directionalLight.color, targetColor, lightningLerpSpeed);
 		
 		} else if (!isDay) {
 			if (Time.time > lightningCheckTimer) {
