@@ -102,9 +102,9 @@ public class ICFManager : MonoBehaviour
 				bool playerInArea = false;
 				foreach(var col in radKillColliders)
 				{
-					Ray vPlayerAngle = new Ray(avatarObj.transform.position + Vector3.up * 50.0f,Vector3.down);
+					Ray downRay = new Ray(avatarObj.transform.position + Vector3.up * 50.0f,Vector3.down);
 					RaycastHit hit = new RaycastHit();
-					if(col.Raycast(vPlayerAngle,out hit,100.0f))
+					if(col.Raycast(downRay,out hit,100.0f))
 					{
 						playerInArea = true;
 						break;

@@ -37,16 +37,16 @@ public class LaserPulser : MonoBehaviour {
 	public void Update () {
 		if (Time.time < pulseTimer) {
 			float t = (pulseDuration - (pulseTimer - Time.time)) / pulseDuration;
-			float width = 0.0f;
-			float width2 = 0.0f;
+			float startWidth = 0.0f;
+			float endWidth = 0.0f;
 			if (t < 0.5f) {
-				width = Mathf.Lerp(0.0f, 1.0f, t / 0.5f);
-				width2 = Mathf.Lerp(0.0f, 1.5f, t / 0.5f);
+				startWidth = Mathf.Lerp(0.0f, 1.0f, t / 0.5f);
+				endWidth = Mathf.Lerp(0.0f, 1.5f, t / 0.5f);
 			} else {
-				width = Mathf.Lerp(1.0f, 0.0f, (t - 0.5f) / 0.5f);
-				width2 = Mathf.Lerp(1.5f, 0.0f, (t - 0.5f) / 0.5f);		
+				startWidth = Mathf.Lerp(1.0f, 0.0f, (t - 0.5f) / 0.5f);
+				endWidth = Mathf.Lerp(1.5f, 0.0f, (t - 0.5f) / 0.5f);		
 			}
-			lineRendererHard.SetWidth(width, width2);
+			lineRendererHard.SetWidth(startWidth, endWidth);
 		}
 		// Set the endpoint to wherever the raycast detects a collision.
 		RaycastHit hit;

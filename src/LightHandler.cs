@@ -26,7 +26,7 @@ public class LightHandler : UnityEngine.MonoBehaviour
     {
         if (UnityEngine.Time.time < lerpTimer)
         {
-            for (int i = 0, _ = GetComponentsInChildren(typeof(UnityEngine.Light)).Length; i < _; i++)
+            for (int i = 0, lightCount = GetComponentsInChildren(typeof(UnityEngine.Light)).Length; i < lightCount; i++)
             {
                 var current = GetComponentsInChildren(typeof(UnityEngine.Light))[i] as UnityEngine.Light;
                 if (isOn)
@@ -45,7 +45,7 @@ public class LightHandler : UnityEngine.MonoBehaviour
         {
             if (shouldDisable && !isOn)
             {
-                for (int i = 0, _ = GetComponentsInChildren(typeof(UnityEngine.Light)).Length; i < _; i++)
+                for (int i = 0, lightCount = GetComponentsInChildren(typeof(UnityEngine.Light)).Length; i < lightCount; i++)
                 {
                     var current = GetComponentsInChildren(typeof(UnityEngine.Light))[i] as UnityEngine.Light;
 
@@ -61,7 +61,7 @@ public class LightHandler : UnityEngine.MonoBehaviour
         isOn = on;
         lerpTimer = UnityEngine.Time.time + 1;
 
-        for (int i = 0, _ = GetComponentsInChildren(typeof(UnityEngine.Light)).Length; i < _; i++)
+        for (int i = 0, lightCount = GetComponentsInChildren(typeof(UnityEngine.Light)).Length; i < lightCount; i++)
         {
             var current = GetComponentsInChildren(typeof(UnityEngine.Light))[i] as UnityEngine.Light;
 

@@ -50,9 +50,9 @@ public class WingCannon : MonoBehaviour {
 					MasterAudio.PlaySound3DAtVector3("Skill",transform.position, 0.4f ,null, 0 ,"CYBORG_BODYSLAM");					
 				} else {
 					var rot = Mathf.Lerp(fbx.transform.localEulerAngles.y, lerpTo, 2*Time.deltaTime);					
-					var rotX = fbx.transform.localEulerAngles;
-					rotX.y = rot;
-					fbx.transform.localEulerAngles = rotX;
+					var angles = fbx.transform.localEulerAngles;
+					angles.y = rot;
+					fbx.transform.localEulerAngles = angles;
 				}
 
 				break;
@@ -65,9 +65,9 @@ public class WingCannon : MonoBehaviour {
 					MasterAudio.PlaySound3DAtVector3("Level_Effects",transform.position, 1 ,1, 0 ,"WingCannonFire");
 				} else {					
 					var rot = Mathf.Lerp(gun.transform.localEulerAngles.z, lerpTo, 2*Time.deltaTime);					
-					var rotX = gun.transform.localEulerAngles;
-					rotX.z = rot;
-					gun.transform.localEulerAngles = rotX;
+					var angles = gun.transform.localEulerAngles;
+					angles.z = rot;
+					gun.transform.localEulerAngles = angles;
 				}
 				break;
 			case 3:
