@@ -41,12 +41,12 @@ public class FortressDroidManager : MonoBehaviour
 		for(int j = 0; j < securityDroidWaypoints.Length; j++)
 		{
 			GameObject droid = Network.Instantiate(securityDroidPrefab, securityDroidWaypoints[j], Quaternion.identity, 0) as GameObject;
-			SecurityDroidPatrol sdpscpt = droid.GetComponent(typeof(SecurityDroidPatrol)) as SecurityDroidPatrol;
-			if(sdpscpt)
+			SecurityDroidPatrol patrol = droid.GetComponent(typeof(SecurityDroidPatrol)) as SecurityDroidPatrol;
+			if(patrol)
 			{
-				sdpscpt.SetWaypoints(securityDroidWaypoints);
-				sdpscpt.SetWaypointIndex(j);
-				securityDroidArray.Add(sdpscpt);
+				patrol.SetWaypoints(securityDroidWaypoints);
+				patrol.SetWaypointIndex(j);
+				securityDroidArray.Add(patrol);
 			}
 		}
 		
@@ -91,18 +91,18 @@ public class FortressDroidManager : MonoBehaviour
 			randomDroidCount = 5;
 		}
 			
-		for(int i1 = 0; i1 < repairDroidCount; i1++)
+		for(int n = 0; n < repairDroidCount; n++)
 		{
 			int spawnLocIndex = UnityEngine.Random.Range(0, repairDroidStartLocations.Length);
 			int spawnIndex = UnityEngine.Random.Range(0, repairDroidPrefabs.Length);
 			Network.Instantiate(repairDroidPrefabs[spawnIndex],repairDroidStartLocations[spawnLocIndex],Quaternion.identity,0);
 		}
 		
-		UnityScript.Lang.Array plist = LevelManager.levelManager.spawnLocations;
-		for(int i2 = 0; i2 < randomDroidCount; i2++)
+		UnityScript.Lang.Array spawnLocations = LevelManager.levelManager.spawnLocations;
+		for(int n = 0; n < randomDroidCount; n++)
 		{
-			int spawnPointIndex = (int)Mathf.Floor(Random.Range(0,plist.length));
-			Transform locObject = plist[spawnPointIndex] as Transform;
+			int spawnPointIndex = (int)Mathf.Floor(Random.Range(0,spawnLocations.length));
+			Transform locObject = spawnLocations[spawnPointIndex] as Transform;
 			int spawnIndex = Random.Range(0, repairDroidPrefabs.Length);
 			Network.Instantiate(repairDroidPrefabs[spawnIndex],locObject.position, Quaternion.identity,0);
 		}
@@ -127,8 +127,8 @@ public class FortressDroidManager : MonoBehaviour
 					continue;
 				}
 				
-				SecurityDroidPatrol scptr = (SecurityDroidPatrol)securityDroidArray[i];
-				if(scptr.WaitingAtWaypoint())
+				SecurityDroidPatrol patrol = (SecurityDroidPatrol)securityDroidArray[i];
+				if(patrol.WaitingAtWaypoint())
 					count++;
 			}
 			
@@ -136,8 +136,8 @@ public class FortressDroidManager : MonoBehaviour
 			{
 				foreach(var secDroid in securityDroidArray)
 				{
-					SecurityDroidPatrol scptr = (SecurityDroidPatrol)secDroid;
-					scptr.FlyToNextWaypoint(40.0f);
+					SecurityDroidPatrol patrol = (SecurityDroidPatrol)secDroid;
+					patrol.FlyToNextWaypoint(40.0f);
 				}
 			}
 			
@@ -183,8 +183,8 @@ public class FortressDroidManager : MonoBehaviour
 	}
 	
 	[RPC]
-	public void SyncProgress(int _progress)
+	public void SyncProgress(int percent)
 	{
-		progressText.text = _progress+"%";
+		progressText.text = percent+"%";
 	}
 }
