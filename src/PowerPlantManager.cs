@@ -58,9 +58,9 @@ public class PowerPlantManager : MonoBehaviour {
 	
 	// Update is called once per frame
 	public void Update () {
-		int _dif = (int)LevelManager.levelManager.difficulty;
+		int difficulty = (int)LevelManager.levelManager.difficulty;
 		if (reactorState < 2 && progressText && progressText.GetComponent(typeof(TextMesh)))
-			((TextMesh)progressText.GetComponent(typeof(TextMesh))).text = Mathf.Round(currentCharge) + " / " + (totalCharge[reactorLevel] + 20 * _dif);
+			((TextMesh)progressText.GetComponent(typeof(TextMesh))).text = Mathf.Round(currentCharge) + " / " + (totalCharge[reactorLevel] + 20 * difficulty);
 		
 		if (reactorState == 0) {	// idle mode
 			if (Network.isClient)	// don't let idle do anything on client if idling
@@ -68,11 +68,11 @@ public class PowerPlantManager : MonoBehaviour {
 			if (reactorLevel >= totalCharge.Length)
 				BeginCooldown();
 			if (LevelManager.levelManager.playerList != null && LevelManager.levelManager.playerList.length > 0) {
-				foreach (PlayerInfo _pInfo in LevelManager.levelManager.playerList) {
-					if (!_pInfo.avatar || !_pInfo.avatar.networkView)
+				foreach (PlayerInfo playerInfo in LevelManager.levelManager.playerList) {
+					if (!playerInfo.avatar || !playerInfo.avatar.networkView)
 						continue;
-					if ((transform.position - _pInfo.avatar.transform.position).sqrMagnitude < 36f) {
-						networkView.RPC("BeginCharging", RPCMode.All, _pInfo.avatar.networkView.viewID, currentCharge);
+					if ((transform.position - playerInfo.avatar.transform.position).sqrMagnitude < 36f) {
+						networkView.RPC("BeginCharging", RPCMode.All, playerInfo.avatar.networkView.viewID, currentCharge);
 						break;
 					}
 				}
@@ -80,9 +80,9 @@ public class PowerPlantManager : MonoBehaviour {
 		}
 		else if (reactorState == 1) {	// charging mode
 			if ( charger) {
-				CharacterStatus _status = (CharacterStatus)charger.GetComponent(typeof(CharacterStatus));
-				if (_status && _status.energy > 10) {
-					StartCoroutine( _status.ChangeVital(3, -energyDrainRate * Time.deltaTime, null, 0, charger.transform.position, charger.transform.position, 0));
+				CharacterStatus status = (CharacterStatus)charger.GetComponent(typeof(CharacterStatus));
+				if (status && status.energy > 10) {
+					StartCoroutine( status.ChangeVital(3, -energyDrainRate * Time.deltaTime, null, 0, charger.transform.position, charger.transform.position, 0));
 					currentCharge += energyGainRate * Time.deltaTime;
 				}
 			}
@@ -96,7 +96,7 @@ public class PowerPlantManager : MonoBehaviour {
 			
 			if ( !charger || (charger.transform.position - transform.position).sqrMagnitude >= 36f)
 				BeginIdle();
-			else if (currentCharge >= totalCharge[reactorLevel] + 20 * _dif)
+			else if (currentCharge >= totalCharge[reactorLevel] + 20 * difficulty)
 				BeginCooldown();
 		}
 		else if (reactorState == 2) {	// cooldown mode
@@ -112,8 +112,7 @@ public class PowerPlantManager : MonoBehaviour {
 	[RPC]
 	public void BeginCharging (NetworkViewID id, float charge) {
 		currentCharge = charge;
-		GameObject _go = NetworkView.Find(id).gameObject;
-		charger = _go;
+		charger = NetworkView.Find(id).gameObject;
 		chargingParticles.active = true;
 		progressText.active = true;
 		reactorState = 1;
@@ -158,9 +157,9 @@ public class PowerPlantManager : MonoBehaviour {
 				}
 				else {
 					// Spawn all zombie spawns
-					foreach (EffectCreate _zEffect in zombieSpawnEffect) {
-						if (_zEffect && _zEffect.GetComponent(typeof(EffectCreate)))
-							((EffectCreate)_zEffect.GetComponent(typeof(EffectCreate))).Activate();
+					foreach (EffectCreate zombieEffect in zombieSpawnEffect) {
+						if (zombieEffect && zombieEffect.GetComponent(typeof(EffectCreate)))
+							((EffectCreate)zombieEffect.GetComponent(typeof(EffectCreate))).Activate();
 					}
 				}
 			}
@@ -197,10 +196,10 @@ public class PowerPlantManager : MonoBehaviour {
 	}
 	
 	[RPC]
-	public void SyncParams(float _chg, float _timer, int _state, int _level) {
-		currentCharge = _chg;
-		cooldownTimer = _timer + Time.time;
-		reactorState = _state;
-		reactorLevel = _level;
+	public void SyncParams(float charge, float timerOffset, int state, int level) {
+		currentCharge = charge;
+		cooldownTimer = timerOffset + Time.time;
+		reactorState = state;
+		reactorLevel = level;
 	}
 }
