@@ -220,37 +220,37 @@ public class LevelManager : MonoBehaviour
 			//find the locations of the objects included in the level
 			var itemLocations = GameObject.FindGameObjectsWithTag("SpawnItems");
 			//throw the locations in an array
-			var avilableLocations = new Array();
-			foreach (var spawn in itemLocations) avilableLocations.Add(spawn);
+			var availableLocations = new Array();
+			foreach (var spawn in itemLocations) availableLocations.Add(spawn);
 
 			//spawn quest items first
 			for (var j = 0; j < questItems.Length; j++)
 				if (questItems[j] && j < questItemsCount.Length)
 				{
-					if (avilableLocations.length <= 0) break;
+					if (availableLocations.length <= 0) break;
 					for (var i = 0; i < questItemsCount[j]; ++i)
 					{
-						var ranLoc = Mathf.RoundToInt(Random.Range(0f, avilableLocations.length - 1));
-						Network.Instantiate(questItems[j], ((GameObject) avilableLocations[ranLoc]).transform.position, ((GameObject) avilableLocations[ranLoc]).transform.rotation, 0);
-						avilableLocations.RemoveAt(ranLoc);
-						if (avilableLocations.length <= 0) break;
+						var ranLoc = Mathf.RoundToInt(Random.Range(0f, availableLocations.length - 1));
+						Network.Instantiate(questItems[j], ((GameObject) availableLocations[ranLoc]).transform.position, ((GameObject) availableLocations[ranLoc]).transform.rotation, 0);
+						availableLocations.RemoveAt(ranLoc);
+						if (availableLocations.length <= 0) break;
 					}
 				}
 
 			for (var j = 0; j < items.Length; j++)
 			{
 				if (items[j] == null || items[j].itemPrefabs.Length <= 0 || items[j].count <= 0) continue;
-				if (avilableLocations.length <= 0) break;
+				if (availableLocations.length <= 0) break;
 
 				//spawn items at random
 				for (var i = 0; i < items[j].count; ++i)
 				{
-					if (avilableLocations.length <= 0) break;
+					if (availableLocations.length <= 0) break;
 					var ran = Random.Range(0, items[j].itemPrefabs.Length);
 					if (!items[j].itemPrefabs[ran]) continue;
-					var temp = Mathf.RoundToInt(Random.Range(0f, avilableLocations.length - 1));
-					Network.Instantiate(items[j].itemPrefabs[ran], ((GameObject) avilableLocations[temp]).transform.position, ((GameObject) avilableLocations[temp]).transform.rotation, 0);
-					avilableLocations.RemoveAt(temp);
+					var ranLoc = Mathf.RoundToInt(Random.Range(0f, availableLocations.length - 1));
+					Network.Instantiate(items[j].itemPrefabs[ran], ((GameObject) availableLocations[ranLoc]).transform.position, ((GameObject) availableLocations[ranLoc]).transform.rotation, 0);
+					availableLocations.RemoveAt(ranLoc);
 				}
 			}
 			yield return null;
@@ -286,8 +286,8 @@ public class LevelManager : MonoBehaviour
 
 		if (useLobby)
 		{
-			var plc = PlaylistController.Instances[0];
-			if (plc.CurrentPlaylist == null || plc.CurrentPlaylist != null && plc.PlaylistName != "Lobby")
+			var playlistController = PlaylistController.Instances[0];
+			if (playlistController.CurrentPlaylist == null || playlistController.CurrentPlaylist != null && playlistController.PlaylistName != "Lobby")
 			{
 				MasterAudio.ChangePlaylistByName("Lobby", true);
 			}
@@ -327,7 +327,7 @@ public class LevelManager : MonoBehaviour
 			//wait a minimum of half a second
 			yield return new WaitForSeconds(0.5f);
 			//wait now until the Ok button is pressed
-			while (!Input.GetKeyUp(keyBindings[14]))
+			while (!Input.GetKeyUp(keyBindings[(int)InputKey.LeftButton]))
 			{
 				if (_type == TransmissionType.ClassicPaused && Network.isServer) NetworkLevelLoad.networkLevelLoad.RequestPause(true);
 				yield return null;
@@ -443,8 +443,8 @@ public class LevelManager : MonoBehaviour
 
 		yield return new WaitForSeconds(2f);
 		//Play playlist if not null.
-		var plc = PlaylistController.Instances[0];
-		if (plc.CurrentPlaylist == null || plc.CurrentPlaylist != null && plc.PlaylistName != playlistName)
+		var playlistController = PlaylistController.Instances[0];
+		if (playlistController.CurrentPlaylist == null || playlistController.CurrentPlaylist != null && playlistController.PlaylistName != playlistName)
 		{
 			MasterAudio.ChangePlaylistByName(playlistName, true);
 		}
@@ -792,18 +792,18 @@ public class LevelManager : MonoBehaviour
 
 		if (objectiveIndex < objectives.Length && objectives[objectiveIndex] != null)
 		{
-			var obj = objectives[objectiveIndex];
+			var objective = objectives[objectiveIndex];
 
 			if (Network.isServer)
 			{
 				//add message
 				var cm = new ConsoleMessage(ConsoleMessageType.ObjectiveCompleted);
-				cm.messageInfo.Add(obj.name);
+				cm.messageInfo.Add(objective.name);
 				cm.messageInfo.Add(isCompleted);
 				levelManager.AddMessage(cm);
 			}
 
-			foreach (var arrow in obj.objectiveArrows)
+			foreach (var arrow in objective.objectiveArrows)
 			{
 				if (!arrow) continue;
 				if (isCompleted) arrow.TurnOff();
@@ -843,9 +843,9 @@ public class LevelManager : MonoBehaviour
 		if (missions == null || missionNumber >= missions.Length || missions[missionNumber] == null) return;
 
 		//Turn on arrows
-		var m = missions[missionNumber];
-		if (m.objectives != null && m.objectives.Length > 0)
-			foreach (var objective in m.objectives)
+		var mission = missions[missionNumber];
+		if (mission.objectives != null && mission.objectives.Length > 0)
+			foreach (var objective in mission.objectives)
 				foreach (var arrow in objective.objectiveArrows)
 					if (arrow) arrow.TurnOn();
 
@@ -860,73 +860,73 @@ public class LevelManager : MonoBehaviour
 		if (missionIndex < missions.Length && missions[missionIndex] != null)
 		{
 			//Create GUI text
-			var primaryMissionText = new Array();
-			var bonusMissionText = new Array();
-			var missionCompleteText = new Array();
+			var mainCompleteText = new Array();
+			var mainPendingText = new Array();
+			var bonusText = new Array();
 
-			var jv = 0;
-			string s = null;
-			string vk = null;
+			var limitIndex = 0;
+			string text = null;
+			string key = null;
 			int j;
 
 			for (j = 0; j < missionIndex; j++)
 			{
-				foreach (var o in missions[j].objectives)
+				foreach (var objective in missions[j].objectives)
 				{
-					jv = Mathf.Clamp((int) difficulty, 0, o.displayVariableLimit.Length - 1);
-					if (o.isBonus) continue;
-					if (o.displayVariableLimit.Length > 0 && o.displayVariableLimit[jv] > 0)
+					limitIndex = Mathf.Clamp((int) difficulty, 0, objective.displayVariableLimit.Length - 1);
+					if (objective.isBonus) continue;
+					if (objective.displayVariableLimit.Length > 0 && objective.displayVariableLimit[limitIndex] > 0)
 					{
-						vk = o.variableKey;
-						s = o.textDisplay;
-						if (Variables.variables.vars.ContainsKey(vk)) s = o.textDisplay + " (" + Variables.variables.vars[vk] + "/" + o.displayVariableLimit[jv] + ")";
-						else Debug.Log("variable key " + vk + " not found");
+						key = objective.variableKey;
+						text = objective.textDisplay;
+						if (Variables.variables.vars.ContainsKey(key)) text = objective.textDisplay + " (" + Variables.variables.vars[key] + "/" + objective.displayVariableLimit[limitIndex] + ")";
+						else Debug.Log("variable key " + key + " not found");
 					}
-					else s = o.textDisplay;
+					else text = objective.textDisplay;
 
-					primaryMissionText.Add(s);
+					mainCompleteText.Add(text);
 				}
 			}
 
 			j = missionIndex;
 			{
-				foreach (var o in missions[j].objectives)
+				foreach (var objective in missions[j].objectives)
 				{
-					jv = Mathf.Clamp((int) difficulty, 0, o.displayVariableLimit.Length - 1);
-					if (o.isBonus) continue;
-					if (o.displayVariableLimit.Length > 0 && o.displayVariableLimit[jv] > 0)
+					limitIndex = Mathf.Clamp((int) difficulty, 0, objective.displayVariableLimit.Length - 1);
+					if (objective.isBonus) continue;
+					if (objective.displayVariableLimit.Length > 0 && objective.displayVariableLimit[limitIndex] > 0)
 					{
-						vk = o.variableKey;
-						s = o.textDisplay;
-						if (Variables.variables.vars.ContainsKey(vk)) s = o.textDisplay + " (" + Variables.variables.vars[vk] + "/" + o.displayVariableLimit[jv] + ")";
-						else Debug.Log("variable key " + vk + " not found");
+						key = objective.variableKey;
+						text = objective.textDisplay;
+						if (Variables.variables.vars.ContainsKey(key)) text = objective.textDisplay + " (" + Variables.variables.vars[key] + "/" + objective.displayVariableLimit[limitIndex] + ")";
+						else Debug.Log("variable key " + key + " not found");
 					}
-					else s = o.textDisplay;
+					else text = objective.textDisplay;
 
-					bonusMissionText.Add(s);
+					mainPendingText.Add(text);
 				}
 			}
 
 			for (j = 0; j <= missionIndex; j++)
 			{
-				foreach (var o in missions[j].objectives)
+				foreach (var objective in missions[j].objectives)
 				{
-					jv = Mathf.Clamp((int) difficulty, 0, o.displayVariableLimit.Length - 1);
-					if (!o.isBonus) continue;
-					if (o.displayVariableLimit.Length > 0 && o.displayVariableLimit[jv] > 0)
+					limitIndex = Mathf.Clamp((int) difficulty, 0, objective.displayVariableLimit.Length - 1);
+					if (!objective.isBonus) continue;
+					if (objective.displayVariableLimit.Length > 0 && objective.displayVariableLimit[limitIndex] > 0)
 					{
-						vk = o.variableKey;
-						s = o.textDisplay;
-						if (Variables.variables.vars.ContainsKey(vk)) s = o.textDisplay + " (" + Variables.variables.vars[vk] + "/" + o.displayVariableLimit[jv] + ")";
-						else Debug.Log("variable key " + vk + " not found");
+						key = objective.variableKey;
+						text = objective.textDisplay;
+						if (Variables.variables.vars.ContainsKey(key)) text = objective.textDisplay + " (" + Variables.variables.vars[key] + "/" + objective.displayVariableLimit[limitIndex] + ")";
+						else Debug.Log("variable key " + key + " not found");
 					}
-					else s = o.textDisplay;
+					else text = objective.textDisplay;
 
-					missionCompleteText.Add(s);
+					bonusText.Add(text);
 				}
 			}
 
-			MasterGUI.masterGUI.hud.missionText.UpdateMission(primaryMissionText, bonusMissionText, missionCompleteText);
+			MasterGUI.masterGUI.hud.missionText.UpdateMission(mainCompleteText, mainPendingText, bonusText);
 		}
 	}
 
@@ -935,15 +935,15 @@ public class LevelManager : MonoBehaviour
 	[RPC]
 	public virtual void AddPlayer(NetworkPlayer player, string name, int color, int playerClass, int gun, int active, int passive)
 	{
-		foreach (PlayerInfo playerInfo1 in playerList)
-			if (playerInfo1.player == player)
+		foreach (PlayerInfo existing in playerList)
+			if (existing.player == player)
 			{
-				playerInfo1.name = name;
-				playerInfo1.color = color;
-				playerInfo1.spec = playerClass;
-				playerInfo1.gun = gun;
-				playerInfo1.active = active;
-				playerInfo1.passive = passive;
+				existing.name = name;
+				existing.color = color;
+				existing.spec = playerClass;
+				existing.gun = gun;
+				existing.active = active;
+				existing.passive = passive;
 
 				return;
 			}
@@ -1049,26 +1049,26 @@ public class LevelManager : MonoBehaviour
 
 	public virtual int GetAlivePlayerCount()
 	{
-		var player = 0;
+		var count = 0;
 		foreach (PlayerInfo playerItem in playerList)
-			if (playerItem != null && playerItem.avatar && playerItem.avatar.GetComponent(typeof(CharacterStatus)) && !((CharacterStatus) playerItem.avatar.GetComponent(typeof(CharacterStatus))).isDowned()) player++;
-		return player;
+			if (playerItem != null && playerItem.avatar && playerItem.avatar.GetComponent(typeof(CharacterStatus)) && !((CharacterStatus) playerItem.avatar.GetComponent(typeof(CharacterStatus))).isDowned()) count++;
+		return count;
 	}
 
 	public virtual int GetPlayingPlayerCount()
 	{
-		var player = 0;
+		var count = 0;
 		foreach (PlayerInfo playerItem in playerList) 
 			if (playerItem != null && playerItem.avatar && playerItem.avatar.GetComponent(typeof(CharacterStatus))) 
-				player++;
-		return player;
+				count++;
+		return count;
 	}
 
 	public virtual int GetInGamePlayerCount()
 	{
-		var player = 0;
-		foreach (PlayerInfo playerItem in playerList) if (playerItem != null) player++;
-		return player;
+		var count = 0;
+		foreach (PlayerInfo playerItem in playerList) if (playerItem != null) count++;
+		return count;
 	}
 
 	public virtual void GiveExpToAll(int exp)
