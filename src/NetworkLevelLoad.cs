@@ -87,8 +87,8 @@ public class NetworkLevelLoad : MonoBehaviour {
 		GoogleFu.GF_Tooltips tooltips = GoogleFu.GF_Tooltips.Instance;
 
 		yield return new WaitForSeconds(0.5f);
-		PlaylistController plc = PlaylistController.Instances[0];
-		if(plc.CurrentPlaylist == null || plc.CurrentPlaylist != null && plc.PlaylistName != "Title")
+		PlaylistController playlistController = PlaylistController.Instances[0];
+		if(playlistController.CurrentPlaylist == null || playlistController.CurrentPlaylist != null && playlistController.PlaylistName != "Title")
 			MasterAudio.ChangePlaylistByName("Title", true);
 	}
 	
@@ -98,17 +98,17 @@ public class NetworkLevelLoad : MonoBehaviour {
 		if(keyToChange > 0 && keyToChange < keyBindings.Length)
 			if(Event.current.type == EventType.KeyUp)
 			{
-				int whoCares = 0;
+				int boundIndex = 0;
 				for(var x = 0; x < keyBindings.Length; x++)
 					if(x != keyToChange && keyBindings[x] != KeyCode.None && keyBindings[x] == Event.current.keyCode)
 					{
-						whoCares = x;
+						boundIndex = x;
 						break;
 					}
 				keyBindings[keyToChange] = Event.current.keyCode;
-				if(whoCares > 0)
-					keyBindings[whoCares] = KeyCode.None;
-				keyToChange = whoCares;
+				if(boundIndex > 0)
+					keyBindings[boundIndex] = KeyCode.None;
+				keyToChange = boundIndex;
 			}
 	}
 	
@@ -323,7 +323,7 @@ public class NetworkLevelLoad : MonoBehaviour {
 		yield return null;
 		var objs = new UnityScript.Lang.Array();
 		GameObject go;
-		GameObject go2;
+		GameObject instance;
 		//This is used to place the effects somewhere around the camera so they can flicker on.
 		Ray cameraCenterRay = Camera.main.ScreenPointToRay(new Vector3(Screen.width/2, Screen.height/2,0));
 		Vector3 loc = cameraCenterRay.GetPoint(100);
@@ -331,22 +331,22 @@ public class NetworkLevelLoad : MonoBehaviour {
 		foreach(var obj in Resources.LoadAll("EffectPrefabs/Particles"))
 		{
 			go = (GameObject)obj;
-			go2 = (GameObject)Instantiate(go, loc, Quaternion.identity);
-			objs.Add(go2);
+			instance = (GameObject)Instantiate(go, loc, Quaternion.identity);
+			objs.Add(instance);
 		}
 		//1.1  Load death objects!
 		foreach(var obj in Resources.LoadAll("DeathPrefabs"))
 		{
 			go = (GameObject)obj;
-			go2 = (GameObject)Instantiate(go, loc, Quaternion.identity);
-			objs.Add(go2);
+			instance = (GameObject)Instantiate(go, loc, Quaternion.identity);
+			objs.Add(instance);
 		}
 		//1.2  Load Buff Objects!!
 		foreach(var obj in Resources.LoadAll("Buff/BuffDisplay"))
 		{
 			go = (GameObject)obj;
-			go2 = (GameObject)Instantiate(go, loc, Quaternion.identity);
-			objs.Add(go2);
+			instance = (GameObject)Instantiate(go, loc, Quaternion.identity);
+			objs.Add(instance);
 		}
 		yield return null;
 		yield return null;
@@ -397,7 +397,7 @@ public class NetworkLevelLoad : MonoBehaviour {
 		quickCast = _quickCast;
 		minimapMove = _minimapMove;
 		if(LevelManager.levelManager && LevelManager.levelManager.localPlayer != null && LevelManager.levelManager.localPlayer.avatar 
-			&& (CharacterInput)LevelManager.levelManager.localPlayer.avatar.GetComponent(typeof(CharacterInput)))
+			&& LevelManager.levelManager.localPlayer.avatar.GetComponent(typeof(CharacterInput)))
 		{
 			var chInput = (CharacterInput)LevelManager.levelManager.localPlayer.avatar.GetComponent(typeof(CharacterInput));
 			UploadGameplayOptions(chInput);
@@ -485,7 +485,7 @@ public class NetworkLevelLoad : MonoBehaviour {
 			var avatar = LevelManager.levelManager.FindPlayer(player).avatar;
 			if(avatar)
 			{
-				if((CharacterStatus)avatar.GetComponent(typeof(CharacterStatus)))
+				if(avatar.GetComponent(typeof(CharacterStatus)))
 				{
 					yield return StartCoroutine(((CharacterStatus)avatar.GetComponent(typeof(CharacterStatus))).DropAllItems());
 				}
@@ -566,11 +566,11 @@ public class NetworkLevelLoad : MonoBehaviour {
 			mergedString += playerName;
 			mergedString += "\n";
 			//MASTER SERVER PING
-			var ping2 = new Ping(MasterServer.ipAddress);
+			var ping = new Ping(MasterServer.ipAddress);
 			var startTime = Time.time;
-			while(!ping2.isDone && Time.time < startTime + 10)
+			while(!ping.isDone && Time.time < startTime + 10)
 				yield return null;
-			mergedString += ping2.time;
+			mergedString += ping.time;
 			mergedString += "\n";
 			//PASSWORD
 			if(Network.incomingPassword.Length > 0)
