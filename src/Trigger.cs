@@ -451,7 +451,7 @@ public class Trigger : UnityEngine.MonoBehaviour
         {
             return;
         }
-        bool allEventsAreTrue = false;
+        bool eventMatched = false;
         foreach (TriggerEvent triggerEvent in events)
         {
             if (triggerEvent == null)
@@ -460,11 +460,11 @@ public class Trigger : UnityEngine.MonoBehaviour
             }
             if (triggerEvent.type == TriggerEventType.SwitchActivated && Boo.Lang.Runtime.RuntimeServices.EqualityOperator(triggerEvent.argBool, trig.state))
             {
-                allEventsAreTrue = true;
+                eventMatched = true;
                 break;
             }
         }
-        if (!allEventsAreTrue)
+        if (!eventMatched)
         {
             return;
         }
@@ -484,7 +484,7 @@ public class Trigger : UnityEngine.MonoBehaviour
         {
             return;
         }
-        bool allEventsAreTrue = false;
+        bool eventMatched = false;
         foreach (TriggerEvent triggerEvent in events)
         {
             if (triggerEvent == null)
@@ -493,11 +493,11 @@ public class Trigger : UnityEngine.MonoBehaviour
             }
             if (triggerEvent.type == TriggerEventType.UnitInCollider && Boo.Lang.Runtime.RuntimeServices.EqualityOperator(triggerEvent.argBool, trig.state))
             {
-                allEventsAreTrue = true;
+                eventMatched = true;
                 break;
             }
         }
-        if (!allEventsAreTrue)
+        if (!eventMatched)
         {
             return;
         }
@@ -508,13 +508,13 @@ public class Trigger : UnityEngine.MonoBehaviour
         StartCoroutine_Auto(ExecuteActions(trig.@object));
     }
     [UnityEngine.RPC]
-    public virtual void SetActiveRPC(int n, bool setting)
+    public virtual void SetActiveRPC(int actionIndex, bool setting)
     {
-        if (actions[n] == null)
+        if (actions[actionIndex] == null)
         {
             return;
         }
-        TriggerAction action = actions[n];
+        TriggerAction action = actions[actionIndex];
         foreach (UnityEngine.GameObject go in action.argGO)
         {
             if (go)
@@ -533,7 +533,7 @@ public class Trigger : UnityEngine.MonoBehaviour
         {
             return;
         }
-        bool allEventsAreTrue = false;
+        bool eventMatched = false;
         foreach (TriggerEvent triggerEvent in events)
         {
             if (triggerEvent == null)
@@ -542,11 +542,11 @@ public class Trigger : UnityEngine.MonoBehaviour
             }
             if (triggerEvent.type == TriggerEventType.TimerExpired)
             {
-                allEventsAreTrue = true;
+                eventMatched = true;
                 break;
             }
         }
-        if (!allEventsAreTrue)
+        if (!eventMatched)
         {
             return;
         }
