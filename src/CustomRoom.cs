@@ -69,12 +69,12 @@ public class CustomRoom : MonoBehaviour
 					((Behaviour)enabledComponents[i]).enabled = false;
 			}
 			
-			var lightArray1 = GetComponentsInChildren(typeof(Light));
-			for (int i=0; i < lightArray1.Length; i++)
-				if (((Light)lightArray1[i]).GetComponent(typeof(LightHandler)))
+			var remainingLights = GetComponentsInChildren(typeof(Light));
+			for (int i=0; i < remainingLights.Length; i++)
+				if (((Light)remainingLights[i]).GetComponent(typeof(LightHandler)))
 				{
-					((LightHandler)((Light)lightArray1[i]).GetComponent(typeof(LightHandler))).SetSwitch(new StateTrigger(0, null));
-					((LightHandler)((Light)lightArray1[i]).GetComponent(typeof(LightHandler))).EnablePresenceTrigger(false);
+					((LightHandler)((Light)remainingLights[i]).GetComponent(typeof(LightHandler))).SetSwitch(new StateTrigger(0, null));
+					((LightHandler)((Light)remainingLights[i]).GetComponent(typeof(LightHandler))).EnablePresenceTrigger(false);
 				}
 		break;
 		
@@ -99,8 +99,8 @@ public class CustomRoom : MonoBehaviour
 				{
 					if ((Transform)doodadSpawnLocations[i] && Random.Range(0f, 1f) < doodadSpawnChance)
 					{						
-						var LNG = Random.Range(0f, 1f);
-						networkView.RPC("SpawnDoodad", RPCMode.AllBuffered, i, LNG);
+						var doodadIndexRatio = Random.Range(0f, 1f);
+						networkView.RPC("SpawnDoodad", RPCMode.AllBuffered, i, doodadIndexRatio);
 					}
 				}
 			}
@@ -177,9 +177,9 @@ public class CustomRoom : MonoBehaviour
 			DestroyBottomRight();
 		if (nvid != NetworkViewID.unassigned)
 		{
-			var nvidnv = NetworkView.Find(nvid);
-			if (nvidnv)
-				transform.parent = nvidnv.transform;
+			var parentView = NetworkView.Find(nvid);
+			if (parentView)
+				transform.parent = parentView.transform;
 		}
 		
 		yield return null;
@@ -246,10 +246,10 @@ public class CustomRoom : MonoBehaviour
 			//Add all the doodads, but sort them by their transform's XZ components. Used to keep them consistent across all clients.
 			for (var i=0; i < tempDoodads.length; i++)
 			{
-				var wallHash = ((((Transform)tempDoodads[i]).transform.position.x * 1000) + ((Transform)tempDoodads[i]).transform.position.z);
-				if (wallHash > hashTracker)
+				var doodadHash = ((((Transform)tempDoodads[i]).transform.position.x * 1000) + ((Transform)tempDoodads[i]).transform.position.z);
+				if (doodadHash > hashTracker)
 				{
-					hashTracker = (int)wallHash;
+					hashTracker = (int)doodadHash;
 					index = i;
 				}
 			}
@@ -270,10 +270,10 @@ public class CustomRoom : MonoBehaviour
 			//Add all the blood locations, but sort them by their transform's XZ components. Used to keep them consistent across all clients.
 			for (var i=0; i < tempBlood.length; i++)
 			{
-				var wallHash = ((((Transform)tempBlood[i]).transform.position.x * 1000) + ((Transform)tempBlood[i]).transform.position.z);
-				if (wallHash > hashTracker)
+				var bloodHash = ((((Transform)tempBlood[i]).transform.position.x * 1000) + ((Transform)tempBlood[i]).transform.position.z);
+				if (bloodHash > hashTracker)
 				{
-					hashTracker = (int)wallHash;
+					hashTracker = (int)bloodHash;
 					index = i;
 				}
 			}
