@@ -116,8 +116,8 @@ public class BFGTransport : MonoBehaviour{
 	}
 	
 	//Upload the rally points from the level generator.
-	public void UploadRallyPoints(Transform[] trans){
-		rallyPoints = trans;
+	public void UploadRallyPoints(Transform[] points){
+		rallyPoints = points;
 	}
 	
 	//Start recursive movement between rally points.

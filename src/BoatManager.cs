@@ -127,8 +127,8 @@ public class BoatManager : GenericListener
 	{
 		if (countdownTimer > Time.time)
 		{
-			int minutes = (int)(countdownTimer - Time.time);
-			countdownTimerText.text = string.Empty + minutes;
+			int secondsLeft = (int)(countdownTimer - Time.time);
+			countdownTimerText.text = string.Empty + secondsLeft;
 		}
 		else 
 			countdownTimerText.text = string.Empty;
@@ -165,8 +165,8 @@ public class BoatManager : GenericListener
 				offsetPos = location + squadronOffsets[i];
 			else	offsetPos = location;
 			
-			GameObject spawnSoldier = (GameObject)Network.Instantiate(soldierPrefab, offsetPos, Quaternion.identity, 0);			
-			activeSoldiers.Add(spawnSoldier);
+			GameObject soldier = (GameObject)Network.Instantiate(soldierPrefab, offsetPos, Quaternion.identity, 0);			
+			activeSoldiers.Add(soldier);
 		}
 	}
 	

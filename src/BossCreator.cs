@@ -40,24 +40,24 @@ public class BossCreator : MonoBehaviour {
 	}
 	
 	public IEnumerator BossCreateRoutine () {
-		int randInt = 0;
+		int spawnIndex = 0;
 		if (Network.isServer) {
 			if ( LevelManager.levelManager.difficulty < requiredDifficulty)
 				yield break;
 			
 			// Create the required number of attackers
 			for (int n = 0; n < numberToCreate; n++) {
-				Transform trans;
+				Transform spawnPoint;
 				if (spawnLocArray.length > 0) {
-					randInt = Random.Range(0, spawnLocArray.length);
-					trans = spawnLocArray[randInt] as Transform;
+					spawnIndex = Random.Range(0, spawnLocArray.length);
+					spawnPoint = spawnLocArray[spawnIndex] as Transform;
 				}
 				else
-					trans = transform;
+					spawnPoint = transform;
 			
-				StartCoroutine(creationEffect.Activate(trans.position, null, null, 0));
+				StartCoroutine(creationEffect.Activate(spawnPoint.position, null, null, 0));
 				if (spawnLocArray.length > 0)
-					spawnLocArray.RemoveAt(randInt);
+					spawnLocArray.RemoveAt(spawnIndex);
 			}
 			
 			// Wait to have all the attackers created

@@ -64,9 +64,9 @@ public class DebrisManager : GenericListener
 				
 				Network.Destroy(useditem.gameObject);
 				
-				int key = Mathf.Clamp((int)LevelManager.levelManager.difficulty, 0, requiredExplosiveCount.Length - 1);
+				int difficultyIndex = Mathf.Clamp((int)LevelManager.levelManager.difficulty, 0, requiredExplosiveCount.Length - 1);
 				if(requiredExplosiveCount.Length > 0
-				   && numberOfExplosives + 1 >= requiredExplosiveCount[key])
+				   && numberOfExplosives + 1 >= requiredExplosiveCount[difficultyIndex])
 				{
 					networkView.RPC("AddExplosive", RPCMode.All);
 					
@@ -123,14 +123,14 @@ public class DebrisManager : GenericListener
 	
 	public override void UpdateRoutine ()
 	{
-		int key = Mathf.Clamp((int)LevelManager.levelManager.difficulty, 0, requiredExplosiveCount.Length - 1);
+		int difficultyIndex = Mathf.Clamp((int)LevelManager.levelManager.difficulty, 0, requiredExplosiveCount.Length - 1);
 		
 		if(explosivesText && requiredExplosiveCount.Length > 0)
 		{
 			if(hasExploded)
 				explosivesText.text = string.Empty;
 			else
-				explosivesText.text = numberOfExplosives + "/" + requiredExplosiveCount[key];
+				explosivesText.text = numberOfExplosives + "/" + requiredExplosiveCount[difficultyIndex];
 		}
 	}
 }

@@ -67,7 +67,7 @@ public class WingManager : MonoBehaviour {
 				if (inWing) {
 					if (status.HasBuff(BuffID.HardwareMagneticBoots)) {
 						
-						var available = false;
+						var hasTimer = false;
 						
 						foreach (DoomTimer doomTimer in doomTimerArray) {
 							if (doomTimer.unit == entry) {
@@ -76,7 +76,7 @@ public class WingManager : MonoBehaviour {
 									doomTimer.SetStopWatch(false);
 								
 									StartCoroutine(WingKill(entry));
-									available = true;
+									hasTimer = true;
 									
 									break;
 								}
@@ -84,13 +84,13 @@ public class WingManager : MonoBehaviour {
 									doomTimer.SetTimer(-wingDoomTime);
 									networkView.RPC("SyncDoomTimer",RPCMode.All,entry.networkView.viewID,doomTimer.GetValue());
 									
-									available = true;
+									hasTimer = true;
 									break;
 								}
 							}
 						}
 					
-						if (!available && entry.networkView) {
+						if (!hasTimer && entry.networkView) {
 							networkView.RPC("CreateDoomTimer",RPCMode.All,entry.networkView.viewID, wingDoomTime);
 						}
 					
