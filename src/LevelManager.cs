@@ -476,36 +476,36 @@ public class LevelManager : MonoBehaviour
 		var playerInfo = FindPlayer(player);
 
 		//spawn new player
-		GameObject newPrefab = null;
-		newPrefab = (GameObject) Network.Instantiate(playerPrefab[playerInfo.spec], position, Quaternion.identity, 0);
+		GameObject avatar = null;
+		avatar = (GameObject) Network.Instantiate(playerPrefab[playerInfo.spec], position, Quaternion.identity, 0);
 
 		//spawn message
-		CreationMessage(newPrefab);
+		CreationMessage(avatar);
 
 		//initialize stats
-		newPrefab.networkView.RPC("InitializeStats", RPCMode.AllBuffered, player, playerInfo.name, playerInfo.color, playerInfo.gun, playerInfo.active, playerInfo.passive);
+		avatar.networkView.RPC("InitializeStats", RPCMode.AllBuffered, player, playerInfo.name, playerInfo.color, playerInfo.gun, playerInfo.active, playerInfo.passive);
 
 		//tell player that is joining which of the existing characters is his, and what are they called
 		//this is only sent when a player joins, since at that point this information becomes relevant
 		if (player != Network.player)
 		{
-			newPrefab.networkView.RPC("SyncCamera", player);
-			MasterGUI.masterGUI.networkView.RPC("SetupHUD", player, newPrefab.networkView.viewID, playerInfo.spec, playerInfo.gun, playerInfo.active);
+			avatar.networkView.RPC("SyncCamera", player);
+			MasterGUI.masterGUI.networkView.RPC("SetupHUD", player, avatar.networkView.viewID, playerInfo.spec, playerInfo.gun, playerInfo.active);
 		}
 		else
 		{
-			((CharacterStatus) newPrefab.GetComponent(typeof(CharacterStatus))).SyncCamera();
-			MasterGUI.masterGUI.SetupHUD(newPrefab.networkView.viewID, playerInfo.spec, playerInfo.gun, playerInfo.active);
+			((CharacterStatus) avatar.GetComponent(typeof(CharacterStatus))).SyncCamera();
+			MasterGUI.masterGUI.SetupHUD(avatar.networkView.viewID, playerInfo.spec, playerInfo.gun, playerInfo.active);
 		}
 
-		networkView.RPC("UpdatePlayerAvatar", RPCMode.AllBuffered, player, newPrefab.networkView.viewID);
+		networkView.RPC("UpdatePlayerAvatar", RPCMode.AllBuffered, player, avatar.networkView.viewID);
 
 		//yield to make sure the status is up to date before mission start
 		yield return null;
 		yield return null;
 		yield return new WaitForEndOfFrame();
 		//set level
-		if (newPrefab.GetComponent(typeof(CharacterStatus)))
+		if (avatar.GetComponent(typeof(CharacterStatus)))
 		{
 			var level = 1000000;
 			foreach (PlayerInfo playerItem in playerList)
@@ -518,10 +518,10 @@ public class LevelManager : MonoBehaviour
 					}
 				}
 
-			if (level < 100) ((CharacterStatus) newPrefab.GetComponent(typeof(CharacterStatus))).QuickLevelUp(level - 1);
+			if (level < 100) ((CharacterStatus) avatar.GetComponent(typeof(CharacterStatus))).QuickLevelUp(level - 1);
 
 			//go straight to downed
-			((CharacterStatus) newPrefab.GetComponent(typeof(CharacterStatus))).CommandDowned();
+			((CharacterStatus) avatar.GetComponent(typeof(CharacterStatus))).CommandDowned();
 		}
 	}
 
@@ -536,33 +536,33 @@ public class LevelManager : MonoBehaviour
 		var playerInfo = FindPlayer(player);
 
 		//spawn new player
-		GameObject newPrefab = null;
-		newPrefab = (GameObject) Network.Instantiate(playerPrefab[playerInfo.spec], position, transform.rotation, 0);
+		GameObject avatar = null;
+		avatar = (GameObject) Network.Instantiate(playerPrefab[playerInfo.spec], position, transform.rotation, 0);
 
 		//spawn message
-		CreationMessage(newPrefab);
+		CreationMessage(avatar);
 
 		//initialize stats
-		newPrefab.networkView.RPC("InitializeStats", RPCMode.AllBuffered, player, playerInfo.name, playerInfo.color, playerInfo.gun, playerInfo.active, playerInfo.passive);
+		avatar.networkView.RPC("InitializeStats", RPCMode.AllBuffered, player, playerInfo.name, playerInfo.color, playerInfo.gun, playerInfo.active, playerInfo.passive);
 
 		//tell player that is joining which of the existing characters is his, and what are they called
 		//this is only sent when a player joins, since at that point this information becomes relevant
 		if (player != Network.player)
 		{
-			newPrefab.networkView.RPC("SyncCamera", player);
-			MasterGUI.masterGUI.networkView.RPC("SetupHUD", player, newPrefab.networkView.viewID, playerInfo.spec, playerInfo.gun, playerInfo.active);
+			avatar.networkView.RPC("SyncCamera", player);
+			MasterGUI.masterGUI.networkView.RPC("SetupHUD", player, avatar.networkView.viewID, playerInfo.spec, playerInfo.gun, playerInfo.active);
 		}
 		else
 		{
-			((CharacterStatus) newPrefab.GetComponent(typeof(CharacterStatus))).SyncCamera();
-			MasterGUI.masterGUI.SetupHUD(newPrefab.networkView.viewID, playerInfo.spec, playerInfo.gun, playerInfo.active);
+			((CharacterStatus) avatar.GetComponent(typeof(CharacterStatus))).SyncCamera();
+			MasterGUI.masterGUI.SetupHUD(avatar.networkView.viewID, playerInfo.spec, playerInfo.gun, playerInfo.active);
 		}
 
-		networkView.RPC("UpdatePlayerAvatar", RPCMode.AllBuffered, player, newPrefab.networkView.viewID);
+		networkView.RPC("UpdatePlayerAvatar", RPCMode.AllBuffered, player, avatar.networkView.viewID);
 		yield return null;
 
 		//if player has specified for this player to move to a "walk to location" after spawn do it here
-		if (playerWalkToLocation) if (newPrefab.GetComponent(typeof(CharacterStatus))) ((CharacterStatus) newPrefab.GetComponent(typeof(CharacterStatus))).CommandMoveTarget(playerWalkToLocation.transform.position);
+		if (playerWalkToLocation) if (avatar.GetComponent(typeof(CharacterStatus))) ((CharacterStatus) avatar.GetComponent(typeof(CharacterStatus))).CommandMoveTarget(playerWalkToLocation.transform.position);
 	}
 
 	public virtual void Update()
@@ -655,7 +655,7 @@ public class LevelManager : MonoBehaviour
 			zombie = null,
 			prefabChoice = null;
 
-		var curBigSpawnCount = 0;
+		var bigSpawnIndex = 0;
 		var timeNow = Time.time - startTime; //time since level start
 
 		var zombieArr = GameObject.FindGameObjectsWithTag("BasicZombie");
@@ -670,15 +670,15 @@ public class LevelManager : MonoBehaviour
 			var timeFraction = timeNow/60.0f;
 			var curSpawnPeriod = (int) Mathf.Clamp(timeFraction*spawnIncreaseRate[(int) difficulty], 1, 6.1f);
 			zombieLevel = (int)Mathf.Clamp(timeFraction*levelIncreaseRate[(int) difficulty], 0, zombieMaxLevel);
-			var randomNum = (int) Mathf.Floor(Random.Range(0f, spawnLocations.length));
+			var spawnPointIndex = (int) Mathf.Floor(Random.Range(0f, spawnLocations.length));
 
 			//pick a random location to spawn stuff
 			for (var i = 0; i < 10; i++)
 			{
-				var playersNearSpawn = Physics.OverlapSphere(((Transform) spawnLocations[randomNum]).position, 15, 1 << LayerMask.NameToLayer("PlayersTeam1"));
+				var playersNearSpawn = Physics.OverlapSphere(((Transform) spawnLocations[spawnPointIndex]).position, 15, 1 << LayerMask.NameToLayer("PlayersTeam1"));
 
 				//spawn only if no players are near
-				if (playersNearSpawn.Length > 0) randomNum = (int) Mathf.Floor(Random.Range(0f, spawnLocations.length));
+				if (playersNearSpawn.Length > 0) spawnPointIndex = (int) Mathf.Floor(Random.Range(0f, spawnLocations.length));
 				else
 				{
 					randomSpawnTimer = Time.time + randomSpawnPeriod - 6 + curSpawnPeriod;
@@ -687,7 +687,7 @@ public class LevelManager : MonoBehaviour
 					{
 						for (var j = 0; j < curSpawnPeriod; j++)
 						{
-							zombie = (GameObject) Network.Instantiate(basicZombiePrefab, ((Transform) spawnLocations[randomNum]).position, transform.rotation, 0);
+							zombie = (GameObject) Network.Instantiate(basicZombiePrefab, ((Transform) spawnLocations[spawnPointIndex]).position, transform.rotation, 0);
 							CreationMessage(zombie);
 							var zComp = (CharacterStatus) zombie.GetComponent(typeof(CharacterStatus));
 							if (zComp) zComp.QuickLevelUp(zombieLevel);
@@ -699,7 +699,7 @@ public class LevelManager : MonoBehaviour
 						//calculate tier 1 spawn chance
 						spawnParamPointer = tier1Params;
 						indexPointer = Mathf.Clamp((int) difficulty, 0, spawnParamPointer.Length - 1);
-						curBigSpawnCount = 0;
+						bigSpawnIndex = 0;
 						subListPointer = tier1Subset;
 						var curBigSpawnChance = 0f;
 
@@ -708,9 +708,9 @@ public class LevelManager : MonoBehaviour
 							curBigSpawnChance = Mathf.Lerp(spawnParamPointer[indexPointer].chanceL, spawnParamPointer[indexPointer].chanceH, (timeNow - spawnParamPointer[indexPointer].startTime)/(spawnParamPointer[indexPointer].maxTime - spawnParamPointer[indexPointer].startTime));
 							if (Random.value < curBigSpawnChance)
 							{
-								curBigSpawnCount = Random.Range(0, Mathf.Clamp(spawnParamPointer[indexPointer].typeLimit, 0, subListPointer.length));
-								prefabChoice = (GameObject) subListPointer[curBigSpawnCount];
-								zombie = (GameObject) Network.Instantiate(prefabChoice, ((Transform) spawnLocations[randomNum]).position, Quaternion.identity, 0);
+								bigSpawnIndex = Random.Range(0, Mathf.Clamp(spawnParamPointer[indexPointer].typeLimit, 0, subListPointer.length));
+								prefabChoice = (GameObject) subListPointer[bigSpawnIndex];
+								zombie = (GameObject) Network.Instantiate(prefabChoice, ((Transform) spawnLocations[spawnPointIndex]).position, Quaternion.identity, 0);
 								CreationMessage(zombie);
 								var zComp = (CharacterStatus) zombie.GetComponent(typeof(CharacterStatus));
 								if (zComp) zComp.QuickLevelUp(zombieLevel);
@@ -721,9 +721,9 @@ public class LevelManager : MonoBehaviour
 						//chance of a second tier 1 spawn
 						if (Random.value < curBigSpawnChance*curBigSpawnChance*curBigSpawnChance)
 						{
-							curBigSpawnCount = Random.Range(0, Mathf.Clamp(spawnParamPointer[indexPointer].typeLimit, 0, subListPointer.length));
-							prefabChoice = (GameObject) subListPointer[curBigSpawnCount];
-							zombie = (GameObject) Network.Instantiate(prefabChoice, ((Transform) spawnLocations[randomNum]).position, Quaternion.identity, 0);
+							bigSpawnIndex = Random.Range(0, Mathf.Clamp(spawnParamPointer[indexPointer].typeLimit, 0, subListPointer.length));
+							prefabChoice = (GameObject) subListPointer[bigSpawnIndex];
+							zombie = (GameObject) Network.Instantiate(prefabChoice, ((Transform) spawnLocations[spawnPointIndex]).position, Quaternion.identity, 0);
 							CreationMessage(zombie);
 							var zComp = (CharacterStatus) zombie.GetComponent(typeof(CharacterStatus));
 							if (zComp) zComp.QuickLevelUp(zombieLevel);
@@ -734,16 +734,16 @@ public class LevelManager : MonoBehaviour
 						subListPointer = tier2Subset;
 						spawnParamPointer = tier2Params;
 						indexPointer = Mathf.Clamp((int) difficulty, 0, spawnParamPointer.Length - 1);
-						curBigSpawnCount = 0;
+						bigSpawnIndex = 0;
 						curBigSpawnChance = 0;
 						if (timeNow > spawnParamPointer[indexPointer].startTime && subListPointer.length > 0 && spawnParamPointer[indexPointer].typeLimit > 0)
 						{
 							curBigSpawnChance = Mathf.Lerp(spawnParamPointer[indexPointer].chanceL, spawnParamPointer[indexPointer].chanceH, (timeNow - spawnParamPointer[indexPointer].startTime)/(spawnParamPointer[indexPointer].maxTime - spawnParamPointer[indexPointer].startTime));
 							if (Random.value < curBigSpawnChance)
 							{
-								curBigSpawnCount = Random.Range(0, Mathf.Clamp(spawnParamPointer[indexPointer].typeLimit, 0, subListPointer.length));
-								prefabChoice = (GameObject) subListPointer[curBigSpawnCount];
-								zombie = (GameObject) Network.Instantiate(prefabChoice, ((Transform) spawnLocations[randomNum]).position, Quaternion.identity, 0);
+								bigSpawnIndex = Random.Range(0, Mathf.Clamp(spawnParamPointer[indexPointer].typeLimit, 0, subListPointer.length));
+								prefabChoice = (GameObject) subListPointer[bigSpawnIndex];
+								zombie = (GameObject) Network.Instantiate(prefabChoice, ((Transform) spawnLocations[spawnPointIndex]).position, Quaternion.identity, 0);
 								CreationMessage(zombie);
 								var zComp = (CharacterStatus) zombie.GetComponent(typeof(CharacterStatus));
 								if (zComp) zComp.QuickLevelUp(zombieLevel);
@@ -758,9 +758,9 @@ public class LevelManager : MonoBehaviour
 					indexPointer = Mathf.Clamp((int) difficulty, 0, spawnParamPointer.Length - 1);
 					if (Time.time > bossTimer && subListPointer.length > 0 && spawnParamPointer[indexPointer].typeLimit > 0)
 					{
-						curBigSpawnCount = Random.Range(0, Mathf.Clamp(spawnParamPointer[indexPointer].typeLimit, 0, subListPointer.length));
-						prefabChoice = (GameObject) subListPointer[curBigSpawnCount];
-						zombie = (GameObject) Network.Instantiate(prefabChoice, ((Transform) spawnLocations[randomNum]).position, Quaternion.identity, 0);
+						bigSpawnIndex = Random.Range(0, Mathf.Clamp(spawnParamPointer[indexPointer].typeLimit, 0, subListPointer.length));
+						prefabChoice = (GameObject) subListPointer[bigSpawnIndex];
+						zombie = (GameObject) Network.Instantiate(prefabChoice, ((Transform) spawnLocations[spawnPointIndex]).position, Quaternion.identity, 0);
 						CreationMessage(zombie);
 						var zComp = (CharacterStatus) zombie.GetComponent(typeof(CharacterStatus));
 						if (zComp) zComp.QuickLevelUp(zombieLevel);
@@ -1132,10 +1132,10 @@ public class LevelManager : MonoBehaviour
 		pendingMessages = new Array();
 	}
 
-	public virtual void CreationMessage(GameObject newPrefab)
+	public virtual void CreationMessage(GameObject created)
 	{
 		var cm = new ConsoleMessage(ConsoleMessageType.Create);
-		cm.messageInfo.Add(newPrefab);
+		cm.messageInfo.Add(created);
 		AddMessage(cm);
 	}
 
