@@ -246,10 +246,10 @@ public class LevelManager : MonoBehaviour
 				for (var i = 0; i < items[j].count; ++i)
 				{
 					if (availableLocations.length <= 0) break;
-					var ran = Random.Range(0, items[j].itemPrefabs.Length);
-					if (!items[j].itemPrefabs[ran]) continue;
+					var prefabIndex = Random.Range(0, items[j].itemPrefabs.Length);
+					if (!items[j].itemPrefabs[prefabIndex]) continue;
 					var ranLoc = Mathf.RoundToInt(Random.Range(0f, availableLocations.length - 1));
-					Network.Instantiate(items[j].itemPrefabs[ran], ((GameObject) availableLocations[ranLoc]).transform.position, ((GameObject) availableLocations[ranLoc]).transform.rotation, 0);
+					Network.Instantiate(items[j].itemPrefabs[prefabIndex], ((GameObject) availableLocations[ranLoc]).transform.position, ((GameObject) availableLocations[ranLoc]).transform.rotation, 0);
 					availableLocations.RemoveAt(ranLoc);
 				}
 			}
@@ -1166,9 +1166,9 @@ public class LevelManager : MonoBehaviour
 				var id = tr.gameObject.GetInstanceID();
 				if (sgv.gameObject.name == clipName + id)
 				{
-					var t = (TimedSelfDestruct) sgv.gameObject.AddComponent(typeof(TimedSelfDestruct));
-					t.lifeSpan = 1000000;
-					t.forceDestroyOnLoad = true;
+					var selfDestruct = (TimedSelfDestruct) sgv.gameObject.AddComponent(typeof(TimedSelfDestruct));
+					selfDestruct.lifeSpan = 1000000;
+					selfDestruct.forceDestroyOnLoad = true;
 
 					src = (AudioSource) sgv.GetComponent(typeof(AudioSource));
 					src.dopplerLevel = 0;
